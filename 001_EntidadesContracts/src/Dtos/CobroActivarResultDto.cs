@@ -1,0 +1,7 @@
+namespace Entidades.Contracts.Dtos
+{
+    public class CobroActivarResultDto
+    {
+        public int Resultado { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Entidades.Contracts.Dtos;
+public class ConsultasStockInputDto
+{
+    public string codalmacen { get; set; } = null!;
+    public int codempresa { get; set; }
+    public int filtroStock { get; set; }
+}

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace Entidades.Contracts.Dtos
+{
+    public class CuentaIngresoEgresoAplicarNominaResultDto
+    {
+        public List<GalvefenTablaDto> Tablas { get; set; } = new List<GalvefenTablaDto>();
+    }
+}

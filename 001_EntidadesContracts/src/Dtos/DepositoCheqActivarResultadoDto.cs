@@ -1,0 +1,7 @@
+namespace Entidades.Contracts.Dtos
+{
+    public class DepositoCheqActivarResultadoDto
+    {
+        public int resultado { get; set; }
+    }
+}

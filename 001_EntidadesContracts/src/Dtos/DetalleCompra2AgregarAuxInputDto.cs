@@ -1,0 +1,12 @@
+namespace Entidades.Contracts.Dtos;
+
+public class DetalleCompra2AgregarAuxInputDto
+{
+    public int codcompra { get; set; }
+    public int codempresa { get; set; }
+    public int registro { get; set; }
+    public string gramo { get; set; }
+    public string talla { get; set; }
+    public string certificacion { get; set; }
+    public string piscina { get; set; }
+}

@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+
+namespace Entidades.Contracts.Dtos
+{
+    public class DetalleCotizacion2TablaDto
+    {
+        public List<string> Columnas { get; set; }
+
+        public List<List<object>> Filas { get; set; }
+    }
+}

@@ -1,0 +1,17 @@
+namespace Entidades.Contracts.Dtos;
+
+public partial class DetalleEntregaBuscarDto {
+    public int registro { get; set; }
+    public double seleccion { get; set; }
+    public string codarticulo { get; set; }
+    public string nombrearticulo { get; set; }
+    public string codalmacen { get; set; }
+    public string codimp { get; set; }
+    public double porcdescuento { get; set; }
+    public string codmedida { get; set; }
+    public double cantidad { get; set; }
+    public double precio { get; set; }
+    public double total { get; set; }
+    public double pendiente { get; set; }
+    public double totalsindesc { get; set; }
+}

@@ -1,0 +1,12 @@
+using System;
+
+namespace Entidades.Contracts.Dtos;
+
+public partial class DetalleFacturaAgregarMInputDto {
+    public DetalleFacturaDto Detalle { get; set; }
+    public DateTime fecemis2 { get; set; }
+    public string estado { get; set; }
+    public string usuario { get; set; }
+    public string codcliente2 { get; set; }
+
+}

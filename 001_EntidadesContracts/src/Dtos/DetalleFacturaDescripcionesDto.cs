@@ -1,0 +1,7 @@
+namespace Entidades.Contracts.Dtos
+{
+    public partial class DetalleFacturaDescripcionesDto
+    {
+        public string descripciondetalle { get; set; }
+    }
+}

@@ -1,0 +1,14 @@
+namespace Entidades.Contracts.Dtos;
+
+public partial class DetalleFormulaFormulaDto {
+    public string codarticulo { get; set; }
+    public string nombrearticulo { get; set; }
+    public string codalmacen { get; set; }
+    public string codmedida { get; set; }
+    public double cantidad { get; set; }
+    public double costo { get; set; }
+    public double total { get; set; }
+    public int registro { get; set; }
+    public double Stock { get; set; }
+    public double StockFaltante { get; set; }
+}

@@ -1,0 +1,13 @@
+using System;
+
+namespace Entidades.Contracts.Dtos
+{
+    public class DetalleTransferenciaAgregarInputDto
+    {
+        public DetalleTransferenciaDto Detalle { get; set; }
+        public DateTime fecemis2 { get; set; }
+        public string estado { get; set; }
+        public string usuario { get; set; }
+        public string codcliente2 { get; set; }
+    }
+}

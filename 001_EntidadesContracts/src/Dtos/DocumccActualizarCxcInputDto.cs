@@ -1,0 +1,8 @@
+namespace Entidades.Contracts.Dtos
+{
+    public class DocumccActualizarCxcInputDto
+    {
+        public string codcliente { get; set; } = "";
+        public int codempresa { get; set; }
+    }
+}

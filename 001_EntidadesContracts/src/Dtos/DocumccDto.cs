@@ -1,0 +1,40 @@
+using System.Collections.Generic;
+
+namespace Entidades.Contracts.Dtos
+{
+    public class DocumccDto
+    {
+        public int numero { get; set; }
+        public string tipodoc { get; set; } = "";
+        public System.DateTime fecemis { get; set; }
+        public System.DateTime fecvenc { get; set; }
+        public string codcliente { get; set; } = "";
+        public string codvendedor { get; set; } = "";
+        public string status { get; set; } = "";
+        public string tipodocaso { get; set; } = "";
+        public int numerodocaso { get; set; }
+        public string numerocontrol { get; set; } = "";
+        public string numerocomp { get; set; } = "";
+        public string descripcion { get; set; } = "";
+        public string codimp { get; set; } = "";
+        public decimal totalexento { get; set; }
+        public decimal totalimponible { get; set; }
+        public decimal porcimp { get; set; }
+        public decimal totalimpuesto { get; set; }
+        public decimal totalneto { get; set; }
+        public decimal saldo { get; set; }
+        public string numeroplanillaexp { get; set; } = "";
+        public string impuestostring { get; set; } = "";
+        public string nroautorizacion { get; set; } = "";
+        public string codcorrelativo { get; set; } = "";
+        public int codempresa { get; set; }
+        public long nroorigen { get; set; }
+        public bool Top1Found { get; set; }
+    }
+
+    public class DocumccTablaDto
+    {
+        public List<string> Columnas { get; set; } = new List<string>();
+        public List<List<object>> Filas { get; set; } = new List<List<object>>();
+    }
+}

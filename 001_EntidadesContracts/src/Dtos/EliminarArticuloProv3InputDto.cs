@@ -1,0 +1,7 @@
+namespace Entidades.Contracts.Dtos
+{
+    public class EliminarArticuloProv3InputDto
+    {
+        public string vDocumento { get; set; } = "";
+    }
+}

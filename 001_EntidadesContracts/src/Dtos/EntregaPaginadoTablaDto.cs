@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+
+namespace Entidades.Contracts.Dtos
+{
+	public class EntregaPaginadoTablaDto
+	{
+		public int TotalPaginas { get; set; }
+		public List<string> Columnas { get; set; } = new List<string>();
+		public List<List<object>> Filas { get; set; } = new List<List<object>>();
+	}
+}

@@ -1,0 +1,13 @@
+namespace Entidades.Contracts.Dtos
+{
+   public class FormularioMenuDto
+    {
+
+        public int codformulario { get; set; }
+        public string nombre { get; set; }
+        public string descripcion { get; set; }
+        public string grupo { get; set; }
+        public string nombremenu { get; set; }
+
+    }
+}

@@ -1,0 +1,11 @@
+namespace Entidades.Contracts.Dtos
+{
+   public class GuiaAgenciasModificarInputDto
+    {
+        public int Id { get; set; }
+        public string Name { get; set; }
+        public string City { get; set; }
+        public string Status { get; set; }
+        public int codempresa { get; set; }
+    }
+}

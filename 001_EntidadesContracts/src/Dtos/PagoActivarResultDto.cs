@@ -1,0 +1,7 @@
+namespace Entidades.Contracts.Dtos
+{
+    public class PagoActivarResultDto
+    {
+        public int Resultado { get; set; }
+    }
+}

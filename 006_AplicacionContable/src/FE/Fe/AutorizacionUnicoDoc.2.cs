@@ -1,0 +1,444 @@
+using AplicacionContable.Utilidades;
+using Entidades.Client;
+using DorraVio;
+using DorraVio.Respuesta;
+using DorraVio.TiposComprobantes;
+using DorraVio.Utiles;
+using Facturacion;
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net.Security;
+using System.Threading.Tasks;
+using System.Windows.Forms;
+using System.Xml;
+using System.Xml.Linq;
+using System.Xml.XPath;
+
+namespace AplicacionContable.FE.Fe
+{
+    public partial class AutorizacionUnicoDoc
+    {
+        /// <summary>
+        /// Autoriza una guía de remisión ante el SRI y genera los archivos autorizados.
+        /// </summary>
+        /// <param name="doc">Número de la guía de remisión</param>
+        /// <param name="TipoDoc">Tipo de documento</param>
+        public async Task<string> AutorizaGuia(string doc, int TipoDoc, int ambiente_, int numero_, string documento_, string fecha_)
+        {
+            // Returns "DIFERIDO" in deferred mode. Otherwise it returns an empty string,
+            // "AUTORIZADO" once an authorization record confirms it, or the sent-by-email message.
+            // Any exception caught below keeps whatever value was already set.
+            Facturacion.ClsConstantes.sDetallesFact objDetalles = new Facturacion.ClsConstantes.sDetallesFact();
+            // Deferred mode exits before anything is loaded, built or submitted, so no status or
+            // file is written in that mode.
+            if (await ModoFE_EsDiferidoAsync(VariablesGlobales.CodEmpresa)) { return "DIFERIDO"; }
+            // The ambiente_ argument is always replaced by the catalog value, so the caller's
+            // value has no effect.
+            ambiente_ = await ResolverAmbienteCatalogoEstrictoAsync(); string validaAutorizacion = "";
+            try
+            {
+                string sConsecutivo_ = "";
+                BraneLia branelia = new BraneLia();
+                List<ClsConstantes.sDetallesFact> lstDetalles = new List<ClsConstantes.sDetallesFact>();
+                ClsUtileriasFrm objUtiles = new ClsUtileriasFrm();
+                Resultado objResultado = new Resultado();
+                string sMsg = "";
+                DateTime fechaTxt = DateTime.Today;
+                // doc must parse as an Int32; if it does not, Convert throws and the outer catch
+                // returns an empty result.
+                Remision fact = await Remision.CreateAsync(Convert.ToInt32(doc), VariablesGlobales.CodEmpresa);
+                DateTime dDateTime = DateTime.Now;
+                // Only a guide whose emission date is today is submitted. Any other date returns
+                // this message before anything is built or sent.
+                if (DateTime.Today != fact.fecemis.Date)
+                {
+                    return "La fecha de emisión caducó";
+                }
+
+                DorraVio.TiposComprobantes.GuiaRemision comacc22 = null;
+                Facturacion.ClsFacturacion.__crearGuiaByRefResult213045 arg_120_0 = await ClsFacturacion.crearGuiaByRefUiAsync213045(doc, TipoDoc, ambiente_.ToString(), fechaTxt, documento_, null);
+                sConsecutivo_ = arg_120_0.Value_psConsec;
+                comacc22 = arg_120_0.ReturnValue;
+                Respuesta objRespuesta = branelia.procesarComprobante(comacc22, true);
+                // The upload is started but not awaited. It runs alongside the rest of the method,
+                // and any failure in it never reaches this method.
+                _ = SubirAlVpsAsync(comacc22.getClaveAcc(), doc, TipoDoc, sConsecutivo_);
+
+                string RespuestaSRI = objRespuesta.getEstadoComprobante();
+
+                // When the environment is 1, the status is treated as authorized whatever the
+                // service returned. Only the later status chain looks at the service's own state.
+                if (ambiente_ == 1) RespuestaSRI = "AUTORIZADO";
+
+                // A returned document whose first message identifier is "43" is sent again as a
+                // pending submission. If there are no messages, ElementAt(0) throws and the outer
+                // catch ends the method.
+                if (RespuestaSRI == "DEVUELTA" && objRespuesta.getMensajes().ElementAt(0).getIdentificador() == "43")
+                {
+                    DorraVio.TiposComprobantes.ComprobantePendiente comacc4 = new DorraVio.TiposComprobantes.ComprobantePendiente();
+
+                    comacc4.setConfigCorreo(comacc22.getConfigCorreo());
+                    comacc4.setConfigAplicacion(comacc22.getConfigAplicacion());
+                    comacc4.setAmbiente(comacc22.getAmbiente());
+                    comacc4.setTipoEmision(comacc22.getTipoEmision());
+                    comacc4.setRuc(comacc22.getRuc());
+                    comacc4.setCodDoc(comacc22.getCodDoc());
+                    // documento_ must be at least 7 characters, with the establishment in
+                    // positions 0-2 and the emission point in 4-6. For example,
+                    // "001-002-000000123" gives "001" and "002".
+                    comacc4.setEstablecimiento(documento_.Substring(0, 3));
+                    comacc4.setPtoEmision(documento_.Substring(4, 3));
+                    comacc4.setSecuencial(comacc22.getSecuencial());
+                    comacc4.setAlterno(comacc22.getAlterno());
+                    comacc4.setFechaEmision(comacc22.getFechaEmision());
+
+                    objRespuesta = branelia.procesarComprobantePendiente(comacc4);
+                }
+
+                // RespuestaSRI is not refreshed after a pending retry. This check and those below
+                // still use the first status, and only objRespuesta holds the retried answer.
+                if (RespuestaSRI == "PROCESANDOSE")
+                {
+                    DorraVio.TiposComprobantes.ComprobantePendiente comacc3 = new DorraVio.TiposComprobantes.ComprobantePendiente();
+
+                    comacc3.setConfigCorreo(comacc22.getConfigCorreo());
+                    comacc3.setConfigAplicacion(comacc22.getConfigAplicacion());
+                    comacc3.setAmbiente(comacc22.getAmbiente());
+                    comacc3.setTipoEmision(comacc22.getTipoEmision());
+                    comacc3.setRuc(comacc22.getRuc());
+                    comacc3.setCodDoc(comacc22.getCodDoc());
+                    comacc3.setEstablecimiento(documento_.Substring(0, 3));
+                    comacc3.setPtoEmision(documento_.Substring(4, 3));
+                    comacc3.setSecuencial(comacc22.getSecuencial());
+                    comacc3.setAlterno(comacc22.getAlterno());
+                    comacc3.setFechaEmision(comacc22.getFechaEmision());
+
+                    objRespuesta = branelia.procesarComprobantePendiente(comacc3);
+                }
+                if (RespuestaSRI == "ERROR")
+                {
+                    DorraVio.TiposComprobantes.ComprobantePendiente comacc2 = new DorraVio.TiposComprobantes.ComprobantePendiente();
+
+                    comacc2.setConfigCorreo(comacc22.getConfigCorreo());
+                    comacc2.setConfigAplicacion(comacc22.getConfigAplicacion());
+                    comacc2.setAmbiente(comacc22.getAmbiente());
+                    comacc2.setTipoEmision(comacc22.getTipoEmision());
+                    comacc2.setRuc(comacc22.getRuc());
+                    comacc2.setCodDoc(comacc22.getCodDoc());
+                    comacc2.setEstablecimiento(documento_.Substring(0, 3));
+                    comacc2.setPtoEmision(documento_.Substring(4, 3));
+                    comacc2.setSecuencial(comacc22.getSecuencial());
+                    comacc2.setAlterno(comacc22.getAlterno());
+                    comacc2.setFechaEmision(comacc22.getFechaEmision());
+
+                    objRespuesta = branelia.procesarComprobantePendiente(comacc2);
+                }
+
+                // sMsg is never assigned, so sError ends up empty on both branches.
+                if (RespuestaSRI != "AUTORIZADO")
+                {
+                    objDetalles.sError = sMsg;
+                }
+                else
+                {
+                    objDetalles.sError = "";
+                }
+                string fechaAutorizacion = "";
+                if (RespuestaSRI != "AUTORIZADO")
+                {
+                    objDetalles.sNoDocto = documento_;
+                    objDetalles.sError2 = objRespuesta.getEstadoComprobante();
+                    objDetalles.sStatus2 = objRespuesta.getEstadoComprobante();
+                    
+                    string claveAcceso = string.Empty;
+                    // A key shorter than 49 characters, including an empty one, is treated as not
+                    // returned, and the locally built key is used instead.
+                    if (objRespuesta.getClaveAcceso().Length < 49)
+                    {
+                        claveAcceso = comacc22.claveAcceso();
+                    }
+                    else
+                    {
+                        claveAcceso = objRespuesta.getClaveAcceso();
+                    }
+                    string ruta = rutaautorizado + "\\Guías de Remisión\\"+ claveAcceso + "_sri.xml";
+                    string ruta_XML = Path.Combine(ruta);
+                    // The authorization record is only fetched when no cached "_sri.xml" exists
+                    // for this key. An old file is reused as it is.
+                    if (!File.Exists(ruta_XML)) {
+                        Sri_xml sri_Xml = new Sri_xml();
+                        await sri_Xml.LlamarSriAsync(claveAcceso, rutaautorizado + "\\Guías de Remisión\\", "", "");
+                    }
+                    
+                    // The one-second pause happens before the record file is opened.
+                    await Task.Delay(1000).ConfigureAwait(true);  
+
+
+
+                    try
+                    {
+                        // This first save uses the chosen access key. The saves after this block
+                        // use the key from the response, which can be shorter than 49 characters.
+                        await GuardaResultadoDoctoAsync(doc, TipoDoc, claveAcceso, objRespuesta.getComprobanteID(), 0, objRespuesta.getEstadoComprobante(), sMsg, objRespuesta.getNumeroAutorizacion(), documento_, objRespuesta.getFechaAutorizacion());
+                        GuardaLogSRI(doc, TipoDoc, objRespuesta);
+                       
+
+                        XDocument xmlA;
+                        // FileShare.ReadWrite lets the file be read while another handle still has
+                        // it open for writing. If the file is missing, the exception is swallowed
+                        // by the catch below and the date stays empty.
+                        using (var fs = new FileStream(ruta_XML, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                        {
+                            xmlA = await UiAsyncOperations.RunIoAsync(() => XDocument.Load(fs));
+                        }
+                        var query = from usu in xmlA.Descendants("autorizaciones")
+                                    select usu;
+                        var queryMens = from usu in xmlA.Descendants("mensajes")
+                                        select usu;
+                        var lstFechaA = from x in query.Descendants("autorizacion")
+                                        select (string)x.Element("fechaAutorizacion");
+                        var lstEstadoA = from x in query.Descendants("autorizacion")
+                                         select (string)x.Element("estado");
+                        // Every non-empty date overwrites the previous one, so the last
+                        // authorization entry with a date wins.
+                        foreach (string item in lstFechaA)
+                        {
+                            try
+                            {
+                                if (item.ToString() != "")
+                                {
+                                    fechaAutorizacion = item.ToString();
+                                }
+                            }
+                            catch (Exception e)
+                            {
+                                fechaAutorizacion = "";
+                            }
+                        }
+
+                        foreach (string item in lstEstadoA)
+                        {
+                            try
+                            {
+                                // Any entry with status AUTORIZADO sets the result. The stored
+                                // date and status are only updated when a date was found.
+                                if (item.ToString() == "AUTORIZADO")
+                                {
+                                    Entidades.Client.Fe fe = new Entidades.Client.Fe();
+                                    if (fechaAutorizacion != "")
+                                    {
+                                        await fe.ActualizarFechaAu_EstadoAsync(claveAcceso, "AUTORIZADO", fechaAutorizacion);
+                                    }
+                                    validaAutorizacion = "AUTORIZADO";
+                                }
+                                
+                            }
+                            catch (Exception e) { }
+                        }
+                    }
+                    catch (Exception e) { }
+
+                    // The outcome is saved again, using the date from the authorization record
+                    // when one was read and the service's date otherwise.
+                    if (fechaAutorizacion != "")
+                    {
+                        await GuardaResultadoDoctoAsync(doc, TipoDoc, objRespuesta.getClaveAcceso(), objRespuesta.getComprobanteID(), 0, objRespuesta.getEstadoComprobante(), sMsg, objRespuesta.getNumeroAutorizacion(), documento_, fechaAutorizacion);
+                    }
+                    else
+                    {
+                        await GuardaResultadoDoctoAsync(doc, TipoDoc, objRespuesta.getClaveAcceso(), objRespuesta.getComprobanteID(), 0, objRespuesta.getEstadoComprobante(), sMsg, objRespuesta.getNumeroAutorizacion(), documento_, objRespuesta.getFechaAutorizacion());
+                    }
+
+                    try
+                    {
+                        // The signed XML is copied into the pending folder, overwriting any
+                        // earlier copy. The folder is created if needed, and copy failures are
+                        // ignored.
+                        string name = comacc22.getClaveAcc() + "_fir.xml";
+                        string sourceFile = Path.Combine(rutaautorizado + "\\Guías de Remisión\\", name);
+                        if (File.Exists(sourceFile))
+                        {
+                            if (!Directory.Exists(rutapendientes))
+                            {
+                                Directory.CreateDirectory(rutapendientes);
+                            }
+                            File.Copy(sourceFile, Path.Combine(rutapendientes, name), true);
+                        }
+                    }
+                    catch (Exception e)
+                    {
+
+                    }
+
+                }
+                // This branch also runs for every submission in environment 1, because of the
+                // forced status above.
+                if (RespuestaSRI == "AUTORIZADO")
+                {
+                    try
+                    {
+                        if (fechaAutorizacion != "")
+                        {
+                            await GuardaResultadoDoctoAsync(doc, TipoDoc, objRespuesta.getClaveAcceso(), objRespuesta.getComprobanteID(), 0, objRespuesta.getEstadoComprobante(), sMsg, objRespuesta.getNumeroAutorizacion(), documento_, fechaAutorizacion);
+                        }
+                        else
+                        {
+                            await GuardaResultadoDoctoAsync(doc, TipoDoc, objRespuesta.getClaveAcceso(), objRespuesta.getComprobanteID(), 0, objRespuesta.getEstadoComprobante(), sMsg, objRespuesta.getNumeroAutorizacion(), documento_, objRespuesta.getFechaAutorizacion());
+                        }
+                        string ruta_XML = "";
+                        try {
+                            Remision entFact = new Remision();
+                            // numero_ is the guide number used for the status update, while doc
+                            // was only used to load the guide.
+                            await entFact.ActualizarStatusSRIAsync("AUT", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+
+                            
+                            if (fechaAutorizacion == "")
+                            {
+                                fechaAutorizacion = objRespuesta.getFechaAutorizacion();
+                            }
+
+                            AplicacionContable.Utilidades.SimpleFileCopy osfc = new AplicacionContable.Utilidades.SimpleFileCopy();
+                            
+                            // Generar RIDE si no existe
+                            if (!File.Exists(rutaautorizado + "\\Guías de Remisión\\" + comacc22.getClaveAcc() + ".pdf"))
+                            {
+                                GeneraRIDE.Ridex rid = new GeneraRIDE.Ridex();
+                                XmlDocument xmlComp = comacc22.crearXMLComprobante();
+                                if (fechaAutorizacion == "")
+                                {
+                                    fechaAutorizacion = objRespuesta.getFechaAutorizacion().ToString();
+                                }
+                                rid.CrearRide(xmlComp, comacc22.getClaveAcc(),rutaautorizado + "\\Guías de Remisión\\" + comacc22.getClaveAcc() + ".pdf", rutalogo, fechaAutorizacion);
+                            }
+                            string nada = "";
+
+                            await RegeneraPDFAsync(rutaautorizado + "\\Guías de Remisión\\", comacc22.getClaveAcc(), numero_.ToString(), TipoDoc, fechaTxt,  nada);
+
+                            Entidades.Client.Factura ofe = new Entidades.Client.Factura();
+                            ruta_XML = "";
+                            AplicacionContable.Utilidades.Diseno od = new AplicacionContable.Utilidades.Diseno();
+                            bool correoEnviado = false;
+                            
+                            
+                            ruta_XML = (ruta_XML ?? "").Trim();
+                            if (ruta_XML.Length > 7)
+                            {
+
+                                ConfigCorreo objConfigCorreo = await ClsFacturacion.ObtenCofigCorreoAsync();
+                                string asunto = objConfigCorreo.getCorreoAsunto();
+                                string mensaje = await GeneraMensaje.crearMensajeCorreoAsync("04", Convert.ToInt32(numero_.ToString()));
+                                string clave = comacc22.getClaveAcc();
+                                string dir = rutaautorizado;
+                                string rutaXml = Path.Combine(dir, "Guías de Remisión", clave + ".xml");
+                                string rutaPdf = Path.Combine(dir, "Guías de Remisión", clave + ".pdf");
+                                string rutaXmlSRI = Path.Combine(dir, "Guías de Remisión", clave + "_sri.xml");
+
+                                // A missing authorization record is passed as an empty path, so it
+                                // is not attached.
+                                if (!File.Exists(rutaXmlSRI))
+                                {
+                                    rutaXmlSRI = "";
+                                }
+
+                                // When the authorization record exists, the plain XML is not
+                                // attached, so only one XML goes with the PDF.
+                                if (File.Exists(rutaXmlSRI) && File.Exists(rutaXml))
+                                {
+                                    rutaXml = "";
+                                }
+
+                                try
+                                {
+                                    correoEnviado = await EnvioCorreoApiHelper.EnviarCorreoPorApiAsync(
+                                        objConfigCorreo, ruta_XML, asunto, mensaje,
+                                        rutaXml, rutaXmlSRI, rutaPdf,
+                                        "https://correo-api.example/api/Mail/Enviar", rutalogo, "", "", "Bradaren", null).ConfigureAwait(false);
+                                    var datos = new
+                                    {
+                                        clave,
+                                        ruta_XML,
+                                        correoEnviado,
+                                        rutaXml,
+                                        rutaPdf,
+                                        rutaXmlSRI
+                                    };
+                                    string json = Newtonsoft.Json.JsonConvert.SerializeObject(datos);
+                                }
+                                catch (Exception ex)
+                                {
+                                    var datos = new
+                                    {
+                                        clave,
+                                        ruta_XML,
+                                        rutaXml,
+                                        rutaPdf,
+                                        rutaXmlSRI
+                                    };
+                                    string json = Newtonsoft.Json.JsonConvert.SerializeObject(datos);
+                                    correoEnviado = false;
+                                }
+
+                                // The send state is stored as 1 only after the mail call reports
+                                // success. A failure leaves the result as it was.
+                                if (correoEnviado)
+                                {
+                                    validaAutorizacion = "Factura autorizada y enviada";
+                                    await new Entidades.Client.Fe().ActualizarEstadoEnvioAsync(clave, 1);
+                                }
+
+                            }
+                        }
+                        catch (Exception ex) { LogAuto("REENVIAR_GENERAL", ex); }
+
+                        // This chain uses the service's own state rather than RespuestaSRI, so
+                        // DEVUELTA and NO AUTORIZADO leave the stored status unchanged.
+                        if (objRespuesta.getEstadoComprobante() == "DEVUELTA")
+                        {
+                            
+                        }
+                        else if (objRespuesta.getEstadoComprobante() == "ERROR")
+                        {
+                            await new Entidades.Client.Remision().ActualizarStatusSRIAsync("ERR", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                           
+                        }
+                        else if (objRespuesta.getEstadoComprobante() == "NO AUTORIZADO")
+                        {
+                            
+                        }
+                        else if (objRespuesta.getEstadoComprobante() == "AUTORIZADO")
+                        {
+                            await new Entidades.Client.Remision().ActualizarStatusSRIAsync("AUT", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+
+                        }
+                        else if (objRespuesta.getEstadoComprobante() == "FIRMADO")
+                        {
+                            await new Entidades.Client.Remision().ActualizarStatusSRIAsync("FIR", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                        }
+                        
+                    }
+                    catch (Exception ex) {  LogAuto("REENVIAR_GENERAL", ex); }
+                }
+            }
+            catch (Exception e)
+            {
+
+            }
+            return validaAutorizacion;
+        }
+
+        private bool ModoFE_EsDiferido(int codempresa)
+        {
+            try
+            {
+                EmpresaFEparametros p = new EmpresaFEparametros(codempresa);
+                // The mode is compared after trimming and upper-casing, so surrounding spaces and
+                // letter case do not matter. A null mode or any exception counts as not deferred.
+                return p.modoAutorizacion != null && p.modoAutorizacion.Trim().ToUpper() == "B";
+            }
+            catch { return false; }
+        }
+    }
+}

@@ -1,0 +1,55 @@
+using System.Threading.Tasks;
+using Entidades.Contracts.Dtos;
+
+namespace Entidades.Client
+{
+    public class ArticuloRent_Grupo
+    {
+        // Rellena las props legacy desde la DTO devuelta por el backend.
+        private async System.Threading.Tasks.Task InitializeFromApiAsync1(string codgrupo, int codempresa)
+        {
+            var dto = await ServiceLocator.ArticuloRent_Grupo.Top1(codgrupo, codempresa).ConfigureAwait(false);
+            if (dto != null)
+            {
+                this.codgrupo = dto.codgrupo ?? "";
+                renta1 = dto.renta1; renta2 = dto.renta2; renta3 = dto.renta3; renta4 = dto.renta4; renta5 = dto.renta5;
+                renta6 = dto.renta6; renta7 = dto.renta7; renta8 = dto.renta8; renta9 = dto.renta9; renta10 = dto.renta10;
+                this.codempresa = codempresa;
+            }
+        }
+
+        public static async System.Threading.Tasks.Task<ArticuloRent_Grupo> CreateAsync(string codgrupo, int codempresa)
+        {
+            var instance = new ArticuloRent_Grupo();
+            await instance.InitializeFromApiAsync1(codgrupo, codempresa).ConfigureAwait(false);
+            return instance;
+        }
+        public double renta1 {get;set;}
+        public double renta2 {get;set;}
+        public double renta3 {get;set;}
+        public double renta4 {get;set;}
+        public double renta5 {get;set;}
+        public double renta6 {get;set;}
+        public double renta7 {get;set;}
+        public double renta8 {get;set;}
+        public double renta9 {get;set;}
+        public double renta10 {get;set;}
+        public int codempresa {get;set;}
+        public string codgrupo {get;set;} = "";
+        public ArticuloRent_Grupo()
+        {
+        }
+
+        public ArticuloRent_Grupo(string codgrupo, int codempresa)
+        {
+            var dto = ServiceLocator.ArticuloRent_Grupo.Top1(codgrupo, codempresa).GetAwaiter().GetResult();
+            if (dto != null)
+            {
+                this.codgrupo = dto.codgrupo ?? "";
+                renta1 = dto.renta1; renta2 = dto.renta2; renta3 = dto.renta3; renta4 = dto.renta4; renta5 = dto.renta5;
+                renta6 = dto.renta6; renta7 = dto.renta7; renta8 = dto.renta8; renta9 = dto.renta9; renta10 = dto.renta10;
+                this.codempresa = codempresa;
+            }
+        }
+    }
+}

@@ -1,0 +1,6 @@
+namespace Entidades.Client;
+
+public static class ExtractoContext
+{
+    public static int CodEmpresa { get; set; }
+}

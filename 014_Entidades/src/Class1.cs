@@ -1,0 +1,6 @@
+namespace Entidades
+{
+    class Class1
+    {
+    }//fin clase
+}

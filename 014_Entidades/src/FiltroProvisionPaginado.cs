@@ -1,0 +1,30 @@
+namespace Entidades
+{
+    /// <summary>
+    /// Filtros, orden y paginación para la consulta de provisiones.
+    /// </summary>
+    public class FiltroProvisionPaginado
+    {
+        public int Pagina { get; set; } = 1;
+        public int TamanoPagina { get; set; } = 100;
+        public string OrdenCampo { get; set; } = "Codigo";
+        public string OrdenDireccion { get; set; } = "DESC";
+
+        public string TipoVista { get; set; } = "TODOS";
+
+        public string FiltroCodigo { get; set; }
+        public string FiltroTipoDoc { get; set; }
+        public string FiltroProveedor { get; set; }
+        public string FiltroDocumento { get; set; }
+        public string FiltroEstado { get; set; }
+        public string FiltroPlazo { get; set; }
+        public string FiltroUsuario { get; set; }
+        public string FiltroDescripcion { get; set; }
+        public System.DateTime? FiltroFechaDesde { get; set; }
+        public System.DateTime? FiltroFechaHasta { get; set; }
+        
+        public string FiltroGlobal { get; set; }
+
+        public string Usuario { get; set; }
+    }
+}

@@ -1,0 +1,66 @@
+namespace WindowsControlLibrary5
+{
+    using System;
+    using Microsoft.Samples.Windows.Forms.TaskPane.Design;
+    using System.ComponentModel.Design;
+    using System.Drawing;
+    using System.ComponentModel;
+    using System.Drawing.Design;
+    using System.Windows.Forms;
+    using System.Windows.Forms.Design;
+
+    /// <summary>
+    /// Uses NortetroCOntrol as its designer; that designer's CambiarPropiedades casts the component
+    /// to Rect4, so invoking it on Rect3 throws InvalidCastException.
+    /// </summary>
+    [Designer(typeof(NortetroCOntrol))]
+    public class Rect3 : ContainerControl
+    {
+        private System.ComponentModel.IContainer components = null;
+
+        public Rect3()
+        {
+            this.Paint += new PaintEventHandler(this.UserControl1_Paint);
+            this.Click += new EventHandler(this.Rect_Click);
+        }
+        /// <summary>
+        /// Both messages appear on a click: this one before base.OnClick raises Click, then "ddd"
+        /// from the handler attached in the constructor.
+        /// </summary>
+        protected override void OnClick(System.EventArgs e)
+        {
+            System.Windows.Forms.MessageBox.Show("aaaa");
+            base.OnClick(e);
+
+        }
+        private void Rect_Click(Object o, EventArgs e)
+        {
+            System.Windows.Forms.MessageBox.Show("ddd");
+        }
+
+        /// <summary>
+        /// A new brush and pen are made on every paint and never disposed.
+        /// </summary>
+        private void UserControl1_Paint(Object o, PaintEventArgs e)
+        {
+           
+            Brush mipincel = new SolidBrush(Color.Black);
+            Pen milapizconbrocha = new Pen(mipincel);
+            milapizconbrocha.Color = Color.Black;
+            milapizconbrocha.Width = 2;
+            // Starting at 1 keeps the 2-pixel pen inside the top and left edges; a 100x50 control
+            // gives a 98x48 rectangle reaching x=99, y=51, so the bottom edge falls partly outside
+            // the client area.
+            e.Graphics.DrawRectangle(milapizconbrocha, new Rectangle(1, 1, this.Width - 2, this.Height-2));
+        }
+
+        private void Rect_Load(object sender, System.EventArgs e)
+        {
+        }
+        private void InitializeComponent()
+        {
+            this.components = new System.ComponentModel.Container();
+        }
+       
+    }
+}
