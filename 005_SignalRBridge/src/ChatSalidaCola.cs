@@ -92,7 +92,7 @@ namespace SignalRBridge
         [JsonIgnore]
         public bool Activa
         {
-            get { return Estado == ChatSalidaEstado.Pendiente || Estado == ChatSalidaEstado.EnProceso; }
+            get { return Estado == ChatSalidaEstado.Pendiente || Estado == ChatSalidaEstado.Enviando; }
         }
 
         internal ChatSalidaEntrada Copia()
