@@ -1,6 +1,7 @@
 using System;
 using System.Net;
 using System.Net.Mail;
+using System.Net.Mime;
 using FluentEmail.Core;
 using FluentEmail.Smtp;
 using System.Threading.Tasks;
@@ -25,14 +26,16 @@ namespace Send_email
             try
             {//enviar mensajes
                 // The sender address is the same account as the login credentials.
-                await Email
+                var correo = Email
                 .From(mail)//remitente us usar los mismo correo de las credenciales
                 .To(to, re)//destinatario y receptor
                 .Subject(subject)//asunto
-                .UsingTemplate(body, "")//plantilla
-                .AttachFromFilename(attch1)//adjunto
-                .AttachFromFilename(attch2)//los adjuntos que se necesite
-                .SendAsync();
+                .Body(body, true)//cuerpo html
+                .AttachFromFilename(attch1, MediaTypeNames.Application.Octet)//adjunto
+                .AttachFromFilename(attch2, MediaTypeNames.Application.Octet);//los adjuntos que se necesite
+                // System.Net.Mail de Mono exige tipo de contenido e identificador en cada adjunto.
+                correo.Data.Attachments.ForEach(a => a.ContentId = Guid.NewGuid().ToString("N"));
+                await correo.SendAsync();
 
                 return true;//envio correcto
             }

@@ -3,6 +3,7 @@ using FluentEmail.Smtp;
 using System;
 using System.Net;
 using System.Net.Mail;
+using System.Net.Mime;
 
 using System.Threading.Tasks;
 
@@ -16,7 +17,7 @@ namespace Send_mail
         {
             var sender = new SmtpSender(() => new SmtpClient(smtp)
             {
-                EnableSsl = true,
+                EnableSsl = ssl,
                 DeliveryMethod = SmtpDeliveryMethod.Network,
                 Port = port,
                 Credentials = new NetworkCredential(mail, pass)
@@ -26,15 +27,16 @@ namespace Send_mail
             Email.DefaultSender = sender;
             try
             {
-                // The body goes through the template renderer with an empty model and is sent as
-                // HTML.
-                await Email.From(mail)
+                // The body is sent as HTML.
+                var correo = Email.From(mail)
                                 .To(to, re)
                                 .Subject(subject)
-                                .UsingTemplate(body, "", true)
-                                .AttachFromFilename(attch1)
-                                .AttachFromFilename(attch2)
-                                .SendAsync();
+                                .Body(body, true)
+                                .AttachFromFilename(attch1, MediaTypeNames.Application.Octet)
+                                .AttachFromFilename(attch2, MediaTypeNames.Application.Octet);
+                // System.Net.Mail de Mono exige tipo de contenido e identificador en cada adjunto.
+                correo.Data.Attachments.ForEach(a => a.ContentId = Guid.NewGuid().ToString("N"));
+                await correo.SendAsync();
 
                 return true;
             }
