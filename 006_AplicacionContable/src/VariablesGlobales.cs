@@ -2,7 +2,7 @@ namespace AplicacionContable
 {
 	public static class VariablesGlobales
 	{		
-		public static int CodEmpresa, Ambiente;
+		public static int CodEmpresa, Ambiente, Ejercicio;
 		public static string  NombreEmpresa, RUC, Usuario;
 	}  
 }
