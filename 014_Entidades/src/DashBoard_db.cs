@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Data.SqlClient;
 using System.Threading.Tasks;
-using DevExpress.PivotGrid.DataSources;
 
 using DBAccess;
 namespace Entidades {

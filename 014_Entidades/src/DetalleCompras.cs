@@ -1,6 +1,4 @@
 using DBAccess;
-using DevExpress.XtraPivotGrid;
-using DevExpress.XtraPrinting;
 using System;
 using System.Data;
 using System.Linq;

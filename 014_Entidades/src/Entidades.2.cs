@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Drawing.Imaging;
 using System.Windows.Forms;
-using DevExpress.Utils;
 using System.Linq;
 using System.Security.Cryptography;
 namespace Entidades

@@ -1,5 +1,4 @@
 using DBAccess;
-using DevExpress.XtraPrinting;
 using System;
 using System.Data;
 using System.Linq;

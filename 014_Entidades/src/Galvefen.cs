@@ -4,7 +4,6 @@ using System.Data.SqlClient;
 using System.Linq;
 using DBAccess;
 using System.Windows.Forms;
-using DevExpress.PivotGrid;
 
 namespace Entidades
 {

@@ -570,16 +570,14 @@ namespace DBAccess
                     return;
                 }
 
-                System.Windows.Forms.MessageBox.Show(
+                UiAmbient.MostrarAdvertencia(
                     "No se encontró configuración de conexión (Credential Manager ni archivo legacy)." + Environment.NewLine +
                     "Targets intentados: " + (_diagTargetsIntentados == "" ? "(ninguno)" : _diagTargetsIntentados),
-                    "Sistemas Administrativos",
-                    System.Windows.Forms.MessageBoxButtons.OK,
-                    System.Windows.Forms.MessageBoxIcon.Warning);
+                    "Sistemas Administrativos");
             }
             catch (Exception ex)
             {
-                System.Windows.Forms.MessageBox.Show("Precaución. " + ex.Message, "Sistemas Administrativos", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
+                UiAmbient.MostrarError("Precaución. " + ex.Message, "Sistemas Administrativos");
             }
         }
 
@@ -776,7 +774,7 @@ namespace DBAccess
         public static bool EstaAcumulando => SqlBatchBuffer.EstaAcumulando;
 
         #endregion
-        public DataSet EjecutarSP(string spName, SqlParameter[] parametros = null)
+        public DataSet EjecutarSP(string spName, params SqlParameter[] parametros)
         {
             DataSet DS = new DataSet();
 
@@ -820,7 +818,7 @@ namespace DBAccess
         /// Execute a parameterized SQL query (INSERT/UPDATE/DELETE/SELECT) using SqlParameter.
         /// Returns rows affected. Use instead of DatosTabla(string) when SQL contains string user-data.
         /// </summary>
-        public int EjecutarSqlParametrizado(string sql, SqlParameter[] parametros = null)
+        public int EjecutarSqlParametrizado(string sql, params SqlParameter[] parametros)
         {
             try
             {
@@ -851,7 +849,7 @@ namespace DBAccess
             }
         }
 
-        public DataTable EjecutarSPTabla(string spName, SqlParameter[] parametros = null)
+        public DataTable EjecutarSPTabla(string spName, params SqlParameter[] parametros)
         {
             try
             {
@@ -984,7 +982,7 @@ namespace DBAccess
         /// Execute a parameterized SQL query and return results.
         /// Use instead of DatosTabla(string) when the SQL contains string user-data.
         /// </summary>
-        public DataTable DatosTablaParametrizada(string sql, SqlParameter[] parametros = null)
+        public DataTable DatosTablaParametrizada(string sql, params SqlParameter[] parametros)
         {
             try
             {
@@ -1098,9 +1096,8 @@ namespace DBAccess
         }
 
 
-        public DataTable DatosTabla_Secundario(string Cm, int proceso, out DataSet dtset)
+        public DataTable DatosTabla_Secundario(string Cm, int proceso, ref DataSet dtset)
         {
-            dtset = null;
             try
             {
                 solonumeral laConsulta = new solonumeral();
@@ -1473,7 +1470,7 @@ namespace DBAccess
         /// <summary>
         /// Prueba conexión con timeout corto.
         /// </summary>
-        public string ProbarConexion(string cadenaConexion, int segundosTimeout, out string mensaje)
+        public string ProbarConexion(string cadenaConexion, int segundosTimeout, ref string mensaje)
         {
             try
             {
