@@ -74,3 +74,7 @@ public class AsientoProvisionResultDto
     public decimal TotalRetenido { get; set; }
     public decimal TotalPagar { get; set; }
 }
+
+public class AsientoProvisionFilaDto
+{
+}

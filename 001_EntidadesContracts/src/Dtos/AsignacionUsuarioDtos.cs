@@ -44,3 +44,7 @@ public class AsignacionUsuarioReemplazarAtomicoResultDto
     public bool Retryable { get; set; }
     public int PermisosOtorgados { get; set; }
 }
+
+public class AsignacionUsuarioPermisoFaltanteDto
+{
+}

@@ -60,4 +60,11 @@ namespace Entidades.Contracts.Dtos
             return new CertificadoLectura { Valido = false, Rechazo = causa, Mensaje = mensaje };
         }
     }
+
+    /// <summary>Causa estructurada del rechazo de un certificado.</summary>
+    public enum CertificadoRechazo
+    {
+        None,
+        TamanoExcedido
+    }
 }

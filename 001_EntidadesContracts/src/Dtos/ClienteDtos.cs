@@ -90,4 +90,9 @@ namespace Entidades.Contracts.Dtos
         public string codcliente { get; set; }
         public int codempresa { get; set; }
     }    
+
+    public class ClienteCatalogoResultDto
+    {
+        public bool TerminoCorto { get; set; }
+    }
 }

@@ -142,4 +142,27 @@ namespace Entidades.Contracts.Dtos
         public List<CompraRetencionLineaDto> Lineas { get; set; } = new List<CompraRetencionLineaDto>();
     }
 
+    public class CompraRetencionConceptoDto
+    {
+    }
+
+    public class CompraRetencionContextoDto
+    {
+    }
+
+    public class CompraRetencionDetalleInputDto
+    {
+    }
+
+    public class CompraRetencionInputDto
+    {
+    }
+
+    public class CompraRetencionLineaDto
+    {
+        public string Codconcepto { get; set; }
+        public decimal MontoObjeto { get; set; }
+        public decimal PorcRetenido { get; set; }
+        public decimal MontoRetenido { get; set; }
+    }
 }

@@ -70,3 +70,13 @@ public class ContabilizacionPendientesResultDto
     public int CantidadAgotados { get; set; }
     public List<ContabilizacionPendienteDto> Pendientes { get; set; } = new();
 }
+
+public class ContabilizacionPendienteFiltroDto
+{
+    public int Codempresa { get; set; }
+    public string Estado { get; set; }
+    public DateTime FechaDesde { get; set; }
+    public DateTime FechaHasta { get; set; }
+    public string Modulo { get; set; }
+    public string Origen { get; set; }
+}

@@ -91,3 +91,11 @@ public class ControlPresupuestarioCatalogoItemDto
     public string? Codigo { get; set; }
     public string? Nombre { get; set; }
 }
+
+public class ControlPresupuestarioLineaInputDto
+{
+}
+
+public class ControlPresupuestarioResumenDto
+{
+}

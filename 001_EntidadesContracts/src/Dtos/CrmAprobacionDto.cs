@@ -56,4 +56,8 @@ namespace Entidades.Contracts.Dtos
 
         public string Comentario { get; set; } = "";
     }
+
+    public class CrmAprobacionSolicitarInputDto
+    {
+    }
 }

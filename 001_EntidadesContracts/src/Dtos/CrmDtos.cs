@@ -562,4 +562,76 @@ namespace Entidades.Contracts.Dtos
         public Guid? CrmVehiculoId { get; set; }
         public List<CrmEquipoFichaDto> Fichas { get; set; } = new();
     }
+
+    public class CrmActividadCerrarInputDto
+    {
+    }
+
+    public class CrmActividadDetalleDto
+    {
+    }
+
+    public class CrmActividadEstadoInputDto
+    {
+    }
+
+    public class CrmActividadReasignarInputDto
+    {
+    }
+
+    public class CrmActividadRegistrarInputDto
+    {
+    }
+
+    public class CrmActividadReprogramarInputDto
+    {
+    }
+
+    public class CrmCampaniaDestinatarioDto
+    {
+    }
+
+    public class CrmClienteBusquedaDto
+    {
+    }
+
+    public class CrmClienteLegacyDto
+    {
+    }
+
+    public class CrmContactoActualizarInputDto
+    {
+    }
+
+    public class CrmContactoDto
+    {
+    }
+
+    public class CrmEquipoFichaDto
+    {
+    }
+
+    public class CrmEtiquetaDto
+    {
+    }
+
+    public class CrmEtiquetaInputDto
+    {
+    }
+
+    public class CrmLeadCrearInputDto
+    {
+    }
+
+    public class CrmOrdenTrabajoDetalleDto
+    {
+    }
+
+    public class CrmOrdenTrabajoDetalleInputDto
+    {
+    }
+
+    public class CrmSegmentoInputDto
+    {
+    }
 }

@@ -107,4 +107,11 @@ namespace Entidades.Contracts.Dtos
         public string? CuentaContableCreada { get; set; }
         public string? CuentaContableCreadaDescripcion { get; set; }
     }
+
+    public enum ChequeraOperacionAtomica
+    {
+        Ninguna,
+        Chequera_Agregar,
+        Chequera_Modificar
+    }
 }

@@ -181,4 +181,12 @@ namespace Entidades.Contracts.Dtos
         public string codempleado { get; set; }
         public string motivo { get; set; }
     }
+
+    public class RhEmpleadoDatosDto
+    {
+    }
+
+    public class RhEmpleadoListaItemDto
+    {
+    }
 }

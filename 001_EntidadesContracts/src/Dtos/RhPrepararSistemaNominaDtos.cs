@@ -35,4 +35,8 @@ namespace Entidades.Contracts.Dtos
         public string nombremenu { get; set; } = "";
         public string grupo { get; set; } = "";
     }
+
+    public class RhPrepararSistemaNominaAuxiliarDto
+    {
+    }
 }

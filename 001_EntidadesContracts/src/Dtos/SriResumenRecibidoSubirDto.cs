@@ -12,4 +12,8 @@ namespace Entidades.Contracts.Dtos
         public string ArchivoOrigen { get; set; }
         public string UsuarioCarga { get; set; }
     }
+
+    public class SriResumenRecibidoSubirResultDto
+    {
+    }
 }

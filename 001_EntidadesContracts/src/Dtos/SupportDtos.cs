@@ -73,4 +73,8 @@ namespace Entidades.Contracts.Dtos
         public bool RequiresAck { get; set; }
         public long Version { get; set; } = 1;
     }
+
+    public class SupportEventSummaryDto
+    {
+    }
 }

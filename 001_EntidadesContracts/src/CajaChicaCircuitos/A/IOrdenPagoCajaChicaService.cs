@@ -1,0 +1,5 @@
+namespace Entidades.Contracts.CajaChicaCircuitos.A;
+
+public interface IOrdenPagoCajaChicaService
+{
+}

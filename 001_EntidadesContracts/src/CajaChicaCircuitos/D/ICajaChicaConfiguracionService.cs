@@ -1,0 +1,5 @@
+namespace Entidades.Contracts.CajaChicaCircuitos.D;
+
+public interface ICajaChicaConfiguracionService
+{
+}

@@ -1,0 +1,7 @@
+namespace Entidades.Contracts.Dtos
+{
+    public class ClaveAutorizacionInputDto
+    {
+        public string password { get; set; }
+    }
+}

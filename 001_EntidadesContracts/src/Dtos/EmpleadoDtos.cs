@@ -1,0 +1,18 @@
+namespace Entidades.Contracts.Dtos
+{
+    public class EmpleadoUsaFichaDto
+    {
+    }
+
+    public class EmpleadoUsaPaginaDto
+    {
+    }
+
+    public class EmpleadoUsaResultDto
+    {
+    }
+
+    public class EmpleadoUsaRevelarResultDto
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Entidades.Contracts.Dtos
+{
+    public class EnvioRemesaFiltroDto
+    {
+    }
+}

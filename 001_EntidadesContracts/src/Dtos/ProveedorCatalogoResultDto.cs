@@ -1,0 +1,7 @@
+namespace Entidades.Contracts.Dtos
+{
+    public class ProveedorCatalogoResultDto
+    {
+        public bool TerminoCorto { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Entidades.Contracts.Dtos
+{
+    public class ProvisionCorregirAtomicoResultDto : ProvisionAtomicoResultDto
+    {
+        public string CorreccionRetencion { get; set; }
+    }
+}

@@ -1,0 +1,18 @@
+namespace Entidades.Contracts.Dtos
+{
+    public class SriAuthorizationArtifactDto
+    {
+    }
+
+    public class SriAuthorizationMessageDto
+    {
+    }
+
+    public class SriEstadoEmpresaDto
+    {
+    }
+
+    public class SriResumenRecibidoItemDto
+    {
+    }
+}

@@ -1,0 +1,11 @@
+namespace Entidades.Contracts.Dtos
+{
+    public class TerceroSelectorItemDto
+    {
+    }
+
+    public class TerceroSelectorResultDto
+    {
+        public bool TerminoCorto { get; set; }
+    }
+}

@@ -1,0 +1,61 @@
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using Entidades.Contracts.Dtos;
+
+namespace Entidades.Contracts.Services;
+
+public interface IClienteService
+{
+    Task<ClienteDto> Top1(string codcliente, int codempresa);
+    Task<ClienteDto> Top1ConSaldo(string codcliente, int codempresa);
+    Task<ClienteDto> PorRuc(string ruc, int codempresa);
+    Task<List<ClienteDto>> ObtenerTodos(int codempresa);
+    Task<List<ClienteCboDto>> ObtenerTodosCbo(int codempresa);
+    Task<List<ClienteCboDto>> ObtenerTodosCboFacturas(int codempresa);
+    Task<List<ClienteCboDto>> ObtenerTodosCboFacturasDesignacionEspecial(int codempresa);
+    Task<List<ClienteCboDto>> Cbo(int codempresa);
+    Task<List<ClienteDto>> ObtenerTodosNombre(string termino, int codempresa);
+    Task<bool> ExisteReg(string codcliente, int codempresa);
+    Task<List<ClienteBuscarDto>> Buscar(ClienteBuscarInputDto input);
+    Task Agregar(ClienteGuardarDto input);
+    Task AgregarN(ClienteGuardarDto input);
+    Task<ImportarCatalogoResultDto> ImportarAtomico(List<ClienteGuardarDto> items);
+    Task Modificar(ClienteGuardarDto input);
+    Task<List<ClienteGridDevDto>> ObtenerTodosDEV(int codempresa);
+    Task<ClientePaginadoResultDto> ObtenerGridDevPaginadoAsync(ClientePaginadoInputDto input);
+    Task<int> ObtenerUltnum(int codempresa);
+    Task<bool> ExisteRuc(string ruc, int codempresa);
+    Task<bool> ExistenFacturas(string codcliente, int codempresa);
+    Task<bool> ExistenMovimientos(string codcliente, int codempresa);
+    Task<bool> OrdenExiste(string codcliente, string norden, int codempresa);
+    Task<List<ClienteCorreoDto>> ObtenerCorreos(string codcliente, int codempresa);
+    Task<List<ClienteAutomoDto>> ObtenerAutomo(string codcliente, int codempresa);
+    Task<List<ClienteAutomoDto>> ObtenerAutomoOrden(string codcliente, string norden, int codempresa);
+    Task<List<ClienteAutomoFechasDto>> ObtenerAutomoFechas(string codcliente, int codempresa);
+    Task Eliminar(string codcliente, int codempresa);
+    Task EliminarCuenta(string codcliente, int codempresa);
+    Task EliminarCorreo(string codcliente, int registro, int codempresa);
+    Task AgregarCorreo(ClienteCorreoNuevoInputDto input);
+    Task AgregarOrdenAutomo(ClienteOrdenAutomoInputDto input);
+    Task EditarOrdenAutomo(ClienteOrdenAutomoInputDto input);
+    Task ActualizaEstados(ClienteEstadosInputDto input);
+    Task ModificarCorreoDir(ClienteCorreoUpdateInputDto input);
+    Task<List<ClienteCboDto>> CboConCategoria(int codempresa);
+    Task<int> ExisteRegEntero(string codcliente, int codempresa);
+    Task<int> CantReg(int codempresa);
+    Task<string> ObtenerCliente(int codempresa);
+    Task<List<ClienteFacturaDto>> ObtenerClienteParaFactura(string sqlQuery, int codempresa);
+    Task<string> ObtenerNombre(string codcliente, int codempresa);
+    Task<string> Obtenerruc(string codcliente);
+    Task<List<ClienteBuscarDto>> ObtenerTodosBusqueda(string sqlQuery, int codempresa);
+    Task<List<ClienteCboDto>> ObtenerTodosCboSinConsumidorFinal(int codempresa);
+    Task<List<ClienteCboDto>> ObtenerTodosCbo_SinConsumidorFinal(int codempresa);
+    Task AgregarCuenta(string codcliente, string cuenta, int codempresa);
+    Task HabilitarCredito(string codcliente, int dias, double monto, int codempresa);
+    Task AgregarFM(ClienteGuardarDto input);
+    Task<ClienteGuardarAtomicoResultDto> GuardarAtomico(ClienteGuardarAtomicoInputDto input);
+    Task<ClienteEliminarAtomicoResultDto> EliminarAtomico(string codcliente, int codempresa);
+    Task ModificarFM(ClienteGuardarDto input);
+    Task ModificarCorreoDirec(ClienteDatosUpdateInputDto input);
+    Task ModificarCorreoConTransaccion(ClienteGuardarDto input);
+}

@@ -1,0 +1,9 @@
+using System.Threading.Tasks;
+using Entidades.Contracts.Dtos;
+
+namespace Entidades.Contracts.Services;
+
+public interface IComandaAtomicoService
+{
+    Task<ComandaAtomicoResultDto> GuardarComandaAtomica(ComandaAtomicoInputDto input);
+}

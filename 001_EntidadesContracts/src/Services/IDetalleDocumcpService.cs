@@ -1,0 +1,22 @@
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using Entidades.Contracts.Dtos;
+
+namespace Entidades.Contracts.Services;
+
+public interface IDetalleDocumcpService
+{
+    Task<DetalleDocumcpDto?> Top1(int registro, int numero, string tipodoc, int codempresa);
+    Task<int> CantReg(int numero, string tipodoc, int codempresa);
+    Task<List<DetalleDocumcpListaDto>> ObtenerTodos(int numero, string tipodoc, int codempresa);
+    Task<bool> ExisteReg(int registro, string numero, string tipodoc, int codempresa);
+    Task<bool> TieneDetalles(string numero, string tipodoc, int codempresa);
+    Task<double> TotalExento(string numero, string tipodoc, int codempresa);
+    Task<double> TotalImponible(string numero, string tipodoc, int codempresa);
+    Task<double> TotalImpuesto(string numero, string tipodoc, DateTime fecha, int codempresa);
+    Task<double> Subtotal(string numero, string tipodoc, int codempresa);
+    Task Agregar(DetalleDocumcpDto input);
+    Task Modificar(DetalleDocumcpDto input);
+    Task Eliminar(int numero, string tipodoc, int codempresa);
+}

@@ -1,0 +1,5 @@
+namespace Entidades.Contracts.Services;
+
+public interface IPadronService
+{
+}
