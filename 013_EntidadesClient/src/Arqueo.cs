@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Text.Json;
 using System.Threading.Tasks;
-using Arqueos.Shared.Money;
 
 namespace Entidades.Client
 {
@@ -204,7 +203,7 @@ namespace Entidades.Client
 
         private static decimal ImporteArqueo(double valor)
         {
-            return Arqueos.Shared.Money.ImportesArqueo.Decimal2(valor);
+            return ImportesArqueo.Decimal2(valor);
         }
 
         #endregion

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Threading.Tasks;
-using Entidades.Contracts.Contracts;
 using Entidades.Contracts.Dtos;
 
 namespace Entidades.Client

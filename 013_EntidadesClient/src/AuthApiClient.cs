@@ -314,6 +314,17 @@ namespace Entidades.Client
         public string Codigo => Dto?.Code ?? "";
     }
 
+    /// <summary>Resultado completo de la solicitud de recuperacion: distingue 202 de 429 o 503.</summary>
+    public sealed class PasswordRecoveryHttpResult
+    {
+        public int? StatusCode { get; set; }
+        public PublicOperationResponseDto Dto { get; set; }
+        public int? RetryAfterSegundos { get; set; }
+        public bool Cancelado { get; set; }
+        public bool TransporteFallido { get; set; }
+        public bool EsAceptado => StatusCode == 202 && (Dto == null || Dto.Success);
+    }
+
     /// <summary>
     /// Resultado de un refresh de sesi&#243;n junto con la cabecera de fallo de
     /// autenticaci&#243;n, para que el servicio de sesi&#243;n distinga el motivo
@@ -410,7 +421,7 @@ namespace Entidades.Client
                 else
                 {
                     var refresh = await HttpFactory.TryRefreshJwtDetalladoAsync(rejectedAccessToken, false).ConfigureAwait(false);
-                    if (refresh == RefreshOutcome.Renovado)
+                    if (refresh == RefreshOutcome.Renewed)
                     {
                         resp.Dispose();
                         using var retry = await CloneRequestAsync(request).ConfigureAwait(false);

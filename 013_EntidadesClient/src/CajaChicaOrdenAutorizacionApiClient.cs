@@ -39,8 +39,8 @@ namespace Entidades.Client
                 _atomicHttp,
                 "api/ordenpago/caja-chica/autorizar",
                 input ?? new CajaChicaAutorizarOrdenInputDto(),
-                successStatusCode: 1,
-                technicalOutcomeStatusCodes: new[] { 400, 403, 409, 422 })
+                1,
+                new[] { 400, 403, 409, 422 })
                 .ConfigureAwait(false);
         }
 

@@ -55,8 +55,8 @@ namespace Entidades.Client
                 _atomicHttp,
                 "api/caja-chica/reposiciones/registrar",
                 input ?? new CajaChicaReposicionInputDto(),
-                successStatusCode: 1,
-                technicalOutcomeStatusCodes: new[] { 400, 403, 409, 422 })
+                1,
+                new[] { 400, 403, 409, 422 })
                 .ConfigureAwait(false);
         }
 
@@ -66,8 +66,8 @@ namespace Entidades.Client
                 _atomicHttp,
                 "api/caja-chica/reposiciones/autorizar",
                 input ?? new CajaChicaReposicionAutorizarInputDto(),
-                successStatusCode: 1,
-                technicalOutcomeStatusCodes: new[] { 400, 403, 409, 422 })
+                1,
+                new[] { 400, 403, 409, 422 })
                 .ConfigureAwait(false);
         }
 
@@ -77,8 +77,8 @@ namespace Entidades.Client
                 _atomicHttp,
                 "api/caja-chica/reposiciones/anular",
                 input ?? new CajaChicaReposicionAnularInputDto(),
-                successStatusCode: 1,
-                technicalOutcomeStatusCodes: new[] { 400, 403, 409, 422 })
+                1,
+                new[] { 400, 403, 409, 422 })
                 .ConfigureAwait(false);
         }
 
@@ -105,8 +105,8 @@ namespace Entidades.Client
                     _atomicHttp,
                     RutaSolicitarAnulacion,
                     input ?? new CajaChicaSolicitudAnulacionInputDto(),
-                    successStatusCode: 1,
-                    technicalOutcomeStatusCodes: new[] { 400, 403, 409, 422 })
+                    1,
+                    new[] { 400, 403, 409, 422 })
                 .ConfigureAwait(false);
         }
     }

@@ -9,5 +9,12 @@ namespace Entidades.Client
         public HttpStatusCode Status { get; }
 
         public ClasificacionTributariaErrorDto Error { get; }
+
+        public ClasificacionTributariaApiException(HttpStatusCode status, ClasificacionTributariaErrorDto error)
+            : base(error?.Title)
+        {
+            Status = status;
+            Error = error;
+        }
     }
 }

@@ -46,12 +46,12 @@ namespace Entidades.Client
         public Task<CobroExternoResultDto> RegistrarAsync(CobroExternoRegistrarInputDto input)
             => _post.PostForConfirmedResultAsync<CobroExternoResultDto>(
                 _atomicHttp, "api/cobro-externo/registrar", input ?? new CobroExternoRegistrarInputDto(),
-                maximumAttempts: 1, nonRetryableStatusCodes: new[] { 400, 403, 409 });
+                1, new[] { 400, 403, 409 });
 
         public Task<CobroExternoResultDto> AnularAsync(CobroExternoAnularInputDto input)
             => _post.PostForConfirmedResultAsync<CobroExternoResultDto>(
                 _atomicHttp, "api/cobro-externo/anular", input ?? new CobroExternoAnularInputDto(),
-                maximumAttempts: 1, nonRetryableStatusCodes: new[] { 400, 403, 409 });
+                1, new[] { 400, 403, 409 });
 
         /// <summary>Recibo PDF; el llamador lo guarda.</summary>
         public async Task<byte[]> ReciboPdfAsync(int codempresa, int idCobroExterno)

@@ -29,8 +29,8 @@ namespace Entidades.Client
                 _atomicHttp,
                 "api/comanda-atomico/guardar",
                 input,
-                maximumAttempts: 1,
-                nonRetryableStatusCodes: new[] { 400, 409, 422 })
+                1,
+                new[] { 400, 409, 422 })
                 .ConfigureAwait(false);
         }
 

@@ -1,5 +1,3 @@
-using Data;
-using Entidades.Client.Services;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -369,14 +367,14 @@ namespace Entidades.Client
             ServiceLocator.Compra.CambiarEstadoCompraAtomica(input);
 
         public bool ConfirmarAplicacionDurable(string idempotencyKey) =>
-            (ServiceLocator.Compra as Entidades.Client.Services.Api.CompraApiClient)?.ConfirmarAplicacionDurable(idempotencyKey) ?? false;
+            (ServiceLocator.Compra as CompraApiClient)?.ConfirmarAplicacionDurable(idempotencyKey) ?? false;
 
         public System.Threading.Tasks.Task<Entidades.Contracts.Dtos.CompraEliminarAtomicoResultDto> ReanudarEliminacionPendienteAsync(int codempresa, int codcompra) =>
-            (ServiceLocator.Compra as Entidades.Client.Services.Api.CompraApiClient)?.ReanudarEliminacionPendiente(codempresa, codcompra)
+            (ServiceLocator.Compra as CompraApiClient)?.ReanudarEliminacionPendiente(codempresa, codcompra)
             ?? System.Threading.Tasks.Task.FromResult<Entidades.Contracts.Dtos.CompraEliminarAtomicoResultDto>(null);
 
         public System.Threading.Tasks.Task<Entidades.Contracts.Dtos.CompraLifecycleAtomicoResultDto> ReanudarLifecyclePendienteAsync(int codempresa, int codcompra, string accion) =>
-            (ServiceLocator.Compra as Entidades.Client.Services.Api.CompraApiClient)?.ReanudarLifecyclePendiente(codempresa, codcompra, accion)
+            (ServiceLocator.Compra as CompraApiClient)?.ReanudarLifecyclePendiente(codempresa, codcompra, accion)
             ?? System.Threading.Tasks.Task.FromResult<Entidades.Contracts.Dtos.CompraLifecycleAtomicoResultDto>(null);
 
         public void ActualizarRetencion(int retencion, int codcompra, int codempresa) =>

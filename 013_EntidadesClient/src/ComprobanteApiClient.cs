@@ -105,7 +105,7 @@ namespace Entidades.Client
 
         public Task<DiarioManualPendienteResultDto> CrearDiarioManualPendiente(long pendienteId, DiarioManualPendienteInputDto input)
         {
-            return EnviarDurableAsync(
+            return EnviarDurableAsync<DiarioManualPendienteInputDto, DiarioManualPendienteResultDto>(
                 $"api/contabilizacion-pendiente/{pendienteId}/diario-manual",
                 input ?? new DiarioManualPendienteInputDto(),
                 x => x.IdempotencyKey,
@@ -254,7 +254,7 @@ namespace Entidades.Client
 
         public Task<AsientoAtomicoResultDto> GuardarAsientoAtomico(AsientoAtomicoInputDto input)
         {
-            return EnviarDurableAsync(
+            return EnviarDurableAsync<AsientoAtomicoInputDto, AsientoAtomicoResultDto>(
                 "api/comprobante/guardar-asiento-atomico",
                 input ?? new AsientoAtomicoInputDto(),
                 x => x.IdempotencyKey,
@@ -273,7 +273,7 @@ namespace Entidades.Client
 
         public Task<ComprobanteEliminarAtomicoResultDto> EliminarAtomico(ComprobanteEliminarAtomicoInputDto input)
         {
-            return EnviarDurableAsync(
+            return EnviarDurableAsync<ComprobanteEliminarAtomicoInputDto, ComprobanteEliminarAtomicoResultDto>(
                 "api/comprobante/eliminar-atomico",
                 input ?? new ComprobanteEliminarAtomicoInputDto(),
                 x => x.IdempotencyKey,

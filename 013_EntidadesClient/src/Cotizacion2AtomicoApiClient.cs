@@ -30,8 +30,8 @@ namespace Entidades.Client
                 _atomicHttp,
                 "api/cotizacion2-atomico/guardar",
                 input ?? new Cotizacion2AtomicoInputDto(),
-                useIdempotencyKey: true,
-                nonRetryableStatusCodes:  new[] { 400, 409, 422 }).ConfigureAwait(false);
+                2,
+                new[] { 400, 409, 422 }).ConfigureAwait(false);
         }
 
         public bool ConfirmarAplicacionDurable(string idempotencyKey) => _durable.MarkApplied(idempotencyKey);

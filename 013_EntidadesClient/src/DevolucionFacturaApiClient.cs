@@ -384,7 +384,7 @@ namespace Entidades.Client
             input ??= new NotaCreditoAtomicaInputDto();
             try
             {
-                var send = await EnviarDurableAsync(
+                var send = await EnviarDurableAsync<NotaCreditoAtomicaInputDto, NotaCreditoAtomicaResultDto>(
                     "api/devolucion-factura/nota-credito-atomica",
                     input,
                     idempotencyKey,
@@ -416,7 +416,7 @@ namespace Entidades.Client
             input ??= new NotaCreditoAtomicaInputDto();
             try
             {
-                var send = await EnviarDurableAsync(
+                var send = await EnviarDurableAsync<NotaCreditoAtomicaInputDto, NotaCreditoAtomicaResultDto>(
                     "api/devolucion-factura/nota-credito-atomica-modificar",
                     input,
                     idempotencyKey,
@@ -448,7 +448,7 @@ namespace Entidades.Client
             input ??= new NotaCreditoCajaEgresoInputDto();
             try
             {
-                var send = await EnviarDurableAsync(
+                var send = await EnviarDurableAsync<NotaCreditoCajaEgresoInputDto, NotaCreditoCajaEgresoResultDto>(
                     "api/devolucion-factura/nota-credito-egreso-caja",
                     input,
                     idempotencyKey,
@@ -484,7 +484,7 @@ namespace Entidades.Client
             input ??= new NotaCreditoAnulacionInputDto();
             try
             {
-                var send = await EnviarDurableAsync(
+                var send = await EnviarDurableAsync<NotaCreditoAnulacionInputDto, NotaCreditoAnulacionResultDto>(
                     "api/devolucion-factura/anular-atomico",
                     input,
                     idempotencyKey,
@@ -522,7 +522,7 @@ namespace Entidades.Client
             input ??= new NotaCreditoReprocesoInputDto();
             try
             {
-                var send = await EnviarDurableAsync(
+                var send = await EnviarDurableAsync<NotaCreditoReprocesoInputDto, NotaCreditoReprocesoResultDto>(
                     "api/devolucion-factura/reprocesar-atomico",
                     input,
                     idempotencyKey,
@@ -557,7 +557,7 @@ namespace Entidades.Client
             input ??= new DevolucionCruceAtomicoInputDto();
             try
             {
-                var send = await EnviarDurableAsync(
+                var send = await EnviarDurableAsync<DevolucionCruceAtomicoInputDto, DevolucionCruceAtomicoResultDto>(
                     "api/devolucion-factura/cruzar-devolucion-atomico",
                     input,
                     null,
@@ -1046,7 +1046,7 @@ namespace Entidades.Client
             input ??= new NotaCreditoDistribucionInputDto();
             try
             {
-                var send = await EnviarDurableAsync(
+                var send = await EnviarDurableAsync<NotaCreditoDistribucionInputDto, NotaCreditoDistribucionResultDto>(
                     "api/devolucion-factura/distribuir-nota-credito",
                     input,
                     input.IdempotencyKey,
@@ -1103,7 +1103,7 @@ namespace Entidades.Client
             input ??= new NotaCreditoAnulacionAccionInputDto();
             try
             {
-                var send = await EnviarDurableAsync(
+                var send = await EnviarDurableAsync<NotaCreditoAnulacionAccionInputDto, NotaCreditoAnulacionAccionResultDto>(
                     "api/devolucion-factura/anulacion-distribucion-accion",
                     input,
                     input.IdempotencyKey,
@@ -1139,7 +1139,7 @@ namespace Entidades.Client
             input ??= new NotaCreditoTransferenciaPendienteInputDto();
             try
             {
-                var send = await EnviarDurableAsync(
+                var send = await EnviarDurableAsync<NotaCreditoTransferenciaPendienteInputDto, NotaCreditoTransferenciaPendienteResultDto>(
                     "api/devolucion-factura/ejecutar-transferencia-pendiente",
                     input,
                     input.IdempotencyKey,

@@ -1,4 +1,3 @@
-using Entidades.Client.Extensions;
 using Entidades.Contracts.Dtos;
 using System;
 using System.Collections.Generic;

@@ -14,7 +14,7 @@ namespace Entidades.Client
 
         public async System.Threading.Tasks.Task<DataTable> ObtenerTodosAsync()
         {
-            return ToDtTipado(await ServiceLocator.Empresa.ObtenerTodosAsync().ConfigureAwait(false));
+            return ToDtTipado(await ServiceLocator.Empresa.ObtenerTodosAsync(null).ConfigureAwait(false));
         }
         public async System.Threading.Tasks.Task<DataTable> ObtenerTodosAsync(string licencia)
         {
@@ -33,7 +33,7 @@ namespace Entidades.Client
 
         public async System.Threading.Tasks.Task<DataTable> ObtenerAccesoAsync()
         {
-            return ToDtTipado(await ServiceLocator.Empresa.ObtenerAccesoAsync().ConfigureAwait(false));
+            return ToDtTipado(await ServiceLocator.Empresa.ObtenerAccesoAsync(null).ConfigureAwait(false));
         }
         public async System.Threading.Tasks.Task<DataTable> ObtenerAccesoAsync(string licencia)
         {
@@ -41,7 +41,7 @@ namespace Entidades.Client
         }
         public async System.Threading.Tasks.Task<DataTable> ObtenerAcceso2Async()
         {
-            return ToDtTipado(await ServiceLocator.Empresa.ObtenerAcceso2Async().ConfigureAwait(false));
+            return ToDtTipado(await ServiceLocator.Empresa.ObtenerAcceso2Async(null).ConfigureAwait(false));
         }
         public async System.Threading.Tasks.Task<DataTable> ObtenerAcceso2Async(string licencia)
         {
@@ -250,7 +250,7 @@ namespace Entidades.Client
 
         public DataTable ObtenerTodos()
         {
-            return ToDtTipado(ServiceLocator.Empresa.ObtenerTodosAsync().GetAwaiter().GetResult());
+            return ToDtTipado(ServiceLocator.Empresa.ObtenerTodosAsync(null).GetAwaiter().GetResult());
         }
         public DataTable ObtenerTodos(string licencia)
         {
@@ -269,7 +269,7 @@ namespace Entidades.Client
 
         public DataTable ObtenerAcceso()
         {
-            return ToDtTipado(ServiceLocator.Empresa.ObtenerAccesoAsync().GetAwaiter().GetResult());
+            return ToDtTipado(ServiceLocator.Empresa.ObtenerAccesoAsync(null).GetAwaiter().GetResult());
         }
         public DataTable ObtenerAcceso(string licencia)
         {
@@ -277,7 +277,7 @@ namespace Entidades.Client
         }
         public DataTable ObtenerAcceso2()
         {
-            return ToDtTipado(ServiceLocator.Empresa.ObtenerAcceso2Async().GetAwaiter().GetResult());
+            return ToDtTipado(ServiceLocator.Empresa.ObtenerAcceso2Async(null).GetAwaiter().GetResult());
         }
         public DataTable ObtenerAcceso2(string licencia)
         {

@@ -3,7 +3,6 @@ using System.Data;
 using System.Collections.Generic;
 using System.Text.Json;
 using System.Threading.Tasks;
-using Entidades.Client.Workspace;
 using Entidades.Contracts.Dtos;
 
 namespace Entidades.Client

@@ -98,7 +98,7 @@ namespace Entidades.Client
                 DurableSendResult<CobroAtomicoResultDto> send;
                 try
                 {
-                    send = await EnviarDurableAsync(
+                    send = await EnviarDurableAsync<CobroAtomicoInputDto, CobroAtomicoResultDto>(
                         _atomicHttp,
                         endpoint,
                         input,
@@ -114,7 +114,7 @@ namespace Entidades.Client
                     // request. Se reintenta la misma clave durable: el backend devuelve
                     // el resultado ganador o 409 si el intento previo sigue en curso.
                     await Task.Delay(2000).ConfigureAwait(false);
-                    send = await EnviarDurableAsync(
+                    send = await EnviarDurableAsync<CobroAtomicoInputDto, CobroAtomicoResultDto>(
                         _atomicHttp,
                         endpoint,
                         input,
@@ -806,7 +806,7 @@ namespace Entidades.Client
             input ??= new FacturaAnulacionInputDto();
             try
             {
-                var send = await EnviarDurableAsync(_http, "api/factura/anular-atomico", input, input.IdempotencyKey,
+                var send = await EnviarDurableAsync<FacturaAnulacionInputDto, FacturaAnulacionResultDto>(_http, "api/factura/anular-atomico", input, input.IdempotencyKey,
                     readBodyKey: () => input.IdempotencyKey,
                     writeBodyKey: value => input.IdempotencyKey = value,
                     value => value != null && value.Success).ConfigureAwait(false);

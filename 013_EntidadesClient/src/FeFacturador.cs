@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Text.Json;
 using System.Threading.Tasks;
-using Entidades.Client.Http;
 using Entidades.Contracts.Dtos;
 
 namespace Entidades.Client

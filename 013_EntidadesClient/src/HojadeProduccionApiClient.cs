@@ -111,8 +111,8 @@ namespace Entidades.Client
                 _atomicHttp,
                 "api/hoja-de-produccion/agregar-atomico",
                 input,
-                maxAttempts: 1,
-                deterministicFailureStatusCodes: new[] { 400, 409, 422 }).ConfigureAwait(false);
+                1,
+                new[] { 400, 409, 422 }).ConfigureAwait(false);
             if (string.IsNullOrWhiteSpace(result.IdempotencyKey))
                 result.IdempotencyKey = input.IdempotencyKey;
             return result;
@@ -125,8 +125,8 @@ namespace Entidades.Client
                 _atomicHttp,
                 "api/hoja-de-produccion/cambiar-estado-atomico",
                 input,
-                maxAttempts: 1,
-                deterministicFailureStatusCodes: new[] { 400, 409, 422 }).ConfigureAwait(false);
+                1,
+                new[] { 400, 409, 422 }).ConfigureAwait(false);
             if (string.IsNullOrWhiteSpace(result.IdempotencyKey))
                 result.IdempotencyKey = input.IdempotencyKey;
             return result;

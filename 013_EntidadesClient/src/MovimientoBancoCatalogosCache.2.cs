@@ -130,7 +130,7 @@ namespace Entidades.Client
                         esLider = true;
                         origen = forzar ? MovimientoBancoCatalogosOrigen.Refresco
                             : vieneDeVencimiento ? MovimientoBancoCatalogosOrigen.CargaPorVencimiento
-                            : MovimientoBancoCatalogosOrigen.Miss;
+                            : MovimientoBancoCatalogosOrigen.CargaNueva;
                     }
                 }
             }

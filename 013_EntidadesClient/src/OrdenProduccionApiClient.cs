@@ -176,8 +176,8 @@ namespace Entidades.Client
                 _atomicHttp,
                 "api/orden-produccion/agregar-atomico",
                 input,
-                maxRetries: 1,
-                nonRetryableStatusCodes: new[] { 400, 409, 422 }).ConfigureAwait(false);
+                1,
+                new[] { 400, 409, 422 }).ConfigureAwait(false);
             if (string.IsNullOrWhiteSpace(result.IdempotencyKey))
                 result.IdempotencyKey = input.IdempotencyKey;
             return result;

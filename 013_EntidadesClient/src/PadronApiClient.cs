@@ -5,8 +5,6 @@ using System.Text.Json;
 using System.Threading.Tasks;
 using Entidades.Contracts.Dtos;
 using Entidades.Contracts.Identificacion;
-using Entidades.Contracts.Requests;
-using Entidades.Contracts.Results;
 using Entidades.Contracts.Services;
 
 namespace Entidades.Client
@@ -38,14 +36,14 @@ namespace Entidades.Client
 
         public async Task<ConsultaPadronDto> Consultar(string identificacion, int codempresa)
         {
-            var c = IdentificacionEc.Clasificar(identificacion, permitirPasaporte: false, incluirCedulaPasaporteEnMensaje: false);
+            var c = IdentificacionEc.Clasificar(identificacion);
 
             var r = new ConsultaPadronDto { Identificacion = c.Numero };
 
             if (!c.Consultable)
             {
                 r.Estado = EstadoInvalido;
-                r.Mensaje = c.Tipo == TipoIdentificacionEc.Ninguna ? c.Mensaje : "No se consulta.";
+                r.Mensaje = c.Tipo == TipoIdentificacionEc.Invalido ? c.Mensaje : "No se consulta.";
                 if (c.Tipo == TipoIdentificacionEc.Pasaporte)
                 {
                     r.TipoPersona = "N";

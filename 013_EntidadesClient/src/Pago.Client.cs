@@ -3,8 +3,6 @@ using System.Data;
 using System.Linq;
 using System.Threading.Tasks;
 using Entidades.Contracts.Dtos;
-using Entidades.Contracts.Requests;
-using Entidades.Contracts.Results;
 
 namespace Entidades.Client
 {

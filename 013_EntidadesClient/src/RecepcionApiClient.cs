@@ -9,7 +9,6 @@ using System.Text.Json;
 using System.Threading.Tasks;
 using Entidades.Contracts.Dtos;
 using Entidades.Contracts.Services;
-using Entidades.Contracts.Services.Inventario;
 
 namespace Entidades.Client
 {

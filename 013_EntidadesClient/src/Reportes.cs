@@ -4,8 +4,6 @@ using System.Data;
 using System.Text;
 using System.Text.Json;
 using System.Threading.Tasks;
-using Entidades.Client.Debug;
-using Entidades.Client.Http;
 using Entidades.Contracts;
 using Entidades.Contracts.Dtos;
 using System.Net.Http.Json;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Net;
 using System.Net.Http.Json;
 using System.Threading.Tasks;
-using Entidades.Contracts.Administracion;
 using Entidades.Contracts.Dtos;
 using Entidades.Contracts.Services;
 using Entidades.Client.Outbox;

@@ -97,8 +97,8 @@ public class RhIngresosApiClient : IRhIngresosService
             _atomicHttp,
             "api/v2/rh-ingresos",
             input,
-            readPublicErrorBody: true,
-            successStatusCodes: new int[] { 400, 409, 422 });
+            2,
+            new int[] { 400, 409, 422 });
     }
 
     public Task<RhIngresosOperacionResultDto> Anular(RhIngresosAnularInputDto input)
@@ -107,8 +107,8 @@ public class RhIngresosApiClient : IRhIngresosService
             _atomicHttp,
             "api/rh-ingresos/anular",
             input ?? new RhIngresosAnularInputDto(),
-            readPublicErrorBody: true,
-            successStatusCodes: new int[] { 400, 409, 422 });
+            2,
+            new int[] { 400, 409, 422 });
     }
 
     public Task<RhIngresosOperacionResultDto> Activar(RhIngresosAnularInputDto input)
@@ -117,8 +117,8 @@ public class RhIngresosApiClient : IRhIngresosService
             _atomicHttp,
             "api/rh-ingresos/activar",
             input ?? new RhIngresosAnularInputDto(),
-            readPublicErrorBody: true,
-            successStatusCodes: new int[] { 400, 409, 422 });
+            2,
+            new int[] { 400, 409, 422 });
     }
 
     public Task<RhIngresosOperacionResultDto> SembrarConceptos(RhIngresosEmpresaInputDto input)
@@ -127,8 +127,8 @@ public class RhIngresosApiClient : IRhIngresosService
             _http,
             "api/rh-ingresos/sembrar-conceptos",
             input ?? new RhIngresosEmpresaInputDto(),
-            readPublicErrorBody: true,
-            successStatusCodes: new int[] { 400, 409, 422 });
+            2,
+            new int[] { 400, 409, 422 });
     }
 
     public async Task<double> SumaConcepto(RhIngresosSumaConceptoInputDto input)

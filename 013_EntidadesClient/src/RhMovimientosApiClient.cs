@@ -160,8 +160,8 @@ namespace Entidades.Client
                     _atomicHttp,
                     "api/rh-movimientos/guardar-atomico",
                     input ?? new RhMovimientosGuardarAtomicoInputDto(),
-                    maxAttempts: 1,
-                    alreadyAppliedStatusCodes: new[] { 400, 409, 422 })
+                    1,
+                    new[] { 400, 409, 422 })
                 .ConfigureAwait(false);
         }
 
@@ -175,8 +175,8 @@ namespace Entidades.Client
                     _atomicHttp,
                     RutaLoteAtomico,
                     input ?? new RhMovimientosGuardarLoteAtomicoInputDto(),
-                    maxAttempts: 1,
-                    alreadyAppliedStatusCodes: new[] { 400, 409, 422 })
+                    1,
+                    new[] { 400, 409, 422 })
                 .ConfigureAwait(false);
         }
 
@@ -216,8 +216,8 @@ namespace Entidades.Client
                     _atomicHttp,
                     route,
                     input ?? new RhMovimientoEstadoAtomicoInputDto(),
-                    maxAttempts: 1,
-                    alreadyAppliedStatusCodes: new[] { 400, 409, 422 })
+                    1,
+                    new[] { 400, 409, 422 })
                 .ConfigureAwait(false);
         }
 

@@ -241,8 +241,8 @@ namespace Entidades.Client
                 _atomicHttp,
                 "api/rh-rol/guardar-atomico",
                 input,
-                attempts: 1,
-                conflictStatuses: new[] { 400, 409, 422 })
+                1,
+                new[] { 400, 409, 422 })
                 .ConfigureAwait(false);
             if (string.IsNullOrWhiteSpace(resultado.IdempotencyKey))
                 resultado.IdempotencyKey = input.IdempotencyKey;
@@ -257,8 +257,8 @@ namespace Entidades.Client
                 _atomicHttp,
                 "api/rh-rol/guardar-por-orden-atomico",
                 input,
-                attempts: 1,
-                conflictStatuses: new[] { 400, 409, 422 })
+                1,
+                new[] { 400, 409, 422 })
                 .ConfigureAwait(false);
             if (string.IsNullOrWhiteSpace(resultado.IdempotencyKey))
                 resultado.IdempotencyKey = input.IdempotencyKey;
@@ -280,8 +280,8 @@ namespace Entidades.Client
                 _atomicHttp,
                 "api/rh-rol/contabilizar-mensual-atomico",
                 input,
-                attempts: 1,
-                conflictStatuses: new[] { 400, 409, 422 })
+                1,
+                new[] { 400, 409, 422 })
                 .ConfigureAwait(false);
             if (string.IsNullOrWhiteSpace(resultado.IdempotencyKey))
                 resultado.IdempotencyKey = input.IdempotencyKey;
@@ -301,8 +301,8 @@ namespace Entidades.Client
                 _atomicHttp,
                 "api/rh-rol/eliminar-mensual-atomico",
                 input,
-                attempts: 1,
-                conflictStatuses: new[] { 400, 409, 422 })
+                1,
+                new[] { 400, 409, 422 })
                 .ConfigureAwait(false);
             if (string.IsNullOrWhiteSpace(resultado.IdempotencyKey))
                 resultado.IdempotencyKey = input.IdempotencyKey;
@@ -324,8 +324,8 @@ namespace Entidades.Client
                 _atomicHttp,
                 "api/rh-rol/anular-mensual-atomico",
                 input,
-                attempts: 1,
-                conflictStatuses: new[] { 400, 409, 422 })
+                1,
+                new[] { 400, 409, 422 })
                 .ConfigureAwait(false);
             if (string.IsNullOrWhiteSpace(resultado.IdempotencyKey))
                 resultado.IdempotencyKey = input.IdempotencyKey;

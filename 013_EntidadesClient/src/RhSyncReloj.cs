@@ -26,6 +26,8 @@ namespace Entidades.Client
                 res.SinCredencial = true;
                 return res;
             }
+            if (!string.IsNullOrWhiteSpace(cfg.baseUrl))
+                HttpFactoryReloj.BaseUrl = cfg.baseUrl;
             if (!HttpFactoryReloj.TokenVigente)
             {
                 if (!HttpFactoryReloj.LoginConApiKey(cfg.clientId, cfg.secret))
@@ -233,6 +235,8 @@ namespace Entidades.Client
         {
             var cfg = ConfigApiReloj.Obtener();
             if (cfg == null || string.IsNullOrEmpty(cfg.clientId)) return false;
+            if (!string.IsNullOrWhiteSpace(cfg.baseUrl))
+                HttpFactoryReloj.BaseUrl = cfg.baseUrl;
 
             if (HttpFactoryReloj.TokenVigente == false)
                 HttpFactoryReloj.LoginConApiKey(cfg.clientId, cfg.secret);

@@ -3,7 +3,6 @@ using System.Data;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Entidades.Contracts.Dtos;
-using Utilidades;
 
 namespace Entidades.Client
 {

@@ -35,13 +35,6 @@ namespace Entidades.Client
             set { _cargaPlanContable = value; }
         }
 
-        private static ILiquidacionPrService _liquidacionPr;
-        public static ILiquidacionPrService LiquidacionPr
-        {
-            get { return _liquidacionPr ?? (_liquidacionPr = new LiquidacionPrApiClient()); }
-            set { _liquidacionPr = value; }
-        }
-
         private static IDetalleLiquidacionPrService _detalleLiquidacionPr;
         public static IDetalleLiquidacionPrService DetalleLiquidacionPr
         {
@@ -68,13 +61,6 @@ namespace Entidades.Client
         {
             get { return _formulariosSri ?? (_formulariosSri = new FormulariosSriApiClient()); }
             set { _formulariosSri = value; }
-        }
-
-        private static IParametroContableService _parametroContable;
-        public static IParametroContableService ParametroContable
-        {
-            get { return _parametroContable ?? (_parametroContable = new ParametroContableApiClient()); }
-            set { _parametroContable = value; }
         }
 
         private static IComprobantePaginadoService _comprobantePaginado;
@@ -313,13 +299,6 @@ namespace Entidades.Client
             set { _beneficiario = value; }
         }
 
-        private static ITipoComprobanteService _tipoComprobante;
-        public static ITipoComprobanteService TipoComprobante
-        {
-            get { return _tipoComprobante ?? (_tipoComprobante = new TipoComprobanteApiClient()); }
-            set { _tipoComprobante = value; }
-        }
-
         private static ICuentaService _cuenta;
         public static ICuentaService Cuenta
         {
@@ -370,13 +349,6 @@ namespace Entidades.Client
             set { _tipoImpuesto = value; }
         }
 
-        private static ITipoPersonaService _tipoPersona;
-        public static ITipoPersonaService TipoPersona
-        {
-            get { return _tipoPersona ?? (_tipoPersona = new TipoPersonaApiClient()); }
-            set { _tipoPersona = value; }
-        }
-
         private static ITipodocccasoService _tipodocccaso;
         public static ITipodocccasoService Tipodocccaso
         {
@@ -418,13 +390,6 @@ namespace Entidades.Client
         {
             get { return _tipoInventario ?? (_tipoInventario = new TipoInventarioApiClient()); }
             set { _tipoInventario = value; }
-        }
-
-        private static ITipoMovimientoOrdenPagoService _tipoMovimientoOrdenPago;
-        public static ITipoMovimientoOrdenPagoService TipoMovimientoOrdenPago
-        {
-            get { return _tipoMovimientoOrdenPago ?? (_tipoMovimientoOrdenPago = new TipoMovimientoOrdenPagoApiClient()); }
-            set { _tipoMovimientoOrdenPago = value; }
         }
 
         private static IArticuloAuxiliarService _articuloAuxiliar;
@@ -547,13 +512,6 @@ namespace Entidades.Client
             set { _galvefen = value; }
         }
 
-        private static ICostoExistenciaService _costoExistencia;
-        public static ICostoExistenciaService CostoExistencia
-        {
-            get { return _costoExistencia ?? (_costoExistencia = new CostoExistenciaApiClient()); }
-            set { _costoExistencia = value; }
-        }
-
         private static IAnalisisGerencialService _analisisGerencial;
         public static IAnalisisGerencialService AnalisisGerencial
         {
@@ -603,13 +561,6 @@ namespace Entidades.Client
             set { _calculoPromedioVentas = value; }
         }
 
-        private static IConfiguracionContableService _configuracionContable;
-        public static IConfiguracionContableService ConfiguracionContable
-        {
-            get { return _configuracionContable ?? (_configuracionContable = new ConfiguracionContableApiClient()); }
-            set { _configuracionContable = value; }
-        }
-
         private static ICorreoSMTPService _correoSMTP;
         public static ICorreoSMTPService CorreoSMTP
         {
@@ -631,13 +582,6 @@ namespace Entidades.Client
             set { _cuentaSucursal = value; }
         }
 
-        private static IConfigImpresoraEquipoService _configImpresoraEquipo;
-        public static IConfigImpresoraEquipoService ConfigImpresoraEquipo
-        {
-            get { return _configImpresoraEquipo ?? (_configImpresoraEquipo = new ConfigImpresoraEquipoApiClient()); }
-            set { _configImpresoraEquipo = value; }
-        }
-
         private static IDashBoardService _dashBoard;
         public static IDashBoardService DashBoard
         {
@@ -657,34 +601,6 @@ namespace Entidades.Client
         {
             get { return _centroCostoDistribuido ?? (_centroCostoDistribuido = new CentroCostoDistribuidoApiClient()); }
             set { _centroCostoDistribuido = value; }
-        }
-
-        private static IDocumentoOrigenService _documentoOrigen;
-        public static IDocumentoOrigenService DocumentoOrigen
-        {
-            get { return _documentoOrigen ?? (_documentoOrigen = new DocumentoOrigenApiClient()); }
-            set { _documentoOrigen = value; }
-        }
-
-        private static IMonedaService _moneda;
-        public static IMonedaService Moneda
-        {
-            get { return _moneda ?? (_moneda = new MonedaApiClient()); }
-            set { _moneda = value; }
-        }
-
-        private static IReporteAsociadoService _reporteAsociado;
-        public static IReporteAsociadoService ReporteAsociado
-        {
-            get { return _reporteAsociado ?? (_reporteAsociado = new ReporteAsociadoApiClient()); }
-            set { _reporteAsociado = value; }
-        }
-
-        private static IReporteService _reporte;
-        public static IReporteService Reporte
-        {
-            get { return _reporte ?? (_reporte = new ReporteApiClient()); }
-            set { _reporte = value; }
         }
 
         private static IFormularioService _formulario;
@@ -919,13 +835,6 @@ namespace Entidades.Client
             set { _rhHorasPorTurno = value; }
         }
 
-        private static IParetoVentasService _paretoVentas;
-        public static IParetoVentasService ParetoVentas
-        {
-            get { return _paretoVentas ?? (_paretoVentas = new ParetoVentasApiClient()); }
-            set { _paretoVentas = value; }
-        }
-
         private static IGuiaHouseService _guiaHouse;
         public static IGuiaHouseService GuiaHouse
         {
@@ -959,13 +868,6 @@ namespace Entidades.Client
         {
             get { return _stockVerificacion ?? (_stockVerificacion = new StockVerificacionApiClient()); }
             set { _stockVerificacion = value; }
-        }
-
-        private static IPaisActivoService _paisActivo;
-        public static IPaisActivoService PaisActivo
-        {
-            get { return _paisActivo ?? (_paisActivo = new PaisActivoApiClient()); }
-            set { _paisActivo = value; }
         }
 
         private static IConsultasGeneralesService _consultasGenerales;
@@ -1255,13 +1157,6 @@ namespace Entidades.Client
             set { _consultas = value; }
         }
 
-        private static ITipoComprobanteDocumentoOrigenService _tipoComprobanteDocumentoOrigen;
-        public static ITipoComprobanteDocumentoOrigenService TipoComprobanteDocumentoOrigen
-        {
-            get { return _tipoComprobanteDocumentoOrigen ?? (_tipoComprobanteDocumentoOrigen = new TipoComprobanteDocumentoOrigenApiClient()); }
-            set { _tipoComprobanteDocumentoOrigen = value; }
-        }
-
         private static IEjercicioService _ejercicio;
         public static IEjercicioService Ejercicio
         {
@@ -1274,13 +1169,6 @@ namespace Entidades.Client
         {
             get { return _detalleEjercicio ?? (_detalleEjercicio = new DetalleEjercicioApiClient()); }
             set { _detalleEjercicio = value; }
-        }
-
-        private static IParametrosContablesService _parametrosContables;
-        public static IParametrosContablesService ParametrosContables
-        {
-            get { return _parametrosContables ?? (_parametrosContables = new ParametrosContablesApiClient()); }
-            set { _parametrosContables = value; }
         }
 
         private static IImportadorService _importador;
@@ -1396,25 +1284,11 @@ namespace Entidades.Client
             set { _detalleHojadeProduccion = value; }
         }
 
-        private static IDetalleTomaService _detalleToma;
-        public static IDetalleTomaService DetalleToma
-        {
-            get { return _detalleToma ?? (_detalleToma = new DetalleTomaApiClient()); }
-            set { _detalleToma = value; }
-        }
-
         private static IDetalleFacturaEsperaService _detalleFacturaEspera;
         public static IDetalleFacturaEsperaService DetalleFacturaEspera
         {
             get { return _detalleFacturaEspera ?? (_detalleFacturaEspera = new DetalleFacturaEsperaApiClient()); }
             set { _detalleFacturaEspera = value; }
-        }
-
-        private static IDetalleProvisionService _detalleProvision;
-        public static IDetalleProvisionService DetalleProvision
-        {
-            get { return _detalleProvision ?? (_detalleProvision = new DetalleProvisionApiClient()); }
-            set { _detalleProvision = value; }
         }
 
         private static IDetalleOrdenProduccionService _detalleOrdenProduccion;
@@ -1436,13 +1310,6 @@ namespace Entidades.Client
         {
             get { return _detalleEntrega ?? (_detalleEntrega = new DetalleEntregaApiClient()); }
             set { _detalleEntrega = value; }
-        }
-
-        private static IDetalleDespachoService _detalleDespacho;
-        public static IDetalleDespachoService DetalleDespacho
-        {
-            get { return _detalleDespacho ?? (_detalleDespacho = new DetalleDespachoApiClient()); }
-            set { _detalleDespacho = value; }
         }
 
         private static IDetalleRecepcionService _detalleRecepcion;
@@ -1669,13 +1536,6 @@ namespace Entidades.Client
             set { _rhCuentas = value; }
         }
 
-        private static IDetalleDepositoTarjService _detalleDepositoTarj;
-        public static IDetalleDepositoTarjService DetalleDepositoTarj
-        {
-            get { return _detalleDepositoTarj ?? (_detalleDepositoTarj = new DetalleDepositoTarjApiClient()); }
-            set { _detalleDepositoTarj = value; }
-        }
-
         private static IRhEmpleadoService _rhEmpleado;
         public static IRhEmpleadoService RhEmpleado
         {
@@ -1832,13 +1692,6 @@ namespace Entidades.Client
             set { _provision = value; }
         }
 
-        private static ICostoEstandarService _costoEstandar;
-        public static ICostoEstandarService CostoEstandar
-        {
-            get { return _costoEstandar ?? (_costoEstandar = new CostoEstandarApiClient()); }
-            set { _costoEstandar = value; }
-        }
-
         private static ICentroTrabajoService _centroTrabajo;
         public static ICentroTrabajoService CentroTrabajo
         {
@@ -1916,13 +1769,6 @@ namespace Entidades.Client
             set { _configCuentaHibrido = value; }
         }
 
-        private static IParametroCosteoHibridoService _parametroCosteoHibrido;
-        public static IParametroCosteoHibridoService ParametroCosteoHibrido
-        {
-            get { return _parametroCosteoHibrido ?? (_parametroCosteoHibrido = new ParametroCosteoHibridoApiClient()); }
-            set { _parametroCosteoHibrido = value; }
-        }
-
         private static IDetallePagoForma2Service _detallePagoForma2;
         public static IDetallePagoForma2Service DetallePagoForma2
         {
@@ -1958,13 +1804,6 @@ namespace Entidades.Client
         {
             get { return _entrega ?? (_entrega = new EntregaApiClient()); }
             set { _entrega = value; }
-        }
-
-        private static IDetalleDevolucionCompraService _detalleDevolucionCompra;
-        public static IDetalleDevolucionCompraService DetalleDevolucionCompra
-        {
-            get { return _detalleDevolucionCompra ?? (_detalleDevolucionCompra = new DetalleDevolucionCompraApiClient()); }
-            set { _detalleDevolucionCompra = value; }
         }
 
         private static IArticuloCualidadesService _articuloCualidades;
@@ -2172,13 +2011,6 @@ namespace Entidades.Client
             set { _proveedor = value; }
         }
 
-        private static IModuloService _modulo;
-        public static IModuloService Modulo
-        {
-            get { return _modulo ?? (_modulo = new ModuloApiClient()); }
-            set { _modulo = value; }
-        }
-
         private static IPlanContableListaService _planContableLista;
         public static IPlanContableListaService PlanContableLista
         {
@@ -2371,13 +2203,6 @@ namespace Entidades.Client
         {
             get { return _ordenPago ?? (_ordenPago = new OrdenPagoApiClient()); }
             set { _ordenPago = value; }
-        }
-
-        private static IDetalleOrdenPagoService _detalleOrdenPago;
-        public static IDetalleOrdenPagoService DetalleOrdenPago
-        {
-            get { return _detalleOrdenPago ?? (_detalleOrdenPago = new DetalleOrdenPagoApiClient()); }
-            set { _detalleOrdenPago = value; }
         }
 
         private static IExtractoBancoPlantillaService _extractoBancoPlantilla;

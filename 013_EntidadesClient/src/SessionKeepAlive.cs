@@ -127,7 +127,7 @@ public static class SessionKeepAlive
                 if (restante > umbralEfectivo) return;
 
                 var outcome = await HttpFactory.TryRefreshJwtDetalladoAsync(null, true).ConfigureAwait(false);
-                if (outcome == RefreshOutcome.Success)
+                if (outcome == RefreshOutcome.Renewed)
                 {
                     UltimaRenovacionUtc = DateTime.UtcNow;
                     ApiClientLog.LogAuthStateTransition("KeepAliveRenovado", $"restante_s={(int)restante.TotalSeconds}");

@@ -18,8 +18,8 @@ namespace Entidades.Client
         public string TraceId { get; internal set; } = string.Empty;
         public string UserMessage { get; internal set; } = string.Empty;
 
-        public bool IsApplicable => State != SriFactura01PilotState.None;
-        public bool RunLegacy => State == SriFactura01PilotState.None
+        public bool IsApplicable => State != SriFactura01PilotState.NotApplicable;
+        public bool RunLegacy => State == SriFactura01PilotState.NotApplicable
             || State == SriFactura01PilotState.LegacyExplicit;
         public bool ApiOwnsDocument => IsApplicable && !RunLegacy;
 

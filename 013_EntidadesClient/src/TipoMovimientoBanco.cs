@@ -81,10 +81,10 @@ namespace Entidades.Client
         private static DataTable DetalleToDt(List<TipoMovimientoBancoDto> lista)
         {
             var dt = new DataTable();
-            AddDedup(dt.Columns, "codtipo", typeof(string));
-            AddDedup(dt.Columns, "nombre", typeof(string));
-            AddDedup(dt.Columns, "operacion", typeof(string));
-            AddDedup(dt.Columns, "descripciontipo", typeof(string));
+            dt.Columns.AddDedup("codtipo", typeof(string));
+            dt.Columns.AddDedup("nombre", typeof(string));
+            dt.Columns.AddDedup("operacion", typeof(string));
+            dt.Columns.AddDedup("descripciontipo", typeof(string));
             if (lista != null) foreach (var d in lista) dt.Rows.Add(d.codtipo ?? "", d.nombre ?? "", d.operacion ?? "", d.descripciontipo ?? "");
             return dt;
         }
@@ -92,9 +92,9 @@ namespace Entidades.Client
         private static DataTable MovToDt(List<TipoMovimientoBancoMovDto> lista)
         {
             var dt = new DataTable();
-            AddDedup(dt.Columns, "codtipo", typeof(string));
-            AddDedup(dt.Columns, "Nombre", typeof(string));
-            AddDedup(dt.Columns, "Operacion", typeof(string));
+            dt.Columns.AddDedup("codtipo", typeof(string));
+            dt.Columns.AddDedup("Nombre", typeof(string));
+            dt.Columns.AddDedup("Operacion", typeof(string));
             if (lista != null) foreach (var d in lista) dt.Rows.Add(d.codtipo ?? "", d.Nombre ?? "", d.Operacion ?? "");
             return dt;
         }

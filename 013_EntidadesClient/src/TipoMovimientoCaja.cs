@@ -12,9 +12,9 @@ namespace Entidades.Client
         internal static DataTable MovBancoCatalogo_ToDataTable(List<TipoMovimientoCajaCboDto> lista)
         {
             var dt = new DataTable();
-            AddDedup(dt.Columns, "CodCta", typeof(string));
-            AddDedup(dt.Columns, "Nombre", typeof(string));
-            AddDedup(dt.Columns, "Operacion", typeof(string));
+            dt.Columns.AddDedup("CodCta", typeof(string));
+            dt.Columns.AddDedup("Nombre", typeof(string));
+            dt.Columns.AddDedup("Operacion", typeof(string));
             if (lista != null) foreach (var d in lista) dt.Rows.Add(d.CodCta ?? "", d.Nombre ?? "", d.Operacion ?? "");
             return dt;
         }
@@ -35,10 +35,10 @@ namespace Entidades.Client
         {
             var lista = ServiceLocator.TipoMovimientoCaja.ObtenerTodos().GetAwaiter().GetResult();
             var dt = new DataTable();
-            AddDedup(dt.Columns, "codtipo", typeof(string));
-            AddDedup(dt.Columns, "nombre", typeof(string));
-            AddDedup(dt.Columns, "operacion", typeof(string));
-            AddDedup(dt.Columns, "descripciontipo", typeof(string));
+            dt.Columns.AddDedup("codtipo", typeof(string));
+            dt.Columns.AddDedup("nombre", typeof(string));
+            dt.Columns.AddDedup("operacion", typeof(string));
+            dt.Columns.AddDedup("descripciontipo", typeof(string));
             if (lista != null) foreach (var d in lista) dt.Rows.Add(d.codtipo ?? "", d.nombre ?? "", d.operacion ?? "", d.descripciontipo ?? "");
             return dt;
         }
@@ -47,9 +47,9 @@ namespace Entidades.Client
         {
             var lista = ServiceLocator.TipoMovimientoCaja.ObtenerTodos2().GetAwaiter().GetResult();
             var dt = new DataTable();
-            AddDedup(dt.Columns, "CodCta", typeof(string));
-            AddDedup(dt.Columns, "Nombre", typeof(string));
-            AddDedup(dt.Columns, "Operacion", typeof(string));
+            dt.Columns.AddDedup("CodCta", typeof(string));
+            dt.Columns.AddDedup("Nombre", typeof(string));
+            dt.Columns.AddDedup("Operacion", typeof(string));
             if (lista != null) foreach (var d in lista) dt.Rows.Add(d.CodCta ?? "", d.Nombre ?? "", d.Operacion ?? "");
             return dt;
         }
@@ -58,9 +58,9 @@ namespace Entidades.Client
         {
             var lista = ServiceLocator.TipoMovimientoCaja.CboMovimiento().GetAwaiter().GetResult();
             var dt = new DataTable();
-            AddDedup(dt.Columns, "Codigo", typeof(string));
-            AddDedup(dt.Columns, "Nombre", typeof(string));
-            AddDedup(dt.Columns, "Operacion", typeof(string));
+            dt.Columns.AddDedup("Codigo", typeof(string));
+            dt.Columns.AddDedup("Nombre", typeof(string));
+            dt.Columns.AddDedup("Operacion", typeof(string));
             if (lista != null) foreach (var d in lista) dt.Rows.Add(d.Codigo ?? "", d.Nombre ?? "", d.Operacion ?? "");
             return dt;
         }
@@ -72,10 +72,10 @@ namespace Entidades.Client
         {
             var lista = await ServiceLocator.TipoMovimientoCaja.ObtenerTodos().ConfigureAwait(false);
             var dt = new DataTable();
-            AddDedup(dt.Columns, "codtipo", typeof(string));
-            AddDedup(dt.Columns, "nombre", typeof(string));
-            AddDedup(dt.Columns, "operacion", typeof(string));
-            AddDedup(dt.Columns, "descripciontipo", typeof(string));
+            dt.Columns.AddDedup("codtipo", typeof(string));
+            dt.Columns.AddDedup("nombre", typeof(string));
+            dt.Columns.AddDedup("operacion", typeof(string));
+            dt.Columns.AddDedup("descripciontipo", typeof(string));
             if (lista != null) foreach (var d in lista) dt.Rows.Add(d.codtipo ?? "", d.nombre ?? "", d.operacion ?? "", d.descripciontipo ?? "");
             return dt;
         }
@@ -84,9 +84,9 @@ namespace Entidades.Client
         {
             var lista = await ServiceLocator.TipoMovimientoCaja.ObtenerTodos2().ConfigureAwait(false);
             var dt = new DataTable();
-            AddDedup(dt.Columns, "CodCta", typeof(string));
-            AddDedup(dt.Columns, "Nombre", typeof(string));
-            AddDedup(dt.Columns, "Operacion", typeof(string));
+            dt.Columns.AddDedup("CodCta", typeof(string));
+            dt.Columns.AddDedup("Nombre", typeof(string));
+            dt.Columns.AddDedup("Operacion", typeof(string));
             if (lista != null) foreach (var d in lista) dt.Rows.Add(d.CodCta ?? "", d.Nombre ?? "", d.Operacion ?? "");
             return dt;
         }
@@ -95,9 +95,9 @@ namespace Entidades.Client
         {
             var lista = await ServiceLocator.TipoMovimientoCaja.CboMovimiento().ConfigureAwait(false);
             var dt = new DataTable();
-            AddDedup(dt.Columns, "Codigo", typeof(string));
-            AddDedup(dt.Columns, "Nombre", typeof(string));
-            AddDedup(dt.Columns, "Operacion", typeof(string));
+            dt.Columns.AddDedup("Codigo", typeof(string));
+            dt.Columns.AddDedup("Nombre", typeof(string));
+            dt.Columns.AddDedup("Operacion", typeof(string));
             if (lista != null) foreach (var d in lista) dt.Rows.Add(d.Codigo ?? "", d.Nombre ?? "", d.Operacion ?? "");
             return dt;
         }

@@ -1,5 +1,4 @@
 using Entidades.Contracts.Dtos;
-using Entidades.Contracts.Ports;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -1,5 +1,4 @@
 using Entidades.Contracts.Dtos;
-using Entidades.Contracts.Ports;
 using System;
 using System.Data;
 using System.Threading.Tasks;

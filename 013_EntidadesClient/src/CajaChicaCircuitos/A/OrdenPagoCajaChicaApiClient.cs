@@ -78,8 +78,8 @@ namespace Entidades.Client.CajaChicaCircuitos.A
                 _atomicHttp,
                 ruta,
                 input,
-                attempts: 1,
-                httpValidationStatuses: new[] { 400, 403, 409, 422 }).ConfigureAwait(false);
+                1,
+                new[] { 400, 403, 409, 422 }).ConfigureAwait(false);
         }
     }
 }

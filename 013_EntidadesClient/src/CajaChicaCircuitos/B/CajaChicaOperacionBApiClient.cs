@@ -47,7 +47,7 @@ namespace Entidades.Client.CajaChicaCircuitos.B
         {
             return await _post.PostForConfirmedResultAsync<CajaChicaCierreResultDto>(
                 _atomicHttp, "api/caja-chica/cierres/registrar", input ?? new CajaChicaCierreRegistrarInputDto(),
-                expectedDataVersion: 1, 400, 403, 409, 422)
+                1, 400, 403, 409, 422)
                 .ConfigureAwait(false);
         }
 
@@ -55,7 +55,7 @@ namespace Entidades.Client.CajaChicaCircuitos.B
         {
             return await _post.PostForConfirmedResultAsync<CajaChicaCierreResultDto>(
                 _atomicHttp, "api/caja-chica/cierres/reabrir", input ?? new CajaChicaCierreReabrirInputDto(),
-                expectedDataVersion: 1, 400, 403, 409, 422)
+                1, 400, 403, 409, 422)
                 .ConfigureAwait(false);
         }
 
@@ -72,7 +72,7 @@ namespace Entidades.Client.CajaChicaCircuitos.B
             return await _post.PostForConfirmedResultAsync<CajaChicaSustentoCompletarResultDto>(
                 _atomicHttp, "api/caja-chica/movimientos/sustento/completar",
                 input ?? new CajaChicaSustentoCompletarInputDto(),
-                expectedDataVersion: 1, 400, 403, 409, 422)
+                1, 400, 403, 409, 422)
                 .ConfigureAwait(false);
         }
 

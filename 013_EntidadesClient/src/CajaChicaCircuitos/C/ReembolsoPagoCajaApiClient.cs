@@ -67,7 +67,7 @@ namespace Entidades.Client.CajaChicaCircuitos.C
         {
             if (input == null) throw new System.ArgumentNullException(nameof(input));
             var result = await _durable.PostForConfirmedResultAsync<ReembolsoPagoCajaAtomicoResultDto>(
-                _atomicHttp, "api/reembolso/pagar-caja-atomico", input, expectedDataVersion: 1, EstadosNegocio)
+                _atomicHttp, "api/reembolso/pagar-caja-atomico", input, 1, EstadosNegocio)
                 .ConfigureAwait(false);
             if (string.IsNullOrWhiteSpace(result.IdempotencyKey))
                 result.IdempotencyKey = input.IdempotencyKey;
@@ -79,7 +79,7 @@ namespace Entidades.Client.CajaChicaCircuitos.C
             if (input == null) throw new System.ArgumentNullException(nameof(input));
             var result = await _durable.PostForConfirmedResultAsync<ReembolsoAnularPagoCajaResultDto>(
                 _atomicHttp, "api/reembolso/anular-pago-caja-atomico", input,
-                expectedDataVersion: 1, EstadosNegocio).ConfigureAwait(false);
+                1, EstadosNegocio).ConfigureAwait(false);
             if (string.IsNullOrWhiteSpace(result.IdempotencyKey))
                 result.IdempotencyKey = input.IdempotencyKey;
             return result;
