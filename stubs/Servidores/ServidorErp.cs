@@ -1,0 +1,578 @@
+// Stand-in de la API HTTP del ERP, que no está en el código base: la llama Entidades.Client (013).
+// Uso: dotnet Servidores.dll erp <puerto> [datos.json]. Escucha en 127.0.0.1 (Bradaren.exe la toma
+// del appSetting ApiBaseUrl). Datos: datos/erp.json (empresas, usuarios con su clave, registros
+// iniciales por recurso, como el menú de api/formulario, los subrecursos y la forma de respuesta de
+// las rutas que no sigue la regla general, sacada de lo que lee cada cliente de 013).
+// Autenticación: api/v2/auth/login, api/v2/auth/{alias}/login, api/auth/refresh (rota el refresh
+// token), api/auth/logout, cambio y recuperación de clave; JWT HS256 con los claims codempresa y
+// permite_global, firmado con una clave creada al arrancar. No envía correos de recuperación.
+// El resto de api/<recurso>/...: un almacén en memoria por recurso. Una escritura guarda, modifica o
+// borra el objeto que recibe; una lectura responde con lo guardado para ese recurso, filtrado por los
+// campos de la consulta, como lista, objeto, tabla {columnas, filas}, bool, número o texto. Una
+// escritura que repite su X-Idempotency-Key no se aplica otra vez: recibe la primera respuesta.
+using System.Globalization;
+using System.Security.Cryptography;
+using System.Text;
+using System.Text.Json;
+using System.Text.Json.Nodes;
+
+public static class ServidorErp
+{
+    private static readonly JsonSerializerOptions Json = new(JsonSerializerDefaults.Web);
+    private static readonly JsonNodeOptions Nodos = new() { PropertyNameCaseInsensitive = true };
+    private static readonly object Candado = new();
+    private static readonly byte[] ClaveFirma = RandomNumberGenerator.GetBytes(32);
+    private static readonly Dictionary<string, List<JsonObject>> Almacen = new(StringComparer.OrdinalIgnoreCase);
+    private static readonly Dictionary<string, (int Estado, string Cuerpo)> Aplicadas = new();
+    private static readonly Dictionary<string, Refresco> Refrescos = new();
+    private static readonly HashSet<string> SesionesCerradas = new();
+    private static readonly List<(string Verbo, string[] Segmentos, string Forma)> Formas = new();
+    private static readonly string[] Paginado = { "pagina", "tamanopagina", "tamano", "page", "pagesize", "top", "orden", "ordendireccion" };
+    private static Datos datos = new();
+
+    private sealed class Datos
+    {
+        public int MinutosAcceso { get; set; } = 60;
+        public int DiasRefresco { get; set; } = 7;
+        public int InactividadMinutos { get; set; } = 30;
+        public List<Empresa> Empresas { get; set; } = new();
+        public List<Cuenta> Usuarios { get; set; } = new();
+        public Dictionary<string, List<JsonObject>> Recursos { get; set; } = new();
+        public List<string> Subrecursos { get; set; } = new();
+        public Dictionary<string, string> Formas { get; set; } = new();
+    }
+
+    private sealed class Empresa
+    {
+        public int Codempresa { get; set; }
+        public string Alias { get; set; } = "";
+        public string Nombre { get; set; } = "";
+        public string Ruc { get; set; } = "";
+        public string Dtnm1 { get; set; } = "";
+        public string Version { get; set; } = "";
+        public string CodCaja { get; set; } = "";
+        public string CodAlmacen { get; set; } = "";
+        public int Ejercicio { get; set; }
+        public string DbName { get; set; } = "";
+        public string NotifierBaseUrl { get; set; } = "";
+    }
+
+    private sealed class Cuenta
+    {
+        public string Usuario { get; set; } = "";
+        public string Clave { get; set; } = "";
+        public string Nombre { get; set; } = "";
+        public string Perfil { get; set; } = "";
+        public bool PermiteGlobal { get; set; }
+        public List<int> Empresas { get; set; } = new();
+    }
+
+    private sealed record Refresco(string Usuario, int Codempresa, string Sid, DateTime Expira);
+
+    public static void Mapear(WebApplication app, string[] args)
+    {
+        var ruta = args.Length > 2 ? args[2] : Path.Combine(AppContext.BaseDirectory, "datos", "erp.json");
+        datos = JsonSerializer.Deserialize<Datos>(File.ReadAllText(ruta), Json) ?? new Datos();
+        foreach (var r in datos.Recursos)
+            Almacen[r.Key] = r.Value;
+        foreach (var f in datos.Formas)
+        {
+            var partes = f.Key.Split(' ', 2);
+            Formas.Add((partes[0], partes[1].Split('/'), f.Value));
+        }
+        // Las rutas literales antes que las que llevan {parámetros}.
+        Formas.Sort((x, y) => x.Segmentos.Count(s => s.StartsWith('{')).CompareTo(y.Segmentos.Count(s => s.StartsWith('{'))));
+
+        app.MapPost("api/v2/auth/login", (Func<HttpContext, Task<IResult>>)(c => Ingresar(c, null)));
+        app.MapPost("api/v2/auth/{alias}/login", (HttpContext c, string alias) => Ingresar(c, alias));
+        app.MapPost("api/auth/refresh", (Func<HttpContext, Task<IResult>>)Renovar);
+        app.MapPost("api/auth/logout", Salir);
+        app.MapPost("api/v2/auth/password/change", (Func<HttpContext, Task<IResult>>)CambiarClave);
+        app.MapPost("api/v2/auth/{alias}/password/change", (HttpContext c, string alias) => CambiarClave(c));
+        app.MapPost("api/v2/auth/{alias}/password-recovery", (HttpContext c, string alias) => Recuperar(c, alias));
+        app.Map("api/{**resto}", Atender);
+    }
+
+    // ---------------------------------------------------------------- autenticación
+
+    private static async Task<IResult> Ingresar(HttpContext c, string alias)
+    {
+        var pedido = await LeerObjeto(c);
+        string usuario = Texto(pedido["usuario"]), clave = Texto(pedido["password"]);
+        int codempresa = (int)Numero(pedido["codempresa"]);
+        var empresa = alias == null
+            ? datos.Empresas.Find(e => e.Codempresa == codempresa)
+            : datos.Empresas.Find(e => string.Equals(e.Alias, alias, StringComparison.OrdinalIgnoreCase));
+        if (empresa == null)
+            return Fallo(404, "La empresa no existe.", "empresa", "empresa_no_encontrada");
+        Cuenta cuenta;
+        lock (Candado)
+            cuenta = datos.Usuarios.Find(u => string.Equals(u.Usuario, usuario, StringComparison.OrdinalIgnoreCase));
+        if (cuenta == null || cuenta.Clave != clave)
+            return Fallo(401, "Usuario o clave incorrectos.", "credenciales", "invalid_credentials");
+        if (!cuenta.Empresas.Contains(empresa.Codempresa))
+            return Fallo(403, "El usuario no tiene acceso a la empresa.", "empresa", "empresa_sin_acceso");
+        return Results.Json(Emitir(cuenta, empresa, Guid.NewGuid().ToString()), Json);
+    }
+
+    private static async Task<IResult> Renovar(HttpContext c)
+    {
+        var pedido = await LeerObjeto(c);
+        var token = Texto(pedido["refreshToken"]);
+        Refresco r;
+        lock (Candado)
+        {
+            if (!Refrescos.Remove(token, out r) || r.Expira <= DateTime.UtcNow || SesionesCerradas.Contains(r.Sid))
+                r = null;
+        }
+        var cuenta = r == null ? null : datos.Usuarios.Find(u => u.Usuario == r.Usuario);
+        var empresa = r == null ? null : datos.Empresas.Find(e => e.Codempresa == r.Codempresa);
+        if (cuenta == null || empresa == null)
+        {
+            c.Response.Headers["X-Bradaren-Auth-Failure"] = "session_refresh_invalid";
+            return Fallo(401, "La sesión no se puede renovar.", "refresh", "refresh_invalid");
+        }
+        return Results.Json(Emitir(cuenta, empresa, r.Sid), Json);
+    }
+
+    private static IResult Salir(HttpContext c)
+    {
+        var sesion = Validar(c, out _);
+        if (sesion == null)
+            return Results.StatusCode(401);
+        var sid = Texto(sesion["sid"]);
+        lock (Candado)
+        {
+            SesionesCerradas.Add(sid);
+            foreach (var k in Refrescos.Where(p => p.Value.Sid == sid).Select(p => p.Key).ToList())
+                Refrescos.Remove(k);
+        }
+        return Results.Json(new { success = true, code = "logout" });
+    }
+
+    private static async Task<IResult> CambiarClave(HttpContext c)
+    {
+        var sesion = Validar(c, out _);
+        if (sesion == null)
+            return Results.StatusCode(401);
+        var pedido = await LeerObjeto(c);
+        string actual = Texto(pedido["passwordActual"]), nueva = Texto(pedido["nuevaPassword"]);
+        lock (Candado)
+        {
+            var cuenta = datos.Usuarios.Find(u => u.Usuario == Texto(sesion["sub"]));
+            if (cuenta == null || cuenta.Clave != actual)
+                return Results.Json(new { success = false, code = "password_actual_incorrecta", message = "La clave actual no es correcta." }, statusCode: 400);
+            if (nueva.Length < 6 || nueva == actual)
+                return Results.Json(new { success = false, code = "password_invalida", message = "La clave nueva no es válida." }, statusCode: 400);
+            cuenta.Clave = nueva;
+        }
+        return Results.Json(new { success = true, code = "password_changed" });
+    }
+
+    private static async Task<IResult> Recuperar(HttpContext c, string alias)
+    {
+        await LeerObjeto(c);
+        // Respuesta igual exista o no el usuario; la recuperación por correo no se envía aquí.
+        return Results.Json(new { success = true, code = "recovery_requested" }, statusCode: 202);
+    }
+
+    private static object Emitir(Cuenta cuenta, Empresa empresa, string sid)
+    {
+        var ahora = DateTime.UtcNow;
+        var expira = ahora.AddMinutes(datos.MinutosAcceso);
+        var refresco = Convert.ToBase64String(RandomNumberGenerator.GetBytes(32));
+        var expiraRefresco = ahora.AddDays(datos.DiasRefresco);
+        lock (Candado)
+            Refrescos[refresco] = new Refresco(cuenta.Usuario, empresa.Codempresa, sid, expiraRefresco);
+        var carga = new JsonObject
+        {
+            ["sub"] = cuenta.Usuario,
+            ["codempresa"] = empresa.Codempresa.ToString(CultureInfo.InvariantCulture),
+            ["permite_global"] = cuenta.PermiteGlobal ? "1" : "0",
+            ["perfil"] = cuenta.Perfil,
+            ["sid"] = sid,
+            ["iat"] = new DateTimeOffset(ahora).ToUnixTimeSeconds(),
+            ["exp"] = new DateTimeOffset(expira).ToUnixTimeSeconds()
+        };
+        var cabecera = Base64Url(Encoding.UTF8.GetBytes("{\"alg\":\"HS256\",\"typ\":\"JWT\"}"));
+        var cuerpo = Base64Url(Encoding.UTF8.GetBytes(carga.ToJsonString()));
+        var firma = Base64Url(HMACSHA256.HashData(ClaveFirma, Encoding.ASCII.GetBytes(cabecera + "." + cuerpo)));
+        return new
+        {
+            success = true,
+            canal = "desktop",
+            accessToken = cabecera + "." + cuerpo + "." + firma,
+            accessTokenExpiresAt = expira,
+            refreshToken = refresco,
+            refreshTokenExpiresAt = expiraRefresco,
+            sesionId = Guid.Parse(sid),
+            inactividadMinutos = datos.InactividadMinutos,
+            usuario = cuenta.Usuario,
+            usuarioNombre = cuenta.Nombre,
+            usuarioPerfil = cuenta.Perfil,
+            codempresa = empresa.Codempresa,
+            empresaNombre = empresa.Nombre,
+            empresaRuc = empresa.Ruc,
+            empresaDtnm1 = empresa.Dtnm1,
+            empresaVersion = empresa.Version,
+            codCaja = empresa.CodCaja,
+            codAlmacen = empresa.CodAlmacen,
+            ejercicio = empresa.Ejercicio,
+            mes = ahora.Month,
+            anio = ahora.Year,
+            dbName = empresa.DbName,
+            notifierBaseUrl = empresa.NotifierBaseUrl
+        };
+    }
+
+    // Devuelve la carga del JWT si la firma, la caducidad y la sesión son válidas.
+    private static JsonObject Validar(HttpContext c, out string motivo)
+    {
+        motivo = null;
+        var auth = c.Request.Headers.Authorization.ToString();
+        if (!auth.StartsWith("Bearer ", StringComparison.OrdinalIgnoreCase))
+            return null;
+        var partes = auth.Substring(7).Trim().Split('.');
+        if (partes.Length != 3)
+            return null;
+        var esperada = HMACSHA256.HashData(ClaveFirma, Encoding.ASCII.GetBytes(partes[0] + "." + partes[1]));
+        byte[] firma, carga;
+        try
+        {
+            firma = DeBase64Url(partes[2]);
+            carga = DeBase64Url(partes[1]);
+        }
+        catch (FormatException)
+        {
+            return null;
+        }
+        if (!CryptographicOperations.FixedTimeEquals(esperada, firma))
+            return null;
+        var sesion = JsonNode.Parse(carga, Nodos) as JsonObject;
+        if (sesion == null || Numero(sesion["exp"]) <= DateTimeOffset.UtcNow.ToUnixTimeSeconds())
+            return null;
+        lock (Candado)
+        {
+            if (SesionesCerradas.Contains(Texto(sesion["sid"])))
+            {
+                motivo = "session_revoked";
+                return null;
+            }
+        }
+        return sesion;
+    }
+
+    private static IResult Fallo(int estado, string error, string paso, string codigo)
+        => Results.Json(new { success = false, error, pasoQueFallo = paso, code = codigo }, statusCode: estado);
+
+    private static string Base64Url(byte[] b) => Convert.ToBase64String(b).TrimEnd('=').Replace('+', '-').Replace('/', '_');
+
+    private static byte[] DeBase64Url(string s)
+    {
+        s = s.Replace('-', '+').Replace('_', '/');
+        return Convert.FromBase64String(s + new string('=', (4 - s.Length % 4) % 4));
+    }
+
+    // ---------------------------------------------------------------- almacén por recurso
+
+    private static async Task<IResult> Atender(HttpContext c, string resto)
+    {
+        if (Validar(c, out var motivo) == null)
+        {
+            if (motivo != null)
+                c.Response.Headers["X-Bradaren-Auth-Failure"] = motivo;
+            c.Response.Headers.WWWAuthenticate = "Bearer error=\"invalid_token\"";
+            return Results.StatusCode(401);
+        }
+        var segmentos = (resto ?? "").Split('/', StringSplitOptions.RemoveEmptyEntries);
+        if (segmentos.Length == 0)
+            return Results.NotFound();
+        var verbo = c.Request.Method.ToUpperInvariant();
+        var campos = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+        foreach (var q in c.Request.Query)
+            campos[q.Key] = q.Value.ToString();
+        var literales = new List<string>();
+        var parametros = new List<string>();
+        var forma = BuscarForma(verbo, segmentos, campos, literales, parametros);
+        // api/v2/<recurso>/...: la versión de la ruta no cambia el recurso.
+        if (literales.Count > 1 && literales[0].Length > 1 && literales[0][0] == 'v' && literales[0].Skip(1).All(char.IsDigit))
+            literales.RemoveAt(0);
+        var recurso = literales.Count > 1 && datos.Subrecursos.Contains(literales[0] + "/" + literales[1], StringComparer.OrdinalIgnoreCase)
+            ? literales[0] + "/" + literales[1]
+            : literales.Count > 0 ? literales[0] : segmentos[0];
+        var accion = literales.Count > (recurso.Contains('/') ? 2 : 1) ? literales[^1].ToLowerInvariant() : "";
+
+        JsonNode cuerpo = null;
+        if (c.Request.ContentLength != 0 && verbo != "GET")
+        {
+            using var lector = new StreamReader(c.Request.Body, Encoding.UTF8);
+            var texto = await lector.ReadToEndAsync();
+            if (!string.IsNullOrWhiteSpace(texto))
+            {
+                try { cuerpo = JsonNode.Parse(texto, Nodos); }
+                catch (JsonException) { return Results.BadRequest(new { success = false, code = "json_invalido" }); }
+            }
+        }
+
+        if (verbo == "GET" || EsLectura(accion))
+        {
+            if (cuerpo is JsonObject filtro)
+                foreach (var p in filtro)
+                    if (p.Value is JsonValue)
+                        campos[p.Key] = Texto(p.Value);
+            return Leer(recurso, accion, forma ?? FormaPorRegla(accion), campos);
+        }
+
+        var clave = c.Request.Headers["X-Idempotency-Key"].ToString();
+        lock (Candado)
+        {
+            if (clave.Length > 0 && Aplicadas.TryGetValue(clave, out var previa))
+                return Results.Text(previa.Cuerpo, "application/json", Encoding.UTF8, previa.Estado);
+            var respuesta = Escribir(verbo, recurso, accion, forma ?? "objeto", campos, parametros, cuerpo);
+            if (clave.Length > 0)
+                Aplicadas[clave] = (200, respuesta);
+            return Results.Text(respuesta, "application/json", Encoding.UTF8, 200);
+        }
+    }
+
+    // Forma de la respuesta de datos/erp.json; liga los segmentos {nombre} de la ruta a campos.
+    private static string BuscarForma(string verbo, string[] segmentos, Dictionary<string, string> campos, List<string> literales, List<string> parametros)
+    {
+        foreach (var f in Formas)
+        {
+            if ((f.Verbo != verbo && f.Verbo != "*") || f.Segmentos.Length != segmentos.Length)
+                continue;
+            bool coincide = true;
+            for (int i = 0; i < segmentos.Length && coincide; i++)
+                coincide = f.Segmentos[i].StartsWith('{') || string.Equals(f.Segmentos[i], segmentos[i], StringComparison.OrdinalIgnoreCase);
+            if (!coincide)
+                continue;
+            for (int i = 0; i < segmentos.Length; i++)
+            {
+                if (f.Segmentos[i].StartsWith('{'))
+                {
+                    parametros.Add(f.Segmentos[i].Trim('{', '}'));
+                    campos[parametros[^1]] = Uri.UnescapeDataString(segmentos[i]);
+                }
+                else
+                    literales.Add(segmentos[i]);
+            }
+            return f.Forma;
+        }
+        // Sin forma declarada: un segmento numérico o GUID es el identificador.
+        foreach (var s in segmentos)
+        {
+            if (long.TryParse(s, out _) || Guid.TryParse(s, out _))
+            {
+                parametros.Add("id");
+                campos["id"] = s;
+            }
+            else
+                literales.Add(s);
+        }
+        return null;
+    }
+
+    private static bool EsLectura(string accion)
+        => accion.StartsWith("obtener") || accion.StartsWith("buscar") || accion.StartsWith("consultar")
+        || accion.StartsWith("listar") || accion.StartsWith("top") || accion.StartsWith("existe")
+        || accion.StartsWith("cargar") || accion.StartsWith("cant") || accion.StartsWith("contar")
+        || accion.StartsWith("tiene");
+
+    private static string FormaPorRegla(string accion)
+    {
+        if (accion.StartsWith("existe") || accion.StartsWith("tiene") || accion.StartsWith("es-") || accion.StartsWith("hay"))
+            return "bool";
+        if (accion.StartsWith("cant") || accion.StartsWith("contar"))
+            return "num";
+        if (accion.StartsWith("top") || accion.StartsWith("obtener-posicion") || accion.StartsWith("por-")
+            || accion.StartsWith("cargar") || accion == "obtener")
+            return "objeto";
+        return "lista";
+    }
+
+    private static IResult Leer(string recurso, string accion, string forma, Dictionary<string, string> filtro)
+    {
+        List<JsonObject> todos, hallados;
+        lock (Candado)
+        {
+            todos = Almacen.TryGetValue(recurso, out var lista) ? lista.Select(o => (JsonObject)o.DeepClone()).ToList() : new List<JsonObject>();
+        }
+        hallados = todos.Where(o => Coincide(o, filtro)).ToList();
+        switch (forma)
+        {
+            case "bool":
+                return Results.Json(hallados.Count > 0);
+            case "num":
+                if (accion.StartsWith("cant") || accion.StartsWith("contar"))
+                    return Results.Json(hallados.Count);
+                var maximo = todos.Select(o => Numero(o[CampoClave(recurso, o) ?? "numero"])).DefaultIfEmpty(0).Max();
+                return Results.Json(accion.Contains("obtener-numero") || accion.Contains("siguiente") ? maximo + 1 : maximo);
+            case "texto":
+                var palabra = accion.Split('-')[^1];
+                var valor = hallados.Select(o => o.FirstOrDefault(p => string.Equals(p.Key, palabra, StringComparison.OrdinalIgnoreCase)).Value)
+                    .FirstOrDefault(v => v != null);
+                return Results.Json(valor == null ? "" : Texto(valor));
+            case "objeto":
+                return hallados.Count == 0 ? Results.NotFound() : Results.Json(hallados[0], Json);
+            case "tabla":
+                var columnas = new List<string>();
+                foreach (var o in hallados)
+                    foreach (var p in o)
+                        if (!columnas.Contains(p.Key, StringComparer.OrdinalIgnoreCase))
+                            columnas.Add(p.Key);
+                var filas = new JsonArray();
+                foreach (var o in hallados)
+                    filas.Add(new JsonArray(columnas.Select(k => o.FirstOrDefault(p => string.Equals(p.Key, k, StringComparison.OrdinalIgnoreCase)).Value?.DeepClone()).ToArray()));
+                return Results.Json(new JsonObject { ["columnas"] = new JsonArray(columnas.Select(k => (JsonNode)k).ToArray()), ["filas"] = filas });
+            default:
+                return Results.Json(new JsonArray(hallados.ToArray<JsonNode>()));
+        }
+    }
+
+    // Aplica la escritura (con Candado tomado) y devuelve el cuerpo de la respuesta.
+    private static string Escribir(string verbo, string recurso, string accion, string forma, Dictionary<string, string> campos, List<string> parametros, JsonNode cuerpo)
+    {
+        if (!Almacen.TryGetValue(recurso, out var lista))
+            Almacen[recurso] = lista = new List<JsonObject>();
+        var objetos = cuerpo is JsonArray arreglo ? arreglo.OfType<JsonObject>().ToList()
+            : new List<JsonObject> { cuerpo as JsonObject ?? new JsonObject(Nodos) };
+        if (cuerpo != null && cuerpo is not JsonObject && cuerpo is not JsonArray)
+            objetos[0]["valor"] = cuerpo.DeepClone();
+        var borrar = verbo == "DELETE" || accion.StartsWith("eliminar") || accion.StartsWith("borrar")
+            || accion.StartsWith("quitar") || accion.StartsWith("remover");
+        JsonObject ultimo = null;
+        int afectados = 0;
+        foreach (var original in objetos)
+        {
+            var objeto = (JsonObject)original.DeepClone();
+            foreach (var c in campos)
+                if (!objeto.Any(p => string.Equals(p.Key, c.Key, StringComparison.OrdinalIgnoreCase)))
+                    objeto[c.Key] = Inferir(c.Value);
+            if (borrar)
+            {
+                var filtro = objeto.Where(p => p.Value is JsonValue).ToDictionary(p => p.Key, p => Texto(p.Value), StringComparer.OrdinalIgnoreCase);
+                afectados += lista.RemoveAll(o => Coincide(o, filtro));
+                ultimo = objeto;
+                continue;
+            }
+            var clave = parametros.FirstOrDefault() ?? CampoClave(recurso, objeto);
+            var existente = clave == null || Vacio(objeto[clave]) ? null
+                : lista.Find(o => Igual(o, objeto, clave) && (!objeto.ContainsKey("codempresa") || Igual(o, objeto, "codempresa")));
+            if (existente != null)
+            {
+                foreach (var p in objeto.ToList())
+                    existente[p.Key] = p.Value?.DeepClone();
+                ultimo = existente;
+            }
+            else
+            {
+                if (clave != null && Vacio(objeto[clave]))
+                {
+                    var siguiente = lista.Select(o => Numero(o[clave])).DefaultIfEmpty(0).Max() + 1;
+                    objeto[clave] = objeto[clave]?.GetValueKind() == JsonValueKind.String
+                        ? siguiente.ToString(CultureInfo.InvariantCulture) : JsonValue.Create(siguiente);
+                }
+                lista.Add(objeto);
+                ultimo = objeto;
+            }
+            afectados++;
+        }
+        var resultado = (JsonObject)(ultimo ?? new JsonObject()).DeepClone();
+        var claveFinal = CampoClave(recurso, resultado);
+        switch (forma)
+        {
+            case "bool": return "true";
+            case "num": return claveFinal != null && !borrar ? Numero(resultado[claveFinal]).ToString(CultureInfo.InvariantCulture) : afectados.ToString(CultureInfo.InvariantCulture);
+            case "texto": return JsonSerializer.Serialize(claveFinal != null ? Texto(resultado[claveFinal]) : "");
+            case "lista": return new JsonArray(resultado).ToJsonString();
+            default:
+                if (!resultado.ContainsKey("success"))
+                    resultado["success"] = true;
+                resultado["afectados"] = afectados;
+                return resultado.ToJsonString();
+        }
+    }
+
+    // Campo que identifica un objeto del recurso: id, cod<recurso>, numero, registro...
+    private static string CampoClave(string recurso, JsonObject objeto)
+    {
+        var r = recurso.Split('/')[^1].Replace("-", "").ToLowerInvariant();
+        var sinDigitos = r.TrimEnd('0', '1', '2', '3', '4', '5', '6', '7', '8', '9');
+        var partes = recurso.Split('/')[^1].ToLowerInvariant().Split('-');
+        string[] candidatos = { "id" + r, r + "id", "cod" + r, "cod" + sinDigitos, "id" + sinDigitos, sinDigitos + "id", "id", "registro", "cod" + partes[^1], "cod" + partes[0], "codigo", "num" + r, "numero", "secuencial" };
+        foreach (var k in candidatos)
+        {
+            var p = objeto.FirstOrDefault(x => string.Equals(x.Key, k, StringComparison.OrdinalIgnoreCase));
+            if (p.Key != null)
+                return p.Key;
+        }
+        return null;
+    }
+
+    private static bool Coincide(JsonObject objeto, Dictionary<string, string> filtro)
+    {
+        foreach (var f in filtro)
+        {
+            if (string.IsNullOrEmpty(f.Value) || Paginado.Contains(f.Key.ToLowerInvariant()))
+                continue;
+            var p = objeto.FirstOrDefault(x => string.Equals(x.Key, f.Key, StringComparison.OrdinalIgnoreCase));
+            if (p.Key == null)
+                continue;
+            if (!IgualTexto(Texto(p.Value), f.Value))
+                return false;
+        }
+        return true;
+    }
+
+    private static bool Igual(JsonObject a, JsonObject b, string campo)
+    {
+        var pa = a.FirstOrDefault(x => string.Equals(x.Key, campo, StringComparison.OrdinalIgnoreCase));
+        return pa.Key != null && IgualTexto(Texto(pa.Value), Texto(b[campo]));
+    }
+
+    private static bool IgualTexto(string a, string b)
+    {
+        if (decimal.TryParse(a, NumberStyles.Float, CultureInfo.InvariantCulture, out var x)
+            && decimal.TryParse(b, NumberStyles.Float, CultureInfo.InvariantCulture, out var y))
+            return x == y;
+        return string.Equals(a.Trim(), b.Trim(), StringComparison.OrdinalIgnoreCase);
+    }
+
+    private static bool Vacio(JsonNode n)
+    {
+        var t = Texto(n);
+        return t.Length == 0 || t == "0";
+    }
+
+    private static JsonNode Inferir(string valor)
+    {
+        if (long.TryParse(valor, NumberStyles.Integer, CultureInfo.InvariantCulture, out var l))
+            return JsonValue.Create(l);
+        if (bool.TryParse(valor, out var b))
+            return JsonValue.Create(b);
+        return JsonValue.Create(valor);
+    }
+
+    private static string Texto(JsonNode n)
+    {
+        if (n == null)
+            return "";
+        return n.GetValueKind() == JsonValueKind.String ? n.GetValue<string>() : n.ToJsonString();
+    }
+
+    private static decimal Numero(JsonNode n)
+        => decimal.TryParse(Texto(n), NumberStyles.Float, CultureInfo.InvariantCulture, out var d) ? d : 0;
+
+    private static async Task<JsonObject> LeerObjeto(HttpContext c)
+    {
+        try
+        {
+            return JsonNode.Parse(await new StreamReader(c.Request.Body).ReadToEndAsync(), Nodos) as JsonObject ?? new JsonObject(Nodos);
+        }
+        catch (JsonException)
+        {
+            return new JsonObject(Nodos);
+        }
+    }
+}

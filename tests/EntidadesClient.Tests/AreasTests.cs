@@ -1,0 +1,126 @@
+using System.Data;
+using System.Linq;
+using System.Threading.Tasks;
+using Entidades.Client;
+using Xunit;
+
+namespace EntidadesClient.Tests
+{
+    /// <summary>Una escritura y una lectura por área de negocio, con las clases de entidad de Entidades.Client.</summary>
+    [Collection("erp")]
+    public class AreasTests
+    {
+        private const int E = Sesion.Empresa;
+
+        [Fact]
+        public async Task Ventas_vendedor()
+        {
+            await Sesion.IniciarAsync();
+            var v = new Vendedor { codvendedor = Sesion.Codigo(), nombre = "Ana Ruiz", ruc = "0912345678", tlf = "042000000", codempresa = E };
+            await v.AgregarAsync();
+            var leido = await Vendedor.CreateAsync(v.codvendedor, E);
+            Assert.Equal((v.nombre, v.ruc, v.tlf), (leido.nombre, leido.ruc, leido.tlf));
+        }
+
+        [Fact]
+        public async Task Compras_proveedor()
+        {
+            await Sesion.IniciarAsync();
+            var p = new Proveedor { codproveedor = Sesion.Codigo(), nombre = "Insumos del Pacífico", razonsocial = "Insumos del Pacífico S.A.", tlf = "1790012345001", codempresa = E };
+            await p.AgregarAsync();
+            var leido = await Proveedor.CreateAsync(p.codproveedor, E);
+            Assert.Equal((p.nombre, p.razonsocial, p.tlf), (leido.nombre, leido.razonsocial, leido.tlf));
+        }
+
+        [Fact]
+        public async Task Contabilidad_centro_de_costos()
+        {
+            await Sesion.IniciarAsync();
+            var c = new CentroCostos { codcentrocostos = Sesion.Codigo(), descripcion = "Administración central", codempresa = E };
+            await c.AgregarAsync();
+            var leido = await CentroCostos.CreateAsync(c.codcentrocostos, E);
+            Assert.Equal(c.descripcion, leido.descripcion);
+        }
+
+        [Fact]
+        public async Task Bancos_cuenta_bancaria()
+        {
+            await Sesion.IniciarAsync();
+            var c = new CuentaBancaria { codcuenta = Sesion.Codigo(), cuenta = "2100456789", codbanco = "PICH", titular = "Comercial Demo", codempresa = E };
+            await c.AgregarAsync();
+            var leido = await CuentaBancaria.CreateAsync(c.codcuenta, E);
+            Assert.Equal((c.cuenta, c.codbanco, c.titular), (leido.cuenta, leido.codbanco, leido.titular));
+        }
+
+        [Fact]
+        public async Task Inventario_almacen()
+        {
+            await Sesion.IniciarAsync();
+            var a = new Almacen { codalmacen = Sesion.Codigo(), nombre = "Bodega norte", ventas = 1, codempresa = E };
+            await a.AgregarAsync();
+            var leido = await Almacen.CreateAsync(a.codalmacen, E);
+            Assert.Equal((a.nombre, a.ventas), (leido.nombre, leido.ventas));
+        }
+
+        [Fact]
+        public async Task Rrhh_empleado()
+        {
+            await Sesion.IniciarAsync();
+            var r = new RhEmpleado { codempleado = Sesion.Codigo(), nombres = "Luis", apellidos = "Mera", ci = "0102030405", sueldo = 850.5, codempresa = E };
+            await r.AgregarAsync();
+            var leido = await RhEmpleado.CreateAsync(r.codempleado, E);
+            Assert.Equal((r.nombres, r.apellidos, r.ci, r.sueldo), (leido.nombres, leido.apellidos, leido.ci, leido.sueldo));
+        }
+
+        [Fact]
+        public async Task Sri_concepto_de_retencion()
+        {
+            await Sesion.IniciarAsync();
+            var c = new ConceptoRetencion { codconcepto = Sesion.Codigo(), descripcion = "Honorarios profesionales", numeral = "303" };
+            await c.AgregarAsync();
+            var leido = await ConceptoRetencion.CreateAsync(c.codconcepto, E);
+            Assert.Equal((c.descripcion, c.numeral), (leido.descripcion, leido.numeral));
+        }
+
+        [Fact]
+        public async Task Administracion_sucursal()
+        {
+            await Sesion.IniciarAsync();
+            var s = new Sucursal { codsucursal = Sesion.Codigo(), sucursal = "Matriz Quito", serie = "001001", codalmacen = "01", codempresa = E };
+            await s.AgregarAsync();
+            var leido = await Sucursal.CreateAsync(s.codsucursal, E);
+            Assert.Equal((s.sucursal, s.serie, s.codalmacen), (leido.sucursal, leido.serie, leido.codalmacen));
+        }
+
+        [Fact]
+        public async Task Produccion_detalle_de_formula()
+        {
+            await Sesion.IniciarAsync();
+            var d = new DetalleFormula { codFormula = 9000 + System.Environment.TickCount % 1000, codarticulo = Sesion.Codigo(), cantidad = 2.5, costo = 4, total = 10, codempresa = E };
+            await d.AgregarAsync();
+            var filas = (await new DetalleFormula().ObtenerTodosAsync(d.codFormula, E)).Rows.Cast<DataRow>().ToList();
+            var fila = Assert.Single(filas, f => (string)f["codarticulo"] == d.codarticulo);
+            Assert.Equal((d.cantidad, d.total), ((double)fila["cantidad"], (double)fila["total"]));
+        }
+
+        [Fact]
+        public async Task Crm_y_chat_mensaje()
+        {
+            await Sesion.IniciarAsync();
+            var destinatario = Sesion.Codigo();
+            await new Chat().AgregarChatAsync(Sesion.Usuario, destinatario, "Revisar la factura 120", "PC01", "U", E);
+            var fila = Assert.Single((await new Chat().ObtenerTodosAsync(destinatario, "U", E)).Rows.Cast<DataRow>());
+            Assert.Equal((Sesion.Usuario, "Revisar la factura 120"), ((string)fila["emisor"], (string)fila["mensaje"]));
+        }
+
+        [Fact]
+        public async Task Logistica_transportista()
+        {
+            await Sesion.IniciarAsync();
+            var t = new Transportista { codtransportista = Sesion.Codigo(), nombre = "Transportes Andinos", identificacion = "0992345678001", codempresa = E };
+            await t.AgregarAsync();
+            var leido = await Transportista.CreateAsync(t.codtransportista, E);
+            Assert.Equal((t.nombre, t.identificacion), (leido.nombre, leido.identificacion));
+        }
+    }
+}
