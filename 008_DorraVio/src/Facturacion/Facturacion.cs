@@ -841,7 +841,7 @@ namespace DorraVio.Facturacion
                 }
 
                 XmlElement fechaAutorizacion = nuevoXml.CreateElement("fechaAutorizacion");
-                fechaAutorizacion.AppendChild(nuevoXml.CreateTextNode((respuestaAutorizacion.fechaAutorizacion).ToString("dd/MM/yyyy hh:mm:ss")));
+                fechaAutorizacion.AppendChild(nuevoXml.CreateTextNode((respuestaAutorizacion.fechaAutorizacion).ToString("dd/MM/yyyy HH:mm:ss")));
                 fechaAutorizacion.SetAttribute("class", "fechaAutorizacion");
                 nodoAuth.AppendChild(fechaAutorizacion);
 
@@ -959,7 +959,7 @@ namespace DorraVio.Facturacion
                 }
 
                 XmlElement fechaAutorizacion = nuevoXml.CreateElement("fechaAutorizacion");
-                fechaAutorizacion.AppendChild(nuevoXml.CreateTextNode(auth.fechaAutorizacion.ToString("dd/MM/yyyy hh:mm:ss")));
+                fechaAutorizacion.AppendChild(nuevoXml.CreateTextNode(auth.fechaAutorizacion.ToString("dd/MM/yyyy HH:mm:ss")));
                 fechaAutorizacion.SetAttribute("class", "fechaAutorizacion");
                 nodoAuth.AppendChild(fechaAutorizacion);
 

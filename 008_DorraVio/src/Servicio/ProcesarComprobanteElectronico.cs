@@ -64,7 +64,11 @@ namespace DorraVio.Servicio {
                 // Save errors only add a WARNING; the state already copied from Facturacion is
                 // kept.
                 try {
-                    xmlComprobante = respuestaInterna.getComprobante();
+                    // For AUTORIZADO the response document is the <autorizacion> wrapper, so the
+                    // folder and the RIDE are taken from the authorized voucher it carries.
+                    xmlComprobante = respuestaInterna.getEstadoComprobante() == "AUTORIZADO"
+                        ? util.convertirStringToXML(respuestaInterna.getDocAutorizado())
+                        : respuestaInterna.getComprobante();
                     // An unknown document code gives an empty folder name, and Path.Combine then
                     // saves straight into the base directory.
                     string nombreCarpeta = crearNombreCarpeta(xmlComprobante);

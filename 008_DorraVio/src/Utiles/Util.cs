@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
 using System.Xml.Serialization;
-using DorraVio.TiposComprobantes.Factura;
+using static DorraVio.TiposComprobantes.Factura;
 using DorraVio.TiposComprobantes.Bloques;
 
 namespace DorraVio.Utiles
