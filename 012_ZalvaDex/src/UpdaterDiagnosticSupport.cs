@@ -122,7 +122,7 @@ public sealed class UpdaterDiagnosticWriter
     public UpdaterDiagnosticWriter(UpdaterOptions options) => _options = options ?? new UpdaterOptions();
 
     public void Reportar(LogLevel nivel, string categoriaLogger, EventId eventId, string mensaje,
-        Exception exception, IEnumerable<KeyValuePair<string, object>> estado = null, string tipoCaptura = null)
+        Exception exception, IEnumerable<KeyValuePair<string, object>> estado = null, string clave = null)
     {
         // Re-entrancy guard, per thread: a log call raised while this thread is already writing an
         // event is dropped, so diagnostics never recurse into themselves.
@@ -147,7 +147,7 @@ public sealed class UpdaterDiagnosticWriter
                 VersionApp = Limpiar(ObtenerVersion(), 50),
                 Canal = 1,
                 Categoria = "ACTUALIZADOR",
-                TipoCaptura = LimpiarToken(tipoCaptura ?? (exception is null ? "UPDATER_EVENTO" : "UPDATER_EXCEPCION"), 50, "UPDATER_EVENTO"),
+                TipoCaptura = LimpiarToken(clave ?? (exception is null ? "UPDATER_EVENTO" : "UPDATER_EXCEPCION"), 50, "UPDATER_EVENTO"),
                 ExcepcionTipo = Limpiar(exception?.GetType().FullName, 300),
                 ExcepcionInternaTipo = Limpiar(exception?.InnerException?.GetType().FullName, 300),
                 Formulario = null,

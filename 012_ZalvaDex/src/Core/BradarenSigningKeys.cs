@@ -14,7 +14,7 @@ public sealed class BradarenSigningKey
     /// </summary>
     public ECDsa CrearVerificador()
     {
-        var ecdsa = ECDsa.Create();
+        ECDsa ecdsa = new EcdsaBouncyCastle();
         try { ecdsa.ImportSubjectPublicKeyInfo(Convert.FromBase64String(SubjectPublicKeyInfoBase64), out _); return ecdsa; }
         catch { ecdsa.Dispose(); throw; }
     }

@@ -71,10 +71,10 @@ public sealed class HealthCheckResult
     public int                ReportesRecibidos { get; init; }
 
     public static HealthCheckResult De(HealthCheckOutcome r, string detalle, string etapa = null,
-        string version = null, string dependencia = null, int reportes = 0) => new()
+        string version = null, string dependencia = null, int recibidos = 0) => new()
     {
         Resultado = r, Detalle = detalle, Etapa = etapa, VersionReportada = version,
-        Dependencia = dependencia, ReportesRecibidos = reportes,
+        Dependencia = dependencia, ReportesRecibidos = recibidos,
     };
 }
 

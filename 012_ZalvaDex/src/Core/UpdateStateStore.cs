@@ -239,7 +239,7 @@ public sealed class UpdateStateStore
         lock (_gate)
         {
             // Rereads under the lock so hashes added by another call are not lost.
-            var actual = new Dictionary<string, string>(HashesConocidos(), StringComparer.OrdinalIgnoreCase);
+            var actual = HashesConocidos().ToDictionary(x => x.Key, x => x.Value, StringComparer.OrdinalIgnoreCase);
             // The hash is stored lowercase so comparisons do not depend on the case of the hex.
             actual[version.Trim()] = sha256.Trim().ToLowerInvariant();
             EscribirAtomico(RutaHashes, JsonSerializer.Serialize(actual, JsonOpts));
