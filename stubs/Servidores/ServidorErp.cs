@@ -21,7 +21,7 @@ public static class ServidorErp
     private static readonly JsonSerializerOptions Json = new(JsonSerializerDefaults.Web);
     private static readonly JsonNodeOptions Nodos = new() { PropertyNameCaseInsensitive = true };
     private static readonly object Candado = new();
-    private static readonly byte[] ClaveFirma = RandomNumberGenerator.GetBytes(32);
+    private static byte[] ClaveFirma = RandomNumberGenerator.GetBytes(32);
     private static readonly Dictionary<string, List<JsonObject>> Almacen = new(StringComparer.OrdinalIgnoreCase);
     private static readonly Dictionary<string, (int Estado, string Cuerpo)> Aplicadas = new();
     private static readonly Dictionary<string, Refresco> Refrescos = new();
@@ -32,6 +32,7 @@ public static class ServidorErp
 
     private sealed class Datos
     {
+        public string ClaveFirma { get; set; }
         public int MinutosAcceso { get; set; } = 60;
         public int DiasRefresco { get; set; } = 7;
         public int InactividadMinutos { get; set; } = 30;
@@ -73,6 +74,8 @@ public static class ServidorErp
     {
         var ruta = args.Length > 2 ? args[2] : Path.Combine(AppContext.BaseDirectory, "datos", "erp.json");
         datos = JsonSerializer.Deserialize<Datos>(File.ReadAllText(ruta), Json) ?? new Datos();
+        if (!string.IsNullOrEmpty(datos.ClaveFirma))
+            ClaveFirma = Convert.FromBase64String(datos.ClaveFirma);
         foreach (var r in datos.Recursos)
             Almacen[r.Key] = r.Value;
         foreach (var f in datos.Formas)
@@ -188,6 +191,7 @@ public static class ServidorErp
         {
             ["sub"] = cuenta.Usuario,
             ["codempresa"] = empresa.Codempresa.ToString(CultureInfo.InvariantCulture),
+            ["tenant_id"] = empresa.Codempresa.ToString(CultureInfo.InvariantCulture),
             ["permite_global"] = cuenta.PermiteGlobal ? "1" : "0",
             ["perfil"] = cuenta.Perfil,
             ["sid"] = sid,

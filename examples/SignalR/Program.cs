@@ -1,0 +1,127 @@
+// Ejemplo de SignalRBridge: presencia, notificaciones, facturas y transferencia de archivos contra el Notifier.
+// Uso: Ejemplo.exe [urlErp]                 inicia sesión en el ERP (admin/clave123, empresa 1) y usa su NotifierBaseUrl
+//      Ejemplo.exe <urlNotifier> <token>    usa esa base del Notifier y ese JWT
+using System;
+using System.IO;
+using System.Net.Http;
+using System.Text;
+using System.Text.Json;
+using System.Threading.Tasks;
+using SignalRBridge;
+
+namespace Ejemplo
+{
+    static class Program
+    {
+        static int Main(string[] args)
+        {
+            try
+            {
+                EjecutarAsync(args).GetAwaiter().GetResult();
+                return 0;
+            }
+            catch (Exception ex)
+            {
+                Console.Error.WriteLine("Error: " + ex.Message);
+                return 1;
+            }
+        }
+
+        static async Task EjecutarAsync(string[] args)
+        {
+            string baseNotifier, token;
+            if (args.Length >= 2)
+            {
+                baseNotifier = args[0];
+                token = args[1];
+            }
+            else
+            {
+                string erp = args.Length == 1 ? args[0] : "http://127.0.0.1:5080/";
+                using (var http = new HttpClient { BaseAddress = new Uri(erp) })
+                {
+                    var cuerpo = new StringContent("{\"usuario\":\"admin\",\"password\":\"clave123\",\"codempresa\":1}", Encoding.UTF8, "application/json");
+                    var respuesta = await http.PostAsync("api/v2/auth/login", cuerpo);
+                    string json = await respuesta.Content.ReadAsStringAsync();
+                    if (!respuesta.IsSuccessStatusCode) throw new InvalidOperationException("Login rechazado: " + json);
+                    using (var doc = JsonDocument.Parse(json))
+                    {
+                        token = doc.RootElement.GetProperty("accessToken").GetString();
+                        baseNotifier = doc.RootElement.GetProperty("notifierBaseUrl").GetString();
+                    }
+                }
+                Console.WriteLine("Sesión iniciada en " + erp + "; Notifier: " + baseNotifier);
+            }
+            if (!baseNotifier.EndsWith("/")) baseNotifier += "/";
+            Func<Task<string>> proveedor = () => Task.FromResult(token);
+
+            // Presencia: conectados y cambio de estado.
+            using (var presencia = new PresenceHubBridgeClient(baseNotifier + "hubs/presence", proveedor))
+            {
+                var cambio = new TaskCompletionSource<UsuarioConectado>();
+                presencia.UsuariosActualizados += lista =>
+                {
+                    var u = lista.Find(x => x.Estado == "en descanso");
+                    if (u != null) cambio.TrySetResult(u);
+                };
+                await presencia.StartAsync();
+                foreach (var u in await presencia.GetConnectedAsync())
+                    Console.WriteLine("Presencia: " + u.Usuario + " (" + u.Nombre + ") " + u.Estado);
+                await presencia.SetPresenceStatusAsync("en descanso", "Vuelvo en 10 minutos");
+                var nuevo = await Esperar(cambio.Task, "el cambio de presencia");
+                Console.WriteLine("Presencia: " + nuevo.Usuario + " ahora " + nuevo.Estado + ": " + nuevo.MensajePersonal);
+                await presencia.StopAsync();
+            }
+
+            // Notificaciones: suscribirse al inquilino, enviar y recibir.
+            using (var notificaciones = new NotificacionesHubBridgeClient(baseNotifier + "hubs/notificaciones", proveedor))
+            {
+                var recibida = new TaskCompletionSource<NotificacionPayload>();
+                notificaciones.NotificacionGeneralRecibida += p => recibida.TrySetResult(p);
+                await notificaciones.StartAsync();
+                await notificaciones.SubscribeTenantAsync();
+                await notificaciones.EnviarTenantAsync(new NotificacionPayload { Tipo = "AVISO", Titulo = "Cierre de caja", Mensaje = "La caja 01 cierra a las 18:00." });
+                var p2 = await Esperar(recibida.Task, "la notificación");
+                Console.WriteLine("Notificación de " + p2.Desde + " (" + p2.Fecha + "): " + p2.Titulo + " - " + p2.Mensaje);
+                await notificaciones.UnsubscribeTenantAsync();
+                await notificaciones.StopAsync();
+            }
+
+            // Facturas: suscripción al inquilino (las facturas nuevas llegan por NuevaFacturaRegistrada).
+            using (var facturas = new FacturaHubBridgeClient(baseNotifier + "hubs/facturas", proveedor))
+            {
+                facturas.NuevaFacturaRegistrada += f => Console.WriteLine("Factura " + f.CodFactura + " de " + f.Cliente);
+                await facturas.StartAsync();
+                await facturas.SubscribeTenantAsync();
+                Console.WriteLine("Facturas: suscrito al inquilino.");
+                await facturas.UnsubscribeTenantAsync();
+                await facturas.StopAsync();
+            }
+
+            // Transferencia de archivos: un archivo de 150 KB en trozos de 64 KB.
+            string archivo = Path.Combine(Path.GetTempPath(), "ejemplo-signalr.bin");
+            var datos = new byte[150 * 1024];
+            new Random(7).NextBytes(datos);
+            File.WriteAllBytes(archivo, datos);
+            using (var transferencia = new FileTransferHubBridgeClient(baseNotifier + "hubs/filetransfer", proveedor))
+            {
+                var fin = new TaskCompletionSource<FileTransferCompletedPayload>();
+                transferencia.ProgresoRecibido += p => Console.WriteLine("Archivo: trozo " + (p.ChunkIndex + 1) + " de " + p.TotalChunks);
+                transferencia.TransferenciaCompletada += p => fin.TrySetResult(p);
+                transferencia.TransferenciaFallida += p => fin.TrySetException(new InvalidOperationException(p.Error));
+                await transferencia.StartAsync();
+                await transferencia.SendFileAsync(archivo, "1790012345001");
+                var r = await Esperar(fin.Task, "el archivo");
+                Console.WriteLine("Archivo recibido por el servidor: " + r.SavedPath);
+                await transferencia.StopAsync();
+            }
+            File.Delete(archivo);
+        }
+
+        static async Task<T> Esperar<T>(Task<T> tarea, string que)
+        {
+            if (await Task.WhenAny(tarea, Task.Delay(10000)) != tarea) throw new TimeoutException("No llegó " + que + ".");
+            return await tarea;
+        }
+    }
+}

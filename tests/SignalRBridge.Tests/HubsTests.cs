@@ -1,0 +1,120 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using Xunit;
+
+namespace SignalRBridge.Tests
+{
+    /// <summary>
+    /// El chat y la transferencia de archivos por los clientes de SignalRBridge, como los crea el programa: la URL
+    /// del hub sale del NotifierBaseUrl del login y el JWT del ERP es su token. Dos usuarios de la empresa 1.
+    /// </summary>
+    public class HubsTests
+    {
+        private static string SalaNueva() => "prueba-" + Guid.NewGuid().ToString("N").Substring(0, 8);
+
+        [Fact]
+        public async Task MensajeDeSalaLlegaAlOtro_QuedaEnElHistorialYSuLecturaSeAvisa()
+        {
+            var admin = await Sesion.IniciarAsync("admin", "clave123");
+            var contador = await Sesion.IniciarAsync("contador", "clave456");
+            string sala = SalaNueva();
+            using (var a = new ChatHubBridgeClient(admin.Hub("chat"), admin.Proveedor))
+            using (var b = new ChatHubBridgeClient(contador.Hub("chat"), contador.Proveedor))
+            {
+                await a.StartAsync();
+                await b.StartAsync();
+                await a.JoinRoomAsync(sala);
+                await b.JoinRoomAsync(sala);
+                var recibido = new TaskCompletionSource<ChatMessagePayload>();
+                b.MensajeRecibido += m => recibido.TrySetResult(m);
+                var leido = new TaskCompletionSource<ChatReadUpdate>();
+                a.LecturaActualizada += l => leido.TrySetResult(l);
+
+                ChatAck ack = await a.SendMessageIdAsync(sala, "Revisar la factura 001-001-000000123");
+                ChatMessagePayload m1 = await Sesion.Esperar(recibido.Task);
+                Assert.Equal(ack.MensajeId, m1.MensajeId);
+                Assert.Equal(ack.Seq, m1.Seq);
+                Assert.Equal("admin", m1.RemitenteLogin);
+                Assert.Equal("Revisar la factura 001-001-000000123", m1.Mensaje);
+
+                var historial = await b.LoadRoomHistoryAsync(sala);
+                Assert.Equal(new[] { ack.MensajeId }, historial.Select(h => h.MensajeId));
+
+                ChatUnread antes = await b.GetUnreadAsync(sala);
+                Assert.Equal(1, antes.NoLeidos);
+                Assert.Equal(0, antes.LastReadSeq);
+                Assert.True(await b.MarkReadAsync(sala, ack.Seq));
+                Assert.Equal(ack.Seq, (await Sesion.Esperar(leido.Task)).Seq);
+                ChatUnread despues = await b.GetUnreadAsync(sala);
+                Assert.Equal(0, despues.NoLeidos);
+                Assert.Equal(ack.Seq, despues.LastReadSeq);
+                Assert.Equal(ack.Seq, b.LecturaConfirmada(sala));
+            }
+        }
+
+        [Fact]
+        public async Task ColaDeSalida_GuardaLoEnviadoSinConexionYLoEntregaAlReconectar()
+        {
+            var admin = await Sesion.IniciarAsync("admin", "clave123");
+            var contador = await Sesion.IniciarAsync("contador", "clave456");
+            string sala = SalaNueva();
+            using (var a = new ChatHubBridgeClient(admin.Hub("chat"), admin.Proveedor))
+            using (var b = new ChatHubBridgeClient(contador.Hub("chat"), contador.Proveedor))
+            {
+                await a.StartAsync();
+                await b.StartAsync();
+                await a.JoinRoomAsync(sala);
+                await b.JoinRoomAsync(sala);
+                var recibido = new TaskCompletionSource<ChatMessagePayload>();
+                b.MensajeRecibido += m => recibido.TrySetResult(m);
+
+                await a.StopAsync();
+                ChatSalidaEntrada e = a.EncolarMensajeSala(sala, "Enviado sin conexión");
+                await Task.Delay(500);
+                Assert.Equal(ChatSalidaEstado.Pendiente, a.ColaSalida.Buscar(e.ClientMsgId).Estado);
+                Assert.False(recibido.Task.IsCompleted);
+
+                await a.StartAsync();
+                ChatMessagePayload m = await Sesion.Esperar(recibido.Task);
+                Assert.Equal(e.ClientMsgId, m.ClientMsgId);
+                Assert.Equal("Enviado sin conexión", m.Mensaje);
+                ChatSalidaEntrada final = await a.ColaSalida.EsperarResultadoAsync(e.ClientMsgId, TimeSpan.FromSeconds(5));
+                Assert.True(final == null || (final.Persistido && !final.Activa));
+                Assert.Single((await b.LoadRoomHistoryAsync(sala)).Where(h => h.ClientMsgId == e.ClientMsgId));
+            }
+        }
+
+        [Fact]
+        public async Task ArchivoDeVariosTrozosLlegaEntero()
+        {
+            var admin = await Sesion.IniciarAsync("admin", "clave123");
+            string archivo = Path.Combine(Path.GetTempPath(), "prueba-" + Guid.NewGuid().ToString("N") + ".bin");
+            var datos = new byte[200 * 1024 + 17];
+            new Random(11).NextBytes(datos);
+            File.WriteAllBytes(archivo, datos);
+            try
+            {
+                using (var t = new FileTransferHubBridgeClient(admin.Hub("filetransfer"), admin.Proveedor))
+                {
+                    int trozos = 0;
+                    var fin = new TaskCompletionSource<FileTransferCompletedPayload>();
+                    t.ProgresoRecibido += p => trozos++;
+                    t.TransferenciaCompletada += p => fin.TrySetResult(p);
+                    t.TransferenciaFallida += p => fin.TrySetResult(p);
+                    await t.StartAsync();
+                    await t.SendFileAsync(archivo, "1790012345001");
+                    FileTransferCompletedPayload r = await Sesion.Esperar(fin.Task);
+                    Assert.True(r.Success, r.Error);
+                    Assert.Equal(4, trozos);
+                    Assert.Equal(datos, File.ReadAllBytes(r.SavedPath));
+                }
+            }
+            finally
+            {
+                File.Delete(archivo);
+            }
+        }
+    }
+}
