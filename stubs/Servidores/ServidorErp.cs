@@ -504,6 +504,11 @@ public static class ServidorErp
         var r = recurso.Split('/')[^1].Replace("-", "").ToLowerInvariant();
         var sinDigitos = r.TrimEnd('0', '1', '2', '3', '4', '5', '6', '7', '8', '9');
         var partes = recurso.Split('/')[^1].ToLowerInvariant().Split('-');
+        // id + el final del recurso (idcab en atsretencioncab, iddet en atscomprasretenciondet).
+        var idFinal = objeto.FirstOrDefault(x => x.Key.Length > 2 && x.Key.StartsWith("id", StringComparison.OrdinalIgnoreCase)
+            && r.EndsWith(x.Key.Substring(2).ToLowerInvariant()));
+        if (idFinal.Key != null)
+            return idFinal.Key;
         string[] candidatos = { "id" + r, r + "id", "cod" + r, "cod" + sinDigitos, "id" + sinDigitos, sinDigitos + "id", "id", "registro", "cod" + partes[^1], "cod" + partes[0], "codigo", "num" + r, "numero", "secuencial" };
         foreach (var k in candidatos)
         {
