@@ -21,7 +21,7 @@ namespace AplicacionContable.Impuestos
         /// </summary>
         private DataTable dtCasilleros;
 
-        public Principal FormMenuPrincipal { get; internal set; }
+        public MenuMDI FormMenuPrincipal { get; internal set; }
 
         public FrmFormulario103()
         {

@@ -11,7 +11,7 @@ namespace AplicacionContable.Impuestos
 {
     public partial class FrmFormulario104 : DevExpress.XtraEditors.XtraForm
     {
-        public Principal FormMenuPrincipal { get; internal set; }
+        public MenuMDI FormMenuPrincipal { get; internal set; }
 
         private DataTable dtCasilleros;
 

@@ -122,12 +122,13 @@ namespace AplicacionContable.Impuestos
             _dtDet = new DataTable("Det");
 
             // CAB: cabeceras del periodo y de la empresa global
-            var objCab = new Entidades.GalvefenRetencionCab();
+            var objCab = new Entidades.Client.GalvefenRetencionCab();
             _dtCab = objCab.ObtenerCab(_anio, _mes, VariablesGlobales.CodEmpresa);
+            AsegurarEsquemaCab(_dtCab);
 
             // DET: detalles del mismo periodo
             var objDet = new Entidades.GalvefenComprasRetencionDet();
-            _dtDet = objDet.ObtenerPorPeriodo(_anio, _mes, VariablesGlobales.CodEmpresa);
+            _dtDet = objDet.ObtenerPorPeriodo(_anio, _mes, VariablesGlobales.CodEmpresa) ?? CrearEsquemaDet();
 
             gcCab.DataSource = _dtCab;
             ConfigurarColumnasCabecera();
@@ -445,10 +446,11 @@ namespace AplicacionContable.Impuestos
                 {
                     if (r.RowState == DataRowState.Added)
                     {
-                        var o = new Entidades.GalvefenRetencionCab
+                        var o = new Entidades.Client.GalvefenRetencionCab
                         {
                             Anio = ToInt(r["Anio"]),
                             Mes = ToInt(r["Mes"]),
+                            codempresa = VariablesGlobales.CodEmpresa,
                             codSustento = Nz(r["codSustento"]),
                             tpIdProv = Nz(r["tpIdProv"]),
                             idProv = Nz(r["idProv"]),
@@ -485,11 +487,12 @@ namespace AplicacionContable.Impuestos
                     }
                     else if (r.RowState == DataRowState.Modified)
                     {
-                        var o = new Entidades.GalvefenRetencionCab
+                        var o = new Entidades.Client.GalvefenRetencionCab
                         {
                             IdCab = ToInt(r["IdCab"]),
                             Anio = ToInt(r["Anio"]),
                             Mes = ToInt(r["Mes"]),
+                            codempresa = VariablesGlobales.CodEmpresa,
                             codSustento = Nz(r["codSustento"]),
                             tpIdProv = Nz(r["tpIdProv"]),
                             idProv = Nz(r["idProv"]),
@@ -522,7 +525,7 @@ namespace AplicacionContable.Impuestos
                         // A Deleted row's current values cannot be read. Only the Original version
                         // still holds the key.
                         int id = ToInt(r["IdCab", DataRowVersion.Original]);
-                        new Entidades.GalvefenRetencionCab().Eliminar(id);
+                        new Entidades.Client.GalvefenRetencionCab().Eliminar(id);
                     }
                 }
                 // Headers are handled before details, so new details can reference ids just

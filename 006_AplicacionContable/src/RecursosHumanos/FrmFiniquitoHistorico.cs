@@ -13,7 +13,7 @@ namespace AplicacionContable.RecursosHumanos
     /// <summary>
     /// Proceso de finiquito HISTORICO sobre una relacion laboral ANTERIOR.
     /// </summary>
-    public class FrmFiniquitoHistorico : XtraForm
+    public partial class FrmFiniquitoHistorico : XtraForm
     {
         /// <summary>
         /// The company code is read once when the form is created, so a later change to

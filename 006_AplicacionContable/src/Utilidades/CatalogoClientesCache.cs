@@ -110,7 +110,7 @@ namespace AplicacionContable.Utilidades
 
             // The query runs outside the lock so a slow database read does not block callers
             // reading other companies' lists.
-            DataTable tabla = new Cliente().ObtenerTodosCboFacturas(codEmpresa);
+            DataTable tabla = ATabla(BusquedaTercerosApiClient.Clientes().CatalogoExportarAsync(codEmpresa).GetAwaiter().GetResult());
 
             lock (_sync)
             {
@@ -141,7 +141,7 @@ namespace AplicacionContable.Utilidades
                 }
             }
 
-            DataTable tabla = await new Cliente().ObtenerTodosCboFacturasAsync(codEmpresa).ConfigureAwait(false);
+            DataTable tabla = ATabla(await BusquedaTercerosApiClient.Clientes().CatalogoExportarAsync(codEmpresa).ConfigureAwait(false));
 
             lock (_sync)
             {
@@ -157,6 +157,18 @@ namespace AplicacionContable.Utilidades
                 _cachePorEmpresa[clave] = tabla;
                 return tabla;
             }
+        }
+
+        /// <summary>Misma forma que la tabla de clientes para facturas: Codigo, Nombre, CxC.</summary>
+        private static DataTable ATabla(List<Entidades.Contracts.Dtos.ClienteGridDevDto> lista)
+        {
+            var dt = new DataTable();
+            dt.Columns.Add("Codigo", typeof(string));
+            dt.Columns.Add("Nombre", typeof(string));
+            dt.Columns.Add("CxC", typeof(double));
+            foreach (var x in lista)
+                dt.Rows.Add(x.Codigo ?? "", x.Nombre ?? "", (double)x.monto);
+            return dt;
         }
     }
 }

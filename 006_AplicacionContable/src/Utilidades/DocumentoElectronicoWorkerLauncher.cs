@@ -62,7 +62,18 @@ namespace AplicacionContable.Utilidades
             try
             {
                 Process[] running = Process.GetProcessesByName(WorkerProcessName);
-                return running != null && running.Length > 0;
+                if (running != null && running.Length > 0)
+                    return true;
+
+                // Under Mono the worker runs as the mono runtime; its command line names the worker's exe.
+                foreach (string host in new[] { "mono", "mono-sgen" })
+                    foreach (Process mono in Process.GetProcessesByName(host))
+                    {
+                        string cmdline = Path.Combine("/proc", mono.Id.ToString(), "cmdline");
+                        if (File.Exists(cmdline) && File.ReadAllText(cmdline).Contains(WorkerProcessName + ".exe"))
+                            return true;
+                    }
+                return false;
             }
             catch
             {

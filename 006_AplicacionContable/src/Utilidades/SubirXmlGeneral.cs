@@ -6,7 +6,6 @@ using System.Xml;
 using System.Diagnostics;
 using System.Threading;
 using System.Configuration;
-using Diseno;
 using DorraVio.Utiles;
 
 
