@@ -310,22 +310,22 @@ public sealed class DeskForm : XtraForm
 
             using var socket = new ClientWebSocket();
             this.socket = socket;
-            await socket.ConnectAsync(Protocol.ApiUri(baseUri, "ws", created.TechnicianToken!), ct);
+            await socket.ConnectAsync(Protocol.ApiUri(baseUri, "ws", isAgent ? created.AgentToken : created.TechnicianToken!), ct);
             if (!isAgent)
             {
                 inputQueue = Channel.CreateBounded<WireMessage>(new BoundedChannelOptions(1024) { FullMode = BoundedChannelFullMode.DropWrite });
                 inputSender = SendInputLoop(inputQueue.Reader, ct);
             }
 
-            var buffer = new byte[Protocol.MaximumWebSocketBytes];
             while (!ct.IsCancellationRequested)
             {
-                var result = await socket.ReceiveAsync(new ArraySegment<byte>(buffer), ct);
-                if (result.MessageType == WebSocketMessageType.Close) break;
-                if (!result.EndOfMessage) throw new InvalidDataException("Mensaje WebSocket fragmentado.");
-                if (result.MessageType == WebSocketMessageType.Text)
+                // Una captura grande llega en varios trozos: se reúne el mensaje entero.
+                var received = await Protocol.ReceiveAsync(socket, Protocol.MaximumWebSocketBytes, ct);
+                if (received is null) break;
+                var (messageType, buffer) = received.Value;
+                if (messageType == WebSocketMessageType.Text)
                 {
-                    if (!Protocol.TryDecode(buffer.AsSpan(0, result.Count), out var message) || message is null) continue;
+                    if (!Protocol.TryDecode(buffer.AsSpan(0, buffer.Length), out var message) || message is null) continue;
                     if (message.Type == "consent_required")
                     {
                         BeginInvoke(new Func<Task>(async () =>
@@ -361,7 +361,11 @@ public sealed class DeskForm : XtraForm
                     {
                         approved = true;
                         control = message.Control == true;
-                        if (isAgent) capture = CaptureLoop(ct);
+                        if (isAgent)
+                        {
+                            capture = CaptureLoop(ct);
+                            Outcome = AgentExitCode.Completed;
+                        }
                         else canvas.RemoteControl = control;
                         status.Text = control ? "Soporte aprobado: pantalla y control activos."
                                               : "Soporte aprobado: visualización activa.";
@@ -378,8 +382,8 @@ public sealed class DeskForm : XtraForm
                 }
                 else if (!isAgent)
                 {
-                    if (result.Count > 2 * 1024 * 1024) throw new InvalidDataException("Captura JPEG demasiado grande.");
-                    var image = Image.FromStream(new MemoryStream(buffer, 0, result.Count, writable: false));
+                    if (buffer.Length > 2 * 1024 * 1024) throw new InvalidDataException("Captura JPEG demasiado grande.");
+                    var image = Image.FromStream(new MemoryStream(buffer, 0, buffer.Length, writable: false));
                     canvas.SetRemoteImage(image);
                 }
             }

@@ -25,6 +25,25 @@ public static class AgentLog
         Environment.GetFolderPath(IsSystem() ? Environment.SpecialFolder.CommonApplicationData : Environment.SpecialFolder.LocalApplicationData),
         "TorsaTor", "Logs");
 
+    /// <summary>
+    /// Una línea con la hora. Un fallo al escribir no detiene al Agent, y pasado
+    /// el tope del día se deja de escribir hasta el siguiente.
+    /// </summary>
+    public static void Write(string message)
+    {
+        try
+        {
+            lock (Gate)
+            {
+                Directory.CreateDirectory(Folder);
+                var file = new FileInfo(Path.Combine(Folder, prefix + "-" + DateTime.Now.ToString("yyyy-MM-dd") + ".log"));
+                if (file.Exists && file.Length >= MaxBytesPerDay) return;
+                File.AppendAllText(file.FullName, DateTime.Now.ToString("HH:mm:ss.fff") + " " + message + Environment.NewLine);
+            }
+        }
+        catch (Exception ex) when (ex is IOException or UnauthorizedAccessException) { }
+    }
+
     private static bool IsSystem() => Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData)
         .IndexOf("systemprofile", StringComparison.OrdinalIgnoreCase) >= 0;
 

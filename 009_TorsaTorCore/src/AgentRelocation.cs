@@ -76,7 +76,7 @@ public static class AgentRelocation
             File.Copy(f, dest);
         }
         // Encima del código del cliente y no al revés: esas son las de Comercial.
-        foreach (var d in deps) File.Copy(Path.Combine(root, d), Path.Combine(staging, d));
+        foreach (var d in deps) File.Copy(Path.Combine(root, d), Path.Combine(staging, d), true);
         try { Directory.Move(staging, target); }
         catch (IOException)
         {

@@ -9,7 +9,8 @@ using System.Text.Json;
 using System.Text.Json.Serialization;
 
 namespace TorsaTor.Core;
-public enum AgentExitCode { Completed=0, ConfigurationInvalid=1, ArgumentsInvalid=2, ServerUnavailable=3, Denied=4, AlreadyRunning=5, NoTechnician=6, Forwarded=7, Crashed=9, Relocated=8 }
+public enum AgentExitCode { Completed=0, ConfigurationInvalid=1, ArgumentsInvalid=2, ServerUnavailable=3, Denied=4, AlreadyRunning=5, NoTechnician=6, Forwarded=7, Crashed=9, Relocated=8,
+    InvalidUsage=ArgumentsInvalid, InvalidConfiguration=ConfigurationInvalid, RuntimeError=ServerUnavailable, UnexpectedError=Crashed }
 public enum SessionState { Waiting, Requested, Approved, Closed }
 public sealed record PendingRequest(string Code, string DeviceName, string Empresa, string Usuario, string Sucursal, DateTimeOffset CreatedAt, DateTimeOffset CodeExpiresAt);
 public sealed record TechnicianLogin(string Name, string Password, string Code);
@@ -18,6 +19,8 @@ public sealed record WireMessage(string Type,string? Name=null,bool Control=fals
 public static class Protocol
 {
     public const int MaxFrameBytes=2*1024*1024, MaxControlBytes=2*1024;
+    // Uno más que la mayor captura: lo que pase de ahí es un exceso y no una captura.
+    public const int MaximumWebSocketBytes=MaxFrameBytes+1;
     public static readonly JsonSerializerOptions Json=new(JsonSerializerDefaults.Web){};
     public static bool ValidCode(string? code)=>code?.Length==9 && code.All(c=>c is>='0' and<='9');
     public static string NormalizeCode(string text)=>text.Replace(" ","").Trim();
@@ -38,6 +41,14 @@ public static class Protocol
     }
     public static byte[] Encode(WireMessage message)=>JsonSerializer.SerializeToUtf8Bytes(message,Json);
     public static WireMessage Decode(byte[] bytes)=>JsonSerializer.Deserialize<WireMessage>(bytes,Json)??throw new InvalidDataException("Mensaje vacío.");
+    public static bool TryDecode(ReadOnlySpan<byte> bytes,out WireMessage? message)
+    {
+        message=null;
+        if(bytes.Length>MaxControlBytes){return false;}
+        try{message=JsonSerializer.Deserialize<WireMessage>(bytes,Json);}
+        catch(JsonException){return false;}
+        return message is not null;
+    }
     public static Uri ServerUri(string text)
     {
         var value=new Uri(text.Trim().TrimEnd('/')+"/",UriKind.Absolute);
@@ -46,6 +57,7 @@ public static class Protocol
         return value;
     }
     public static Uri SocketUri(Uri server,string route)=>new UriBuilder(new Uri(server,route)){Scheme="wss"}.Uri;
+    public static Uri ApiUri(Uri server,string route,string token)=>new UriBuilder(SocketUri(server,"api/"+route)){Query="token="+Uri.EscapeDataString(token)}.Uri;
     public static bool ValidInput(WireMessage m)=>m.Type=="input" && m.Action switch
     {
         "move"=>m.X is>=0 and<=65535 && m.Y is>=0 and<=65535,

@@ -10,7 +10,8 @@ namespace TorsaTor.Core;
 public sealed record CreateSession(string DeviceName, string? Empresa = null,
     string? Usuario = null, string? Sucursal = null);
 /// <summary>
-/// El código no se manda: lo genera el backend y el Agent lo recibe aquí.
+/// El código no se manda: lo genera el backend y el Agent lo recibe aquí. Al
+/// técnico, que se une con el código, le llega su propio token del canal.
 /// </summary>
 public sealed record SessionCreated(Guid Id, string AgentToken, DateTimeOffset ExpiresAt,
-    string Code, DateTimeOffset CodeExpiresAt);
+    string Code, DateTimeOffset CodeExpiresAt, string? TechnicianToken = null);

@@ -25,7 +25,11 @@ namespace TorsaTor.Agent
         /// interactivos solo pueden leer y escribir.</summary>
         public static async Task ServeAsync(Action<AgentLaunch> onLaunch, CancellationToken ct)
         {
-            var security = new PipeSecurity();
+            // Fuera de Windows (Mono) la tubería no admite ACL: queda la del sistema.
+            var windows = Environment.OSVersion.Platform == PlatformID.Win32NT;
+            var security = windows ? new PipeSecurity() : null;
+            if (windows)
+            {
             security.AddAccessRule(new PipeAccessRule(
                 new System.Security.Principal.SecurityIdentifier(System.Security.Principal.WellKnownSidType.LocalSystemSid, null),
                 PipeAccessRights.FullControl, System.Security.AccessControl.AccessControlType.Allow));
@@ -35,14 +39,18 @@ namespace TorsaTor.Agent
             security.AddAccessRule(new PipeAccessRule(
                 new System.Security.Principal.SecurityIdentifier(System.Security.Principal.WellKnownSidType.InteractiveSid, null),
                 PipeAccessRights.ReadWrite | PipeAccessRights.Synchronize, System.Security.AccessControl.AccessControlType.Allow));
+            }
 
             while (!ct.IsCancellationRequested)
             {
                 try
                 {
-                    using var pipe = new NamedPipeServerStream(
+                    using var pipe = windows
+                        ? new NamedPipeServerStream(
                         LaunchForwarding.PipeName(Session),
-                        PipeDirection.InOut, 1, PipeTransmissionMode.Byte, PipeOptions.Asynchronous, 4096, 4096, security);
+                        PipeDirection.InOut, 1, PipeTransmissionMode.Byte, PipeOptions.Asynchronous, 4096, 4096, security)
+                        : new NamedPipeServerStream(LaunchForwarding.PipeName(Session),
+                        PipeDirection.InOut, 1, PipeTransmissionMode.Byte, PipeOptions.Asynchronous, 4096, 4096);
                     await pipe.WaitForConnectionAsync(ct);
 
                     // Sin esto la tubería valdría para todas las sesiones y un
@@ -127,6 +135,12 @@ namespace TorsaTor.Agent
         /// <summary>Sesión del cliente conectado a la tubería.</summary>
         private static bool TryClientSession(SafePipeHandle pipe, out int sessionId)
         {
+            // Sin sesiones de Windows no hay a quién preguntar: vale la del nombre de la tubería.
+            if (Environment.OSVersion.Platform != PlatformID.Win32NT)
+            {
+                sessionId = Session;
+                return true;
+            }
             var ok = GetNamedPipeClientSessionId(pipe, out var session);
             sessionId = (int)session;
             return ok;

@@ -53,6 +53,10 @@ namespace TorsaTor.Agent
                 return;
             }
             using var single = new Mutex(true, "Local\\TorsaTor.Agent", out var first);
+            // Mono no comparte el Mutex con nombre entre procesos fuera de Windows.
+            var unix = Environment.OSVersion.Platform == PlatformID.Unix;
+            using var unixLock = unix ? UnixInstanceLock.TryTake("TorsaTor.Agent." + Environment.UserName) : null;
+            if (unix && unixLock is null) first = false;
             if (!first)
             {
                 // En la bandeja no hay segunda vuelta: el residente ya está.
@@ -118,7 +122,8 @@ namespace TorsaTor.Agent
             AgentLog.Write($"Fin: {form.Outcome}");
         }
 
-        private static string ExePath => Process.GetCurrentProcess().MainModule.FileName;
+        // El ensamblado de entrada y no el módulo del proceso, que con Mono es el propio mono.
+        private static string ExePath => System.Reflection.Assembly.GetEntryAssembly().Location;
 
         /// <summary>Si la carpeta de origen lo requiere, copia el Agent a la carpeta
         /// local del usuario, limpia las copias viejas y sigue desde allí en otro
