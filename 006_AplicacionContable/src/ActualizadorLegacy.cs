@@ -1028,7 +1028,7 @@ namespace AplicacionContable
                 {
                     // StartType is checked before Status, so a disabled service is reported as
                     // disabled even if it happens to be stopped.
-                    if (sc.StartType == ServiceStartMode.Disabled)
+                    if (TipoInicio(sc) == ServiceStartMode.Disabled)
                         return EstadoServicio.Deshabilitado;
                     switch (sc.Status)
                     {
@@ -1052,6 +1052,10 @@ namespace AplicacionContable
                 return EstadoServicio.Desconocido;
             }
         }
+
+        /// <summary>Lee <c>StartType</c> en un método aparte: si el runtime no lo trae (Mono), la
+        /// falta se lanza al llamarlo, dentro del <c>try</c> de <see cref="ConsultarEstadoServicio"/>.</summary>
+        private static ServiceStartMode TipoInicio(ServiceController sc) { return sc.StartType; }
 
         /// <summary>Decide si corresponde intentar el arranque, sin tocar el SCM.
         /// Solo intenta con el servicio detenido. El resto (no instalado, deshabilitado,

@@ -99,6 +99,7 @@ namespace AplicacionContable
                 VariablesGlobales.NombreEmpresa = r.EmpresaNombre ?? "";
                 VariablesGlobales.RUC = r.EmpresaRuc ?? "";
                 VariablesGlobales.Ejercicio = r.Ejercicio;
+                VariablesGlobales.NotifierBaseUrl = r.NotifierBaseUrl ?? "";
 
                 DialogResult = DialogResult.OK;
                 return true;

@@ -3,8 +3,12 @@ using System.Data;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Forms;
+using AplicacionContable.NuevosForms;
+using AplicacionContable.Utilidades;
 using DevExpress.XtraEditors;
 using Entidades.Client;
+using Entidades.Contracts.Dtos;
+using SignalRBridge;
 
 namespace AplicacionContable
 {
@@ -17,6 +21,10 @@ namespace AplicacionContable
     {
         internal readonly MenuStrip menu = new MenuStrip();
 
+        /// <summary>Chat de la sesión (hub del Notifier que nombra el acceso); null si no conectó.</summary>
+        internal ChatHubBridgeClient chat;
+        internal Task conexionChat = Task.CompletedTask;
+
         public MenuMDI()
         {
             Text = "Bradaren - " + VariablesGlobales.NombreEmpresa + " - " + VariablesGlobales.Usuario;
@@ -25,6 +33,39 @@ namespace AplicacionContable
             MainMenuStrip = menu;
             Controls.Add(menu);
             Load += async (s, e) => await CargarMenuAsync();
+            Load += (s, e) => conexionChat = ConectarChatAsync();
+            FormClosed += (s, e) => chat?.Dispose();
+        }
+
+        /// <summary>
+        /// Cliente del hub de chat del Notifier de la sesión (NotifierBaseUrl del acceso), con el JWT de
+        /// la sesión; null si el acceso no trajo Notifier.
+        /// </summary>
+        internal static ChatHubBridgeClient CrearClienteChat()
+        {
+            if (string.IsNullOrWhiteSpace(VariablesGlobales.NotifierBaseUrl)) return null;
+            return new ChatHubBridgeClient(VariablesGlobales.NotifierBaseUrl.TrimEnd('/') + "/hubs/chat", async () =>
+            {
+                if (!HttpFactory.JwtIsValid) await HttpFactory.TryRefreshJwtAsync();
+                return HttpFactory.CurrentJwt;
+            });
+        }
+
+        internal async Task ConectarChatAsync()
+        {
+            ChatHubBridgeClient cliente = CrearClienteChat();
+            if (cliente == null) return;
+            try
+            {
+                await cliente.StartAsync();
+                chat = cliente;
+            }
+            catch (Exception ex)
+            {
+                // Sin chat la sesión sigue: las notas de un documento abren su propia conexión.
+                AppLog.Error("No se pudo conectar el chat.", ex);
+                cliente.Dispose();
+            }
         }
 
         internal async Task CargarMenuAsync()
@@ -73,12 +114,24 @@ namespace AplicacionContable
         }
 
         /// <summary>
-        /// Lleva el chat de operaciones a la conversación de un documento. Esta ventana aún no
-        /// tiene el chat: devuelve false y quien llama abre la conversación por su cuenta.
+        /// Lleva el chat de operaciones a la conversación de un documento: la abre como hija (o activa
+        /// la ya abierta). Devuelve false si el chat no está conectado; quien llama la abre por su cuenta.
         /// </summary>
-        public Task<bool> AbrirChatEnOperacionAsync(string tipo, string origenId, string ultimoMensajeId)
+        public async Task<bool> AbrirChatEnOperacionAsync(string tipo, string origenId, string ultimoMensajeId)
         {
-            return Task.FromResult(false);
+            await conexionChat;
+            if (chat == null || !chat.EstaConectado) return false;
+            FrmChatOperacionDetalle frm = MdiChildren.OfType<FrmChatOperacionDetalle>()
+                .FirstOrDefault(f => f.EsDe(tipo, origenId, VariablesGlobales.CodEmpresa));
+            if (frm == null)
+            {
+                var operacion = new ChatOperacionDto { Codempresa = VariablesGlobales.CodEmpresa, Tipo = tipo ?? "", OrigenId = origenId ?? "" };
+                frm = new FrmChatOperacionDetalle(operacion, chat, ultimoMensajeId) { MdiParent = this };
+                frm.Show();
+            }
+            else
+                frm.Activate();
+            return true;
         }
     }
 }

@@ -3,6 +3,6 @@ namespace AplicacionContable
 	public static class VariablesGlobales
 	{		
 		public static int CodEmpresa, Ambiente, Ejercicio;
-		public static string  NombreEmpresa, RUC, Usuario, Perfil;
+		public static string  NombreEmpresa, RUC, Usuario, Perfil, NotifierBaseUrl;
 	}  
 }
