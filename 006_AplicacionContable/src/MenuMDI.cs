@@ -29,6 +29,7 @@ namespace AplicacionContable
         {
             Text = "Bradaren - " + VariablesGlobales.NombreEmpresa + " - " + VariablesGlobales.Usuario;
             IsMdiContainer = true;
+            Bounds = Screen.PrimaryScreen.WorkingArea;
             WindowState = FormWindowState.Maximized;
             MainMenuStrip = menu;
             Controls.Add(menu);
