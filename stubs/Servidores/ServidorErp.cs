@@ -8,7 +8,8 @@
 // permite_global, firmado con una clave creada al arrancar. No envía correos de recuperación.
 // El resto de api/<recurso>/...: un almacén en memoria por recurso. Una escritura guarda, modifica o
 // borra el objeto que recibe; una lectura responde con lo guardado para ese recurso, filtrado por los
-// campos de la consulta, como lista, objeto, tabla {columnas, filas}, bool, número o texto. Una
+// campos de la consulta, como lista, objeto, tabla {columnas, filas}, bool, número, texto o el valor
+// de un campo, sin comillas. Una
 // escritura que repite su X-Idempotency-Key no se aplica otra vez: recibe la primera respuesta.
 using System.Globalization;
 using System.Security.Cryptography;
@@ -417,6 +418,15 @@ public static class ServidorErp
                 var valor = hallados.Select(o => o.FirstOrDefault(p => string.Equals(p.Key, palabra, StringComparison.OrdinalIgnoreCase)).Value)
                     .FirstOrDefault(v => v != null);
                 return Results.Json(valor == null ? "" : Texto(valor));
+            case "valor":
+                // El campo se llama como la acción (o el subrecurso) sin "obtener-" ni guiones: ambiente, correocliente...
+                var nombre = accion.Length > 0 ? accion : recurso.Split('/')[^1].ToLowerInvariant();
+                var campo = (nombre.StartsWith("obtener-") ? nombre.Substring(8) : nombre).Replace("-", "");
+                var dato = hallados.Select(o => o.FirstOrDefault(p => string.Equals(p.Key, campo, StringComparison.OrdinalIgnoreCase)).Value)
+                    .FirstOrDefault(v => v != null);
+                if (dato == null)
+                    return Results.NotFound();
+                return dato.GetValueKind() == JsonValueKind.String ? Results.Text(Texto(dato)) : Results.Text(dato.ToJsonString(), "application/json");
             case "objeto":
                 return hallados.Count == 0 ? Results.NotFound() : Results.Json(hallados[0], Json);
             case "tabla":

@@ -14,9 +14,6 @@ using GeneraRIDE;
 using Entidades.Client;
 using Send_mail;
 using SignalRBridge;
-using AplicacionContable.sql.Server.clases;
-using AplicacionContable.Frm;
-using AplicacionContable.FE.Models;
 using File = System.IO.File;
 
 
@@ -108,7 +105,7 @@ namespace AplicacionContable.FE.Fe
 				{
 					try
 					{
-						string archivoXml = rutaautorizado + "\\liquidacion\\" + respuesta.getClaveAcceso() + "_fir.xml";
+						string archivoXml = rutaautorizado + "\\Liquidacion\\" + respuesta.getClaveAcceso() + "_fir.xml";
 						if (System.IO.File.Exists(archivoXml))
 						{
 							// The stability wait runs twice, with a half-second pause after each
@@ -165,13 +162,13 @@ namespace AplicacionContable.FE.Fe
 				string claveAcceso = respuesta.getClaveAcceso();
 				string fechaAutorizacion = "";
 				//Buscar el archivo xml que el server firmo 
-				string ruta_XML = System.IO.Path.Combine(new string[] { rutaautorizado + "\\liquidacion\\", claveAcceso + "_sri.xml" });
+				string ruta_XML = System.IO.Path.Combine(new string[] { rutaautorizado + "\\Liquidacion\\", claveAcceso + "_sri.xml" });
 				// The authorization XML is fetched from the service only when no local copy
 				// exists. The load below opens this path either way.
 				if (!System.IO.File.Exists(ruta_XML))
 				{
 					Sri_xml llamadaSriSizo = new Sri_xml();
-					await llamadaSriSizo.LlamarSriAsync(claveAcceso, rutaautorizado + "\\liquidacion\\", "", "");
+					await llamadaSriSizo.LlamarSriAsync(claveAcceso, rutaautorizado + "\\Liquidacion\\", "", "");
 				}
 
 				await Task.Delay(1000).ConfigureAwait(true);
@@ -248,7 +245,7 @@ namespace AplicacionContable.FE.Fe
 					try
 					{
 						string archivo = Liquidacion.getClaveAcc() + "_fir.xml";
-						string origen = System.IO.Path.Combine(rutaautorizado + "\\liquidacion\\", archivo);
+						string origen = System.IO.Path.Combine(rutaautorizado + "\\Liquidacion\\", archivo);
 
 						if (System.IO.File.Exists(origen))
 						{
@@ -271,17 +268,17 @@ namespace AplicacionContable.FE.Fe
 				}
 				// The RIDE PDF is built only when none exists. RegeneraPDFAsync below runs every
 				// time.
-				if (!File.Exists(rutaautorizado + "\\liquidacion\\" + Liquidacion.getClaveAcc() + ".pdf"))
+				if (!File.Exists(rutaautorizado + "\\Liquidacion\\" + Liquidacion.getClaveAcc() + ".pdf"))
 				{
 					//Creando el documento RIDE
 					Ridex clase = new Ridex();
 					XmlDocument xmlReturn = Liquidacion.crearXMLComprobante();
-					clase.CrearRide(xmlReturn, Liquidacion.getClaveAcc(), rutaautorizado + "\\liquidacion\\" + Liquidacion.getClaveAcc() + ".pdf", rutalogo, respuesta.getFechaAutorizacion() == null ? "" : respuesta.getFechaAutorizacion().ToString());
+					clase.CrearRide(xmlReturn, Liquidacion.getClaveAcc(), rutaautorizado + "\\Liquidacion\\" + Liquidacion.getClaveAcc() + ".pdf", rutalogo, respuesta.getFechaAutorizacion() == null ? "" : respuesta.getFechaAutorizacion().ToString());
 				}
 
 				string Sucursales = "";
 				Sucursales = "";
-				await RegeneraPDFAsync(rutaautorizado + "\\liquidacion\\", Liquidacion.getClaveAcc(), numero_.ToString(), TipoDoc, fechaTxt, Sucursales);
+				await RegeneraPDFAsync(rutaautorizado + "\\Liquidacion\\", Liquidacion.getClaveAcc(), numero_.ToString(), TipoDoc, fechaTxt, Sucursales);
 
 				string destinatarios;
 				destinatarios = await new Factura().ObtenerCorreoProveedorAsync(rem.codproveedor, VariablesGlobales.CodEmpresa);
@@ -298,10 +295,10 @@ namespace AplicacionContable.FE.Fe
 						string correoDatosTributarios = await GeneraMensaje.crearMensajeCorreoAsync("03", Convert.ToInt32(numero_));
 						string clave_acceso = Liquidacion.getClaveAcc();
 						// Construir rutas de archivos
-						string RutaXml1 = System.IO.Path.Combine(rutaautorizado, "liquidacion", clave_acceso + ".xml");
+						string RutaXml1 = System.IO.Path.Combine(rutaautorizado, "Liquidacion", clave_acceso + ".xml");
 
-						string RutaPdf = System.IO.Path.Combine(rutaautorizado, "liquidacion", clave_acceso + ".pdf");
-						string RutaXml2 = System.IO.Path.Combine(rutaautorizado, "liquidacion", clave_acceso + "_sri.xml");
+						string RutaPdf = System.IO.Path.Combine(rutaautorizado, "Liquidacion", clave_acceso + ".pdf");
+						string RutaXml2 = System.IO.Path.Combine(rutaautorizado, "Liquidacion", clave_acceso + "_sri.xml");
 						// A missing authorization XML is passed as an empty path, so the mail goes
 						// out with fewer attachments.
 						if (!System.IO.File.Exists(RutaXml2))

@@ -2,8 +2,6 @@ using DorraVio;
 using DorraVio.Respuesta;
 using DorraVio.TiposComprobantes;
 using DorraVio.Utiles;
-using GUIAEMISION;
-using SupportnoAttributes;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -11,7 +9,6 @@ using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Threading.Tasks;
-using System.Web.UI;
 using System.Xml;
 using System.Xml.Linq;
 

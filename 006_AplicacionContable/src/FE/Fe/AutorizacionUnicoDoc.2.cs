@@ -68,9 +68,6 @@ namespace AplicacionContable.FE.Fe
 
                 string RespuestaSRI = objRespuesta.getEstadoComprobante();
 
-                // When the environment is 1, the status is treated as authorized whatever the
-                // service returned. Only the later status chain looks at the service's own state.
-                if (ambiente_ == 1) RespuestaSRI = "AUTORIZADO";
 
                 // A returned document whose first message identifier is "43" is sent again as a
                 // pending submission. If there are no messages, ElementAt(0) throws and the outer

@@ -531,9 +531,7 @@ namespace AplicacionContable.FE.Fe
                         LogAuto("REENVIAR_GENERAL", ep);
                     }
                 }
-                // The value is "AUTORIZADO" only when the first answer-file check confirmed it. In
-                // every other case it is "".
-                return respuestaSRI;
+                return respuestaSRI == "" ? RespuestaSRI : respuestaSRI;
             }
             catch (Exception ex)
             {

@@ -5,14 +5,10 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Web.UI.WebControls;
 using System.Windows.Forms;
 using System.Xml;
 using System.Xml.Linq;
 using AplicacionContable.FE.Fe;
-using AplicacionContable.Utils.Data.Principal;
-using AplicacionContable.Utils.Infrastructure.Configuration;
-using AplicacionContable.Utils.Global;
 
 namespace AplicacionContable.FE.Fe
 {
@@ -27,7 +23,7 @@ namespace AplicacionContable.FE.Fe
         public async System.Threading.Tasks.Task<string> AutirizarLiquid(string doc, int TipoDoc, int ambiente_, int numero_, string documento_, string fecha_)
         {
 
-            AplicacionContable.Facturacion.ClsConstantes.sDetallesFact detalleFac = new Facturacion.ClsConstantes.sDetallesFact();
+            Facturacion.ClsConstantes.sDetallesFact detalleFac = new Facturacion.ClsConstantes.sDetallesFact();
             // In deferred mode nothing is sent here, so the caller must treat "DIFERIDO" as a
             // valid result and not as a failure.
             if (await ModoFE_EsDiferidoAsync(VariablesGlobales.CodEmpresa))
@@ -122,7 +118,7 @@ namespace AplicacionContable.FE.Fe
                     {
                         try
                         {
-                            string firmado = (rutaautorizado + "\\liquidacion\\" + respuesta.getClaveAcceso() + "_fir.xml");
+                            string firmado = (rutaautorizado + "\\Liquidacion\\" + respuesta.getClaveAcceso() + "_fir.xml");
                             if (File.Exists(firmado))
                             {
                                 // Waits for the signed file to stop changing, trying twice with a
@@ -177,14 +173,14 @@ namespace AplicacionContable.FE.Fe
 
                     string fechaAutorizacion = "";
 
-                    string ruta_XML = Path.Combine(rutaautorizado + "\\liquidacion\\" + claveAcceso + "_sri.xml");
+                    string ruta_XML = Path.Combine(rutaautorizado + "\\Liquidacion\\" + claveAcceso + "_sri.xml");
                     // When the authority's response file is missing, for example after a
                     // connection error, it is downloaded again by access key before being read.
                     if (!File.Exists(ruta_XML))
                     {
                         //iniciar desde error de conexion            
                         Sri_xml xml = new Sri_xml();
-                        await xml.LlamarSriAsync(claveAcceso, (rutaautorizado + "\\liquidacion\\"), "", "");
+                        await xml.LlamarSriAsync(claveAcceso, (rutaautorizado + "\\Liquidacion\\"), "", "");
                     }
 
                     // Gives the response file time to appear on disk; without it, loading right
@@ -270,7 +266,7 @@ namespace AplicacionContable.FE.Fe
                         try
                         {
                             string fileXmlfirmado = Liquidacion.getClaveAcc() + "_fir.xml";
-                            string firmadoOrigen = Path.Combine(rutaautorizado + "\\liquidacion\\", fileXmlfirmado);
+                            string firmadoOrigen = Path.Combine(rutaautorizado + "\\Liquidacion\\", fileXmlfirmado);
                             if (File.Exists(firmadoOrigen))
                             {
                                 if (!Directory.Exists(rutapendientes)) Directory.CreateDirectory(rutapendientes);
@@ -286,13 +282,13 @@ namespace AplicacionContable.FE.Fe
 
 
                     // RIDE                
-                    if (!File.Exists(rutaautorizado + "\\liquidacion\\" + Liquidacion.getClaveAcc() + ".pdf"))
+                    if (!File.Exists(rutaautorizado + "\\Liquidacion\\" + Liquidacion.getClaveAcc() + ".pdf"))
                     {
                        GeneraRIDE.Ridex generaride = new GeneraRIDE.Ridex();
                         XmlDocument xml = Liquidacion.crearXMLComprobante();
                             generaride.CrearRide(xml,
                                 Liquidacion.getClaveAcc(),
-                                rutaautorizado + "\\liquidacion\\" + Liquidacion.getClaveAcc() + ".pdf",
+                                rutaautorizado + "\\Liquidacion\\" + Liquidacion.getClaveAcc() + ".pdf",
                                 rutalogo,
                                 (respuesta.getFechaAutorizacion()==null?"": respuesta.getFechaAutorizacion().ToString()));
 
@@ -301,7 +297,7 @@ namespace AplicacionContable.FE.Fe
                     string ruta2 = "";
                     // Rebuilds the PDF from the settlement folder after the step above, using the
                     // document number and today's date.
-                    await RegeneraPDFAsync(rutaautorizado + "\\liquidacion\\", Liquidacion.getClaveAcc(), numero_.ToString(), TipoDoc, fechaTxt.Date, ruta2);
+                    await RegeneraPDFAsync(rutaautorizado + "\\Liquidacion\\", Liquidacion.getClaveAcc(), numero_.ToString(), TipoDoc, fechaTxt.Date, ruta2);
 
                     //Envio automatico al proveedor
                     string destinatarios = await new Factura().ObtenerCorreoProveedorAsync(rem.codproveedor, VariablesGlobales.CodEmpresa);
@@ -315,9 +311,9 @@ namespace AplicacionContable.FE.Fe
                             var asunto = configuracionCorreo.getCorreoAsunto();
                             string nameFic = Liquidacion.getClaveAcc();
                             string mensaje = await GeneraMensaje.crearMensajeCorreoAsync("03", Convert.ToInt32(numero_.ToString()));
-                            string rutarchivoxml = Path.Combine(rutaautorizado, "liquidacion", $"{nameFic}.xml");
-                            string rutarchivoxmlSRI = Path.Combine(rutaautorizado, "liquidacion", $"{nameFic}_sri.xml");
-                            string rutarchivopdf = Path.Combine(rutaautorizado, "liquidacion", $"{nameFic}.pdf");
+                            string rutarchivoxml = Path.Combine(rutaautorizado, "Liquidacion", $"{nameFic}.xml");
+                            string rutarchivoxmlSRI = Path.Combine(rutaautorizado, "Liquidacion", $"{nameFic}_sri.xml");
+                            string rutarchivopdf = Path.Combine(rutaautorizado, "Liquidacion", $"{nameFic}.pdf");
 
                             // The attachment path is cleared when the authority's response file is
                             // absent, so the email goes out with only the signed XML and the PDF.

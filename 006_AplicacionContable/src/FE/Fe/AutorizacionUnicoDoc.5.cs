@@ -14,7 +14,6 @@ using DorraVio.Utiles;
 using Facturacion;
 using GeneraRIDE;
 using Entidades.Client;
-using GNotificaciones;
 using AplicacionContable.Utilidades;
 
 namespace AplicacionContable.FE.Fe
@@ -430,27 +429,27 @@ namespace AplicacionContable.FE.Fe
 
                     if (operacion == 1) // FACTURA
                     {
-                        ComprobanteGeneral oComprobante = ClsFacturacion.crearFactura(codDoc, operacion, vTipoemisionfe, fecha, documento, out mensaje);
+                        ComprobanteGeneral oComprobante = ClsFacturacion.crearFactura(codDoc, operacion, vTipoemisionfe, fecha, documento, ref mensaje);
                         xmlDoc = oComprobante.crearXMLComprobante();
                     }
                     else if (operacion == 2) // LIQUIDACION
                     {
-                        ComprobanteGeneral oComprobante = ClsFacturacion.crearLiquidacion(codDoc, operacion, vTipoemisionfe, fecha, documento, out mensaje);
+                        ComprobanteGeneral oComprobante = ClsFacturacion.crearLiquidacion(codDoc, operacion, vTipoemisionfe, fecha, documento, ref mensaje);
                         xmlDoc = oComprobante.crearXMLComprobante();
                     }
                     else if (operacion == 3) // RETENCION
                     {
-                        ComprobanteGeneral oComprobante = ClsFacturacion.crearComprobanteRetencion(codDoc, operacion, vTipoemisionfe, fecha, documento, out mensaje);
+                        ComprobanteGeneral oComprobante = ClsFacturacion.crearComprobanteRetencion(codDoc, operacion, vTipoemisionfe, fecha, documento, ref mensaje);
                         xmlDoc = oComprobante.crearXMLComprobante();
                     }
                     else if (operacion == 4) // NOTA DE CREDITO
                     {
-                        ComprobanteGeneral oComprobante = ClsFacturacion.crearNotaCredito(codDoc, operacion, vTipoemisionfe, fecha, documento, out mensaje);
+                        ComprobanteGeneral oComprobante = ClsFacturacion.crearNotaCredito(codDoc, operacion, vTipoemisionfe, fecha, documento, ref mensaje);
                         xmlDoc = oComprobante.crearXMLComprobante();
                     }
                     else if (operacion == 6) // GUIA DE REMISION
                     {
-                        ComprobanteGeneral oComprobante = ClsFacturacion.crearGuia(codDoc, operacion, vTipoemisionfe, fecha, documento, out mensaje);
+                        ComprobanteGeneral oComprobante = ClsFacturacion.crearGuia(codDoc, operacion, vTipoemisionfe, fecha, documento, ref mensaje);
                         xmlDoc = oComprobante.crearXMLComprobante();
                     }
 
@@ -509,9 +508,9 @@ namespace AplicacionContable.FE.Fe
             }
         }
 
-        private void SubirAlVpsAsync(string claveAcceso, string idDoc, int tipoOp, string numeroComprobante)
+        private Task SubirAlVpsAsync(string claveAcceso, string idDoc, int tipoOp, string numeroComprobante)
         {
-            return;
+            return Task.CompletedTask;
         }
 
         /// <summary>
@@ -823,7 +822,7 @@ namespace AplicacionContable.FE.Fe
         /// Appends the entry to a log file beside the executable. If logging itself fails, the
         /// error goes to LogErrores and is not thrown.
         /// </summary>
-        private void LogAuto(string modulo, Exception ex)
+        private static void LogAuto(string modulo, Exception ex)
         {
             try
             {

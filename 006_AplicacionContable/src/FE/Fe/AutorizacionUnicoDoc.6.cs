@@ -9,12 +9,10 @@ using DorraVio.Respuesta;
 using DorraVio;
 using DorraVio.TiposComprobantes;
 using DorraVio.Utiles;
-using InheritedReportTest;
 using AplicacionContable.Utilidades;
 using AplicacionContable.FE.Fe;
 using Facturacion;
 using Entidades.Client;
-using Factura_Honorario;
 using System.Xml;
 using System.Xml.Linq;
 
@@ -348,10 +346,9 @@ namespace AplicacionContable.FE.Fe
                         {
                             GeneraRIDE.Ridex ride = new GeneraRIDE.Ridex();
                             XmlDocument RIDE = ((ComprobanteGeneral)factura).crearXMLComprobante();
-                            // The PDF only uses the service's authorization date when a date was
-                            // already found in the downloaded XML. Otherwise fechaAutorizacion
-                            // stays empty.
-                            if (fechaAutorizacion != "")
+                            // The service's authorization date is used when the downloaded XML
+                            // gave none.
+                            if (fechaAutorizacion == "")
                                 fechaAutorizacion = respuesta.getFechaAutorizacion().ToString();
                             ride.CrearRide(RIDE, ((ComprobanteGeneral)factura).getClaveAcc(), rutaautorizado + "\\Facturas\\" + ((ComprobanteGeneral)factura).getClaveAcc() + ".pdf", rutalogo, fechaAutorizacion);
                         }
@@ -548,7 +545,7 @@ namespace AplicacionContable.FE.Fe
                     }
 
                 }
-                return respuestaSRI;
+                return respuestaSRI == "" ? RespuestaSRI : respuestaSRI;
             }
             catch (Exception)
             {

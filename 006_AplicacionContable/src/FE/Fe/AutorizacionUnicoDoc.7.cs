@@ -13,8 +13,6 @@ using DorraVio;
 using DorraVio.Respuesta;
 using DorraVio.TiposComprobantes;
 using DorraVio.Utiles;
-using AplicacionContable.Clases;
-using AplicacionContable.FE.Clases;
 using AplicacionContable.Utilidades;
 using GeneraRIDE;
 using Microsoft.Win32;

@@ -1,4 +1,3 @@
-using AplicacionContable.Clases.Fe;
 using AplicacionContable.Utilidades;
 using DorraVio.Respuesta;
 using DorraVio.TiposComprobantes;
@@ -42,10 +41,10 @@ namespace AplicacionContable.FE.Fe
             {
                 string serie;
                 DorraVio.BraneLia ff = new DorraVio.BraneLia();
-                List<AplicacionContable.Facturacion.ClsConstantes.sDetallesFact> ListaFact = new List<AplicacionContable.Facturacion.ClsConstantes.sDetallesFact>();
-                AplicacionContable.Facturacion.ClsUtileriasFrm ClsUtileriasFrm = new AplicacionContable.Facturacion.ClsUtileriasFrm();
-                AplicacionContable.Facturacion.Resultado Resultado = new AplicacionContable.Facturacion.Resultado();
-                AplicacionContable.Facturacion.ClsConstantes.sDetallesFact detalle = default;
+                List<Facturacion.ClsConstantes.sDetallesFact> ListaFact = new List<Facturacion.ClsConstantes.sDetallesFact>();
+                Facturacion.ClsUtileriasFrm ClsUtileriasFrm = new Facturacion.ClsUtileriasFrm();
+                Facturacion.Resultado Resultado = new Facturacion.Resultado();
+                Facturacion.ClsConstantes.sDetallesFact detalle = default;
                 string sMsg = "";
 
                 DateTime fechaTxt = DateTime.Today;
@@ -60,7 +59,7 @@ namespace AplicacionContable.FE.Fe
                     return "La fecha de emisión caducó";
                 }
 
-                var resultadoGuia = await AplicacionContable.Facturacion.ClsFacturacion.crearGuiaByRefUiAsync213045(doc, TipoDoc, ambiente_.ToString(), fechaTxt, documento_, null);
+                var resultadoGuia = await Facturacion.ClsFacturacion.crearGuiaByRefUiAsync213045(doc, TipoDoc, ambiente_.ToString(), fechaTxt, documento_, null);
                 serie = resultadoGuia.Value_psConsec;
                 DorraVio.TiposComprobantes.GuiaRemision factura = resultadoGuia.ReturnValue;
 
@@ -72,13 +71,6 @@ namespace AplicacionContable.FE.Fe
              
 
                 string RespuestaSRI = respuesta.getEstadoComprobante();
-                // In this environment every guide takes the authorized path, whatever the service
-                // answered. The not-authorized branch and its file checks never run here.
-                if (ambiente_ == 1)
-                {
-                    // MODO PRUEBAS: forzar AUTORIZADO
-                    RespuestaSRI = "AUTORIZADO";
-                }
                 // ElementAt(0) throws when a DEVUELTA answer carries no messages. The outer catch
                 // then makes the method return an empty string.
                 if (RespuestaSRI == "DEVUELTA" && respuesta.getMensajes().ElementAt(0).getIdentificador() == "43")
@@ -337,7 +329,7 @@ namespace AplicacionContable.FE.Fe
                             ruta_XML = (ruta_XML ?? "").Trim();
                             if (ruta_XML.Length > 7)
                             {
-                                DorraVio.Utiles.ConfigCorreo config = await AplicacionContable.Facturacion.ClsFacturacion.ObtenCofigCorreoAsync();
+                                DorraVio.Utiles.ConfigCorreo config = await Facturacion.ClsFacturacion.ObtenCofigCorreoAsync();
 
 
                                 //asunto y cuerpo del correo

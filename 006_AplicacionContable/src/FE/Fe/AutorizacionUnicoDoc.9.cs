@@ -1,12 +1,8 @@
-using AplicacionContable.FE.FacturacionELectronica.Sri.Tools;
-using AplicacionContable.FE.SriConsultaReceptor;
 using AplicacionContable.Utilidades;
 using Entidades.Client;
-using Facturacion.Sri;
 using DorraVio.Respuesta;
 using DorraVio.TiposComprobantes;
 using Microsoft.Win32;
-using Microsoft.WindowsAPICodePack.Shell;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -20,9 +16,6 @@ using System.Runtime.InteropServices;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Threading.Tasks;
-using System.Web.Hosting;
-using System.Web.UI.WebControls;
-using System.Web.UI.WebControls.WebParts;
 using System.Windows;
 using System.Windows.Forms;
 using System.Xml.Linq;
@@ -32,7 +25,6 @@ using Cursor = System.Windows.Forms.Cursor;
 using File = System.IO.File;
 using Font = System.Drawing.Font;
 using ProgressBar = System.Windows.Forms.ProgressBar;
-using AplicacionContable.FE.Sri.Services;
 
 namespace AplicacionContable.FE.Fe
 {
@@ -459,7 +451,7 @@ namespace AplicacionContable.FE.Fe
                         AutorizacionUnicoDoc.LogAuto("REENVIAR_GENERAL", ex);
                     }
                 }
-                return respuestaSRI;
+                return respuestaSRI == "" ? RespuestaSRI : respuestaSRI;
                 #endregion
 
             }

@@ -6,7 +6,6 @@ using DorraVio.Respuesta;
 using DorraVio.TiposComprobantes;
 using DorraVio.Utiles;
 using GeneraRIDE;
-using Guna.UI2.WinForms;
 using Newtonsoft.Json;
 using Send_mail;
 using System;
@@ -18,13 +17,8 @@ using System.Net.Http;
 using System.Security.Cryptography;
 using System.Threading.Tasks;
 using System.Xml.Linq;
-using static Entidades.Client.Bancos.DetalleCuenta;
-using static Entidades.Client.DetailContractcss;
-using static Entidades.Client.Muestra_Aut_Reversion;
-using static Entidades.Client.RIDE;
 using static Facturacion.ClsConstantes;
 using static Microsoft.VisualBasic.Information;
-using static Utilidades.ProgressForm;
 
 namespace AplicacionContable.FE.Fe
 {

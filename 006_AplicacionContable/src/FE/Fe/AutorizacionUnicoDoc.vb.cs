@@ -5,11 +5,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Xml.Linq;
 using AplicacionContable;
-using AplicacionContable.Clases;
 using AplicacionContable.FE;
-using AplicacionContable.Services;
-using AplicacionContable.Services.AutorizadorSri;
-using AplicacionContable.Services.Notificacion;
 using AplicacionContable.Utilidades;
 using Entidades.Client;
 using DorraVio;
@@ -20,7 +16,6 @@ using GeneraRIDE;
 using Newtonsoft.Json;
 using Facturacion;
 using Send_mail;
-using Bradaren;
 
 namespace AplicacionContable.FE.Fe
 {

@@ -61,7 +61,7 @@ namespace AplicacionContable.FE.Fe
         /// </summary>
         private static async Task<int> ResolverAmbienteCatalogoEstrictoAsync()
         {
-            int ambienteCatalogo = await FeEmisor.ObtenerAmbienteAsync(VariablesGlobales.CodEmpresa).ConfigureAwait(continueOnCapturedContext: true);
+            int ambienteCatalogo = await Entidades.Client.FeEmisor.ObtenerAmbienteAsync(VariablesGlobales.CodEmpresa).ConfigureAwait(continueOnCapturedContext: true);
             if (ambienteCatalogo != 1 && ambienteCatalogo != 2)
             {
                 throw new InvalidOperationException("BradarenCatalog no devolvió un ambiente fiscal válido.");
@@ -349,9 +349,8 @@ namespace AplicacionContable.FE.Fe
                         {
                             GeneraRIDE.Ridex exeRide = new GeneraRIDE.Ridex();
                             System.Xml.XmlDocument xgendoc = myFactura.crearXMLComprobante();
-                            // The response date replaces the file date only when the file gave
-                            // one. With no file date, the PDF gets an empty date.
-                            if (fechaAutorizacion != "")
+                            // The response date is used when the file gave none.
+                            if (fechaAutorizacion == "")
                             {
                                 fechaAutorizacion = miRespuesta.getFechaAutorizacion().ToString();
                             }
@@ -526,10 +525,9 @@ namespace AplicacionContable.FE.Fe
                     }
                 }
 
-                // respuestaSRI is only assigned in the authorization-file check of the
-                // not-authorized branch. A document authorized on the first or pending response
-                // therefore returns "", and callers get "AUTORIZADO" only from that file check.
-                return respuestaSRI;
+                // The authorization-file check may turn a not-authorized answer into "AUTORIZADO";
+                // otherwise the authority's own state is returned.
+                return respuestaSRI == "" ? RespuestaSRI : respuestaSRI;
             }
             catch (Exception)
             {

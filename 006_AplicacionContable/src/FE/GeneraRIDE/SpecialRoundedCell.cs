@@ -1,7 +1,7 @@
 using iTextSharp.text;
 using iTextSharp.text.pdf;
 
-namespace AplicacionContable.DocumentoElectronicoWorker
+namespace GeneraRIDE
 {
     internal class SpecialRoundedCell : IPdfPCellEvent
     {

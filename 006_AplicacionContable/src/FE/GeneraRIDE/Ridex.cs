@@ -7,7 +7,7 @@ using Newtonsoft.Json;
 using iTextSharp.text;
 using iTextSharp.text.pdf;
 
-namespace AplicacionContable.DocumentoElectronicoWorker
+namespace GeneraRIDE
 {
     public class Ridex
     {

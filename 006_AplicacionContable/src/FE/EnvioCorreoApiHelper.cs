@@ -9,7 +9,7 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 
-namespace AplicacionContable.DocumentoElectronicoWorker
+namespace AplicacionContable
 {
     public static class EnvioCorreoApiHelper
     {
@@ -34,13 +34,14 @@ namespace AplicacionContable.DocumentoElectronicoWorker
             string rutaXml_sri,
             string rutaPdf,
             string urlApi,
-            string rutalogo,
+            string rutalogo = "",
             string ccTexto = "",
             string ccoTexto = "",
             string usuarioNombre = "Bradaren"
         )
         {
             Stopwatch swTotal = Stopwatch.StartNew();
+            urlApi = UrlApi(urlApi);
 
             try
             {
@@ -477,6 +478,57 @@ namespace AplicacionContable.DocumentoElectronicoWorker
 
                 return new List<string>();
             }
+        }
+
+        /// <summary>
+        /// La dirección de la API de correo sale del ajuste CorreoApiUrl (appSettings o variable de
+        /// entorno del mismo nombre); sin él se usa la que trae la llamada.
+        /// </summary>
+        private static string UrlApi(string urlLlamada)
+        {
+            string url = System.Configuration.ConfigurationManager.AppSettings["CorreoApiUrl"];
+            if (string.IsNullOrEmpty(url))
+                url = Environment.GetEnvironmentVariable("CorreoApiUrl");
+            return string.IsNullOrEmpty(url) ? urlLlamada : url;
+        }
+
+        public static Task<bool> EnviarCorreoPorApiAsync(
+            DorraVio.Utiles.ConfigCorreo configCorreo,
+            string destinatario,
+            string asunto,
+            string cuerpo,
+            string rutaXml,
+            string rutaXmlSri,
+            string rutaPdf,
+            string apiUrl,
+            string img_np)
+        {
+            return EnviarCorreoPorApiAsync(configCorreo, destinatario, asunto, cuerpo, rutaXml, rutaXmlSri, rutaPdf, apiUrl, img_np, "", "", "Bradaren");
+        }
+
+        /// <summary>
+        /// logoGif y rutaApp no cambian el correo que arma la API; systemNameHeader es el nombre
+        /// del remitente y adjuntosExtras, rutas de archivos, van como adjuntos PDF.
+        /// </summary>
+        public static async Task<bool> EnviarCorreoPorApiAsync(
+            DorraVio.Utiles.ConfigCorreo config1,
+            string toDest,
+            string subject,
+            string body,
+            string ruta_Xml,
+            string ruta_Xml_Sri,
+            string ruta_Pdf,
+            string urlApi,
+            string logoApp,
+            string logoGif,
+            string rutaApp,
+            string systemNameHeader,
+            IEnumerable<string> adjuntosExtras)
+        {
+            bool enviado = await EnviarCorreoPorApiAsync(config1, toDest, subject, body, ruta_Xml, ruta_Xml_Sri, ruta_Pdf, urlApi, logoApp, "", "", systemNameHeader);
+            foreach (string extra in adjuntosExtras ?? Enumerable.Empty<string>())
+                enviado &= await EnviarCorreoPorApiAsync(config1, toDest, subject, body, "", "", extra, urlApi, logoApp, "", "", systemNameHeader);
+            return enviado;
         }
 
         public class EmailRequest
