@@ -5,7 +5,6 @@ using System.IO;
 using System.Threading.Tasks;
 
 using DorraVio;
-using DorraVio.RespuestaXmlAutorizacion;
 using DorraVio.Respuesta;
 using DorraVio.TiposComprobantes;
 using DorraVio.Utiles;

@@ -62,9 +62,7 @@ namespace AplicacionContable.DocumentoElectronicoWorker
                     break;
                 case 2:
                     _logger.Info("PROCESS", "[1/3] crearLiquidacion + QueryFirst + procesarComprobante (Liquidacion) para " + document.DocumentNumber);
-                    // Type 2 uses the same withholding method as type 3, separated only by the
-                    // type code passed in.
-                    authTask = Task.Run(() => autorizador.AutorizarRetencion(idTexto, 2, company.EnvironmentId, document.IdDoc, document.DocumentNumber, fechaTexto));
+                    authTask = Task.Run(() => autorizador.AutirizarLiquid(idTexto, 2, company.EnvironmentId, document.IdDoc, document.DocumentNumber, fechaTexto));
                     break;
                 case 3:
                     _logger.Info("PROCESS", "[1/3] crearFactura + QueryFirst + procesarComprobante (retencion) para " + document.DocumentNumber);
@@ -109,11 +107,11 @@ namespace AplicacionContable.DocumentoElectronicoWorker
 
         /// <summary>
         /// Inicializa AplicacionContable.VariablesGlobales via reflection,
-        /// tomando el tipo desde el ensamblado de AutorizacionWorkerDoc.
+        /// tomando el tipo desde el ensamblado de Bradaren, donde está la clase que lee AutorizacionWorkerDoc.
         /// </summary>
         private static void InitializeGlobals(CompanySettings company, string currentUser)
         {
-            Assembly feAssembly = typeof(AutorizacionWorkerDoc).Assembly;
+            Assembly feAssembly = typeof(VariablesGlobales).Assembly;
             // Passing true throws when the type is missing instead of returning null.
             Type globalsType = feAssembly.GetType("AplicacionContable.VariablesGlobales", true);
 

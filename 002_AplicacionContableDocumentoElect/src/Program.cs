@@ -13,6 +13,8 @@ namespace AplicacionContable.DocumentoElectronicoWorker
             ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls | SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12;
             ServicePointManager.Expect100Continue = false;
             ServicePointManager.DefaultConnectionLimit = 20;
+            // Proceso sin ventana: los errores de SQL de DBAccess se registran sin MessageBox.
+            DBAccess.UiAmbient.ModoSilencioso = true;
 
             WorkerOptions options = WorkerOptions.Parse(args);
             WorkerFileLogger logger = new WorkerFileLogger();

@@ -1,4 +1,5 @@
 using System;
+using System.Configuration;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
@@ -10,9 +11,9 @@ namespace AplicacionContable.DocumentoElectronicoWorker
 {
     internal sealed class WorkerAutoUpdateService
     {
-        private const string FtpHost = "ftp://updates.example/";
-        private const string FtpUser = "FTP_USER_PLACEHOLDER";
-        private const string FtpPass = "FTP_PASSWORD_PLACEHOLDER";
+        private static readonly string FtpHost = ConfigurationManager.AppSettings["FtpHost"] ?? "ftp://updates.example/";
+        private static readonly string FtpUser = ConfigurationManager.AppSettings["FtpUser"] ?? "FTP_USER_PLACEHOLDER";
+        private static readonly string FtpPass = ConfigurationManager.AppSettings["FtpPass"] ?? "FTP_PASSWORD_PLACEHOLDER";
 
         private readonly WorkerOptions _options;
         private readonly WorkerFileLogger _logger;
@@ -42,7 +43,18 @@ namespace AplicacionContable.DocumentoElectronicoWorker
         public Task CheckForUpdatesAsync(CancellationToken cancellationToken)
         {
             cancellationToken.ThrowIfCancellationRequested();
-            return Task.Run(() => VerificarVersionFtpYActualizar(cancellationToken), cancellationToken);
+            return Task.Run(() =>
+            {
+                try
+                {
+                    VerificarVersionFtpYActualizar(cancellationToken);
+                }
+                catch (Exception ex) when (!(ex is OperationCanceledException))
+                {
+                    // Un fallo del FTP se registra y el servicio sigue con su ciclo.
+                    _logger.Error("AUTO_UPDATE", ex);
+                }
+            }, cancellationToken);
         }
 
         private void VerificarVersionFtpYActualizar(CancellationToken cancellationToken)
@@ -197,7 +209,8 @@ namespace AplicacionContable.DocumentoElectronicoWorker
                 return primary;
             }
 
-            string fallback = Path.Combine(baseDir, "dalriMex.exe");
+            // Instalado en Workers\DocumentoElectronicoWorker, el actualizador queda en la carpeta de la aplicacion.
+            string fallback = Path.GetFullPath(Path.Combine(baseDir, "..", "..", "dalriMex.exe"));
             return File.Exists(fallback) ? fallback : string.Empty;
         }
 
@@ -224,7 +237,9 @@ namespace AplicacionContable.DocumentoElectronicoWorker
             ProcessStartInfo startInfo = new ProcessStartInfo
             {
                 FileName = updaterPath,
-                Arguments = "\"" + _pendingUpdateZipPath + "\"",
+                // dalriMex: <PID del que lo lanza> "<zip>" "<exe principal en la carpeta a actualizar>"
+                Arguments = Process.GetCurrentProcess().Id + " \"" + _pendingUpdateZipPath + "\" \"" +
+                    Path.Combine(Path.GetDirectoryName(updaterPath), "Bradaren.exe") + "\"",
                 WorkingDirectory = Path.GetDirectoryName(updaterPath),
                 UseShellExecute = false,
                 CreateNoWindow = true,
