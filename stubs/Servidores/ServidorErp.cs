@@ -237,23 +237,7 @@ public static class ServidorErp
         var auth = c.Request.Headers.Authorization.ToString();
         if (!auth.StartsWith("Bearer ", StringComparison.OrdinalIgnoreCase))
             return null;
-        var partes = auth.Substring(7).Trim().Split('.');
-        if (partes.Length != 3)
-            return null;
-        var esperada = HMACSHA256.HashData(ClaveFirma, Encoding.ASCII.GetBytes(partes[0] + "." + partes[1]));
-        byte[] firma, carga;
-        try
-        {
-            firma = DeBase64Url(partes[2]);
-            carga = DeBase64Url(partes[1]);
-        }
-        catch (FormatException)
-        {
-            return null;
-        }
-        if (!CryptographicOperations.FixedTimeEquals(esperada, firma))
-            return null;
-        var sesion = JsonNode.Parse(carga, Nodos) as JsonObject;
+        var sesion = CargaJwt(auth.Substring(7).Trim(), ClaveFirma);
         if (sesion == null || Numero(sesion["exp"]) <= DateTimeOffset.UtcNow.ToUnixTimeSeconds())
             return null;
         lock (Candado)
@@ -265,6 +249,29 @@ public static class ServidorErp
             }
         }
         return sesion;
+    }
+
+    // La carga de un JWT HS256 si su firma con la clave es válida (sin clave no se comprueba); null si no.
+    // El notificador la usa para aceptar los tokens de este stand-in.
+    internal static JsonObject CargaJwt(string token, byte[] clave)
+    {
+        var partes = (token ?? "").Split('.');
+        if (partes.Length != 3)
+            return null;
+        try
+        {
+            if (clave != null)
+            {
+                var esperada = HMACSHA256.HashData(clave, Encoding.ASCII.GetBytes(partes[0] + "." + partes[1]));
+                if (!CryptographicOperations.FixedTimeEquals(esperada, DeBase64Url(partes[2])))
+                    return null;
+            }
+            return JsonNode.Parse(DeBase64Url(partes[1]), Nodos) as JsonObject;
+        }
+        catch (Exception ex) when (ex is FormatException || ex is JsonException)
+        {
+            return null;
+        }
     }
 
     private static IResult Fallo(int estado, string error, string paso, string codigo)

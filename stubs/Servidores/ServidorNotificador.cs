@@ -179,24 +179,7 @@ public static class ServidorNotificador
     // Devuelve el usuario del JWT si la firma (cuando hay clave) y la caducidad son válidas.
     private static ClaimsPrincipal Validar(string token)
     {
-        var partes = (token ?? "").Split('.');
-        if (partes.Length != 3)
-            return null;
-        JsonObject carga;
-        try
-        {
-            if (claveFirma != null)
-            {
-                var esperada = HMACSHA256.HashData(claveFirma, Encoding.ASCII.GetBytes(partes[0] + "." + partes[1]));
-                if (!CryptographicOperations.FixedTimeEquals(esperada, DeBase64Url(partes[2])))
-                    return null;
-            }
-            carga = JsonNode.Parse(DeBase64Url(partes[1])) as JsonObject;
-        }
-        catch (Exception ex) when (ex is FormatException || ex is JsonException)
-        {
-            return null;
-        }
+        var carga = ServidorErp.CargaJwt(token, claveFirma);
         var sub = Texto(carga?["sub"]);
         var exp = carga?["exp"] == null ? 0 : double.Parse(Texto(carga["exp"]), CultureInfo.InvariantCulture);
         var inquilino = Texto(carga?["tenant_id"]);
@@ -214,12 +197,6 @@ public static class ServidorNotificador
     }
 
     private static string Texto(JsonNode n) => n == null ? null : n.GetValueKind() == JsonValueKind.String ? (string)n : n.ToJsonString();
-
-    private static byte[] DeBase64Url(string s)
-    {
-        s = s.Replace('-', '+').Replace('_', '/');
-        return Convert.FromBase64String(s + new string('=', (4 - s.Length % 4) % 4));
-    }
 
     private static string Usuario(ClaimsPrincipal u) => u.FindFirst("sub").Value;
     private static string Clave(ClaimsPrincipal u) => u.FindFirst("inquilino").Value;
