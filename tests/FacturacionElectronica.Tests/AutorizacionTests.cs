@@ -226,5 +226,16 @@ namespace FacturacionElectronica.Tests
             Assert.Equal("PROCESANDOSE", estado);
             Assert.Equal("PROCESANDOSE", await Entorno.EstadoFe(documento));
         }
+
+        // La guía solo vuelve a consultar una devuelta con el mensaje 43: la de clave de 50 cifras, que el SRI
+        // devuelve con el 35, queda DEVUELTA en el ERP.
+        [Fact]
+        public async Task AutirizarGuia_devuelta_por_el_SRI_queda_DEVUELTA()
+        {
+            await Entorno.EmitidoHoy("remision", "top1", "codremision", 601, "fecemis");
+            string documento = "001-002-" + new Random().Next(1000000000, int.MaxValue);
+            await entorno.Autorizador().AutirizarGuia("601", 6, 1, 601, documento, "");
+            Assert.Equal("DEVUELTA", await Entorno.EstadoFe(documento));
+        }
     }
 }

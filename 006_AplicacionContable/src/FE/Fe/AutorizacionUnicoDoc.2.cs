@@ -270,8 +270,6 @@ namespace AplicacionContable.FE.Fe
                     }
 
                 }
-                // This branch also runs for every submission in environment 1, because of the
-                // forced status above.
                 if (RespuestaSRI == "AUTORIZADO")
                 {
                     try
