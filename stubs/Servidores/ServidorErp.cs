@@ -10,7 +10,8 @@
 // borra el objeto que recibe; una lectura responde con lo guardado para ese recurso, filtrado por los
 // campos de la consulta, como lista, objeto, tabla {columnas, filas}, bool, número, texto o el valor
 // de un campo, sin comillas. Una
-// escritura que repite su X-Idempotency-Key no se aplica otra vez: recibe la primera respuesta.
+// escritura que repite su X-Idempotency-Key no se aplica otra vez: recibe la primera respuesta. El resumen de
+// las notas de un documento (api/chat-operaciones/{tipo}/{origenId}/notas-resumen) lo da el notificador.
 using System.Globalization;
 using System.Security.Cryptography;
 using System.Text;
@@ -94,6 +95,7 @@ public static class ServidorErp
         app.MapPost("api/v2/auth/password/change", (Func<HttpContext, Task<IResult>>)CambiarClave);
         app.MapPost("api/v2/auth/{alias}/password/change", (HttpContext c, string alias) => CambiarClave(c));
         app.MapPost("api/v2/auth/{alias}/password-recovery", (HttpContext c, string alias) => Recuperar(c, alias));
+        app.MapGet("api/chat-operaciones/{tipo}/{origenId}/notas-resumen", NotasResumen);
         app.Map("api/{**resto}", Atender);
     }
 
@@ -286,6 +288,22 @@ public static class ServidorErp
     }
 
     // ---------------------------------------------------------------- almacén por recurso
+
+    // Las notas de un documento viven en el notificador de la empresa: se le pide el resumen con el mismo token.
+    private static async Task<IResult> NotasResumen(HttpContext c, string tipo, string origenId, int codempresa)
+    {
+        var sesion = Validar(c, out _);
+        if (sesion == null)
+            return Results.StatusCode(401);
+        var empresa = datos.Empresas.Find(e => e.Codempresa == Numero(sesion["codempresa"]));
+        if (string.IsNullOrEmpty(empresa?.NotifierBaseUrl))
+            return Results.NotFound();
+        using var http = new HttpClient();
+        http.DefaultRequestHeaders.TryAddWithoutValidation("Authorization", c.Request.Headers.Authorization.ToString());
+        using var resp = await http.GetAsync(empresa.NotifierBaseUrl.TrimEnd('/') + "/hubs/api/chat/operaciones/" + Uri.EscapeDataString(tipo)
+            + "/" + Uri.EscapeDataString(origenId) + "/notas-resumen?codempresa=" + codempresa);
+        return Results.Content(await resp.Content.ReadAsStringAsync(), "application/json", Encoding.UTF8, (int)resp.StatusCode);
+    }
 
     private static async Task<IResult> Atender(HttpContext c, string resto)
     {

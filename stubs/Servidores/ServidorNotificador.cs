@@ -163,6 +163,19 @@ public static class ServidorNotificador
         app.MapHub<HubFacturas>("/hubs/facturas");
         app.MapHub<HubArchivos>("/hubs/filetransfer");
         app.MapPost("/hubs/api/chat/attachments", (Func<HttpContext, Task<IResult>>)SubirAdjunto).DisableAntiforgery();
+        // El resumen de las notas de un documento, que el ERP pide con el token de quien consulta.
+        app.MapGet("/hubs/api/chat/operaciones/{tipo}/{origenId}/notas-resumen", (HttpContext c, string tipo, string origenId, int codempresa) =>
+        {
+            MensajeChat ultima;
+            int total;
+            lock (Candado)
+            {
+                var notas = DeLaOperacion(Datos(c.User), tipo, origenId, codempresa).ToList();
+                total = notas.Count;
+                ultima = notas.LastOrDefault();
+            }
+            return Results.Json(new { threadId = tipo + ":" + origenId + ":" + codempresa, totalNotas = total, ultimaFechaUtc = ultima?.Fecha, ultimoMensajeId = ultima?.MensajeId ?? "" });
+        });
         app.MapGet("/hubs/api/chat/attachments/{id}", (HttpContext c, string id) =>
         {
             Adjunto a;
@@ -208,6 +221,11 @@ public static class ServidorNotificador
             Inquilinos[Clave(u)] = d = new Inquilino();
         return d;
     }
+
+    // Las notas de un documento: los mensajes que llevan su operación.
+    private static IEnumerable<MensajeChat> DeLaOperacion(Inquilino d, string tipo, string origenId, int codempresa)
+        => d.Mensajes.Where(m => m.Operacion != null && m.Operacion.CodEmpresa == codempresa
+            && string.Equals(m.Operacion.Tipo, tipo, StringComparison.OrdinalIgnoreCase) && m.Operacion.OrigenId == origenId);
 
     private static string Sala(string sala) => (sala ?? "").Trim().ToLowerInvariant();
     private static string GrupoSala(ClaimsPrincipal u, string sala) => Clave(u) + "|sala|" + Sala(sala);
@@ -364,11 +382,8 @@ public static class ServidorNotificador
                 return new List<MensajeChat>();
             var codempresa = operacion.CodEmpresa == 0 ? CodEmpresa(Context.User) : operacion.CodEmpresa;
             lock (Candado)
-                return Datos(Context.User).Mensajes
-                    .Where(m => m.Operacion != null && m.Operacion.CodEmpresa == codempresa
-                        && string.Equals(m.Operacion.Tipo, operacion.Tipo, StringComparison.OrdinalIgnoreCase)
-                        && m.Operacion.OrigenId == operacion.OrigenId && (antesDe <= 0 || m.Seq < antesDe))
-                    .TakeLast(Math.Max(1, limite)).ToList();
+                return DeLaOperacion(Datos(Context.User), operacion.Tipo, operacion.OrigenId, codempresa)
+                    .Where(m => antesDe <= 0 || m.Seq < antesDe).TakeLast(Math.Max(1, limite)).ToList();
         }
 
         public object GetUnread(string sala)

@@ -59,9 +59,8 @@ namespace Bradaren.Tests
                 frmDocumento.Show();
                 var notas = new ChatNotasDocumentoHelper(boton, frmDocumento, "FV", () => int.Parse(origen), () => VariablesGlobales.CodEmpresa);
                 notas.Actualizar();
-                Ui.Bombear(1000);
-                // El stand-in del ERP no sirve api/chat-operaciones/.../notas-resumen: el botón queda inhabilitado.
-                boton.Enabled = true;
+                Ui.Esperar(() => boton.Enabled);
+                Assert.Equal("Notas (1)", boton.Text);
                 boton.PerformClick();
                 Ui.Esperar(() => menu.MdiChildren.OfType<FrmChatOperacionDetalle>().Any());
                 FrmChatOperacionDetalle chat = menu.MdiChildren.OfType<FrmChatOperacionDetalle>().Single();
@@ -84,7 +83,6 @@ namespace Bradaren.Tests
                 Ui.Esperar(() => lecturas.Any(l => l.Seq >= gracias.Seq));
 
                 // Otro clic vuelve a la misma ventana.
-                boton.Enabled = true;
                 boton.PerformClick();
                 Ui.Bombear(300);
                 Assert.Single(menu.MdiChildren.OfType<FrmChatOperacionDetalle>());
