@@ -143,9 +143,9 @@ public static class ServidorErp
 
     private static IResult Salir(HttpContext c)
     {
-        var sesion = Validar(c, out _);
+        var sesion = Validar(c, out var motivo);
         if (sesion == null)
-            return Results.StatusCode(401);
+            return NoAutorizado(c, motivo);
         var sid = Texto(sesion["sid"]);
         lock (Candado)
         {
@@ -158,9 +158,9 @@ public static class ServidorErp
 
     private static async Task<IResult> CambiarClave(HttpContext c)
     {
-        var sesion = Validar(c, out _);
+        var sesion = Validar(c, out var motivo);
         if (sesion == null)
-            return Results.StatusCode(401);
+            return NoAutorizado(c, motivo);
         var pedido = await LeerObjeto(c);
         string actual = Texto(pedido["passwordActual"]), nueva = Texto(pedido["nuevaPassword"]);
         lock (Candado)
@@ -292,9 +292,9 @@ public static class ServidorErp
     // Las notas de un documento viven en el notificador de la empresa: se le pide el resumen con el mismo token.
     private static async Task<IResult> NotasResumen(HttpContext c, string tipo, string origenId, int codempresa)
     {
-        var sesion = Validar(c, out _);
+        var sesion = Validar(c, out var motivo);
         if (sesion == null)
-            return Results.StatusCode(401);
+            return NoAutorizado(c, motivo);
         var empresa = datos.Empresas.Find(e => e.Codempresa == Numero(sesion["codempresa"]));
         if (string.IsNullOrEmpty(empresa?.NotifierBaseUrl))
             return Results.NotFound();
@@ -305,15 +305,19 @@ public static class ServidorErp
         return Results.Content(await resp.Content.ReadAsStringAsync(), "application/json", Encoding.UTF8, (int)resp.StatusCode);
     }
 
+    // 401 con el motivo que lee Entidades.Client para renovar o cerrar la sesión.
+    private static IResult NoAutorizado(HttpContext c, string motivo)
+    {
+        if (motivo != null)
+            c.Response.Headers["X-Bradaren-Auth-Failure"] = motivo;
+        c.Response.Headers.WWWAuthenticate = "Bearer error=\"invalid_token\"";
+        return Results.StatusCode(401);
+    }
+
     private static async Task<IResult> Atender(HttpContext c, string resto)
     {
         if (Validar(c, out var motivo) == null)
-        {
-            if (motivo != null)
-                c.Response.Headers["X-Bradaren-Auth-Failure"] = motivo;
-            c.Response.Headers.WWWAuthenticate = "Bearer error=\"invalid_token\"";
-            return Results.StatusCode(401);
-        }
+            return NoAutorizado(c, motivo);
         var segmentos = (resto ?? "").Split('/', StringSplitOptions.RemoveEmptyEntries);
         if (segmentos.Length == 0)
             return Results.NotFound();
