@@ -40,38 +40,38 @@ namespace Worker.Tests
             using (var z = ZipFile.Open(Path.Combine(ftp, "actualizacion.zip"), ZipArchiveMode.Create))
             {
                 Escribir(z, "version.cfg", "VersionActual=1.2.0.0");
-                Escribir(z, "Workers/DocumentoElectronicoWorker/nuevo.txt", "nuevo");
+                Escribir(z, "nuevo.txt", "nuevo");
             }
-            var carpetaApp = Directory.CreateDirectory(Path.Combine(raiz, "app")).FullName;
-            File.Copy(Salida("dalriMex.exe"), Path.Combine(carpetaApp, "dalriMex.exe"));
             int puerto = PuertoLibre();
-            var worker = Instalar(Path.Combine(carpetaApp, "Workers", "DocumentoElectronicoWorker"), "ftp://127.0.0.1:" + puerto + "/", "actualiza", "clave");
+            var app = Instalar(Path.Combine(raiz, "app"), "ftp://127.0.0.1:" + puerto + "/", "actualiza", "clave");
 
             using (var servidor = ServidorFtp(ftp, puerto, "actualiza", "clave"))
             {
                 try
                 {
-                    var (_, salida) = Ejecutar(worker, raiz, 90);
+                    var (_, salida) = Ejecutar(app, raiz, 90);
 
                     Assert.Contains("¡Actualización completada!", salida);
-                    Assert.Equal("VersionActual=1.2.0.0", File.ReadAllText(Path.Combine(carpetaApp, "version.cfg")));
-                    Assert.Equal("nuevo", File.ReadAllText(Path.Combine(worker, "nuevo.txt")));
-                    Assert.False(File.Exists(Path.Combine(worker, "actualizacion.zip")));
-                    Assert.Contains("Actualizador lanzado para version 1.2.0.0", File.ReadAllText(Path.Combine(worker, "logsUnicoDoc", "DocumentoElectronicoWorker.log")));
+                    Assert.Equal("VersionActual=1.2.0.0", File.ReadAllText(Path.Combine(app, "version.cfg")));
+                    Assert.Equal("nuevo", File.ReadAllText(Path.Combine(app, "nuevo.txt")));
+                    Assert.False(File.Exists(Path.Combine(app, "actualizacion.zip")));
+                    Assert.Contains("Actualizador lanzado para version 1.2.0.0", File.ReadAllText(Path.Combine(app, "logsUnicoDoc", "DocumentoElectronicoWorker.log")));
                 }
                 finally { servidor.Kill(); }
             }
         }
 
-        static string Salida(string archivo) => Path.Combine(Path.GetDirectoryName(typeof(WorkerTests).Assembly.Location), archivo);
+        // Salida de 006: la construcción deja ahí Bradaren.exe, el worker y dalriMex.exe.
+        static string Aplicacion => Path.GetFullPath(Path.Combine(Path.GetDirectoryName(typeof(WorkerTests).Assembly.Location),
+            "..", "..", "..", "..", "006_AplicacionContable", "bin", "Debug"));
 
         static string CarpetaTemporal() => Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "worker_" + Guid.NewGuid().ToString("N"))).FullName;
 
-        /// <summary>Copia el worker y sus ensamblados a la carpeta, con su configuración de FTP.</summary>
+        /// <summary>Copia la carpeta de la aplicación (los archivos de la salida de 006) y deja al worker su configuración de FTP.</summary>
         static string Instalar(string carpeta, string ftpHost, string usuario, string clave)
         {
             Directory.CreateDirectory(carpeta);
-            foreach (var f in Directory.GetFiles(Path.GetDirectoryName(Salida(Worker + ".exe"))).Where(f => f.EndsWith(".dll") || f.EndsWith(Worker + ".exe") || f.EndsWith("Bradaren.exe")))
+            foreach (var f in Directory.GetFiles(Aplicacion))
                 File.Copy(f, Path.Combine(carpeta, Path.GetFileName(f)));
             File.WriteAllText(Path.Combine(carpeta, Worker + ".exe.config"),
                 "<configuration><appSettings><add key=\"FtpHost\" value=\"" + ftpHost + "\"/><add key=\"FtpUser\" value=\"" + usuario +
@@ -93,6 +93,8 @@ namespace Worker.Tests
             psi.EnvironmentVariables["MONO_IOMAP"] = "all";
             psi.EnvironmentVariables["HOME"] = home;
             psi.EnvironmentVariables.Remove("XDG_DATA_HOME");
+            // Sin pantalla, el Bradaren.exe que dalriMex vuelve a abrir tras actualizar termina en vez de quedar abierto.
+            psi.EnvironmentVariables.Remove("DISPLAY");
             using var p = Process.Start(psi);
             p.StandardInput.Close();
             var err = p.StandardError.ReadToEndAsync();
