@@ -1,6 +1,7 @@
 // Ejemplo de SignalRBridge: presencia, notificaciones, facturas y transferencia de archivos contra el Notifier.
 // Uso: Ejemplo.exe [urlErp]                 inicia sesión en el ERP (admin/clave123, empresa 1) y usa su NotifierBaseUrl
-//      Ejemplo.exe <urlNotifier> <token>    usa esa base del Notifier y ese JWT
+//      Ejemplo.exe <urlNotifier> <token>    usa esa base del Notifier y ese JWT (y el ERP de 127.0.0.1:5080)
+// Guarda una factura en el ERP (api/factura/guardar) y muestra el aviso que llega por el hub de facturas.
 using System;
 using System.IO;
 using System.Net.Http;
@@ -30,6 +31,7 @@ namespace Ejemplo
         static async Task EjecutarAsync(string[] args)
         {
             string baseNotifier, token;
+            string erp = args.Length == 1 ? args[0] : "http://127.0.0.1:5080/";
             if (args.Length >= 2)
             {
                 baseNotifier = args[0];
@@ -37,7 +39,6 @@ namespace Ejemplo
             }
             else
             {
-                string erp = args.Length == 1 ? args[0] : "http://127.0.0.1:5080/";
                 using (var http = new HttpClient { BaseAddress = new Uri(erp) })
                 {
                     var cuerpo = new StringContent("{\"usuario\":\"admin\",\"password\":\"clave123\",\"codempresa\":1}", Encoding.UTF8, "application/json");
@@ -87,13 +88,24 @@ namespace Ejemplo
                 await notificaciones.StopAsync();
             }
 
-            // Facturas: suscripción al inquilino (las facturas nuevas llegan por NuevaFacturaRegistrada).
+            // Facturas: suscripción al inquilino; la factura que se guarda en el ERP llega por NuevaFacturaRegistrada.
             using (var facturas = new FacturaHubBridgeClient(baseNotifier + "hubs/facturas", proveedor))
             {
-                facturas.NuevaFacturaRegistrada += f => Console.WriteLine("Factura " + f.CodFactura + " de " + f.Cliente);
+                var llegada = new TaskCompletionSource<NuevaFacturaPayload>();
+                facturas.NuevaFacturaRegistrada += f => llegada.TrySetResult(f);
                 await facturas.StartAsync();
                 await facturas.SubscribeTenantAsync();
                 Console.WriteLine("Facturas: suscrito al inquilino.");
+                using (var http = new HttpClient { BaseAddress = new Uri(erp) })
+                {
+                    http.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", token);
+                    var factura = "{\"codfactura\":0,\"codempresa\":1,\"esModificacion\":false,\"factura\":{\"codcliente\":\"C001\",\"fecemis\":\""
+                        + DateTime.Today.ToString("yyyy-MM-ddT00:00:00") + "\",\"total\":115}}";
+                    var guardada = await http.PostAsync("api/factura/guardar", new StringContent(factura, Encoding.UTF8, "application/json"));
+                    guardada.EnsureSuccessStatusCode();
+                }
+                var f2 = await Esperar(llegada.Task, "el aviso de la factura");
+                Console.WriteLine("Factura nueva " + f2.CodFactura + " del " + f2.Fecha?.ToString("yyyy-MM-dd") + ": " + f2.Cliente + " (RUC " + f2.Ruc + ")");
                 await facturas.UnsubscribeTenantAsync();
                 await facturas.StopAsync();
             }

@@ -8,10 +8,12 @@
 // permite_global, firmado con una clave creada al arrancar. No envía correos de recuperación.
 // El resto de api/<recurso>/...: un almacén en memoria por recurso. Una escritura guarda, modifica o
 // borra el objeto que recibe; una lectura responde con lo guardado para ese recurso, filtrado por los
-// campos de la consulta, como lista, objeto, tabla {columnas, filas}, bool, número, texto o el valor
+// campos de la consulta (un campo que guarda una lista coincide con cualquiera de sus valores: los perfiles
+// que ven un formulario), como lista, objeto, tabla {columnas, filas}, bool, número, texto o el valor
 // de un campo, sin comillas. Una
 // escritura que repite su X-Idempotency-Key no se aplica otra vez: recibe la primera respuesta. El resumen de
-// las notas de un documento (api/chat-operaciones/{tipo}/{origenId}/notas-resumen) lo da el notificador.
+// las notas de un documento (api/chat-operaciones/{tipo}/{origenId}/notas-resumen) lo da el notificador, y a él
+// se le entrega cada factura nueva del recurso factura para que la anuncie a los suscritos de la empresa.
 using System.Globalization;
 using System.Security.Cryptography;
 using System.Text;
@@ -27,6 +29,7 @@ public static class ServidorErp
     private static readonly Dictionary<string, List<JsonObject>> Almacen = new(StringComparer.OrdinalIgnoreCase);
     private static readonly Dictionary<string, (int Estado, string Cuerpo)> Aplicadas = new();
     private static readonly Dictionary<string, Refresco> Refrescos = new();
+    private static readonly HttpClient Notificador = new() { Timeout = TimeSpan.FromSeconds(10) };
     private static readonly HashSet<string> SesionesCerradas = new();
     private static readonly List<(string Verbo, string[] Segmentos, string Forma)> Formas = new();
     private static readonly string[] Paginado = { "pagina", "tamanopagina", "tamano", "page", "pagesize", "top", "orden", "ordendireccion" };
@@ -316,7 +319,8 @@ public static class ServidorErp
 
     private static async Task<IResult> Atender(HttpContext c, string resto)
     {
-        if (Validar(c, out var motivo) == null)
+        var sesion = Validar(c, out var motivo);
+        if (sesion == null)
             return NoAutorizado(c, motivo);
         var segmentos = (resto ?? "").Split('/', StringSplitOptions.RemoveEmptyEntries);
         if (segmentos.Length == 0)
@@ -362,12 +366,46 @@ public static class ServidorErp
         {
             if (clave.Length > 0 && Aplicadas.TryGetValue(clave, out var previa))
                 return Results.Text(previa.Cuerpo, "application/json", Encoding.UTF8, previa.Estado);
+            var antes = Almacen.TryGetValue(recurso, out var previos) ? previos.Count : 0;
             var respuesta = Escribir(verbo, recurso, accion, forma ?? "objeto", campos, parametros, cuerpo);
             if (clave.Length > 0)
                 Aplicadas[clave] = (200, respuesta);
+            if (string.Equals(recurso, "factura", StringComparison.OrdinalIgnoreCase))
+                foreach (var nueva in Almacen[recurso].Skip(antes))
+                    AnunciarFactura(c, sesion, nueva);
             return Results.Text(respuesta, "application/json", Encoding.UTF8, 200);
         }
     }
+
+    // Una factura registrada se anuncia a los suscritos de la empresa (NuevaFacturaRegistrada de /hubs/facturas): se le
+    // entrega a su notificador con el token de quien la guarda, sin esperarlo; la factura queda guardada aunque no responda.
+    private static void AnunciarFactura(HttpContext c, JsonObject sesion, JsonObject factura)
+    {
+        var empresa = datos.Empresas.Find(e => e.Codempresa == Numero(sesion["codempresa"]));
+        if (string.IsNullOrEmpty(empresa?.NotifierBaseUrl))
+            return;
+        var codcliente = Texto(Campo(factura, "codcliente"));
+        var filtro = new Dictionary<string, string> { ["codcliente"] = codcliente, ["codempresa"] = empresa.Codempresa.ToString(CultureInfo.InvariantCulture) };
+        var cliente = codcliente.Length == 0 ? null : Almacen.GetValueOrDefault("cliente")?.Find(o => Coincide(o, filtro));
+        var aviso = new JsonObject
+        {
+            ["codFactura"] = Numero(Campo(factura, "codfactura")),
+            ["fecha"] = Campo(factura, "fecemis")?.DeepClone(),
+            ["cliente"] = Texto(Campo(cliente, "nombre")),
+            ["ruc"] = Texto(Campo(cliente, "ruc"))
+        };
+        var pedido = new HttpRequestMessage(HttpMethod.Post, empresa.NotifierBaseUrl.TrimEnd('/') + "/hubs/api/facturas/nueva")
+        {
+            Content = new StringContent(aviso.ToJsonString(), Encoding.UTF8, "application/json")
+        };
+        pedido.Headers.TryAddWithoutValidation("Authorization", c.Request.Headers.Authorization.ToString());
+        _ = Notificador.SendAsync(pedido);
+    }
+
+    // Un campo del objeto o de uno que lleva dentro (api/factura/guardar envía los datos de la factura en "factura").
+    private static JsonNode Campo(JsonObject o, string nombre)
+        => o == null ? null : o.FirstOrDefault(p => string.Equals(p.Key, nombre, StringComparison.OrdinalIgnoreCase)).Value
+            ?? o.Select(p => Campo(p.Value as JsonObject, nombre)).FirstOrDefault(v => v != null);
 
     // Forma de la respuesta de datos/erp.json; liga los segmentos {nombre} de la ruta a campos.
     private static string BuscarForma(string verbo, string[] segmentos, Dictionary<string, string> campos, List<string> literales, List<string> parametros)
@@ -567,7 +605,8 @@ public static class ServidorErp
             var p = objeto.FirstOrDefault(x => string.Equals(x.Key, f.Key, StringComparison.OrdinalIgnoreCase));
             if (p.Key == null)
                 continue;
-            if (!IgualTexto(Texto(p.Value), f.Value))
+            // Un campo que guarda una lista (los perfiles que ven un formulario) coincide si uno de sus valores es el pedido.
+            if (p.Value is JsonArray valores ? !valores.Any(v => IgualTexto(Texto(v), f.Value)) : !IgualTexto(Texto(p.Value), f.Value))
                 return false;
         }
         return true;

@@ -10,8 +10,10 @@
 // clientMsgId repetido devuelve el mismo mensaje), historial, páginas, sincronización por seq, no leídos, lectura
 // y entrega; adjuntos por HTTP. E2EE apagado (GetE2eeConfig → habilitado false). Sin directos, tareas, tickets,
 // gobierno ni salas temporales (ni sus rutas api/chat/ephemeral): esos métodos no existen aquí.
-// Presencia, notificaciones por inquilino, suscripción a facturas (nada en el código publica NuevaFacturaRegistrada)
-// y transferencia de archivos por trozos, que se guardan enteros en la carpeta temporal (notificador-recibidos).
+// Presencia, notificaciones por inquilino, facturas (el ERP entrega cada factura que registra por
+// POST /hubs/api/facturas/nueva con el token de quien la guarda, y se publica como NuevaFacturaRegistrada a los
+// suscritos de ese inquilino) y transferencia de archivos por trozos, que se guardan enteros en la carpeta temporal
+// (notificador-recibidos).
 using System.Collections.Concurrent;
 using System.Globalization;
 using System.Security.Claims;
@@ -175,6 +177,12 @@ public static class ServidorNotificador
                 ultima = notas.LastOrDefault();
             }
             return Results.Json(new { threadId = tipo + ":" + origenId + ":" + codempresa, totalNotas = total, ultimaFechaUtc = ultima?.Fecha, ultimoMensajeId = ultima?.MensajeId ?? "" });
+        });
+        // Una factura que el ERP registró, con el token de quien la guardó: se publica a los suscritos de su inquilino.
+        app.MapPost("/hubs/api/facturas/nueva", async (HttpContext c, IHubContext<HubFacturas> hub, JsonObject factura) =>
+        {
+            await hub.Clients.Group(Clave(c.User)).SendAsync("NuevaFacturaRegistrada", factura);
+            return Results.Ok();
         });
         app.MapGet("/hubs/api/chat/attachments/{id}", (HttpContext c, string id) =>
         {
@@ -556,7 +564,7 @@ public static class ServidorNotificador
         }
     }
 
-    // El cliente solo se suscribe; ningún código del producto publica NuevaFacturaRegistrada.
+    // Los suscritos reciben NuevaFacturaRegistrada por cada factura que el ERP registra en su inquilino.
     public sealed class HubFacturas : Hub
     {
         public Task SubscribeTenant() => Groups.AddToGroupAsync(Context.ConnectionId, Clave(Context.User));

@@ -9,8 +9,9 @@ namespace Bradaren.Tests
     public class PantallasTests
     {
         /// <summary>
-        /// El menú sale de api/formulario (13 filas en los datos del stand-in, agrupadas por grupo) y
-        /// cada opción abre su pantalla como hija MDI; cada una carga sin más aviso que el de la conexión SQL.
+        /// El menú sale de api/formulario (las 13 filas que ve el perfil ADMINISTRADOR en los datos del stand-in,
+        /// agrupadas por grupo) y cada opción abre su pantalla como hija MDI; cada una carga sin más aviso que el de la
+        /// conexión SQL.
         /// </summary>
         [Fact]
         public void Cada_opcion_del_menu_abre_y_carga_su_pantalla()
@@ -51,6 +52,22 @@ namespace Bradaren.Tests
 
                 Assert.Empty(ui.Excepciones);
                 Assert.Empty(ui.DialogosAjenosASql().Where(d => !d.StartsWith("Frm")));
+            });
+        }
+
+        /// <summary>El menú de otro perfil (CONTADOR) trae solo las pantallas que api/formulario le da: las del SRI.</summary>
+        [Fact]
+        public void El_menu_muestra_solo_las_pantallas_del_perfil()
+        {
+            Ui.Correr(ui =>
+            {
+                Assert.Equal(DialogResult.OK, Ui.Ingresar("clave456", "contador").DialogResult);
+                var menu = new MenuMDI();
+                menu.Show();
+                Ui.Esperar(() => menu.menu.Items.Count > 0);
+                var grupos = menu.menu.Items.OfType<ToolStripMenuItem>().Where(g => g.DropDownItems.Count > 0).ToList();
+                Assert.Equal(new[] { "SRI" }, grupos.Select(g => g.Text));
+                Assert.Equal(4, grupos[0].DropDownItems.Count);
             });
         }
 

@@ -118,10 +118,10 @@ namespace Bradaren.Tests
         }
 
         /// <summary>Acceso como lo hace Program: FrmAcceso con usuario, clave y empresa.</summary>
-        public static FrmAcceso Ingresar(string clave)
+        public static FrmAcceso Ingresar(string clave, string usuario = Usuario)
         {
             var acceso = new FrmAcceso();
-            acceso.txtUsuario.Text = Usuario;
+            acceso.txtUsuario.Text = usuario;
             acceso.txtClave.Text = clave;
             acceso.txtEmpresa.Text = Empresa;
             Esperar(acceso.IngresarAsync());

@@ -156,6 +156,8 @@ namespace FacturacionElectronica.Tests
             string estado = await entorno.Autorizador().AutorizaFactura("101", 1, 1, 101, documento, "");
             Assert.Equal("AUTORIZADO", estado);
             await Autorizado("Facturas", documento, "cliente@demo.ec", antes);
+            // El cuerpo del correo lleva el número de la factura guardada en el ERP.
+            Assert.Contains("Nro de Comprobante: 001-002-000000101", (string)(await Entorno.Correos("cliente@demo.ec")).Last()["mensajeHtml"]);
             Assert.True(await Entorno.ConEstado("factura", "codfactura", 101, "AUT"));
         }
 

@@ -2,6 +2,8 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
+using Entidades.Client;
+using Entidades.Contracts.Dtos;
 using Xunit;
 
 namespace SignalRBridge.Tests
@@ -83,6 +85,31 @@ namespace SignalRBridge.Tests
                 ChatSalidaEntrada final = await a.ColaSalida.EsperarResultadoAsync(e.ClientMsgId, TimeSpan.FromSeconds(5));
                 Assert.True(final == null || (final.Persistido && !final.Activa));
                 Assert.Single((await b.LoadRoomHistoryAsync(sala)).Where(h => h.ClientMsgId == e.ClientMsgId));
+            }
+        }
+
+        /// <summary>
+        /// Una factura que se guarda en el ERP con la clase Factura de Entidades.Client, como al iniciar Bradaren.exe,
+        /// llega a quien está suscrito a las facturas de la empresa con su código, fecha, cliente y RUC.
+        /// </summary>
+        [Fact]
+        public async Task FacturaGuardadaEnElErpLlegaALosSuscritos()
+        {
+            ServiceLocator.Configurar(Sesion.Erp);
+            AuthLoginResponseDto r = await new AuthApiClient().LoginAsync("admin", "clave123", 1);
+            Assert.True(r.Success, r.Error);
+            HttpFactory.SetJwt(r.AccessToken, r.AccessTokenExpiresAt);
+            using (var f = new FacturaHubBridgeClient(r.NotifierBaseUrl.TrimEnd('/') + "/hubs/facturas", () => Task.FromResult(r.AccessToken)))
+            {
+                var aviso = new TaskCompletionSource<NuevaFacturaPayload>();
+                f.NuevaFacturaRegistrada += p => aviso.TrySetResult(p);
+                await f.StartAsync();
+                await f.SubscribeTenantAsync();
+                DateTime hoy = DateTime.Today;
+                await new Factura { codempresa = 1, codcliente = "C001", fecemis = hoy, total = 115 }.AgregarAsync();
+                NuevaFacturaPayload nueva = await Sesion.Esperar(aviso.Task);
+                Assert.True(nueva.CodFactura > 0);
+                Assert.Equal((hoy, "CLIENTE DEMO CIA. LTDA.", "0990012345001"), (nueva.Fecha.Value, nueva.Cliente, nueva.Ruc));
             }
         }
 

@@ -20,10 +20,11 @@ namespace SignalRBridge.Tests
 
         public string Hub(string nombre) => BaseNotifier + "hubs/" + nombre;
 
+        public static string Erp => Environment.GetEnvironmentVariable("ERP_URL") ?? "http://127.0.0.1:5080/";
+
         public static async Task<Sesion> IniciarAsync(string usuario, string clave)
         {
-            string erp = Environment.GetEnvironmentVariable("ERP_URL") ?? "http://127.0.0.1:5080/";
-            using (var http = new HttpClient { BaseAddress = new Uri(erp) })
+            using (var http = new HttpClient { BaseAddress = new Uri(Erp) })
             {
                 var cuerpo = JsonSerializer.Serialize(new { usuario, password = clave, codempresa = 1 });
                 var r = await http.PostAsync("api/v2/auth/login", new StringContent(cuerpo, Encoding.UTF8, "application/json"));
