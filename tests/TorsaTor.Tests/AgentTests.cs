@@ -51,6 +51,49 @@ namespace TorsaTor.Tests
         }
 
         [Fact]
+        public void LaConsolaEntraConDosFactoresSeConectaConElCodigoYDibujaLaPantallaDelEquipo()
+        {
+            var agente = AbrirAgente();
+            var codigo = PedirSoporte(agente);
+            // La consola del técnico, como examples/TorsaTorConsola, en el mismo hilo de ventanas.
+            var consola = EnUi(agente, () => { var f = new DeskForm(false); f.Show(); return f; });
+            var estado = EnUi(consola, () => Controles(consola).OfType<LabelControl>().Single(l => l.Dock == DockStyle.Bottom));
+            EnUi(consola, () =>
+            {
+                var campos = Controles(consola).OfType<TextEdit>().ToList();
+                campos[0].Text = Soporte.Url;
+                campos[1].Text = "soporte";
+                campos[2].Text = "clave-tecnico";
+                campos[3].Text = Soporte.Totp();
+                Controles(consola).OfType<SimpleButton>().Single(b => b.Text == "Entrar").PerformClick();
+                return 0;
+            });
+            Esperar(() => EnUi(consola, () => estado.Text.StartsWith("Técnico soporte conectado")));
+            EnUi(consola, () =>
+            {
+                Controles(consola).OfType<TextEdit>().Last().Text = codigo;
+                Controles(consola).OfType<SimpleButton>().Single(b => b.Text == "Conectar").PerformClick();
+                return 0;
+            });
+            Responder(DialogResult.Yes);
+
+            var lienzo = EnUi(consola, () => Controles(consola).OfType<RemoteCanvas>().Single());
+            // Sin captura el lienzo queda negro; con ella dibuja las ventanas del equipo.
+            Esperar(() => EnUi(consola, () =>
+            {
+                using var imagen = new System.Drawing.Bitmap(lienzo.Width, lienzo.Height);
+                lienzo.DrawToBitmap(imagen, new System.Drawing.Rectangle(0, 0, imagen.Width, imagen.Height));
+                for (var x = 0; x < imagen.Width; x += 8)
+                    for (var y = 0; y < imagen.Height; y += 8)
+                        if (imagen.GetPixel(x, y).ToArgb() != System.Drawing.Color.Black.ToArgb()) return true;
+                return false;
+            }));
+            Cerrar(consola);
+            Esperar(() => EnUi(agente, () => !agente.Busy));
+            Cerrar(agente);
+        }
+
+        [Fact]
         public void UnSegundoArranqueEntregaSusParametrosAlPrimero()
         {
             Soporte.Preparar();

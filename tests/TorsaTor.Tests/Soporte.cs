@@ -68,7 +68,7 @@ namespace TorsaTor.Tests
         }
 
         // El código del autenticador para el secreto JBSWY3DPEHPK3PXP de datos/torsator.json.
-        private static string Totp()
+        public static string Totp()
         {
             var paso = BitConverter.GetBytes(DateTimeOffset.UtcNow.ToUnixTimeSeconds() / 30);
             Array.Reverse(paso);
