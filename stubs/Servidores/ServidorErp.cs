@@ -7,9 +7,10 @@
 // token), api/auth/logout, cambio y recuperación de clave; JWT HS256 con los claims codempresa y
 // permite_global, firmado con una clave creada al arrancar. No envía correos de recuperación.
 // El resto de api/<recurso>/...: un almacén en memoria por recurso. Una escritura guarda, modifica o
-// borra el objeto que recibe; una lectura responde con lo guardado para ese recurso, filtrado por los
-// campos de la consulta, como lista, objeto, tabla {columnas, filas}, bool, número, texto o el valor
-// de un campo, sin comillas. Una
+// borra el objeto que recibe (un actualizar… solo cambia los guardados que nombra); una lectura responde
+// con lo guardado para ese recurso, filtrado por los campos de la consulta, como lista, objeto, tabla
+// {columnas, filas}, página {totalPaginas, lista o tabla}, bool, número, texto o el valor de un campo,
+// sin comillas. Una
 // escritura que repite su X-Idempotency-Key no se aplica otra vez: recibe la primera respuesta. El resumen de
 // las notas de un documento (api/chat-operaciones/{tipo}/{origenId}/notas-resumen) lo da el notificador.
 using System.Globalization;
@@ -459,19 +460,40 @@ public static class ServidorErp
             case "objeto":
                 return hallados.Count == 0 ? Results.NotFound() : Results.Json(hallados[0], Json);
             case "tabla":
-                var columnas = new List<string>();
-                foreach (var o in hallados)
-                    foreach (var p in o)
-                        if (!columnas.Contains(p.Key, StringComparer.OrdinalIgnoreCase))
-                            columnas.Add(p.Key);
-                var filas = new JsonArray();
-                foreach (var o in hallados)
-                    filas.Add(new JsonArray(columnas.Select(k => o.FirstOrDefault(p => string.Equals(p.Key, k, StringComparison.OrdinalIgnoreCase)).Value?.DeepClone()).ToArray()));
-                return Results.Json(new JsonObject { ["columnas"] = new JsonArray(columnas.Select(k => (JsonNode)k).ToArray()), ["filas"] = filas });
+                return Results.Json(Tabla(hallados));
+            case var f when f.StartsWith("pagina:"):
+                // pagina:<campo>[:tabla]: {totalPaginas, <campo>} con la página pedida (desde 1) de lo hallado,
+                // como lista o como tabla; sin tamaño de página, todo en una.
+                var partes = f.Split(':');
+                int tamano = Entero(filtro, "registrospagina", "tamanopagina", "pagesize"), numero = Math.Max(1, Entero(filtro, "paginasolicitada", "pagina", "page"));
+                var pagina = tamano > 0 ? hallados.Skip((numero - 1) * tamano).Take(tamano).ToList() : hallados;
+                return Results.Json(new JsonObject
+                {
+                    ["totalPaginas"] = tamano > 0 ? (hallados.Count + tamano - 1) / tamano : Math.Min(1, hallados.Count),
+                    [partes[1]] = partes.Length > 2 ? Tabla(pagina) : new JsonArray(pagina.ToArray<JsonNode>())
+                });
             default:
                 return Results.Json(new JsonArray(hallados.ToArray<JsonNode>()));
         }
     }
+
+    // {columnas, filas} con los campos de todos los objetos.
+    private static JsonObject Tabla(List<JsonObject> objetos)
+    {
+        var columnas = new List<string>();
+        foreach (var o in objetos)
+            foreach (var p in o)
+                if (!columnas.Contains(p.Key, StringComparer.OrdinalIgnoreCase))
+                    columnas.Add(p.Key);
+        var filas = new JsonArray();
+        foreach (var o in objetos)
+            filas.Add(new JsonArray(columnas.Select(k => o.FirstOrDefault(p => string.Equals(p.Key, k, StringComparison.OrdinalIgnoreCase)).Value?.DeepClone()).ToArray()));
+        return new JsonObject { ["columnas"] = new JsonArray(columnas.Select(k => (JsonNode)k).ToArray()), ["filas"] = filas };
+    }
+
+    // El primero de los campos de la consulta que trae un entero; 0 si ninguno.
+    private static int Entero(Dictionary<string, string> campos, params string[] nombres)
+        => nombres.Select(n => campos.TryGetValue(n, out var v) && int.TryParse(v, out var i) ? i : 0).FirstOrDefault(i => i != 0);
 
     // Aplica la escritura (con Candado tomado) y devuelve el cuerpo de la respuesta.
     private static string Escribir(string verbo, string recurso, string accion, string forma, Dictionary<string, string> campos, List<string> parametros, JsonNode cuerpo)
@@ -500,15 +522,21 @@ public static class ServidorErp
                 continue;
             }
             var clave = parametros.FirstOrDefault() ?? CampoClave(recurso, objeto);
-            var existente = clave == null || Vacio(objeto[clave]) ? null
-                : lista.Find(o => Igual(o, objeto, clave) && (!objeto.ContainsKey("codempresa") || Igual(o, objeto, "codempresa")));
-            if (existente != null)
+            // Un actualiza…/actualizar… es un UPDATE … WHERE: cambia los guardados de la empresa que nombra la clave
+            // o, sin ella, los campos cod…, id… y clave… enviados, y no agrega nada. Un guardado cambia el que
+            // tiene su clave y, si ninguno la tiene, agrega el objeto.
+            var actualiza = accion.StartsWith("actualiza");
+            var nombres = clave != null && !Vacio(objeto[clave]) ? new List<string> { clave }
+                : actualiza ? objeto.Select(p => p.Key).Where(EsIdentificador).ToList() : new List<string>();
+            var existentes = lista.Where(o => nombres.Count > 0 && nombres.All(n => Igual(o, objeto, n))
+                && (!objeto.ContainsKey("codempresa") || Igual(o, objeto, "codempresa"))).Take(actualiza ? int.MaxValue : 1).ToList();
+            foreach (var existente in existentes)
             {
                 foreach (var p in objeto.ToList())
                     existente[p.Key] = p.Value?.DeepClone();
                 ultimo = existente;
             }
-            else
+            if (existentes.Count == 0 && !actualiza)
             {
                 if (clave != null && Vacio(objeto[clave]))
                 {
@@ -519,7 +547,7 @@ public static class ServidorErp
                 lista.Add(objeto);
                 ultimo = objeto;
             }
-            afectados++;
+            afectados += actualiza ? existentes.Count : 1;
         }
         var resultado = (JsonObject)(ultimo ?? new JsonObject()).DeepClone();
         var claveFinal = CampoClave(recurso, resultado);
@@ -548,7 +576,8 @@ public static class ServidorErp
             && r.EndsWith(x.Key.Substring(2).ToLowerInvariant()));
         if (idFinal.Key != null)
             return idFinal.Key;
-        string[] candidatos = { "id" + r, r + "id", "cod" + r, "cod" + sinDigitos, "id" + sinDigitos, sinDigitos + "id", "id", "registro", "cod" + partes[^1], "cod" + partes[0], "codigo", "num" + r, "numero", "secuencial" };
+        // cod + el recurso sin su última letra: codretencion en retencionp.
+        string[] candidatos = { "id" + r, r + "id", "cod" + r, "cod" + sinDigitos, "cod" + r[..^1], "id" + sinDigitos, sinDigitos + "id", "id", "registro", "cod" + partes[^1], "cod" + partes[0], "codigo", "num" + r, "numero", "secuencial" };
         foreach (var k in candidatos)
         {
             var p = objeto.FirstOrDefault(x => string.Equals(x.Key, k, StringComparison.OrdinalIgnoreCase));
@@ -557,6 +586,12 @@ public static class ServidorErp
         }
         return null;
     }
+
+    // Campo que nombra un registro en una escritura: cod…, id… o clave… (codempresa nombra la empresa).
+    private static bool EsIdentificador(string campo)
+        => !campo.Equals("codempresa", StringComparison.OrdinalIgnoreCase)
+        && (campo.StartsWith("cod", StringComparison.OrdinalIgnoreCase) || campo.StartsWith("id", StringComparison.OrdinalIgnoreCase)
+            || campo.StartsWith("clave", StringComparison.OrdinalIgnoreCase));
 
     private static bool Coincide(JsonObject objeto, Dictionary<string, string> filtro)
     {

@@ -22,6 +22,33 @@ namespace EntidadesClient.Tests
             Assert.Equal((v.nombre, v.ruc, v.tlf), (leido.nombre, leido.ruc, leido.tlf));
         }
 
+        // El estado del SRI se guarda en la nota de crédito que nombra su codnotacredito, sin agregar otra.
+        [Fact]
+        public async Task Ventas_estado_SRI_de_la_nota_de_credito()
+        {
+            await Sesion.IniciarAsync();
+            int numero = 5000 + System.Environment.TickCount % 1000;
+            var nc = new DevolucionFactura { coddevolucionfactura = numero, codnotacredito = numero + 1000, status = "FIR", codempresa = E };
+            await nc.AgregarAsync();
+            int notas = await nc.CantRegAsync(E);
+            await nc.ActualizarStatusSRIAsync("AUT", nc.codnotacredito, E);
+            Assert.Equal("AUT", (await DevolucionFactura.CreateAsync(numero, E)).status);
+            Assert.Equal(notas, await nc.CantRegAsync(E));
+        }
+
+        // Pedidos de uno en uno: el total de páginas es el de pedidos y la última página trae el recién agregado.
+        [Fact]
+        public async Task Ventas_pedidos_por_pagina()
+        {
+            await Sesion.IniciarAsync();
+            new Pedido().ObtenerTodosPaginado(E, 1, 1, out int antes);
+            var p = new Pedido { descripcion = Sesion.Codigo(), codcliente = "C001", total = 42.5, codempresa = E };
+            await p.AgregarAsync();
+            var pagina = new Pedido().ObtenerTodosPaginado(E, antes + 1, 1, out int paginas);
+            Assert.Equal(antes + 1, paginas);
+            Assert.Equal(p.descripcion, (string)Assert.Single(pagina.Rows.Cast<DataRow>())["descripcion"]);
+        }
+
         [Fact]
         public async Task Compras_proveedor()
         {
