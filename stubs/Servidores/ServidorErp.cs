@@ -299,14 +299,23 @@ public static class ServidorErp
         var sesion = Validar(c, out var motivo);
         if (sesion == null)
             return NoAutorizado(c, motivo);
+        using var pedido = AlNotificador(c, sesion, HttpMethod.Get, "hubs/api/chat/operaciones/" + Uri.EscapeDataString(tipo)
+            + "/" + Uri.EscapeDataString(origenId) + "/notas-resumen?codempresa=" + codempresa);
+        if (pedido == null)
+            return Results.NotFound();
+        using var resp = await Notificador.SendAsync(pedido);
+        return Results.Content(await resp.Content.ReadAsStringAsync(), "application/json", Encoding.UTF8, (int)resp.StatusCode);
+    }
+
+    // Pedido al notificador de la empresa de la sesión con el token de quien llama; null si la empresa no tiene notificador.
+    private static HttpRequestMessage AlNotificador(HttpContext c, JsonObject sesion, HttpMethod metodo, string ruta)
+    {
         var empresa = datos.Empresas.Find(e => e.Codempresa == Numero(sesion["codempresa"]));
         if (string.IsNullOrEmpty(empresa?.NotifierBaseUrl))
-            return Results.NotFound();
-        using var http = new HttpClient();
-        http.DefaultRequestHeaders.TryAddWithoutValidation("Authorization", c.Request.Headers.Authorization.ToString());
-        using var resp = await http.GetAsync(empresa.NotifierBaseUrl.TrimEnd('/') + "/hubs/api/chat/operaciones/" + Uri.EscapeDataString(tipo)
-            + "/" + Uri.EscapeDataString(origenId) + "/notas-resumen?codempresa=" + codempresa);
-        return Results.Content(await resp.Content.ReadAsStringAsync(), "application/json", Encoding.UTF8, (int)resp.StatusCode);
+            return null;
+        var pedido = new HttpRequestMessage(metodo, empresa.NotifierBaseUrl.TrimEnd('/') + "/" + ruta);
+        pedido.Headers.TryAddWithoutValidation("Authorization", c.Request.Headers.Authorization.ToString());
+        return pedido;
     }
 
     // 401 con el motivo que lee Entidades.Client para renovar o cerrar la sesión.
@@ -382,11 +391,11 @@ public static class ServidorErp
     // entrega a su notificador con el token de quien la guarda, sin esperarlo; la factura queda guardada aunque no responda.
     private static void AnunciarFactura(HttpContext c, JsonObject sesion, JsonObject factura)
     {
-        var empresa = datos.Empresas.Find(e => e.Codempresa == Numero(sesion["codempresa"]));
-        if (string.IsNullOrEmpty(empresa?.NotifierBaseUrl))
+        var pedido = AlNotificador(c, sesion, HttpMethod.Post, "hubs/api/facturas/nueva");
+        if (pedido == null)
             return;
         var codcliente = Texto(Campo(factura, "codcliente"));
-        var filtro = new Dictionary<string, string> { ["codcliente"] = codcliente, ["codempresa"] = empresa.Codempresa.ToString(CultureInfo.InvariantCulture) };
+        var filtro = new Dictionary<string, string> { ["codcliente"] = codcliente, ["codempresa"] = Texto(sesion["codempresa"]) };
         var cliente = codcliente.Length == 0 ? null : Almacen.GetValueOrDefault("cliente")?.Find(o => Coincide(o, filtro));
         var aviso = new JsonObject
         {
@@ -395,11 +404,7 @@ public static class ServidorErp
             ["cliente"] = Texto(Campo(cliente, "nombre")),
             ["ruc"] = Texto(Campo(cliente, "ruc"))
         };
-        var pedido = new HttpRequestMessage(HttpMethod.Post, empresa.NotifierBaseUrl.TrimEnd('/') + "/hubs/api/facturas/nueva")
-        {
-            Content = new StringContent(aviso.ToJsonString(), Encoding.UTF8, "application/json")
-        };
-        pedido.Headers.TryAddWithoutValidation("Authorization", c.Request.Headers.Authorization.ToString());
+        pedido.Content = new StringContent(aviso.ToJsonString(), Encoding.UTF8, "application/json");
         _ = Notificador.SendAsync(pedido);
     }
 
