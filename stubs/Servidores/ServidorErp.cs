@@ -7,11 +7,13 @@
 // token), api/auth/logout, cambio y recuperación de clave; JWT HS256 con los claims codempresa y
 // permite_global, firmado con una clave creada al arrancar. No envía correos de recuperación.
 // El resto de api/<recurso>/...: un almacén en memoria por recurso. Una escritura guarda, modifica o
-// borra el objeto que recibe (un actualizar… solo cambia los guardados que nombra); una lectura responde
-// con lo guardado para ese recurso, filtrado por los campos de la consulta (un campo que guarda una lista
-// coincide con cualquiera de sus valores: los perfiles que ven un formulario), como lista, objeto, tabla
-// {columnas, filas}, página {totalPaginas, lista o tabla}, bool, número, texto o el valor de un campo,
-// sin comillas. Una
+// borra el objeto que recibe (un actualizar… o un guardado con esModificacion solo cambia los guardados que
+// nombra; los datos que llegan dentro de un campo llamado como el recurso se guardan arriba); una lectura
+// responde con lo guardado para ese recurso, filtrado por los campos de la consulta (un campo que guarda una
+// lista coincide con cualquiera de sus valores: los perfiles que ven un formulario), en la forma que lee su
+// cliente: lista, lista de un campo, objeto, tabla {columnas, filas}, lista de tablas, página {totalPaginas,
+// totalRegistros…, lista o tabla}, bool, número, texto, fecha del servidor o el valor de un campo, sin
+// comillas; <forma>@<campo> la pone dentro de {success, <campo>}. Una
 // escritura que repite su X-Idempotency-Key no se aplica otra vez: recibe la primera respuesta. El resumen de
 // las notas de un documento (api/chat-operaciones/{tipo}/{origenId}/notas-resumen) lo da el notificador, y a él
 // se le entrega cada factura nueva del recurso factura para que la anuncie a los suscritos de la empresa.
@@ -47,6 +49,8 @@ public static class ServidorErp
         public Dictionary<string, List<JsonObject>> Recursos { get; set; } = new();
         public List<string> Subrecursos { get; set; } = new();
         public Dictionary<string, string> Formas { get; set; } = new();
+        // Campos que el ERP guarda como texto: una lista que llega en ellos se guarda unida por comas.
+        public List<string> CamposTexto { get; set; } = new();
     }
 
     private sealed class Empresa
@@ -362,12 +366,17 @@ public static class ServidorErp
             }
         }
 
-        if (verbo == "GET" || EsLectura(accion))
+        // Una proyección (lista:<campo>) es una lectura aunque llegue por POST.
+        if (verbo == "GET" || EsLectura(accion) || forma?.StartsWith("lista:") == true)
         {
             if (cuerpo is JsonObject filtro)
                 foreach (var p in filtro)
                     if (p.Value is JsonValue)
                         campos[p.Key] = Texto(p.Value);
+                    // Lo que llega dentro de un objeto (Filtro: {Pagina, TamanoPagina…}) también filtra y pagina.
+                    else if (p.Value is JsonObject interno)
+                        foreach (var q in interno.Where(q => q.Value is JsonValue && !campos.ContainsKey(q.Key)))
+                            campos[q.Key] = Texto(q.Value);
             return Leer(recurso, accion, forma ?? FormaPorRegla(accion), campos);
         }
 
@@ -408,10 +417,9 @@ public static class ServidorErp
         _ = Notificador.SendAsync(pedido);
     }
 
-    // Un campo del objeto o de uno que lleva dentro (api/factura/guardar envía los datos de la factura en "factura").
+    // Un campo del objeto, sin distinguir mayúsculas.
     private static JsonNode Campo(JsonObject o, string nombre)
-        => o == null ? null : o.FirstOrDefault(p => string.Equals(p.Key, nombre, StringComparison.OrdinalIgnoreCase)).Value
-            ?? o.Select(p => Campo(p.Value as JsonObject, nombre)).FirstOrDefault(v => v != null);
+        => o?.FirstOrDefault(p => string.Equals(p.Key, nombre, StringComparison.OrdinalIgnoreCase)).Value;
 
     // Forma de la respuesta de datos/erp.json; liga los segmentos {nombre} de la ruta a campos.
     private static string BuscarForma(string verbo, string[] segmentos, Dictionary<string, string> campos, List<string> literales, List<string> parametros)
@@ -455,7 +463,7 @@ public static class ServidorErp
         => accion.StartsWith("obtener") || accion.StartsWith("buscar") || accion.StartsWith("consultar")
         || accion.StartsWith("listar") || accion.StartsWith("top") || accion.StartsWith("existe")
         || accion.StartsWith("cargar") || accion.StartsWith("cant") || accion.StartsWith("contar")
-        || accion.StartsWith("tiene");
+        || accion.StartsWith("tiene") || accion.StartsWith("previsualizar") || accion.StartsWith("preview");
 
     private static string FormaPorRegla(string accion)
     {
@@ -477,20 +485,33 @@ public static class ServidorErp
             todos = Almacen.TryGetValue(recurso, out var lista) ? lista.Select(o => (JsonObject)o.DeepClone()).ToList() : new List<JsonObject>();
         }
         hallados = todos.Where(o => Coincide(o, filtro)).ToList();
-        switch (forma)
+        // <forma>@<campo>: la respuesta de la forma dentro de {success, <campo>} (los {valor}, {id}, {mensaje}... que lee el cliente).
+        var envoltorio = forma.Split('@');
+        JsonNode respuesta;
+        switch (envoltorio[0])
         {
             case "bool":
-                return Results.Json(hallados.Count > 0);
+                respuesta = hallados.Count > 0;
+                break;
             case "num":
-                if (accion.StartsWith("cant") || accion.StartsWith("contar"))
-                    return Results.Json(hallados.Count);
+                if (accion.StartsWith("cant") || accion.StartsWith("contar") || accion.StartsWith("esta-repetido"))
+                {
+                    respuesta = hallados.Count;
+                    break;
+                }
                 var maximo = todos.Select(o => Numero(o[CampoClave(recurso, o) ?? "numero"])).DefaultIfEmpty(0).Max();
-                return Results.Json(accion.Contains("obtener-numero") || accion.Contains("siguiente") ? maximo + 1 : maximo);
+                respuesta = accion.Contains("obtener-numero") || accion.Contains("siguiente") ? maximo + 1 : maximo;
+                break;
             case "texto":
                 var palabra = accion.Split('-')[^1];
                 var valor = hallados.Select(o => o.FirstOrDefault(p => string.Equals(p.Key, palabra, StringComparison.OrdinalIgnoreCase)).Value)
                     .FirstOrDefault(v => v != null);
-                return Results.Json(valor == null ? "" : Texto(valor));
+                respuesta = valor == null ? "" : Texto(valor);
+                break;
+            case "fecha":
+                // La fecha y hora del servidor.
+                respuesta = DateTime.Now;
+                break;
             case "valor":
                 // El campo se llama como la acción (o el subrecurso) sin "obtener-" ni guiones: ambiente, correocliente...
                 var nombre = accion.Length > 0 ? accion : recurso.Split('/')[^1].ToLowerInvariant();
@@ -501,24 +522,56 @@ public static class ServidorErp
                     return Results.NotFound();
                 return dato.GetValueKind() == JsonValueKind.String ? Results.Text(Texto(dato)) : Results.Text(dato.ToJsonString(), "application/json");
             case "objeto":
-                return hallados.Count == 0 ? Results.NotFound() : Results.Json(hallados[0], Json);
+            case "objeto:vacio":
+                // objeto:vacio, para el cliente que lee el cuerpo sea cual sea el estado: {} cuando no hay nada guardado.
+                if (hallados.Count == 0 && envoltorio[0] == "objeto")
+                    return Results.NotFound();
+                respuesta = hallados.Count == 0 ? new JsonObject() : hallados[0];
+                break;
             case "tabla":
-                return Results.Json(Tabla(hallados));
+                respuesta = Tabla(hallados);
+                break;
+            case "tablas":
+                respuesta = new JsonArray(Tabla(hallados));
+                break;
+            case var f when f.StartsWith("lista:"):
+                // lista:<campo>: los valores de <campo> de lo hallado (los codpago…); un campo cant… es la cuenta: [n].
+                var columna = f.Substring(6);
+                respuesta = columna.StartsWith("cant") ? new JsonArray(hallados.Count)
+                    : new JsonArray(hallados.Select(o => Campo(o, columna)?.DeepClone()).Where(v => v != null).ToArray());
+                break;
             case var f when f.StartsWith("pagina:"):
-                // pagina:<campo>[:tabla]: {totalPaginas, <campo>} con la página pedida (desde 1) de lo hallado,
-                // como lista o como tabla; sin tamaño de página, todo en una.
+                // pagina:<campo>[:tabla]: {totalPaginas, totalRegistros, pagina, paginaActual, tamanoPagina, <campo>, metadatos}
+                // con la página pedida (desde 1) de lo hallado, como lista o como tabla; sin tamaño de página, todo en una.
                 var partes = f.Split(':');
-                int tamano = Entero(filtro, "registrospagina", "tamanopagina", "pagesize"), numero = Math.Max(1, Entero(filtro, "paginasolicitada", "pagina", "page"));
+                int tamano = Entero(filtro, "registrospagina", "tamanopagina", "tamano", "pagesize"), numero = Math.Max(1, Entero(filtro, "paginasolicitada", "pagina", "page"));
                 var pagina = tamano > 0 ? hallados.Skip((numero - 1) * tamano).Take(tamano).ToList() : hallados;
-                return Results.Json(new JsonObject
+                var cuentas = new JsonObject
                 {
+                    ["totalRegistros"] = hallados.Count,
                     ["totalPaginas"] = tamano > 0 ? (hallados.Count + tamano - 1) / tamano : Math.Min(1, hallados.Count),
-                    [partes[1]] = partes.Length > 2 ? Tabla(pagina) : new JsonArray(pagina.ToArray<JsonNode>())
-                });
+                    ["paginaActual"] = numero,
+                    ["tamanoPagina"] = tamano > 0 ? tamano : hallados.Count
+                };
+                respuesta = new JsonObject
+                {
+                    ["pagina"] = numero,
+                    [partes[1]] = partes.Length > 2 ? Tabla(pagina) : new JsonArray(pagina.ToArray<JsonNode>()),
+                    ["metadatos"] = Tabla(new List<JsonObject> { (JsonObject)cuentas.DeepClone() })
+                };
+                foreach (var c in cuentas.ToList())
+                    respuesta[c.Key] = c.Value.DeepClone();
+                break;
             default:
-                return Results.Json(new JsonArray(hallados.ToArray<JsonNode>()));
+                respuesta = new JsonArray(hallados.ToArray<JsonNode>());
+                break;
         }
+        return Results.Json(Envolver(respuesta, envoltorio), Json);
     }
+
+    // La respuesta en {success, <campo>} si la forma lleva @<campo>.
+    private static JsonNode Envolver(JsonNode respuesta, string[] envoltorio)
+        => envoltorio.Length < 2 ? respuesta : new JsonObject { ["success"] = true, [envoltorio[1]] = respuesta };
 
     // {columnas, filas} con los campos de todos los objetos.
     private static JsonObject Tabla(List<JsonObject> objetos)
@@ -554,6 +607,22 @@ public static class ServidorErp
         foreach (var original in objetos)
         {
             var objeto = (JsonObject)original.DeepClone();
+            // Los datos que llegan dentro de un campo llamado como el recurso (api/factura/guardar: {codfactura, codempresa,
+            // esModificacion, factura:{…}}) se guardan arriba, como los registros de arranque; esModificacion no se guarda.
+            var marca = objeto.FirstOrDefault(p => string.Equals(p.Key, "esModificacion", StringComparison.OrdinalIgnoreCase));
+            var modifica = marca.Value is JsonValue m && m.GetValueKind() == JsonValueKind.True;
+            if (marca.Key != null)
+                objeto.Remove(marca.Key);
+            var interno = objeto.FirstOrDefault(p => string.Equals(p.Key, recurso.Split('/')[^1], StringComparison.OrdinalIgnoreCase));
+            if (interno.Value is JsonObject datosInternos)
+            {
+                objeto.Remove(interno.Key);
+                foreach (var p in datosInternos.ToList())
+                    if (!objeto.Any(x => string.Equals(x.Key, p.Key, StringComparison.OrdinalIgnoreCase)))
+                        objeto[p.Key] = p.Value?.DeepClone();
+            }
+            foreach (var p in objeto.Where(p => p.Value is JsonArray && datos.CamposTexto.Contains(p.Key, StringComparer.OrdinalIgnoreCase)).ToList())
+                objeto[p.Key] = string.Join(",", ((JsonArray)p.Value).Select(Texto));
             foreach (var c in campos)
                 if (!objeto.Any(p => string.Equals(p.Key, c.Key, StringComparison.OrdinalIgnoreCase)))
                     objeto[c.Key] = Inferir(c.Value);
@@ -565,10 +634,10 @@ public static class ServidorErp
                 continue;
             }
             var clave = parametros.FirstOrDefault() ?? CampoClave(recurso, objeto);
-            // Un actualiza…/actualizar… es un UPDATE … WHERE: cambia los guardados de la empresa que nombra la clave
-            // o, sin ella, los campos cod…, id… y clave… enviados, y no agrega nada. Un guardado cambia el que
-            // tiene su clave y, si ninguno la tiene, agrega el objeto.
-            var actualiza = accion.StartsWith("actualiza");
+            // Un actualiza…/actualizar… (o un guardado con esModificacion) es un UPDATE … WHERE: cambia los guardados
+            // de la empresa que nombra la clave o, sin ella, los campos cod…, id… y clave… enviados, y no agrega nada.
+            // Un guardado cambia el que tiene su clave y, si ninguno la tiene, agrega el objeto.
+            var actualiza = accion.StartsWith("actualiza") || modifica;
             var nombres = clave != null && !Vacio(objeto[clave]) ? new List<string> { clave }
                 : actualiza ? objeto.Select(p => p.Key).Where(EsIdentificador).ToList() : new List<string>();
             var existentes = lista.Where(o => nombres.Count > 0 && nombres.All(n => Igual(o, objeto, n))
@@ -594,17 +663,19 @@ public static class ServidorErp
         }
         var resultado = (JsonObject)(ultimo ?? new JsonObject()).DeepClone();
         var claveFinal = CampoClave(recurso, resultado);
-        switch (forma)
+        var envoltorio = forma.Split('@');
+        switch (envoltorio[0])
         {
-            case "bool": return "true";
-            case "num": return claveFinal != null && !borrar ? Numero(resultado[claveFinal]).ToString(CultureInfo.InvariantCulture) : afectados.ToString(CultureInfo.InvariantCulture);
-            case "texto": return JsonSerializer.Serialize(claveFinal != null ? Texto(resultado[claveFinal]) : "");
-            case "lista": return new JsonArray(resultado).ToJsonString();
+            case "bool": return Envolver(true, envoltorio).ToJsonString();
+            case "num": return Envolver(claveFinal != null && !borrar ? Numero(resultado[claveFinal]) : afectados, envoltorio).ToJsonString();
+            case "texto": return Envolver(claveFinal != null ? Texto(resultado[claveFinal]) : "", envoltorio).ToJsonString();
+            case "lista": return Envolver(new JsonArray(resultado), envoltorio).ToJsonString();
+            case "tablas": return Envolver(new JsonArray(Tabla(new List<JsonObject> { resultado })), envoltorio).ToJsonString();
             default:
                 if (!resultado.ContainsKey("success"))
                     resultado["success"] = true;
                 resultado["afectados"] = afectados;
-                return resultado.ToJsonString();
+                return Envolver(resultado, envoltorio).ToJsonString();
         }
     }
 

@@ -2,6 +2,7 @@ using System.Data;
 using System.Linq;
 using System.Threading.Tasks;
 using Entidades.Client;
+using Entidades.Contracts.Dtos;
 using Xunit;
 
 namespace EntidadesClient.Tests
@@ -47,6 +48,43 @@ namespace EntidadesClient.Tests
             var pagina = new Pedido().ObtenerTodosPaginado(E, antes + 1, 1, out int paginas);
             Assert.Equal(antes + 1, paginas);
             Assert.Equal(p.descripcion, (string)Assert.Single(pagina.Rows.Cast<DataRow>())["descripcion"]);
+        }
+
+        // Una factura guardada por api/factura/guardar se lee de vuelta con sus campos; con esModificacion cambia la guardada
+        // y no agrega la que no existe.
+        [Fact]
+        public async Task Ventas_factura_guardada()
+        {
+            await Sesion.IniciarAsync();
+            var api = new FacturaApiClient();
+            int cod = 7000 + System.Environment.TickCount % 1000;
+            var f = new FacturaInputDto { codcliente = "C001", fecemis = System.DateTime.Today, total = 57.5m, numeroplanillaexp = "001-002-000007000" };
+            await api.GuardarFactura(new FacturaGuardarInputDto { Codfactura = cod, Codempresa = E, Factura = f });
+            f.total = 60m;
+            await api.GuardarFactura(new FacturaGuardarInputDto { Codfactura = cod, Codempresa = E, EsModificacion = true, Factura = f });
+            await api.GuardarFactura(new FacturaGuardarInputDto { Codfactura = cod + 1000, Codempresa = E, EsModificacion = true, Factura = f });
+            var leida = await api.CargarPorId(cod, E);
+            Assert.Equal(("C001", 60m, f.numeroplanillaexp, System.DateTime.Today), (leida.Codcliente, leida.Total, leida.Numeroplanillaexp, leida.Fecemis));
+            await Assert.ThrowsAsync<System.Net.Http.HttpRequestException>(() => api.CargarPorId(cod + 1000, E));
+        }
+
+        // Dos cotizaciones guardadas: la búsqueda paginada de una en una trae la segunda en su página y la lista por
+        // criterio las trae a las dos.
+        [Fact]
+        public async Task Ventas_cotizaciones_por_pagina_y_por_criterio()
+        {
+            await Sesion.IniciarAsync();
+            new Cotizacion().ObtenerTodosPaginado("", "", E, 1, 1, out int antes);
+            var primera = new Cotizacion { descripcion = Sesion.Codigo(), codcliente = "C001", total = 10, codempresa = E };
+            var segunda = new Cotizacion { descripcion = Sesion.Codigo(), codcliente = "C001", total = 20, codempresa = E };
+            await primera.AgregarAsync();
+            await segunda.AgregarAsync();
+            var pagina = new Cotizacion().ObtenerTodosPaginado("", "", E, antes + 2, 1, out int paginas);
+            Assert.Equal(antes + 2, paginas);
+            Assert.Equal(segunda.descripcion, (string)Assert.Single(pagina.Rows.Cast<DataRow>())["descripcion"]);
+            var lista = (await new Cotizacion().ObtenerTodosCriterioAsync("", E)).Rows.Cast<DataRow>().Select(f => (string)f["descripcion"]);
+            Assert.Contains(primera.descripcion, lista);
+            Assert.Contains(segunda.descripcion, lista);
         }
 
         [Fact]
@@ -97,6 +135,19 @@ namespace EntidadesClient.Tests
             await r.AgregarAsync();
             var leido = await RhEmpleado.CreateAsync(r.codempleado, E);
             Assert.Equal((r.nombres, r.apellidos, r.ci, r.sueldo), (leido.nombres, leido.apellidos, leido.ci, leido.sueldo));
+        }
+
+        // Cada grupo de rotación agregado recibe un id nuevo, con el que se lee de vuelta.
+        [Fact]
+        public async Task Rrhh_grupo_de_rotacion_con_id_nuevo()
+        {
+            await Sesion.IniciarAsync();
+            var a = new RhGrupoRotacion { nombre = Sesion.Codigo(), diasDiurno = 4, diasNocturno = 4, codempresa = E };
+            var b = new RhGrupoRotacion { nombre = Sesion.Codigo(), diasDiurno = 5, diasNocturno = 2, codempresa = E };
+            int idA = await a.AgregarAsync(), idB = await b.AgregarAsync();
+            Assert.True(idA > 0 && idB > idA, idA + " " + idB);
+            var filas = (await new RhGrupoRotacion().ObtenerTodosAsync(E)).Rows.Cast<DataRow>();
+            Assert.Equal(b.nombre, (string)Assert.Single(filas, f => System.Convert.ToInt32(f["id"]) == idB)["nombre"]);
         }
 
         [Fact]
