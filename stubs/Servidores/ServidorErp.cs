@@ -504,8 +504,7 @@ public static class ServidorErp
                 break;
             case "texto":
                 var palabra = accion.Split('-')[^1];
-                var valor = hallados.Select(o => o.FirstOrDefault(p => string.Equals(p.Key, palabra, StringComparison.OrdinalIgnoreCase)).Value)
-                    .FirstOrDefault(v => v != null);
+                var valor = hallados.Select(o => Campo(o, palabra)).FirstOrDefault(v => v != null);
                 respuesta = valor == null ? "" : Texto(valor);
                 break;
             case "fecha":
@@ -516,8 +515,7 @@ public static class ServidorErp
                 // El campo se llama como la acción (o el subrecurso) sin "obtener-" ni guiones: ambiente, correocliente...
                 var nombre = accion.Length > 0 ? accion : recurso.Split('/')[^1].ToLowerInvariant();
                 var campo = (nombre.StartsWith("obtener-") ? nombre.Substring(8) : nombre).Replace("-", "");
-                var dato = hallados.Select(o => o.FirstOrDefault(p => string.Equals(p.Key, campo, StringComparison.OrdinalIgnoreCase)).Value)
-                    .FirstOrDefault(v => v != null);
+                var dato = hallados.Select(o => Campo(o, campo)).FirstOrDefault(v => v != null);
                 if (dato == null)
                     return Results.NotFound();
                 return dato.GetValueKind() == JsonValueKind.String ? Results.Text(Texto(dato)) : Results.Text(dato.ToJsonString(), "application/json");
@@ -557,7 +555,7 @@ public static class ServidorErp
                 {
                     ["pagina"] = numero,
                     [partes[1]] = partes.Length > 2 ? Tabla(pagina) : new JsonArray(pagina.ToArray<JsonNode>()),
-                    ["metadatos"] = Tabla(new List<JsonObject> { (JsonObject)cuentas.DeepClone() })
+                    ["metadatos"] = Tabla(new List<JsonObject> { cuentas })
                 };
                 foreach (var c in cuentas.ToList())
                     respuesta[c.Key] = c.Value.DeepClone();
@@ -664,19 +662,23 @@ public static class ServidorErp
         var resultado = (JsonObject)(ultimo ?? new JsonObject()).DeepClone();
         var claveFinal = CampoClave(recurso, resultado);
         var envoltorio = forma.Split('@');
-        switch (envoltorio[0])
+        JsonNode respuesta = envoltorio[0] switch
         {
-            case "bool": return Envolver(true, envoltorio).ToJsonString();
-            case "num": return Envolver(claveFinal != null && !borrar ? Numero(resultado[claveFinal]) : afectados, envoltorio).ToJsonString();
-            case "texto": return Envolver(claveFinal != null ? Texto(resultado[claveFinal]) : "", envoltorio).ToJsonString();
-            case "lista": return Envolver(new JsonArray(resultado), envoltorio).ToJsonString();
-            case "tablas": return Envolver(new JsonArray(Tabla(new List<JsonObject> { resultado })), envoltorio).ToJsonString();
-            default:
-                if (!resultado.ContainsKey("success"))
-                    resultado["success"] = true;
-                resultado["afectados"] = afectados;
-                return Envolver(resultado, envoltorio).ToJsonString();
+            "bool" => true,
+            "num" => claveFinal != null && !borrar ? Numero(resultado[claveFinal]) : afectados,
+            "texto" => claveFinal != null ? Texto(resultado[claveFinal]) : "",
+            "lista" => new JsonArray(resultado),
+            "tablas" => new JsonArray(Tabla(new List<JsonObject> { resultado })),
+            _ => null
+        };
+        if (respuesta == null)
+        {
+            if (!resultado.ContainsKey("success"))
+                resultado["success"] = true;
+            resultado["afectados"] = afectados;
+            respuesta = resultado;
         }
+        return Envolver(respuesta, envoltorio).ToJsonString();
     }
 
     // Campo que identifica un objeto del recurso: id, cod<recurso>, numero, registro...
