@@ -17,6 +17,12 @@
 // escritura que repite su X-Idempotency-Key no se aplica otra vez: recibe la primera respuesta. El resumen de
 // las notas de un documento (api/chat-operaciones/{tipo}/{origenId}/notas-resumen) lo da el notificador, y a él
 // se le entrega cada factura nueva del recurso factura para que la anuncie a los suscritos de la empresa.
+// Administrador de plataforma: ninguno al arrancar; api/platform-auth/bootstrap lo crea una sola vez con la clave
+// claveArranque de erp.json, api/platform-auth/elevate da un token a uno guardado y revoke lo termina. Un código TOTP de
+// seis dígitos se acepta: el stand-in no guarda autenticador. Las rutas api/platform-catalog…, platform-empresas…,
+// platform-support… y platform/… responden 401 sin X-Platform-Authorization: Bearer <token vivo>, y trabajan con lo guardado:
+// el catálogo de bases y empresas, licencias, configuración, auditoría de cada escritura, dispositivos de soporte y las
+// sesiones del panel de versiones (la versión que informa cada cliente al ingresar).
 using System.Globalization;
 using System.Security.Cryptography;
 using System.Text;
@@ -35,6 +41,9 @@ public static class ServidorErp
     private static readonly HttpClient Notificador = new() { Timeout = TimeSpan.FromSeconds(10) };
     private static readonly HashSet<string> SesionesCerradas = new();
     private static readonly List<(string Verbo, string[] Segmentos, string Forma)> Formas = new();
+    // Administradores de plataforma (ninguno al arrancar) y sesiones elevadas: token -> administrador y caducidad.
+    private static readonly List<Cuenta> Administradores = new();
+    private static readonly Dictionary<string, (string Administrador, DateTime Expira)> Elevadas = new();
     private static readonly string[] Paginado = { "pagina", "tamanopagina", "tamano", "page", "pagesize", "top", "orden", "ordendireccion" };
     private static Datos datos = new();
 
@@ -51,6 +60,8 @@ public static class ServidorErp
         public Dictionary<string, string> Formas { get; set; } = new();
         // Campos que el ERP guarda como texto: una lista que llega en ellos se guarda unida por comas.
         public List<string> CamposTexto { get; set; } = new();
+        // Clave de arranque del primer administrador de plataforma; vacía, sin arranque.
+        public string ClaveArranque { get; set; } = "";
     }
 
     private sealed class Empresa
@@ -104,6 +115,10 @@ public static class ServidorErp
         app.MapPost("api/v2/auth/{alias}/password/change", (HttpContext c, string alias) => CambiarClave(c));
         app.MapPost("api/v2/auth/{alias}/password-recovery", (HttpContext c, string alias) => Recuperar(c, alias));
         app.MapGet("api/chat-operaciones/{tipo}/{origenId}/notas-resumen", NotasResumen);
+        app.MapGet("api/platform-auth/disponible", Disponible);
+        app.MapPost("api/platform-auth/bootstrap", (Func<HttpContext, Task<IResult>>)(c => Elevar(c, true)));
+        app.MapPost("api/platform-auth/elevate", (Func<HttpContext, Task<IResult>>)(c => Elevar(c, false)));
+        app.MapPost("api/platform-auth/revoke", RevocarElevada);
         app.Map("api/{**resto}", Atender);
     }
 
@@ -126,7 +141,9 @@ public static class ServidorErp
             return Fallo(401, "Usuario o clave incorrectos.", "credenciales", "invalid_credentials");
         if (!cuenta.Empresas.Contains(empresa.Codempresa))
             return Fallo(403, "El usuario no tiene acceso a la empresa.", "empresa", "empresa_sin_acceso");
-        return Results.Json(Emitir(cuenta, empresa, Guid.NewGuid().ToString()), Json);
+        var sid = Guid.NewGuid().ToString();
+        AnotarVersion(pedido, cuenta, empresa, sid);
+        return Results.Json(Emitir(cuenta, empresa, sid), Json);
     }
 
     private static async Task<IResult> Renovar(HttpContext c)
@@ -295,6 +312,452 @@ public static class ServidorErp
         return Convert.FromBase64String(s + new string('=', (4 - s.Length % 4) % 4));
     }
 
+    // ---------------------------------------------------------------- administrador de plataforma
+
+    // Disponibilidad de la sesión administrativa: pide arranque mientras no hay administrador guardado.
+    private static IResult Disponible(HttpContext c)
+    {
+        var sesion = Validar(c, out var motivo);
+        if (sesion == null)
+            return NoAutorizado(c, motivo);
+        lock (Candado)
+            return Results.Json(new { disponible = true, requiereBootstrap = Administradores.Count == 0, bootstrapHabilitado = !string.IsNullOrEmpty(datos.ClaveArranque) }, Json);
+    }
+
+    // Arranque (con la clave de arranque y solo mientras no hay administrador: lo crea) o elevación de un administrador
+    // guardado. El código TOTP se acepta con seis dígitos: el stand-in no guarda autenticador.
+    private static async Task<IResult> Elevar(HttpContext c, bool arranque)
+    {
+        var sesion = Validar(c, out var motivo);
+        if (sesion == null)
+            return NoAutorizado(c, motivo);
+        var pedido = await LeerObjeto(c);
+        string usuario = Texto(pedido["usuario"]).Trim(), clave = Texto(pedido["password"]), codigo = Texto(pedido["totpCode"]).Trim();
+        string error = null, token = Base64Url(RandomNumberGenerator.GetBytes(32));
+        var expira = DateTime.UtcNow.AddMinutes(datos.MinutosAcceso);
+        lock (Candado)
+        {
+            var admin = Administradores.Find(a => string.Equals(a.Usuario, usuario, StringComparison.OrdinalIgnoreCase));
+            if (arranque && string.IsNullOrEmpty(datos.ClaveArranque))
+                error = "El arranque de la plataforma no está habilitado.";
+            else if (arranque && Texto(pedido["bootstrapKey"]) != datos.ClaveArranque)
+                error = "La clave de arranque no es válida.";
+            else if (arranque && Administradores.Count > 0)
+                error = "La plataforma ya tiene administrador: ingrese con su usuario.";
+            else if (arranque && (usuario.Length == 0 || clave.Length == 0))
+                error = "Indique el usuario y la clave del administrador.";
+            else if (!arranque && (admin == null || admin.Clave != clave))
+                error = "Usuario o clave de plataforma incorrectos.";
+            else if (codigo.Length != 6 || !codigo.All(char.IsAsciiDigit))
+                error = "El código de verificación no es válido.";
+            if (error != null)
+                return Results.Json(new { success = false, error }, Json);
+            if (arranque)
+                Administradores.Add(admin = new Cuenta { Usuario = usuario, Clave = clave, Nombre = usuario });
+            Elevadas[token] = (admin.Usuario, expira);
+            return Results.Json(new { success = true, token, expiresAtUtc = expira, administrador = admin.Usuario }, Json);
+        }
+    }
+
+    // Termina la sesión elevada que trae la cabecera.
+    private static IResult RevocarElevada(HttpContext c)
+    {
+        var sesion = Validar(c, out var motivo);
+        if (sesion == null)
+            return NoAutorizado(c, motivo);
+        if (Elevado(c) == null)
+            return NoAutorizado(c, null);
+        lock (Candado)
+            Elevadas.Remove(c.Request.Headers["X-Platform-Authorization"].ToString().Substring(7).Trim());
+        return Results.Json(new { success = true });
+    }
+
+    // El administrador de la sesión elevada viva de X-Platform-Authorization: Bearer <token>; null si no hay.
+    private static string Elevado(HttpContext c)
+    {
+        var auth = c.Request.Headers["X-Platform-Authorization"].ToString();
+        if (!auth.StartsWith("Bearer ", StringComparison.OrdinalIgnoreCase))
+            return null;
+        lock (Candado)
+            return Elevadas.TryGetValue(auth.Substring(7).Trim(), out var e) && e.Expira > DateTime.UtcNow ? e.Administrador : null;
+    }
+
+    // Al ingresar, la versión que informa el cliente queda como su sesión del panel de versiones.
+    private static void AnotarVersion(JsonObject pedido, Cuenta cuenta, Empresa empresa, string sid)
+    {
+        var v = Campo(pedido, "clienteVersion") as JsonObject ?? new JsonObject();
+        var sesionCliente = new JsonObject
+        {
+            ["sesionId"] = sid,
+            ["baseAlias"] = empresa.Alias,
+            ["codempresa"] = empresa.Codempresa,
+            ["usuario"] = cuenta.Usuario,
+            ["primerVistoUtc"] = DateTime.UtcNow,
+            ["ultimoVistoUtc"] = DateTime.UtcNow
+        };
+        foreach (var k in new[] { "equipo", "idEquipo", "nombreExe", "versionRelease", "fileVersion", "versionUpdater", "canalUpdater", "updaterPresente" })
+            sesionCliente[k] = Campo(v, k)?.DeepClone();
+        lock (Candado)
+            Lista("platform/versiones-clientes").Add(sesionCliente);
+    }
+
+    // Rutas elevadas que no siguen la regla general (las demás, como la lista de dispositivos, sí); null si no es una de ellas.
+    // Cada escritura queda en la auditoría. No hay SQL Server detrás: probar una base es hallarla en el catálogo y descubrir
+    // sus empresas es leer las del stand-in. La firma de un dispositivo de soporte no se verifica: solo su desafío y su nonce.
+    private static IResult Plataforma(JsonObject sesion, string administrador, string verbo, string[] s, Dictionary<string, string> campos, JsonNode cuerpo)
+    {
+        var pedido = cuerpo as JsonObject ?? new JsonObject();
+        var ruta = verbo + " " + string.Join('/', s.Select(x => long.TryParse(x, out _) || Guid.TryParse(x, out _) ? "{}" : x)).ToLowerInvariant();
+        var ahora = DateTime.UtcNow;
+        lock (Candado)
+        {
+            var bases = Lista("platform-catalog/bases");
+            var empresas = Lista("platform-catalog/empresas");
+            var dispositivos = Lista("platform-support/devices");
+            var sesiones = Lista("platform/versiones-clientes");
+            var feed = Lista("platform/versiones-feed");
+            if (verbo != "GET")
+            {
+                var auditoria = Lista("platform-catalog/audit");
+                auditoria.Add(new JsonObject
+                {
+                    ["platformAuditoriaId"] = auditoria.Count + 1,
+                    ["fechaUtc"] = ahora,
+                    ["administradorPlataforma"] = administrador,
+                    ["usuarioComercial"] = Texto(sesion["sub"]),
+                    ["baseAliasOrigen"] = datos.Empresas.Find(e => e.Codempresa == Numero(sesion["codempresa"]))?.Alias ?? "",
+                    ["codEmpresaOrigen"] = Numero(sesion["codempresa"]),
+                    ["canalOrigen"] = 1,
+                    ["accion"] = verbo,
+                    ["entidad"] = string.Join('/', s),
+                    ["entidadClave"] = Texto(Campo(pedido, "baseDatosId") ?? Campo(pedido, "empresaId") ?? Campo(pedido, "clave")),
+                    ["exito"] = true
+                });
+            }
+            JsonObject EmpresaCatalogo(JsonObject e)
+            {
+                var b = bases.Find(x => Numero(x["baseDatosId"]) == Numero(e["baseDatosId"]));
+                var erp = datos.Empresas.Find(x => x.Codempresa == Numero(e["codEmpresa"]));
+                var o = (JsonObject)e.DeepClone();
+                o["aliasBase"] = Texto(b?["alias"]);
+                o["baseDatos"] = Texto(b?["baseDatos"]);
+                o["nombre"] = erp?.Nombre;
+                o["ruc"] = erp?.Ruc;
+                return o;
+            }
+            JsonObject Registrar(int codigo, string alias, int ambiente)
+            {
+                var b = bases.FirstOrDefault(x => Campo(x, "activo")?.GetValueKind() != JsonValueKind.False);
+                if (b == null || alias.Length == 0)
+                    return null;
+                return Guardar(empresas, "empresaId", new JsonObject { ["baseDatosId"] = Numero(b["baseDatosId"]), ["codEmpresa"] = codigo, ["alias"] = alias, ["ambiente"] = ambiente, ["activo"] = true });
+            }
+            bool AliasLibre(string alias) => !empresas.Any(e => IgualTexto(Texto(e["alias"]), alias)) && !datos.Empresas.Any(e => IgualTexto(e.Alias, alias));
+            JsonObject Dueno()
+            {
+                var d = (JsonObject)Lista("platform-support/owner").FirstOrDefault()?.DeepClone() ?? new JsonObject { ["enabled"] = false };
+                d["activeDevices"] = dispositivos.Count(x => Texto(x["estado"]) == "ACTIVO");
+                return d;
+            }
+            // Una sesión del panel de versiones con su estado (CONECTADO mientras no se cierra) y la versión del feed de su canal.
+            JsonObject Fila(JsonObject x)
+            {
+                var o = (JsonObject)x.DeepClone();
+                o["estado"] = SesionesCerradas.Contains(Texto(x["sesionId"])) ? "RECIENTE" : "CONECTADO";
+                o["versionFeed"] = Texto(feed.FirstOrDefault()?["versionRelease"]);
+                o["versionMinima"] = Texto(feed.FirstOrDefault()?["versionMinima"]);
+                return o;
+            }
+            JsonObject PorCanal(string campo) => new JsonObject(feed.Select(f => KeyValuePair.Create(Texto(f["canal"]), (JsonNode)Texto(f[campo]))));
+            JsonObject Cuentas(IEnumerable<string> claves) => new JsonObject(claves.GroupBy(k => k).Select(g => KeyValuePair.Create(g.Key, (JsonNode)g.Count())));
+            var filas = sesiones.Select(Fila).OrderByDescending(f => f["ultimoVistoUtc"].GetValue<DateTime>()).ToList();
+            switch (ruta)
+            {
+                case "GET platform-catalog":
+                    return Results.Json(new JsonObject
+                    {
+                        ["bases"] = new JsonArray(bases.Select(b =>
+                        {
+                            var o = (JsonObject)b.DeepClone();
+                            o["tieneConexionCifrada"] = Texto(o["connectionString"]).Length > 0;
+                            o.Remove("connectionString");
+                            o["empresasRegistradas"] = empresas.Count(e => Numero(e["baseDatosId"]) == Numero(b["baseDatosId"]));
+                            return (JsonNode)o;
+                        }).ToArray()),
+                        ["empresas"] = new JsonArray(empresas.Select(e => (JsonNode)EmpresaCatalogo(e)).ToArray())
+                    }, Json);
+                case "POST platform-catalog/bases":
+                    return Results.Json(new { success = true, baseDatosId = Numero(Guardar(bases, "baseDatosId", pedido)["baseDatosId"]) }, Json);
+                case "POST platform-catalog/empresas":
+                    if (!bases.Any(b => Numero(b["baseDatosId"]) == Numero(Campo(pedido, "baseDatosId"))))
+                        return Rechazo(404, "La base no está en el catálogo.");
+                    return Results.Json(new { success = true, empresaId = Numero(Guardar(empresas, "empresaId", pedido)["empresaId"]) }, Json);
+                case "POST platform-catalog/bases/test":
+                {
+                    var b = bases.Find(x => Numero(x["baseDatosId"]) == Numero(Campo(pedido, "baseDatosId")))
+                        ?? bases.Find(x => IgualTexto(Texto(x["servidor"]), Texto(Campo(pedido, "servidor"))) && IgualTexto(Texto(x["baseDatos"]), Texto(Campo(pedido, "baseDatos"))));
+                    if (b == null)
+                        return Results.Json(new { success = false, error = "La base no está en el catálogo." }, Json);
+                    b["ultimaPrueba"] = ahora;
+                    b["ultimaPruebaOk"] = true;
+                    return Results.Json(new { success = true, servidor = Texto(b["servidor"]), baseDatos = Texto(b["baseDatos"]), empresasEncontradas = datos.Empresas.Count, tieneTablaEmpresa = true }, Json);
+                }
+                case "POST platform-catalog/bases/{}/empresas/discover":
+                    if (!bases.Any(b => Texto(b["baseDatosId"]) == s[2]))
+                        return Rechazo(404, "La base no está en el catálogo.");
+                    return Results.Json(datos.Empresas.Select(e =>
+                    {
+                        var registrada = empresas.Find(x => Texto(x["baseDatosId"]) == s[2] && Numero(x["codEmpresa"]) == e.Codempresa);
+                        return new { codEmpresa = e.Codempresa, nombre = e.Nombre, ruc = e.Ruc, yaRegistrada = registrada != null, aliasActual = registrada == null ? null : Texto(registrada["alias"]) };
+                    }), Json);
+                case "GET platform-catalog/licencias":
+                    return Results.Json(new JsonArray(empresas.Select(e =>
+                    {
+                        var o = EmpresaCatalogo(e);
+                        var licencia = Lista("platform-catalog/licencias").Find(l => Numero(l["empresaId"]) == Numero(e["empresaId"]));
+                        foreach (var p in licencia ?? new JsonObject())
+                            o[p.Key] = p.Value?.DeepClone();
+                        o["tieneLicencia"] = licencia != null;
+                        return (JsonNode)o;
+                    }).ToArray()), Json);
+                case "PUT platform-catalog/licencias":
+                    if (!empresas.Any(e => Numero(e["empresaId"]) == Numero(Campo(pedido, "empresaId"))))
+                        return Rechazo(404, "La empresa no está en el catálogo.");
+                    pedido["fechaEstadoUtc"] = ahora;
+                    pedido["usuarioEstado"] = administrador;
+                    return Results.Json(Guardar(Lista("platform-catalog/licencias"), "empresaId", pedido), Json);
+                case "GET platform-catalog/config":
+                    // Un valor secreto no sale: solo si lo tiene.
+                    return Results.Json(new JsonArray(Lista("platform-catalog/config").Select(k => (JsonNode)new JsonObject
+                    {
+                        ["clave"] = Texto(k["clave"]),
+                        ["valor"] = k["esSecreto"]?.GetValueKind() == JsonValueKind.True ? null : Texto(k["valor"]),
+                        ["nota"] = Texto(k["nota"]),
+                        ["esSecreto"] = k["esSecreto"]?.GetValueKind() == JsonValueKind.True,
+                        ["tieneValor"] = Texto(k["valor"]).Length > 0
+                    }).ToArray()), Json);
+                case "PUT platform-catalog/config":
+                {
+                    var k = Lista("platform-catalog/config").Find(x => Texto(x["clave"]) == Texto(Campo(pedido, "clave")));
+                    if (k == null)
+                        return Rechazo(404, "La clave de configuración no existe.");
+                    k["valor"] = Texto(Campo(pedido, "valor"));
+                    return Results.Json(new { success = true }, Json);
+                }
+                case "GET platform-catalog/audit":
+                    return Results.Json(Lista("platform-catalog/audit").AsEnumerable().Reverse().Take(Math.Max(1, Entero(campos, "take"))), Json);
+                case "GET platform-empresas/validar":
+                {
+                    var alias = campos.GetValueOrDefault("alias", "").Trim();
+                    return Results.Json(new { codigoLibre = !datos.Empresas.Any(e => e.Codempresa == Entero(campos, "codempresa")), aliasLibre = alias.Length > 0 && AliasLibre(alias), alias }, Json);
+                }
+                case "POST platform-empresas/crear":
+                {
+                    // Crea la empresa en el ERP del stand-in y, con alias, la registra en la primera base activa del catálogo.
+                    var e = Campo(pedido, "empresa") as JsonObject;
+                    int codigo = (int)Numero(Campo(e, "codempresanueva")), ambiente = (int)Numero(Campo(pedido, "ambiente"));
+                    var alias = Texto(Campo(pedido, "alias")).Trim();
+                    string error = e == null || codigo <= 0 || Texto(Campo(e, "nombre")).Length == 0 ? "Faltan el código o el nombre de la empresa."
+                        : datos.Empresas.Any(x => x.Codempresa == codigo) ? "El código de empresa ya existe."
+                        : alias.Length > 0 && !AliasLibre(alias) ? "El alias ya está en uso." : null;
+                    if (error != null)
+                        return Results.Json(new { creada = false, codempresa = codigo, alias, mensaje = error }, Json);
+                    datos.Empresas.Add(new Empresa { Codempresa = codigo, Alias = alias, Nombre = Texto(Campo(e, "nombre")), Ruc = Texto(Campo(e, "ruc")), Dtnm1 = Texto(Campo(e, "dtnm")), Ejercicio = (int)Numero(Campo(e, "ano1")) });
+                    var registrada = Registrar(codigo, alias, ambiente);
+                    return Results.Json(new { creada = true, codempresa = codigo, catalogoRegistrado = registrada != null, ambienteAplicado = registrada != null, alias,
+                        mensaje = registrada != null ? "Empresa creada y registrada." : "Empresa creada; falta registrarla en el catálogo.", pasoPendiente = registrada != null ? null : "registrar-catalogo" }, Json);
+                }
+                case "POST platform-empresas/{}/registrar-catalogo":
+                {
+                    int codigo = int.TryParse(s[1], out var n) ? n : 0;
+                    var alias = Texto(Campo(pedido, "alias")).Trim();
+                    var erp = datos.Empresas.Find(x => x.Codempresa == codigo);
+                    string error = erp == null ? "La empresa no existe." : !AliasLibre(alias) || alias.Length == 0 ? "El alias no está libre." : null;
+                    var registrada = error == null ? Registrar(codigo, alias, (int)Numero(Campo(pedido, "ambiente"))) : null;
+                    if (registrada != null && erp.Alias.Length == 0)
+                        erp.Alias = alias;
+                    return Results.Json(new { creada = erp != null, codempresa = codigo, catalogoRegistrado = registrada != null, ambienteAplicado = registrada != null, alias,
+                        mensaje = error ?? (registrada != null ? "Empresa registrada en el catálogo." : "No hay base activa en el catálogo."), pasoPendiente = registrada != null ? null : "registrar-catalogo" }, Json);
+                }
+                case "GET platform-support/owner":
+                    return Results.Json(Dueno(), Json);
+                case "POST platform-support/owner/assign":
+                {
+                    var id = (int)Numero(Campo(pedido, "platformAdministradorId"));
+                    if (id < 1 || id > Administradores.Count)
+                        return Rechazo(404, "El administrador de plataforma no existe.");
+                    if (Lista("platform-support/owner").Count == 0)
+                        Lista("platform-support/owner").Add(new JsonObject { ["maxActiveDevices"] = 1 });
+                    var d = Lista("platform-support/owner")[0];
+                    d["enabled"] = true;
+                    d["platformAdministradorId"] = id;
+                    return Results.Json(Dueno(), Json);
+                }
+                case "POST platform-support/devices/enrollment-challenge":
+                {
+                    var desafio = new JsonObject
+                    {
+                        ["protocolVersion"] = 1,
+                        ["challengeId"] = Guid.NewGuid().ToString(),
+                        ["nonceBase64Url"] = Base64Url(RandomNumberGenerator.GetBytes(32)),
+                        ["purpose"] = "enroll",
+                        ["canonicalMethod"] = "POST",
+                        ["canonicalPath"] = "/api/platform-support/devices/enroll",
+                        ["expiresAtUtc"] = ahora.AddMinutes(5)
+                    };
+                    var guardado = (JsonObject)desafio.DeepClone();
+                    guardado["administrador"] = administrador;
+                    Lista("platform-support/desafios").Add(guardado);
+                    return Results.Json(desafio, Json);
+                }
+                case "POST platform-support/devices/enroll":
+                {
+                    // El desafío vale una vez, para el administrador que lo pidió.
+                    var desafios = Lista("platform-support/desafios");
+                    var d = desafios.Find(x => Texto(x["challengeId"]) == Texto(Campo(pedido, "challengeId"))
+                        && Texto(x["nonceBase64Url"]) == Texto(Campo(pedido, "nonceBase64Url")) && Texto(x["administrador"]) == administrador);
+                    desafios.Remove(d);
+                    byte[] clave = null;
+                    try { clave = Convert.FromBase64String(Texto(Campo(pedido, "publicKeySpkiBase64"))); }
+                    catch (FormatException) { }
+                    var error = d == null || d["expiresAtUtc"].GetValue<DateTime>() <= ahora ? "El desafío no existe o expiró."
+                        : clave == null || clave.Length == 0 ? "Falta la clave pública del dispositivo."
+                        : Dueno()["activeDevices"].GetValue<int>() >= Numero(Dueno()["maxActiveDevices"]) ? "Se alcanzó el máximo de dispositivos activos." : null;
+                    if (error != null)
+                        return Results.Json(new { success = false, error }, Json);
+                    var dispositivo = new JsonObject
+                    {
+                        ["supportDeviceId"] = Guid.NewGuid().ToString(),
+                        ["deviceLabel"] = Texto(Campo(pedido, "deviceLabel")),
+                        ["plataforma"] = Texto(Campo(pedido, "plataforma")),
+                        ["assuranceLevel"] = Texto(Campo(pedido, "assuranceLevel")),
+                        ["publicKeyThumbprint"] = Convert.ToHexString(SHA256.HashData(clave)),
+                        ["appVersion"] = Texto(Campo(pedido, "appVersion")),
+                        ["estado"] = "ACTIVO",
+                        ["fechaEnrolamientoUtc"] = ahora
+                    };
+                    dispositivos.Add(dispositivo);
+                    return Results.Json(new JsonObject
+                    {
+                        ["success"] = true,
+                        ["device"] = dispositivo.DeepClone(),
+                        ["session"] = new JsonObject { ["success"] = true, ["accessToken"] = Base64Url(RandomNumberGenerator.GetBytes(32)), ["expiresAtUtc"] = ahora.AddMinutes(datos.MinutosAcceso),
+                            ["supportSesionId"] = Guid.NewGuid().ToString(), ["supportDeviceId"] = dispositivo["supportDeviceId"].DeepClone() }
+                    }, Json);
+                }
+                case "POST platform-support/devices/{}/revoke":
+                {
+                    var d = dispositivos.Find(x => IgualTexto(Texto(x["supportDeviceId"]), s[2]));
+                    if (d == null)
+                        return Rechazo(404, "El dispositivo no existe.");
+                    d["estado"] = "REVOCADO";
+                    d["fechaRevocacionUtc"] = ahora;
+                    return Results.Json(new { success = true }, Json);
+                }
+                case "GET platform/versiones-clientes":
+                {
+                    var estado = campos.GetValueOrDefault("estado", "");
+                    var hallados = filas.Where(f => (campos.GetValueOrDefault("soloActivas") != "true" || Texto(f["estado"]) == "CONECTADO")
+                        && (estado.Length == 0 || IgualTexto(Texto(f["estado"]), estado))).ToList();
+                    int pagina = Math.Max(1, Entero(campos, "pagina")), tamano = Math.Max(1, Entero(campos, "tamano"));
+                    return Results.Json(new JsonObject
+                    {
+                        ["total"] = hallados.Count,
+                        ["pagina"] = pagina,
+                        ["tamanoPagina"] = tamano,
+                        ["filas"] = new JsonArray(hallados.Skip((pagina - 1) * tamano).Take(tamano).ToArray<JsonNode>()),
+                        ["versionFeedPorCanal"] = PorCanal("versionRelease")
+                    }, Json);
+                }
+                case "GET platform/versiones-clientes/resumen":
+                    return Results.Json(new JsonObject
+                    {
+                        ["porEstado"] = Cuentas(filas.Select(f => Texto(f["estado"]))),
+                        ["porVersion"] = Cuentas(filas.Select(f => Texto(f["versionRelease"]) is var v && v.Length > 0 ? v : "SIN_DATO")),
+                        ["versionFeedPorCanal"] = PorCanal("versionRelease"),
+                        ["versionMinimaPorCanal"] = PorCanal("versionMinima")
+                    }, Json);
+                case "POST platform/versiones-clientes/avisar":
+                {
+                    // Se avisa a las sesiones conectadas del alias (o a la sesión nombrada); las cerradas se omiten.
+                    var destino = Texto(Campo(pedido, "destino")).ToUpperInvariant();
+                    var codigo = Texto(Campo(pedido, "codigo")).ToUpperInvariant();
+                    if ((destino != "ALIAS" && destino != "UNO") || (codigo != "DESACTUALIZADA" && codigo != "INCOMPATIBLE"))
+                        return Rechazo(400, "Indique el destino (ALIAS o UNO) y el código (DESACTUALIZADA o INCOMPATIBLE).");
+                    var elegidas = filas.Where(f => destino == "UNO" ? IgualTexto(Texto(f["sesionId"]), Texto(Campo(pedido, "sesionId")))
+                        : IgualTexto(Texto(f["baseAlias"]), Texto(Campo(pedido, "alias")))
+                            && (Vacio(Campo(pedido, "codempresa")) || Numero(f["codempresa"]) == Numero(Campo(pedido, "codempresa")))).ToList();
+                    foreach (var f in elegidas)
+                    {
+                        var guardada = sesiones.Find(x => Texto(x["sesionId"]) == Texto(f["sesionId"]));
+                        guardada["ultimoAvisoEstado"] = Texto(f["estado"]) == "CONECTADO" ? "ENVIADO" : "OMITIDO";
+                        guardada["ultimoAvisoUtc"] = ahora;
+                    }
+                    int enviados = elegidas.Count(f => Texto(f["estado"]) == "CONECTADO");
+                    return Results.Json(new { eventoId = Guid.NewGuid().ToString(), enviados, omitidos = elegidas.Count - enviados,
+                        mensaje = enviados + " aviso(s) " + codigo + " enviado(s)." }, Json);
+                }
+                case "GET platform/versiones-clientes/cobertura":
+                {
+                    // Cada equipo con su sesión más reciente dentro de la ventana, contra la versión publicada del canal.
+                    var canal = campos.GetValueOrDefault("canal", "comercial");
+                    var f = feed.Find(x => IgualTexto(Texto(x["canal"]), canal)) ?? new JsonObject();
+                    var publicada = Texto(f["versionRelease"]);
+                    var dias = (int)Numero(f["diasVentana"]);
+                    var equipos = filas.Where(x => x["ultimoVistoUtc"].GetValue<DateTime>() >= ahora.AddDays(-dias))
+                        .GroupBy(x => Texto(x["idEquipo"]) is var e && e.Length > 0 ? e : Texto(x["sesionId"])).Select(g =>
+                        {
+                            var o = (JsonObject)g.First().DeepClone();
+                            var version = Texto(o["versionRelease"]);
+                            o["alDia"] = version.Length > 0 && version == publicada;
+                            o["estado"] = version.Length == 0 ? "SIN_DATO" : version == publicada ? Texto(o["estado"]) : "ATRASADO";
+                            return o;
+                        }).ToList();
+                    return Results.Json(new JsonObject
+                    {
+                        ["canal"] = canal,
+                        ["versionPublicada"] = publicada.Length > 0 ? publicada : null,
+                        ["publicadaUtc"] = f["publicadaUtc"]?.DeepClone(),
+                        ["modoAnuncio"] = Texto(f["modoAnuncio"]),
+                        ["avisoAutomatico"] = f["avisoAutomatico"]?.GetValueKind() == JsonValueKind.True,
+                        ["diasVentana"] = dias,
+                        ["totalEquipos"] = equipos.Count,
+                        ["equiposAlDia"] = equipos.Count(x => x["alDia"].GetValue<bool>()),
+                        ["equiposAtrasados"] = equipos.Count(x => Texto(x["estado"]) == "ATRASADO"),
+                        ["equiposSinDato"] = equipos.Count(x => Texto(x["estado"]) == "SIN_DATO"),
+                        ["equipos"] = new JsonArray(equipos.ToArray<JsonNode>())
+                    }, Json);
+                }
+            }
+        }
+        return null;
+    }
+
+    // Guarda el objeto en la lista con su clave numérica: lo cambia si ya está y, si no (o sin clave), lo agrega con la siguiente.
+    private static JsonObject Guardar(List<JsonObject> lista, string clave, JsonObject objeto)
+    {
+        var existente = Vacio(Campo(objeto, clave)) ? null : lista.Find(o => Numero(o[clave]) == Numero(Campo(objeto, clave)));
+        if (existente == null)
+        {
+            existente = new JsonObject { [clave] = Vacio(Campo(objeto, clave)) ? lista.Select(o => Numero(o[clave])).DefaultIfEmpty(0).Max() + 1 : Numero(Campo(objeto, clave)) };
+            lista.Add(existente);
+        }
+        foreach (var p in objeto.Where(p => !string.Equals(p.Key, clave, StringComparison.OrdinalIgnoreCase)))
+            existente[p.Key] = p.Value?.DeepClone();
+        return existente;
+    }
+
+    // Lo guardado de un recurso (con Candado tomado).
+    private static List<JsonObject> Lista(string recurso)
+    {
+        if (!Almacen.TryGetValue(recurso, out var lista))
+            Almacen[recurso] = lista = new List<JsonObject>();
+        return lista;
+    }
+
+    private static IResult Rechazo(int estado, string error)
+        => Results.Json(new { success = false, error, detail = error }, statusCode: estado);
+
     // ---------------------------------------------------------------- almacén por recurso
 
     // Las notas de un documento viven en el notificador de la empresa: se le pide el resumen con el mismo token.
@@ -339,6 +802,10 @@ public static class ServidorErp
         var segmentos = (resto ?? "").Split('/', StringSplitOptions.RemoveEmptyEntries);
         if (segmentos.Length == 0)
             return Results.NotFound();
+        // Las rutas del administrador de plataforma piden además su sesión elevada viva.
+        var administrador = segmentos[0].StartsWith("platform", StringComparison.OrdinalIgnoreCase) ? Elevado(c) : "";
+        if (administrador == null)
+            return NoAutorizado(c, null);
         var verbo = c.Request.Method.ToUpperInvariant();
         var campos = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         foreach (var q in c.Request.Query)
@@ -365,6 +832,9 @@ public static class ServidorErp
                 catch (JsonException) { return Results.BadRequest(new { success = false, code = "json_invalido" }); }
             }
         }
+        var propia = administrador.Length > 0 ? Plataforma(sesion, administrador, verbo, segmentos, campos, cuerpo) : null;
+        if (propia != null)
+            return propia;
 
         // Una proyección (lista:<campo>) es una lectura aunque llegue por POST.
         if (verbo == "GET" || EsLectura(accion) || forma?.StartsWith("lista:") == true)
