@@ -17,11 +17,17 @@
 // escritura que repite su X-Idempotency-Key no se aplica otra vez: recibe la primera respuesta. El resumen de
 // las notas de un documento (api/chat-operaciones/{tipo}/{origenId}/notas-resumen) lo da el notificador, y a él
 // se le entrega cada factura nueva del recurso factura para que la anuncie a los suscritos de la empresa.
+// Archivos: una ruta de forma archivo… guarda el archivo que llega (multipart con su parte archivo, o los bytes del
+// cuerpo) con su nombre, tipo, tamaño y los campos de la consulta, bajo los nombres que lee su cliente (archivos en
+// erp.json); su lectura responde los bytes con su tipo, o 404 si no hay nada guardado. Un .p12 se abre con su clave.
 using System.Globalization;
+using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Text.Json;
 using System.Text.Json.Nodes;
+using Entidades.Contracts.Dtos;
 
 public static class ServidorErp
 {
@@ -32,6 +38,8 @@ public static class ServidorErp
     private static readonly Dictionary<string, List<JsonObject>> Almacen = new(StringComparer.OrdinalIgnoreCase);
     private static readonly Dictionary<string, (int Estado, string Cuerpo)> Aplicadas = new();
     private static readonly Dictionary<string, Refresco> Refrescos = new();
+    // Los bytes de cada archivo guardado, junto a su registro del almacén.
+    private static readonly ConditionalWeakTable<JsonObject, Contenido> Contenidos = new();
     private static readonly HttpClient Notificador = new() { Timeout = TimeSpan.FromSeconds(10) };
     private static readonly HashSet<string> SesionesCerradas = new();
     private static readonly List<(string Verbo, string[] Segmentos, string Forma)> Formas = new();
@@ -51,6 +59,10 @@ public static class ServidorErp
         public Dictionary<string, string> Formas { get; set; } = new();
         // Campos que el ERP guarda como texto: una lista que llega en ellos se guarda unida por comas.
         public List<string> CamposTexto { get; set; } = new();
+        // Por recurso de archivos: el nombre con que lo lee su cliente de cada dato del archivo (id, nombre, tipo...).
+        public Dictionary<string, Dictionary<string, string>> Archivos { get; set; } = new();
+        // Por recurso/acción: el campo guardado con que se compara cada campo de la consulta.
+        public Dictionary<string, Dictionary<string, string>> CamposConsulta { get; set; } = new();
     }
 
     private sealed class Empresa
@@ -79,6 +91,8 @@ public static class ServidorErp
     }
 
     private sealed record Refresco(string Usuario, int Codempresa, string Sid, DateTime Expira);
+
+    private sealed record Contenido(byte[] Bytes, string Tipo);
 
     public static void Mapear(WebApplication app, string[] args)
     {
@@ -353,6 +367,13 @@ public static class ServidorErp
             ? literales[0] + "/" + literales[1]
             : literales.Count > 0 ? literales[0] : segmentos[0];
         var accion = literales.Count > (recurso.Contains('/') ? 2 : 1) ? literales[^1].ToLowerInvariant() : "";
+        // Un campo de la consulta que se compara con otro guardado (camposConsulta): en storage/by-origen, tipo con origenTipo.
+        foreach (var n in datos.CamposConsulta.GetValueOrDefault(recurso + "/" + accion) ?? new Dictionary<string, string>())
+            if (campos.Remove(n.Key, out var v))
+                campos[n.Value] = v;
+        // El cuerpo de una ruta de archivos no es JSON: lo lee Archivo.
+        if (forma?.StartsWith("archivo") == true)
+            return await Archivo(c, sesion, verbo, recurso, forma, campos);
 
         JsonNode cuerpo = null;
         if (c.Request.ContentLength != 0 && verbo != "GET")
@@ -415,6 +436,144 @@ public static class ServidorErp
         };
         pedido.Content = new StringContent(aviso.ToJsonString(), Encoding.UTF8, "application/json");
         _ = Notificador.SendAsync(pedido);
+    }
+
+    // ---------------------------------------------------------------- archivos
+
+    // Una ruta de forma archivo: GET responde los bytes del último guardado que coincide con la consulta (404 si no hay);
+    // DELETE lo borra; archivo:<campo> lo copia a la empresa de <campo>; un PUT o POST guarda el archivo del cuerpo en
+    // lugar del de la misma consulta y empresa (o con un id nuevo si su plantilla lo lleva). La empresa es la de la consulta
+    // o la de la sesión. El registro lleva los campos de la consulta y del formulario y los datos del archivo con los nombres
+    // de su plantilla (archivos en erp.json): id, nombre, tipo, tamano, sha256, fecha, extension, usuario (el de la
+    // sesión si la consulta no lo nombra), vence, ruc y dias de un .p12 abierto con la clave del formulario (que no se
+    // guarda), o un campo de la consulta; nombre, tipo y tamaño van siempre. Responde el registro con exito, o
+    // {exito, <campo>: registro} con @<campo>.
+    private static async Task<IResult> Archivo(HttpContext c, JsonObject sesion, string verbo, string recurso, string forma, Dictionary<string, string> campos)
+    {
+        var plantilla = new Dictionary<string, string>(datos.Archivos.GetValueOrDefault(recurso) ?? new Dictionary<string, string>(), StringComparer.OrdinalIgnoreCase);
+        foreach (var (campo, dato) in new[] { ("nombre", "nombre"), ("contentType", "tipo"), ("tamano", "tamano") })
+            if (!plantilla.ContainsValue(dato))
+                plantilla.TryAdd(campo, dato);
+        foreach (var p in plantilla.Where(p => p.Value == "usuario"))
+            campos.TryAdd(p.Key, Texto(sesion["sub"]));
+        campos.TryAdd("codempresa", Texto(sesion["codempresa"]));
+        var envoltorio = forma.Split('@');
+        var destino = envoltorio[0].Split(':').ElementAtOrDefault(1);
+        if (verbo == "GET")
+        {
+            lock (Candado)
+            {
+                var hallado = Almacen.GetValueOrDefault(recurso)?.LastOrDefault(o => Coincide(o, campos));
+                return hallado != null && Contenidos.TryGetValue(hallado, out var guardado) ? Results.Bytes(guardado.Bytes, guardado.Tipo) : Results.NotFound();
+            }
+        }
+
+        Contenido contenido = null;
+        string nombre = campos.GetValueOrDefault("nombre") ?? "";
+        X509Certificate2 certificado = null;
+        if (verbo != "DELETE" && destino == null)
+        {
+            using var bytes = new MemoryStream();
+            var tipo = c.Request.ContentType ?? "";
+            if (c.Request.HasFormContentType)
+            {
+                var formulario = await c.Request.ReadFormAsync();
+                foreach (var f in formulario)
+                    campos[f.Key] = f.Value.ToString();
+                var parte = formulario.Files.GetFile("archivo") ?? formulario.Files.FirstOrDefault();
+                if (parte != null)
+                {
+                    await parte.CopyToAsync(bytes);
+                    (nombre, tipo) = (parte.FileName, parte.ContentType);
+                }
+            }
+            else
+                await c.Request.Body.CopyToAsync(bytes);
+            if (bytes.Length == 0)
+                return Results.BadRequest(new { exito = false, error = "No llegó ningún archivo.", code = "INVALID_INPUT" });
+            contenido = new Contenido(bytes.ToArray(), string.IsNullOrEmpty(tipo) ? "application/octet-stream" : tipo);
+            if (plantilla.Values.Any(d => d is "vence" or "ruc" or "dias"))
+            {
+                // Como la firma electrónica (008): el certificado del .p12 que tiene la clave privada.
+                try
+                {
+                    certificado = X509CertificateLoader.LoadPkcs12Collection(contenido.Bytes, campos.GetValueOrDefault("clave")).FirstOrDefault(x => x.HasPrivateKey)
+                        ?? throw new CryptographicException("EL ARCHIVO DE FIRMA NO TIENE UN CERTIFICADO CON CLAVE PRIVADA");
+                }
+                catch (CryptographicException ex)
+                {
+                    return Results.Json(new { exito = false, error = ex.Message, code = "INVALID_INPUT" });
+                }
+                campos.Remove("clave");
+            }
+        }
+
+        var idempotencia = c.Request.Headers["X-Idempotency-Key"].ToString();
+        lock (Candado)
+        {
+            if (idempotencia.Length > 0 && Aplicadas.TryGetValue(idempotencia, out var previa))
+                return Results.Text(previa.Cuerpo, "application/json", Encoding.UTF8, previa.Estado);
+            if (!Almacen.TryGetValue(recurso, out var lista))
+                Almacen[recurso] = lista = new List<JsonObject>();
+            JsonObject registro;
+            if (contenido == null)
+            {
+                // Borrar o copiar lo guardado que nombra la consulta.
+                var filtro = campos.Where(p => p.Key != destino).ToDictionary(p => p.Key, p => p.Value, StringComparer.OrdinalIgnoreCase);
+                var hallado = lista.LastOrDefault(o => Coincide(o, filtro));
+                if (hallado == null)
+                    return Results.Json(new { exito = false, error = "No hay un archivo guardado con esos datos.", code = "NOT_FOUND" }, statusCode: 404);
+                registro = (JsonObject)hallado.DeepClone();
+                if (destino == null)
+                    lista.RemoveAll(o => Coincide(o, filtro));
+                else
+                {
+                    registro["codempresa"] = filtro["codempresa"] = campos[destino];
+                    Contenidos.TryGetValue(hallado, out var copia);
+                    Contenidos.AddOrUpdate(registro, copia);
+                    campos = filtro;
+                }
+            }
+            else
+            {
+                registro = new JsonObject();
+                foreach (var p in campos)
+                    registro[p.Key] = p.Value;
+                foreach (var p in plantilla)
+                {
+                    JsonNode valor = p.Value switch
+                    {
+                        "id" => (lista.Select(o => Numero(Campo(o, p.Key))).DefaultIfEmpty(0).Max() + 1).ToString(CultureInfo.InvariantCulture),
+                        "nombre" => nombre,
+                        "tipo" => contenido.Tipo,
+                        "tamano" => contenido.Bytes.Length,
+                        "sha256" => Convert.ToHexString(SHA256.HashData(contenido.Bytes)).ToLowerInvariant(),
+                        "fecha" => DateTime.UtcNow.ToString("o", CultureInfo.InvariantCulture),
+                        "extension" => Path.GetExtension(nombre),
+                        "vence" => certificado.NotAfter.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture),
+                        "ruc" => CertificadoSubject.ExtraerRuc(certificado.Subject),
+                        "dias" => (certificado.NotAfter.Date - DateTime.Today).Days,
+                        var dato => campos.GetValueOrDefault(dato)
+                    };
+                    if (valor != null)
+                        registro[p.Key] = valor;
+                }
+                Contenidos.AddOrUpdate(registro, contenido);
+            }
+            if (destino != null || contenido != null)
+            {
+                // El archivo nuevo (o la copia) reemplaza al de la misma consulta y empresa.
+                if (!plantilla.ContainsValue("id"))
+                    lista.RemoveAll(o => Coincide(o, campos));
+                lista.Add(registro);
+            }
+            var info = (JsonObject)registro.DeepClone();
+            info["exito"] = true;
+            var respuesta = (envoltorio.Length < 2 ? info : new JsonObject { ["exito"] = true, [envoltorio[1]] = info }).ToJsonString();
+            if (idempotencia.Length > 0)
+                Aplicadas[idempotencia] = (200, respuesta);
+            return Results.Text(respuesta, "application/json", Encoding.UTF8, 200);
+        }
     }
 
     // Un campo del objeto, sin distinguir mayúsculas.
