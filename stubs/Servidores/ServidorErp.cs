@@ -17,11 +17,15 @@
 // escritura que repite su X-Idempotency-Key no se aplica otra vez: recibe la primera respuesta. El resumen de
 // las notas de un documento (api/chat-operaciones/{tipo}/{origenId}/notas-resumen) lo da el notificador, y a él
 // se le entrega cada factura nueva del recurso factura para que la anuncie a los suscritos de la empresa.
+// El XML autorizado de una retención ISD (api/retencion-isd/parse y api/retencion-isd) se lee como en 014; el
+// guardado lo deja en el recurso retencion-isd y otro con la misma clave de acceso responde DUPLICADO.
 using System.Globalization;
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.Json;
 using System.Text.Json.Nodes;
+using System.Xml;
+using System.Xml.Linq;
 
 public static class ServidorErp
 {
@@ -104,6 +108,9 @@ public static class ServidorErp
         app.MapPost("api/v2/auth/{alias}/password/change", (HttpContext c, string alias) => CambiarClave(c));
         app.MapPost("api/v2/auth/{alias}/password-recovery", (HttpContext c, string alias) => Recuperar(c, alias));
         app.MapGet("api/chat-operaciones/{tipo}/{origenId}/notas-resumen", NotasResumen);
+        app.MapPost("api/retencion-isd/parse", ParsearIsd);
+        app.MapPost("api/retencion-isd", GuardarIsd);
+        app.MapGet("api/retencion-isd/{id:int}", ObtenerIsd);
         app.Map("api/{**resto}", Atender);
     }
 
@@ -294,6 +301,226 @@ public static class ServidorErp
         s = s.Replace('-', '+').Replace('_', '/');
         return Convert.FromBase64String(s + new string('=', (4 - s.Length % 4) % 4));
     }
+
+    // ---------------------------------------------------------------- retención ISD (XML autorizado del SRI)
+
+    // El comprobante leído (RetencionIsdXmlComprobanteDto), con sus errores si el XML no es uno válido.
+    private static async Task<IResult> ParsearIsd(HttpContext c, int codempresa)
+    {
+        var sesion = Validar(c, out var motivo);
+        if (sesion == null)
+            return NoAutorizado(c, motivo);
+        return Results.Json(LeerIsd(await new StreamReader(c.Request.Body).ReadToEndAsync(), codempresa), Json);
+    }
+
+    // Guarda el comprobante válido en el recurso retencion-isd con su id, sus detalles y el año y mes de su emisión (los
+    // que filtra Consultar); uno ya guardado con la misma clave de acceso en la empresa es DUPLICADO. Uno no válido: 400.
+    private static async Task<IResult> GuardarIsd(HttpContext c, int codempresa)
+    {
+        var sesion = Validar(c, out var motivo);
+        if (sesion == null)
+            return NoAutorizado(c, motivo);
+        var comp = LeerIsd(await new StreamReader(c.Request.Body).ReadToEndAsync(), codempresa);
+        var errores = (JsonArray)comp["errores"];
+        var detalles = (JsonArray)comp["detalles"];
+        if (errores.Count > 0 || detalles.Count == 0)
+            return Results.Problem(string.Join(" ", errores.Select(Texto)), statusCode: 400, title: "El comprobante ISD no es valido para guardar.");
+        var idempotencia = c.Request.Headers["X-Idempotency-Key"].ToString();
+        lock (Candado)
+        {
+            if (idempotencia.Length > 0 && Aplicadas.TryGetValue(idempotencia, out var previa))
+                return Results.Text(previa.Cuerpo, "application/json", Encoding.UTF8, previa.Estado);
+            if (!Almacen.TryGetValue("retencion-isd", out var lista))
+                Almacen["retencion-isd"] = lista = new List<JsonObject>();
+            var guardado = lista.Find(o => Numero(Campo(o, "codempresa")) == codempresa && Texto(Campo(o, "claveAcceso")) == Texto(comp["claveAcceso"]));
+            var resultado = new JsonObject { ["fueInsertado"] = guardado == null };
+            if (guardado != null)
+            {
+                resultado["idRetencionIsd"] = Campo(guardado, "idRetencionIsd")?.DeepClone();
+                resultado["estado"] = "DUPLICADO";
+                resultado["mensaje"] = "El comprobante " + Texto(comp["claveAcceso"]) + " ya estaba guardado.";
+            }
+            else
+            {
+                var id = lista.Select(o => Numero(Campo(o, "idRetencionIsd"))).DefaultIfEmpty(0).Max() + 1;
+                var det = lista.Sum(o => (Campo(o, "detalles") as JsonArray)?.Count ?? 0);
+                var emision = DateTime.Parse(Texto(comp["fechaEmision"]), CultureInfo.InvariantCulture);
+                comp.Remove("errores");
+                comp.Remove("advertencias");
+                comp["idRetencionIsd"] = id;
+                comp["codempresa"] = codempresa;
+                comp["anio"] = emision.Year;
+                comp["mes"] = emision.Month;
+                comp["totalRetenidoIsd"] = detalles.Sum(d => Numero(d["valorRetenido"]));
+                comp["numDetalles"] = detalles.Count;
+                comp["fechaImportacion"] = Fecha(DateTime.Now);
+                comp["usuarioImportacion"] = Texto(sesion["sub"]);
+                foreach (var d in detalles.OfType<JsonObject>())
+                {
+                    d["idRetencionIsdDet"] = ++det;
+                    d["idRetencionIsd"] = id;
+                }
+                lista.Add(comp);
+                resultado["idRetencionIsd"] = id;
+                resultado["estado"] = "INSERTADO";
+                resultado["mensaje"] = "Comprobante ISD guardado.";
+            }
+            var cuerpo = resultado.ToJsonString();
+            if (idempotencia.Length > 0)
+                Aplicadas[idempotencia] = (200, cuerpo);
+            return Results.Text(cuerpo, "application/json", Encoding.UTF8, 200);
+        }
+    }
+
+    // RetencionIsdXmlObtenerDto: la cabecera guardada y sus detalles; 404 si la empresa no la tiene.
+    private static IResult ObtenerIsd(HttpContext c, int id, int codempresa)
+    {
+        var sesion = Validar(c, out var motivo);
+        if (sesion == null)
+            return NoAutorizado(c, motivo);
+        JsonObject cabecera;
+        lock (Candado)
+            cabecera = (JsonObject)Almacen.GetValueOrDefault("retencion-isd")?.Find(o => Numero(Campo(o, "idRetencionIsd")) == id
+                && Numero(Campo(o, "codempresa")) == codempresa)?.DeepClone();
+        if (cabecera == null)
+            return Results.NotFound();
+        var detalles = Campo(cabecera, "detalles");
+        cabecera.Remove("detalles");
+        return Results.Json(new JsonObject { ["cabecera"] = cabecera, ["detalles"] = detalles?.DeepClone() ?? new JsonArray() }, Json);
+    }
+
+    // Lee el XML autorizado (<autorizacion> con el comprobanteRetencion 2.0.0 en <comprobante>) como RetencionIsdXmlParser
+    // de 014: la cabecera de infoTributaria e infoCompRetencion (el número del documento, de la clave de acceso) y un
+    // detalle por retención de código 6 (ISD) de cada docSustento. Lo que no es válido va a errores.
+    private static JsonObject LeerIsd(string xml, int codempresa)
+    {
+        var errores = new JsonArray();
+        var advertencias = new JsonArray();
+        var detalles = new JsonArray();
+        var comp = new JsonObject { ["xmlOriginal"] = xml, ["detalles"] = detalles, ["advertencias"] = advertencias, ["errores"] = errores };
+        static string T(XElement e, string nombre) => (e?.Element(nombre)?.Value ?? "").Trim();
+        try
+        {
+            var aut = XDocument.Parse(xml).Root;
+            if (aut?.Name.LocalName != "autorizacion")
+            {
+                errores.Add("El archivo no tiene el envoltorio de autorizacion del SRI (<autorizacion>).");
+                return comp;
+            }
+            comp["estado"] = T(aut, "estado");
+            comp["numeroAutorizacion"] = T(aut, "numeroAutorizacion");
+            if (DateTimeOffset.TryParse(T(aut, "fechaAutorizacion"), CultureInfo.InvariantCulture, DateTimeStyles.None, out var autorizada))
+                comp["fechaAutorizacion"] = Fecha(autorizada.DateTime);
+            else
+                errores.Add("La fecha de autorizacion no es valida: '" + T(aut, "fechaAutorizacion") + "'.");
+            // El comprobante es otro documento XML dentro del CDATA de <comprobante>.
+            var texto = T(aut, "comprobante");
+            var cr = texto.Length == 0 ? null : XDocument.Parse(texto).Root;
+            var info = cr?.Element("infoTributaria");
+            var icr = cr?.Element("infoCompRetencion");
+            if (cr?.Name.LocalName != "comprobanteRetencion" || info == null || icr == null)
+            {
+                errores.Add("El archivo no contiene un comprobanteRetencion con infoTributaria e infoCompRetencion.");
+                return comp;
+            }
+            var version = ((string)cr.Attribute("version") ?? "").Trim();
+            var clave = T(info, "claveAcceso");
+            comp["versionComprobante"] = version;
+            comp["rucEmisor"] = T(info, "ruc");
+            comp["razonSocialEmisor"] = T(info, "razonSocial");
+            comp["codDoc"] = T(info, "codDoc");
+            comp["claveAcceso"] = clave;
+            if (T(aut, "numeroAutorizacion").Length == 0)
+                comp["numeroAutorizacion"] = clave;
+            // Establecimiento, punto de emisión y secuencial, de las posiciones 24, 27 y 30 de la clave de acceso.
+            string estab = T(info, "estab"), pto = T(info, "ptoEmi"), sec = T(info, "secuencial");
+            if (clave.Length == 49 && clave.All(char.IsAsciiDigit))
+            {
+                if (estab != clave.Substring(24, 3) || pto != clave.Substring(27, 3) || sec != clave.Substring(30, 9))
+                    advertencias.Add("El numero del comprobante de infoTributaria no coincide con el de la clave de acceso. Se registra el de la clave de acceso.");
+                (estab, pto, sec) = (clave.Substring(24, 3), clave.Substring(27, 3), clave.Substring(30, 9));
+            }
+            else
+                errores.Add("La clave de acceso no tiene 49 digitos numericos; no se puede determinar el numero del documento.");
+            comp["establecimiento"] = estab;
+            comp["puntoEmision"] = pto;
+            comp["secuencial"] = sec;
+            comp["tipoIdentificacionSujetoRetenido"] = T(icr, "tipoIdentificacionSujetoRetenido");
+            comp["razonSocialSujetoRetenido"] = T(icr, "razonSocialSujetoRetenido");
+            comp["rucSujetoRetenido"] = T(icr, "identificacionSujetoRetenido");
+            comp["periodoFiscal"] = T(icr, "periodoFiscal");
+            if (FechaSri(T(icr, "fechaEmision"), out var emision))
+                comp["fechaEmision"] = Fecha(emision);
+            else
+                errores.Add("La fecha de emision no tiene el formato dd/MM/yyyy: '" + T(icr, "fechaEmision") + "'.");
+            if (!string.Equals(T(aut, "estado"), "AUTORIZADO", StringComparison.OrdinalIgnoreCase))
+                errores.Add("El comprobante no esta AUTORIZADO (estado: '" + T(aut, "estado") + "').");
+            if (version != "2.0.0")
+                errores.Add("Version de comprobante no soportada (se esperaba 2.0.0, se recibio '" + version + "').");
+            if (T(info, "codDoc") != "07")
+                errores.Add("El documento no es un comprobante de retencion (codDoc: '" + T(info, "codDoc") + "').");
+            if (T(icr, "identificacionSujetoRetenido") != (datos.Empresas.Find(e => e.Codempresa == codempresa)?.Ruc ?? ""))
+                errores.Add("El RUC del sujeto retenido no coincide con la empresa activa.");
+            var docs = cr.Element("docsSustento")?.Elements("docSustento").ToList() ?? new List<XElement>();
+            for (int posDoc = 1; posDoc <= docs.Count; posDoc++)
+            {
+                var ds = docs[posDoc - 1];
+                var retenciones = ds.Element("retenciones")?.Elements("retencion").ToList() ?? new List<XElement>();
+                for (int posRet = 1; posRet <= retenciones.Count; posRet++)
+                {
+                    var r = retenciones[posRet - 1];
+                    if (T(r, "codigo") != "6")
+                        continue;
+                    if (!DecimalSri(T(r, "baseImponible"), out var baseImp) || !DecimalSri(T(r, "porcentajeRetener"), out var pct) || !DecimalSri(T(r, "valorRetenido"), out var valor))
+                    {
+                        errores.Add("Una retencion ISD tiene valores numericos invalidos (documento " + posDoc + ", retencion " + posRet + ").");
+                        continue;
+                    }
+                    if (Math.Abs(baseImp * pct / 100m - valor) > 0.01m)
+                        errores.Add("La retencion ISD (documento " + posDoc + ", retencion " + posRet + ") no cuadra: base * porcentaje / 100 difiere del valor retenido en mas de 0.01.");
+                    var fechaDocOk = FechaSri(T(ds, "fechaEmisionDocSustento"), out var fechaDoc);
+                    if (!fechaDocOk)
+                        errores.Add("El documento de sustento " + posDoc + " no tiene una fecha de emision valida (dd/MM/yyyy).");
+                    DecimalSri(T(ds, "importeTotal"), out var importe);
+                    detalles.Add(new JsonObject
+                    {
+                        ["posicionDocSustento"] = posDoc,
+                        ["posicionRetencion"] = posRet,
+                        ["codSustento"] = T(ds, "codSustento"),
+                        ["codDocSustento"] = T(ds, "codDocSustento"),
+                        ["numDocSustento"] = T(ds, "numDocSustento"),
+                        ["numAutDocSustento"] = T(ds, "numAutDocSustento"),
+                        ["fechaEmisionDocSustento"] = fechaDocOk ? JsonValue.Create(Fecha(fechaDoc)) : comp["fechaEmision"]?.DeepClone(),
+                        ["fechaRegistroContable"] = FechaSri(T(ds, "fechaRegistroContable"), out var registro) ? Fecha(registro) : null,
+                        ["importeTotal"] = importe,
+                        ["baseImponible"] = baseImp,
+                        ["pagoLocExt"] = T(ds, "pagoLocExt"),
+                        ["codigoImpuesto"] = "6",
+                        ["codigoRetencion"] = T(r, "codigoRetencion"),
+                        ["porcentajeRetener"] = pct,
+                        ["valorRetenido"] = valor,
+                        ["formaPago"] = T(ds.Element("pagos")?.Element("pago"), "formaPago")
+                    });
+                }
+            }
+            if (detalles.Count == 0 && !errores.Any(e => Texto(e).Contains("ISD")))
+                errores.Add("El comprobante no contiene ninguna retencion ISD (codigo de impuesto 6).");
+        }
+        catch (XmlException ex)
+        {
+            errores.Add("El archivo no es un XML valido: " + ex.Message);
+        }
+        return comp;
+    }
+
+    // Fecha dd/MM/yyyy del comprobante del SRI.
+    private static bool FechaSri(string s, out DateTime d)
+        => DateTime.TryParseExact(s, new[] { "dd/MM/yyyy", "d/M/yyyy" }, CultureInfo.InvariantCulture, DateTimeStyles.None, out d);
+
+    private static bool DecimalSri(string s, out decimal d)
+        => decimal.TryParse(s, NumberStyles.Number, CultureInfo.InvariantCulture, out d);
+
+    private static string Fecha(DateTime d) => d.ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture);
 
     // ---------------------------------------------------------------- almacén por recurso
 
