@@ -484,9 +484,24 @@ public static class ServidorErp
         {
             todos = Almacen.TryGetValue(recurso, out var lista) ? lista.Select(o => (JsonObject)o.DeepClone()).ToList() : new List<JsonObject>();
         }
+        // <forma>?<campo>=<valor>&…: el filtro de la consulta de 014 (tipodoc=ADEL); {nombre} es el campo de la consulta que
+        // lleva el valor (numerodocaso={codpago}) y <campo>!= pide uno distinto (numero!={codcompra}).
+        var consulta = forma.Split('?', 2);
+        if (consulta.Length > 1)
+        {
+            filtro = new Dictionary<string, string>(filtro, StringComparer.OrdinalIgnoreCase);
+            foreach (var par in consulta[1].Split('&').Select(x => x.Split('=', 2)))
+            {
+                var origen = par[1].StartsWith('{') ? par[1].Trim('{', '}') : null;
+                filtro[par[0]] = origen == null ? par[1] : filtro.GetValueOrDefault(origen, "");
+                if (origen != null)
+                    filtro.Remove(origen);
+            }
+        }
         hallados = todos.Where(o => Coincide(o, filtro)).ToList();
         // <forma>@<campo>: la respuesta de la forma dentro de {success, <campo>} (los {valor}, {id}, {mensaje}... que lee el cliente).
-        var envoltorio = forma.Split('@');
+        var copias = consulta[0].Split(',');
+        var envoltorio = copias[0].Split('@');
         JsonNode respuesta;
         switch (envoltorio[0])
         {
@@ -501,6 +516,10 @@ public static class ServidorErp
                 }
                 var maximo = todos.Select(o => Numero(o[CampoClave(recurso, o) ?? "numero"])).DefaultIfEmpty(0).Max();
                 respuesta = accion.Contains("obtener-numero") || accion.Contains("siguiente") ? maximo + 1 : maximo;
+                break;
+            case var f when f.StartsWith("num:"):
+                // num:<campo>: <campo> del primero hallado (el número del adelanto de un pago); 0 si no hay.
+                respuesta = Numero(hallados.Select(o => Campo(o, f.Substring(4))).FirstOrDefault(v => v != null));
                 break;
             case "texto":
                 var palabra = accion.Split('-')[^1];
@@ -564,12 +583,23 @@ public static class ServidorErp
                 respuesta = new JsonArray(hallados.ToArray<JsonNode>());
                 break;
         }
-        return Results.Json(Envolver(respuesta, envoltorio), Json);
+        var conteos = new Dictionary<string, JsonNode> { ["total"] = hallados.Count, ["hay"] = hallados.Count > 0 };
+        return Results.Json(Nombrar(Envolver(respuesta, envoltorio), copias, conteos), Json);
     }
 
     // La respuesta en {success, <campo>} si la forma lleva @<campo>.
     private static JsonNode Envolver(JsonNode respuesta, string[] envoltorio)
         => envoltorio.Length < 2 ? respuesta : new JsonObject { ["success"] = true, [envoltorio[1]] = respuesta };
+
+    // <forma>,<Nombre>=<campo>…: copia un campo de la respuesta (o una cuenta de lo hallado: total, hay) con el nombre
+    // que lee su DTO (totalRecords=totalRegistros, TotalPendientes=total, codsucursalAsignado=codsucursal).
+    private static JsonNode Nombrar(JsonNode respuesta, string[] copias, Dictionary<string, JsonNode> conteos)
+    {
+        foreach (var par in copias.Skip(1).Select(n => n.Split('=', 2)))
+            if (respuesta is JsonObject o)
+                o[par[0]] = (Campo(o, par[1]) ?? conteos.GetValueOrDefault(par[1]))?.DeepClone();
+        return respuesta;
+    }
 
     // {columnas, filas} con los campos de todos los objetos.
     private static JsonObject Tabla(List<JsonObject> objetos)
@@ -599,7 +629,12 @@ public static class ServidorErp
         if (cuerpo != null && cuerpo is not JsonObject && cuerpo is not JsonArray)
             objetos[0]["valor"] = cuerpo.DeepClone();
         var borrar = verbo == "DELETE" || accion.StartsWith("eliminar") || accion.StartsWith("borrar")
-            || accion.StartsWith("quitar") || accion.StartsWith("remover");
+            || accion.StartsWith("quitar") || accion.StartsWith("remover") || accion.EndsWith("-eliminar");
+        // <forma>#<clave>: un alta con <clave> como clave, nueva (máximo+1) si llega vacía; no agrega nada si otro de la
+        // empresa ya la tiene (INSERT … WHERE NOT EXISTS).
+        var alta = forma.Split('#');
+        var copias = alta[0].Split(',');
+        var claveAlta = alta.Length > 1 ? alta[1] : null;
         JsonObject ultimo = null;
         int afectados = 0;
         foreach (var original in objetos)
@@ -631,7 +666,7 @@ public static class ServidorErp
                 ultimo = objeto;
                 continue;
             }
-            var clave = parametros.FirstOrDefault() ?? CampoClave(recurso, objeto);
+            var clave = claveAlta ?? parametros.FirstOrDefault() ?? CampoClave(recurso, objeto);
             // Un actualiza…/actualizar… (o un guardado con esModificacion) es un UPDATE … WHERE: cambia los guardados
             // de la empresa que nombra la clave o, sin ella, los campos cod…, id… y clave… enviados, y no agrega nada.
             // Un guardado cambia el que tiene su clave y, si ninguno la tiene, agrega el objeto.
@@ -640,6 +675,11 @@ public static class ServidorErp
                 : actualiza ? objeto.Select(p => p.Key).Where(EsIdentificador).ToList() : new List<string>();
             var existentes = lista.Where(o => nombres.Count > 0 && nombres.All(n => Igual(o, objeto, n))
                 && (!objeto.ContainsKey("codempresa") || Igual(o, objeto, "codempresa"))).Take(actualiza ? int.MaxValue : 1).ToList();
+            if (claveAlta != null && existentes.Count > 0)
+            {
+                ultimo = existentes[0];
+                continue;
+            }
             foreach (var existente in existentes)
             {
                 foreach (var p in objeto.ToList())
@@ -651,7 +691,7 @@ public static class ServidorErp
                 if (clave != null && Vacio(objeto[clave]))
                 {
                     var siguiente = lista.Select(o => Numero(o[clave])).DefaultIfEmpty(0).Max() + 1;
-                    objeto[clave] = objeto[clave]?.GetValueKind() == JsonValueKind.String
+                    objeto[clave] = objeto[clave]?.GetValueKind() == JsonValueKind.String || datos.CamposTexto.Contains(clave, StringComparer.OrdinalIgnoreCase)
                         ? siguiente.ToString(CultureInfo.InvariantCulture) : JsonValue.Create(siguiente);
                 }
                 lista.Add(objeto);
@@ -660,11 +700,12 @@ public static class ServidorErp
             afectados += actualiza ? existentes.Count : 1;
         }
         var resultado = (JsonObject)(ultimo ?? new JsonObject()).DeepClone();
-        var claveFinal = CampoClave(recurso, resultado);
-        var envoltorio = forma.Split('@');
+        var claveFinal = claveAlta ?? CampoClave(recurso, resultado);
+        var envoltorio = copias[0].Split('@');
         JsonNode respuesta = envoltorio[0] switch
         {
             "bool" => true,
+            "filas" => afectados,
             "num" => claveFinal != null && !borrar ? Numero(resultado[claveFinal]) : afectados,
             "texto" => claveFinal != null ? Texto(resultado[claveFinal]) : "",
             "lista" => new JsonArray(resultado),
@@ -678,7 +719,7 @@ public static class ServidorErp
             resultado["afectados"] = afectados;
             respuesta = resultado;
         }
-        return Envolver(respuesta, envoltorio).ToJsonString();
+        return Nombrar(Envolver(respuesta, envoltorio), copias, new Dictionary<string, JsonNode>()).ToJsonString();
     }
 
     // Campo que identifica un objeto del recurso: id, cod<recurso>, numero, registro...
@@ -715,11 +756,13 @@ public static class ServidorErp
         {
             if (string.IsNullOrEmpty(f.Value) || Paginado.Contains(f.Key.ToLowerInvariant()))
                 continue;
-            var p = objeto.FirstOrDefault(x => string.Equals(x.Key, f.Key, StringComparison.OrdinalIgnoreCase));
+            // <campo>! pide un valor distinto del dado.
+            var distinto = f.Key.EndsWith('!');
+            var p = objeto.FirstOrDefault(x => string.Equals(x.Key, f.Key.TrimEnd('!'), StringComparison.OrdinalIgnoreCase));
             if (p.Key == null)
                 continue;
             // Un campo que guarda una lista (los perfiles que ven un formulario) coincide si uno de sus valores es el pedido.
-            if (p.Value is JsonArray valores ? !valores.Any(v => IgualTexto(Texto(v), f.Value)) : !IgualTexto(Texto(p.Value), f.Value))
+            if ((p.Value is JsonArray valores ? valores.Any(v => IgualTexto(Texto(v), f.Value)) : IgualTexto(Texto(p.Value), f.Value)) == distinto)
                 return false;
         }
         return true;
