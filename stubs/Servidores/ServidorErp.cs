@@ -807,8 +807,7 @@ public static class ServidorErp
         {
             if (idempotencia.Length > 0 && Aplicadas.TryGetValue(idempotencia, out var previa))
                 return Results.Text(previa.Cuerpo, "application/json", Encoding.UTF8, previa.Estado);
-            if (!Almacen.TryGetValue("retencion-isd", out var lista))
-                Almacen["retencion-isd"] = lista = new List<JsonObject>();
+            var lista = Lista("retencion-isd");
             var guardado = lista.Find(o => Numero(Campo(o, "codempresa")) == codempresa && Texto(Campo(o, "claveAcceso")) == Texto(comp["claveAcceso"]));
             var resultado = new JsonObject { ["fueInsertado"] = guardado == null };
             if (guardado != null)
@@ -1210,8 +1209,7 @@ public static class ServidorErp
         {
             if (idempotencia.Length > 0 && Aplicadas.TryGetValue(idempotencia, out var previa))
                 return Results.Text(previa.Cuerpo, "application/json", Encoding.UTF8, previa.Estado);
-            if (!Almacen.TryGetValue(recurso, out var lista))
-                Almacen[recurso] = lista = new List<JsonObject>();
+            var lista = Lista(recurso);
             JsonObject registro;
             if (contenido == null)
             {
@@ -1478,8 +1476,7 @@ public static class ServidorErp
     // Aplica la escritura (con Candado tomado) y devuelve el cuerpo de la respuesta.
     private static string Escribir(string verbo, string recurso, string accion, string forma, Dictionary<string, string> campos, List<string> parametros, JsonNode cuerpo)
     {
-        if (!Almacen.TryGetValue(recurso, out var lista))
-            Almacen[recurso] = lista = new List<JsonObject>();
+        var lista = Lista(recurso);
         var objetos = cuerpo is JsonArray arreglo ? arreglo.OfType<JsonObject>().ToList()
             : new List<JsonObject> { cuerpo as JsonObject ?? new JsonObject(Nodos) };
         if (cuerpo != null && cuerpo is not JsonObject && cuerpo is not JsonArray)
