@@ -78,6 +78,8 @@ public static class ServidorErp
         public Dictionary<string, Dictionary<string, string>> Archivos { get; set; } = new();
         // Por recurso/acción: el campo guardado con que se compara cada campo de la consulta.
         public Dictionary<string, Dictionary<string, string>> CamposConsulta { get; set; } = new();
+        // Por recurso/acción de la ruta: el recurso/acción que lee o escribe (las líneas y adjuntos de un reembolso).
+        public Dictionary<string, string> RecursosRuta { get; set; } = new();
     }
 
     private sealed class Empresa
@@ -1060,6 +1062,8 @@ public static class ServidorErp
             ? literales[0] + "/" + literales[1]
             : literales.Count > 0 ? literales[0] : segmentos[0];
         var accion = literales.Count > (recurso.Contains('/') ? 2 : 1) ? literales[^1].ToLowerInvariant() : "";
+        if (datos.RecursosRuta.TryGetValue(recurso + "/" + accion, out var propio))
+            (recurso, accion) = (propio[..propio.LastIndexOf('/')], propio[(propio.LastIndexOf('/') + 1)..]);
         // Un campo de la consulta que se compara con otro guardado (camposConsulta): en storage/by-origen, tipo con origenTipo.
         foreach (var n in datos.CamposConsulta.GetValueOrDefault(recurso + "/" + accion) ?? new Dictionary<string, string>())
             if (campos.Remove(n.Key, out var v))
@@ -1485,7 +1489,11 @@ public static class ServidorErp
             || accion.StartsWith("quitar") || accion.StartsWith("remover") || accion.EndsWith("-eliminar");
         // <forma>#<clave>: un alta con <clave> como clave, nueva (máximo+1) si llega vacía; no agrega nada si otro de la
         // empresa ya la tiene (INSERT … WHERE NOT EXISTS).
-        var alta = forma.Split('#');
+        // <forma>?<campo>&…: los campos que nombran al guardado junto con su clave, y en los que se numera una clave nueva
+        // (codreembolso de las líneas de un reembolso).
+        var consulta = forma.Split('?', 2);
+        var nombran = consulta.Skip(1).SelectMany(q => q.Split('&')).ToList();
+        var alta = consulta[0].Split('#');
         var copias = alta[0].Split(',');
         var claveAlta = alta.Length > 1 ? alta[1] : null;
         JsonObject ultimo = null;
@@ -1524,7 +1532,7 @@ public static class ServidorErp
             // de la empresa que nombra la clave o, sin ella, los campos cod…, id… y clave… enviados, y no agrega nada.
             // Un guardado cambia el que tiene su clave y, si ninguno la tiene, agrega el objeto.
             var actualiza = accion.StartsWith("actualiza") || modifica;
-            var nombres = clave != null && !Vacio(objeto[clave]) ? new List<string> { clave }
+            var nombres = clave != null && !Vacio(objeto[clave]) ? nombran.Append(clave).ToList()
                 : actualiza ? objeto.Select(p => p.Key).Where(EsIdentificador).ToList() : new List<string>();
             var existentes = lista.Where(o => nombres.Count > 0 && nombres.All(n => Igual(o, objeto, n))
                 && (!objeto.ContainsKey("codempresa") || Igual(o, objeto, "codempresa"))).Take(actualiza ? int.MaxValue : 1).ToList();
@@ -1543,7 +1551,7 @@ public static class ServidorErp
             {
                 if (clave != null && Vacio(objeto[clave]))
                 {
-                    var siguiente = lista.Select(o => Numero(o[clave])).DefaultIfEmpty(0).Max() + 1;
+                    var siguiente = lista.Where(o => nombran.All(n => Igual(o, objeto, n))).Select(o => Numero(o[clave])).DefaultIfEmpty(0).Max() + 1;
                     objeto[clave] = objeto[clave]?.GetValueKind() == JsonValueKind.String || datos.CamposTexto.Contains(clave, StringComparer.OrdinalIgnoreCase)
                         ? siguiente.ToString(CultureInfo.InvariantCulture) : JsonValue.Create(siguiente);
                 }

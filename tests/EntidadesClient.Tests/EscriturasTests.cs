@@ -25,6 +25,32 @@ namespace EntidadesClient.Tests
             Assert.Equal(descripcion, Assert.Single(cabecera.Filas)[cabecera.Columnas.IndexOf("descripcion")].ToString());
         }
 
+        // Las líneas y los adjuntos de un reembolso se guardan aparte de su cabecera: se modifica y se borra solo el nombrado.
+        [Fact]
+        public async Task Lineas_y_adjuntos_del_reembolso()
+        {
+            await Sesion.IniciarAsync();
+            var api = new ReembolsoApiClient();
+            int id = await api.Insertar(new ReembolsoInsertDto { codempresa = E, descripcion = Sesion.Codigo() });
+            int uno = await api.DetalleAgregar(new DetalleReembolsoInsertDto { codreembolso = id, codempresa = E, monto = 10, descripcion = "Taxi" });
+            int dos = await api.DetalleAgregar(new DetalleReembolsoInsertDto { codreembolso = id, codempresa = E, monto = 8, descripcion = "Almuerzo" });
+            await api.DetalleModificar(new DetalleReembolsoUpdateDto { codreembolso = id, registro = uno, codempresa = E, monto = 25, descripcion = "Taxi ida y vuelta" });
+            await api.DetalleEliminar(id, dos, E);
+            int a1 = await api.AdjuntoAgregar(new ReembolsoAdjuntoInsertDto { codreembolso = id, codempresa = E, codlinea = uno, nombreArchivo = "a.pdf" });
+            int a2 = await api.AdjuntoAgregar(new ReembolsoAdjuntoInsertDto { codreembolso = id, codempresa = E, codlinea = uno, nombreArchivo = "b.pdf" });
+            Assert.NotEqual(a1, a2);
+            await api.AdjuntoEliminar(id, a1, E);
+
+            Assert.Single((await api.ObtenerCabecera(id, E)).Filas);
+            var detalle = await api.ObtenerDetalle(id, E);
+            var linea = Assert.Single(detalle.Filas);
+            Assert.Equal(uno.ToString(), linea[detalle.Columnas.IndexOf("registro")].ToString());
+            Assert.Equal("25", linea[detalle.Columnas.IndexOf("monto")].ToString());
+            Assert.Single((await api.ObtenerLinea(id, uno, E)).Filas);
+            var adjuntos = await api.ObtenerAdjuntos(id, E);
+            Assert.Equal("b.pdf", Assert.Single(adjuntos.Filas)[adjuntos.Columnas.IndexOf("nombreArchivo")].ToString());
+        }
+
         // Una cuenta de terceros se agrega por su número en la empresa: otra del mismo titular se agrega, un número ya usado no.
         [Fact]
         public async Task Cuenta_de_terceros_por_numero()
