@@ -807,8 +807,8 @@ public static class ServidorErp
         var idempotencia = c.Request.Headers["X-Idempotency-Key"].ToString();
         lock (Candado)
         {
-            if (idempotencia.Length > 0 && Aplicadas.TryGetValue(idempotencia, out var previa))
-                return Results.Text(previa.Cuerpo, "application/json", Encoding.UTF8, previa.Estado);
+            if (Aplicada(idempotencia) is { } previa)
+                return previa;
             var lista = Lista("retencion-isd");
             var guardado = lista.Find(o => Numero(Campo(o, "codempresa")) == codempresa && Texto(Campo(o, "claveAcceso")) == Texto(comp["claveAcceso"]));
             var resultado = new JsonObject { ["fueInsertado"] = guardado == null };
@@ -843,10 +843,7 @@ public static class ServidorErp
                 resultado["estado"] = "INSERTADO";
                 resultado["mensaje"] = "Comprobante ISD guardado.";
             }
-            var cuerpo = resultado.ToJsonString();
-            if (idempotencia.Length > 0)
-                Aplicadas[idempotencia] = (200, cuerpo);
-            return Results.Text(cuerpo, "application/json", Encoding.UTF8, 200);
+            return Aplicar(idempotencia, resultado.ToJsonString());
         }
     }
 
@@ -1104,17 +1101,27 @@ public static class ServidorErp
         var clave = c.Request.Headers["X-Idempotency-Key"].ToString();
         lock (Candado)
         {
-            if (clave.Length > 0 && Aplicadas.TryGetValue(clave, out var previa))
-                return Results.Text(previa.Cuerpo, "application/json", Encoding.UTF8, previa.Estado);
+            if (Aplicada(clave) is { } previa)
+                return previa;
             var antes = Almacen.TryGetValue(recurso, out var previos) ? previos.Count : 0;
-            var respuesta = Escribir(verbo, recurso, accion, forma ?? "objeto", campos, parametros, cuerpo);
-            if (clave.Length > 0)
-                Aplicadas[clave] = (200, respuesta);
+            var respuesta = Aplicar(clave, Escribir(verbo, recurso, accion, forma ?? "objeto", campos, parametros, cuerpo));
             if (string.Equals(recurso, "factura", StringComparison.OrdinalIgnoreCase))
                 foreach (var nueva in Almacen[recurso].Skip(antes))
                     AnunciarFactura(c, sesion, nueva);
-            return Results.Text(respuesta, "application/json", Encoding.UTF8, 200);
+            return respuesta;
         }
+    }
+
+    // Una escritura con X-Idempotency-Key se aplica una sola vez (con Candado tomado): Aplicada da la primera respuesta a
+    // la que la repite (null si es nueva) y Aplicar la guarda y la responde.
+    private static IResult Aplicada(string clave)
+        => clave.Length > 0 && Aplicadas.TryGetValue(clave, out var previa) ? Results.Text(previa.Cuerpo, "application/json", Encoding.UTF8, previa.Estado) : null;
+
+    private static IResult Aplicar(string clave, string respuesta)
+    {
+        if (clave.Length > 0)
+            Aplicadas[clave] = (200, respuesta);
+        return Results.Text(respuesta, "application/json", Encoding.UTF8, 200);
     }
 
     // Una factura registrada se anuncia a los suscritos de la empresa (NuevaFacturaRegistrada de /hubs/facturas): se le
@@ -1211,8 +1218,8 @@ public static class ServidorErp
         var idempotencia = c.Request.Headers["X-Idempotency-Key"].ToString();
         lock (Candado)
         {
-            if (idempotencia.Length > 0 && Aplicadas.TryGetValue(idempotencia, out var previa))
-                return Results.Text(previa.Cuerpo, "application/json", Encoding.UTF8, previa.Estado);
+            if (Aplicada(idempotencia) is { } previa)
+                return previa;
             var lista = Lista(recurso);
             JsonObject registro;
             if (contenido == null)
@@ -1268,10 +1275,7 @@ public static class ServidorErp
             }
             var info = (JsonObject)registro.DeepClone();
             info["exito"] = true;
-            var respuesta = (envoltorio.Length < 2 ? info : new JsonObject { ["exito"] = true, [envoltorio[1]] = info }).ToJsonString();
-            if (idempotencia.Length > 0)
-                Aplicadas[idempotencia] = (200, respuesta);
-            return Results.Text(respuesta, "application/json", Encoding.UTF8, 200);
+            return Aplicar(idempotencia, (envoltorio.Length < 2 ? info : new JsonObject { ["exito"] = true, [envoltorio[1]] = info }).ToJsonString());
         }
     }
 
