@@ -53,6 +53,7 @@ namespace Entidades.Contracts.Dtos
         {
             var valor = perfil?.Trim();
             return string.Equals(valor, "Administradores", StringComparison.OrdinalIgnoreCase)
+                || string.Equals(valor, "Administrador", StringComparison.OrdinalIgnoreCase)
                 || string.Equals(valor, "Contador", StringComparison.OrdinalIgnoreCase)
                 || string.Equals(valor, "Contadores", StringComparison.OrdinalIgnoreCase);
         }
