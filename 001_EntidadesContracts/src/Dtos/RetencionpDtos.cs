@@ -111,7 +111,7 @@ namespace Entidades.Contracts.Dtos
         public string Motivo { get; set; } = "";
 
         [StringLength(80)]
-        [RegularExpression(@"^$|^[A-Za-z0-9._\-\\#]+(?:[ A-Za-z0-9._\-\\#]+)*$")]
+        [RegularExpression(@"^$|^[A-Za-z0-9._\-\\#][ A-Za-z0-9._\-\\#]*$")]
         public string ClientePc { get; set; } = "";
     }
 
