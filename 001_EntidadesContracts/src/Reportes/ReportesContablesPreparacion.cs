@@ -235,7 +235,8 @@ namespace Entidades.Contracts.Reportes
             if (result.Columns.Contains("totalActivoCorte"))
             {
                 Asignar(result, "tarjetaActivoCorte",
-                    confiable ? cte.Activo : Decimal(result.Rows[0]["totalActivoCorte"]));
+                    confiable ? cte.Activo
+                        : result.Rows.Count > 0 ? Decimal(result.Rows[0]["totalActivoCorte"]) : 0m);
             }
 
             if (!confiable)
