@@ -273,7 +273,7 @@ namespace AplicacionContable.DocumentoElectronicoWorker
                 DorraVio.Respuesta.Respuesta oRespuesta =
                     oBraneLia.procesarComprobante(oNC, firmar);
 
-                estado = oRespuesta.getEstadoComprobante();
+                estado = oRespuesta.getEstadoComprobante() ?? "ERROR";
 
                 if (estado == "DEVUELTA" || estado == "PROCESANDOSE" || estado == "ERROR")
                 {
