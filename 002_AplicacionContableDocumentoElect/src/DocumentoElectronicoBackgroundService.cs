@@ -136,9 +136,20 @@ namespace AplicacionContable.DocumentoElectronicoWorker
 
             while (!cancellationToken.IsCancellationRequested)
             {
-                // An exception other than cancellation from a cycle leaves this loop and ends
-                // RunAsync.
-                await RunOnceAsync(cancellationToken).ConfigureAwait(false);
+                // An exception other than cancellation from a cycle is logged and the loop
+                // continues with the next cycle.
+                try
+                {
+                    await RunOnceAsync(cancellationToken).ConfigureAwait(false);
+                }
+                catch (OperationCanceledException)
+                {
+                    // Cancelacion del ciclo.
+                }
+                catch (Exception ex)
+                {
+                    _logger.Error("SERVICE", ex);
+                }
                 try
                 {
                     using (var cts = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken))
@@ -331,13 +342,19 @@ namespace AplicacionContable.DocumentoElectronicoWorker
                         {
                             string tmpXML = emd.ObtenerXML(clave, companyId);
                             // Content of 20 characters or fewer is treated as no XML. A parse
-                            // failure aborts the rest of this company's loop through the outer
-                            // catch.
+                            // failure is logged and the loop continues with the next key.
                             if (!string.IsNullOrEmpty(tmpXML) && tmpXML.Length > 20)
                             {
-                                XDocument doc = XDocument.Parse(tmpXML);
-                                doc.Save(mdocRuta);
-                                descargados++;
+                                try
+                                {
+                                    XDocument doc = XDocument.Parse(tmpXML);
+                                    doc.Save(mdocRuta);
+                                    descargados++;
+                                }
+                                catch (System.Xml.XmlException ex)
+                                {
+                                    _logger.Error("XML_DOWNLOAD", ex);
+                                }
                                 // Pausa corta entre descargas de XML
                                 await Task.Delay(50);
                             }
