@@ -16,6 +16,9 @@ namespace AplicacionContable.DocumentoElectronicoWorker
     {
         private readonly WorkerFileLogger _logger;
 
+        // Authorization abandoned by a timeout that may still be reading the static globals.
+        private static Task _pendingAuthorization = Task.FromResult(0);
+
         // Inicializa el procesador con el logger compartido del worker.
         public DocumentoElectronicoProcessor(WorkerFileLogger logger)
         {
@@ -30,6 +33,12 @@ namespace AplicacionContable.DocumentoElectronicoWorker
             _logger.Info("PROCESS", "Inicializando contexto para " + document.Key + ", Usuario=" + (document.RequestedByUser ?? string.Empty));
             // The globals are static and shared, so they must be set before each document; only
             // one document at a time may use them.
+            Task pendiente = _pendingAuthorization;
+            if (!pendiente.IsCompleted)
+            {
+                await Task.WhenAny(pendiente, Task.Delay(Timeout.Infinite, cancellationToken)).ConfigureAwait(false);
+                cancellationToken.ThrowIfCancellationRequested();
+            }
             InitializeGlobals(company, document.RequestedByUser);
 
             AutorizacionWorkerDoc autorizador = new AutorizacionWorkerDoc();
@@ -92,7 +101,9 @@ namespace AplicacionContable.DocumentoElectronicoWorker
             if (completedTask == timeoutTask)
             {
                 // On a timeout the authorization task keeps running in the background; its result
-                // and any exception are not observed.
+                // and any exception are not observed. The next document waits for it before
+                // setting the globals.
+                _pendingAuthorization = authTask;
                 _logger.Warn("PROCESS", "Tiempo excedido (90s) procesando " + document.Key + ". Posible bloqueo infinito de red en DorraVio.");
                 respuesta = "TIEMPO_EXCEDIDO";
             }
