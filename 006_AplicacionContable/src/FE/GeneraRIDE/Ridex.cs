@@ -396,9 +396,9 @@ namespace GeneraRIDE
                             cell.Colspan = 2;
                             tablaPrincipal.AddCell(cell);
                         }
-                        // This counts "detalle" across the whole document, not per destinatario,
-                        // and the extra table is always built from the first destinatario.
-                        XmlNodeList detallesNodeList = xmlComprobante.GetElementsByTagName("detalle");
+                        // This counts "detalle" of the first destinatario, from which the extra
+                        // tables are always built.
+                        XmlNodeList detallesNodeList = destinatariosList1.Count > 0 ? ((XmlElement)destinatariosList1.Item(0)).GetElementsByTagName("detalle") : xmlComprobante.GetElementsByTagName("detalle");
                         int cant = detallesNodeList.Count;
                         int BY = cant - 13;
                         int contador = 13;
@@ -406,8 +406,8 @@ namespace GeneraRIDE
                         {
                             for (int i = BY; i > 0; i = i - 13)
                             {
-                                contador++;
-                                PdfPCell celtableGuia = new PdfPCell(CrearTablaGuia((XmlElement)destinatariosList1.Item(0), cant));
+                                contador = contador + 13;
+                                PdfPCell celtableGuia = new PdfPCell(CrearTablaGuia((XmlElement)destinatariosList1.Item(0), contador));
                                 celtableGuia.Border = 0;
                                 celtableGuia.Padding = 2;
                                 celtableGuia.PaddingTop = 10;
@@ -533,10 +533,10 @@ namespace GeneraRIDE
                 cell.HorizontalAlignment = Element.ALIGN_CENTER;
                 tablaDetalles.AddCell(cell);
 
-                // Issue date and fiscal period come from the document's first matching element,
-                // not from the impuesto, so every row repeats the same values. periodoFiscal is
-                // required.
-                cell = new PdfPCell(new Phrase((xmlComprobante.GetElementsByTagName("fechaEmisionDocSustento").Item(0).FirstChild.Value), this.font7));
+                // Issue date comes from the impuesto when it has one, else from the document's
+                // first matching element. Fiscal period comes from the document, so every row
+                // repeats it. periodoFiscal is required.
+                cell = new PdfPCell(new Phrase((element.GetElementsByTagName("fechaEmisionDocSustento").Count > 0 ? element.GetElementsByTagName("fechaEmisionDocSustento").Item(0).FirstChild.Value : xmlComprobante.GetElementsByTagName("fechaEmisionDocSustento").Item(0).FirstChild.Value), this.font7));
                 cell.Padding = 2;
                 cell.HorizontalAlignment = Element.ALIGN_CENTER;
                 tablaDetalles.AddCell(cell);
@@ -616,8 +616,8 @@ namespace GeneraRIDE
         }
 
         /// <summary>
-        /// Builds an extra detail table for a remission guide from rows 13 up to vCantidad-1 of the
-        /// given destinatario. Any exception returns null.
+        /// Builds an extra detail table for a remission guide from rows vCantidad-13 up to
+        /// vCantidad-1 of the given destinatario, stopping at its last row. Any exception returns null.
         /// </summary>
         private PdfPTable CrearTablaGuia(XmlElement element, int vCantidad)
         {
@@ -646,6 +646,15 @@ namespace GeneraRIDE
                 cell.HorizontalAlignment = Element.ALIGN_CENTER;
                 tablaDetalles.AddCell(cell);
 
+                for (int i = 0; i < cc; i++)
+                {
+                    System.Xml.XmlNode nodoTitulo = infoAdicional.Item(i);
+                    cell = new PdfPCell(new Phrase(nodoTitulo.Attributes.Item(0).FirstChild.Value, this.font7));
+                    cell.Padding = 1;
+                    cell.HorizontalAlignment = Element.ALIGN_CENTER;
+                    tablaDetalles.AddCell(cell);
+                }
+
      
                 cell = new PdfPCell(new Phrase("Código Principal", this.font7));
                 cell.Padding = 1;
@@ -657,7 +666,7 @@ namespace GeneraRIDE
                 cell.HorizontalAlignment = Element.ALIGN_CENTER;
                 tablaDetalles.AddCell(cell);
 
-                for (int y = 13; y < vCantidad; y++)
+                for (int y = vCantidad - 13; y < vCantidad && y < detallesL.Count; y++)
                 {
                     XmlElement element2 = (XmlElement)detallesL.Item(y);
                     cell = new PdfPCell(new Phrase(element2.GetElementsByTagName("cantidad").Item(0).FirstChild.Value, this.font7));
@@ -674,8 +683,8 @@ namespace GeneraRIDE
                     for (int x = 0; x < countInfoA; x++)
                     {
                         System.Xml.XmlNode nodo = infoAdicional.Item(x);
-                        // The second attribute of each detAdicional is used as the cell value.
-                        string value = nodo.Attributes.Item(1).FirstChild.Value;
+                        // The second attribute of each detAdicional of this row is used as the cell value.
+                        string value = element2.GetElementsByTagName("detAdicional").Cast<System.Xml.XmlNode>().Contains(nodo) ? nodo.Attributes.Item(1).FirstChild.Value : "";
 
                         cell = new PdfPCell(new Phrase(value, this.font7));
                         cell.Padding = 1;
@@ -875,7 +884,7 @@ namespace GeneraRIDE
                 for (int x = 0; x < counInfoA; x++)
                 {
                     System.Xml.XmlNode nodo = infoAdicional.Item(x);
-                    string value = nodo.Attributes.Item(1).FirstChild.Value;
+                    string value = element2.GetElementsByTagName("detAdicional").Cast<System.Xml.XmlNode>().Contains(nodo) ? nodo.Attributes.Item(1).FirstChild.Value : "";
 
                     cell = new PdfPCell(new Phrase(value, this.font7));
                     cell.Padding = 1;
@@ -1343,9 +1352,9 @@ namespace GeneraRIDE
                 if (Source.Contains(Start) && Source.Contains(End))
                 {
                     int Start_1, End_1;
-                    Start_1 = Source.IndexOf(Start, 0);
-                    End_1 = Source.IndexOf(End, Start_1 + 35);
-                    tempstring = Source.Substring(Start_1 + 35, End_1 - 1 - (Start_1 + 35));
+                    Start_1 = Source.IndexOf("=\"", Source.IndexOf(Start, 0) + Start.Length) + 2;
+                    End_1 = Source.IndexOf(End, Start_1);
+                    tempstring = Source.Substring(Start_1, End_1 - 1 - Start_1);
                     return tempstring;
                 }
                 else
@@ -1665,7 +1674,7 @@ namespace GeneraRIDE
 
                 // The document's own totalDescuento is preferred. The sum collected by
                 // crearDetalles is used only when it is absent, formatted for example as 1234.5 ->
-                // "1.234.50".
+                // "1234.50".
                 if (xmlComprobante.GetElementsByTagName("totalDescuento").Count != 0)
                 {
                     cell = new PdfPCell(new Phrase(xmlComprobante.GetElementsByTagName("totalDescuento").Item(0).FirstChild.Value, this.font8));
@@ -2287,13 +2296,12 @@ namespace GeneraRIDE
             return formaPago;
         }
         /// <summary>
-        /// Formats with thousands separators and two decimals, then turns every comma into a point.
-        /// Example: 1234.5 -&gt; "1,234.50" -&gt; "1.234.50". The thousands and decimal separators
-        /// therefore look the same.
+        /// Formats with two decimals and no thousands separators, then turns every comma into a
+        /// point. Example: 1234.5 -&gt; "1234.50".
         /// </summary>
         static string formatDouble(double num)
         {
-            return string.Format("{0:#,0.00}", num).Replace(",", ".");
+            return string.Format("{0:0.00}", num).Replace(",", ".");
         }
     }
 }
