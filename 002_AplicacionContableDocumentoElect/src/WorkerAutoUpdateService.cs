@@ -34,8 +34,15 @@ namespace AplicacionContable.DocumentoElectronicoWorker
 
             while (!cancellationToken.IsCancellationRequested)
             {
-                await CheckForUpdatesAsync(cancellationToken).ConfigureAwait(false);
-                TryLaunchPendingUpgradeIfMainAppClosed();
+                try
+                {
+                    await CheckForUpdatesAsync(cancellationToken).ConfigureAwait(false);
+                    TryLaunchPendingUpgradeIfMainAppClosed();
+                }
+                catch (Exception ex) when (!(ex is OperationCanceledException && cancellationToken.IsCancellationRequested))
+                {
+                    _logger.Warn("AUTO_UPDATE", "Error en la verificacion de actualizaciones: " + ex.Message);
+                }
                 await Task.Delay(_options.UpdateCheckInterval, cancellationToken).ConfigureAwait(false);
             }
         }
