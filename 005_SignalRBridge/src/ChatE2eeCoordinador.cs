@@ -715,7 +715,7 @@ namespace SignalRBridge
                 .Where(x => x != null && !string.IsNullOrWhiteSpace(x.DeviceId))
                 .Select(x => new Destino
                 {
-                    UserId = EsCustodiaId(x.DeviceId) ? "custodia" : x.UserId,
+                    UserId = EsCustodiaId(x.DeviceId) ? (string.IsNullOrWhiteSpace(x.UserId) ? "custodia" : x.UserId) : x.UserId,
                     DeviceId = x.DeviceId,
                     EsCustodia = EsCustodiaId(x.DeviceId)
                 })
