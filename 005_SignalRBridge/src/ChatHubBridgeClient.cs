@@ -299,8 +299,10 @@ namespace SignalRBridge
                 foreach (var sala in salas)
                 {
                     try { await _connection.InvokeAsync("JoinRoom", sala).ConfigureAwait(false); }
-                    catch { }
-                    await SincronizarSalaAsync(sala).ConfigureAwait(false);
+                    catch (Exception ex) { Log("Chat: no se pudo volver a unir a la sala tras reconectar.", ex); }
+                    // El fallo de sincronización ya queda registrado; se sigue con las demás salas.
+                    try { await SincronizarSalaAsync(sala).ConfigureAwait(false); }
+                    catch (Exception) { }
                 }
                 // La cola de salida se vuelve a adjuntar a la conexión recuperada.
                 AdjuntarSalida();
@@ -388,7 +390,7 @@ namespace SignalRBridge
                 await DescifrarHistorialAsync(nuevos).ConfigureAwait(false);
                 for (int i = 0; i < nuevos.Count; i++) DespacharRecibido(nuevos[i], ChatOrigenMensaje.Recuperado, i == nuevos.Count - 1);
             }
-            catch { }
+            catch (Exception ex) { Log("Chat: no se pudo sincronizar la sala.", ex); throw; }
             finally { _syncGate.Release(); }
         }
 
