@@ -76,6 +76,7 @@ namespace SignalRBridge
         /// <summary>True solo con la lectura hasta el inicio de TODAS las conversaciones.</summary>
         public bool Completo { get { return _completo; } }
         private volatile bool _completo;
+        private int _generacion;
 
         public bool Indexando { get { return _indexando; } }
         private volatile bool _indexando;
@@ -105,6 +106,8 @@ namespace SignalRBridge
             var p = new ChatIndiceProgreso();
             await _gate.WaitAsync(ct).ConfigureAwait(false);
             _indexando = true;
+            int generacion;
+            lock (_sync) generacion = _generacion;
             try
             {
                 List<ChatIndiceDirecta> directas = await fuente.ListarDirectasAsync()
@@ -124,7 +127,7 @@ namespace SignalRBridge
                     try { servidor = await fuente.UltimoSeqAsync(d.ConvId).ConfigureAwait(false); }
                     catch (Exception) { servidor = -1; }   // "leer hasta agotar": no se estima
                     ultimos[d.ConvId] = servidor;
-                    ChatIndiceConversacion c = Obtener(d.ConvId, d.Titulo);
+                    ChatIndiceConversacion c = Obtener(d.ConvId, d.Titulo, generacion);
                     if (servidor > c.UltimoSeq)
                         p.Total += (int)Math.Min(int.MaxValue, servidor - c.UltimoSeq);
                 }
@@ -134,7 +137,7 @@ namespace SignalRBridge
                 foreach (ChatIndiceDirecta d in directas)
                 {
                     ct.ThrowIfCancellationRequested();
-                    ChatIndiceConversacion c = Obtener(d.ConvId, d.Titulo);
+                    ChatIndiceConversacion c = Obtener(d.ConvId, d.Titulo, generacion);
                     // Reintento de los no revisables antes de pedir paginas nuevas: si tienen
                     // sobre y se pueden descifrar ya, salen de ahi (SPEC 4.4).
                     await ReintentarNoRevisablesAsync(fuente, c).ConfigureAwait(false);
@@ -175,7 +178,7 @@ namespace SignalRBridge
                     p.Conversaciones++;
                     Reportar(progreso, p);
                 }
-                _completo = true;
+                lock (_sync) if (generacion == _generacion) _completo = true;
                 p.Terminado = true;
                 Reportar(progreso, p);
                 return p;
@@ -214,10 +217,12 @@ namespace SignalRBridge
             });
         }
 
-        private ChatIndiceConversacion Obtener(string convId, string titulo)
+        private ChatIndiceConversacion Obtener(string convId, string titulo, int generacion)
         {
             lock (_sync)
             {
+                // Tras Olvidar la pasada en curso no vuelve a crear conversaciones.
+                if (generacion != _generacion) throw new OperationCanceledException();
                 ChatIndiceConversacion c;
                 if (!_conv.TryGetValue(convId, out c))
                     _conv[convId] = c = new ChatIndiceConversacion { ConvId = convId };
@@ -234,8 +239,10 @@ namespace SignalRBridge
             ChatIndiceMensaje existente;
             int posMensaje = !string.IsNullOrEmpty(id) && c.PorId.TryGetValue(id, out existente)
                 ? c.Mensajes.IndexOf(existente) : -1;
-            int posPend = string.IsNullOrEmpty(id) || c.NoRevisables.Count == 0 ? -1
-                : c.NoRevisables.FindIndex(x => string.Equals(x.MensajeId, id, StringComparison.Ordinal));
+            int posPend = c.NoRevisables.Count == 0 ? -1
+                : string.IsNullOrEmpty(id)
+                    ? c.NoRevisables.FindIndex(x => string.IsNullOrEmpty(x.MensajeId) && x.Seq == m.Seq)
+                    : c.NoRevisables.FindIndex(x => string.Equals(x.MensajeId, id, StringComparison.Ordinal));
 
             // El estado mas fuerte gana siempre: un mensaje ya no revisable deja de ser
             // buscable y un legible deja de estar pendiente (nunca esta en los dos).
@@ -474,6 +481,8 @@ namespace SignalRBridge
             ChatIndiceConversacion copia;
             lock (_sync)
             {
+                ChatIndiceConversacion actual;
+                if (!_conv.TryGetValue(c.ConvId, out actual) || !ReferenceEquals(actual, c)) return;
                 c.ActualizadoUtc = DateTime.UtcNow;
                 copia = new ChatIndiceConversacion
                 {
@@ -481,8 +490,8 @@ namespace SignalRBridge
                     UltimoSeq = c.UltimoSeq, ActualizadoUtc = c.ActualizadoUtc,
                     Mensajes = c.Mensajes.ToList(), NoRevisables = c.NoRevisables.ToList()
                 };
+                try { _almacen.Guardar(copia); } catch (Exception) { }
             }
-            try { _almacen.Guardar(copia); } catch (Exception) { }
         }
 
         private void GuardarTodo()
@@ -496,8 +505,11 @@ namespace SignalRBridge
         /// El siguiente ciclo parte de cero.</summary>
         public void Olvidar()
         {
-            lock (_sync) { _conv.Clear(); _completo = false; }
-            try { _almacen.BorrarTodo(); } catch (Exception) { }
+            lock (_sync)
+            {
+                _conv.Clear(); _completo = false; _generacion++;
+                try { _almacen.BorrarTodo(); } catch (Exception) { }
+            }
         }
     }
 }
