@@ -13,13 +13,13 @@ namespace SignalRBridge
     {
         /// <summary>
         /// Base del Notifier a partir de la URL del hub: el hub cuelga directamente de la
-        /// base (<c>/hubs/notifier</c>), asi que la base es su madre. Conserva el esquema,
+        /// base (<c>/hubs/notifier</c>), asi que la base esta dos niveles por encima. Conserva el esquema,
         /// el host y el segmento de version sea cual sea.
         /// </summary>
         public static Uri BaseDesdeHub(Uri hubUri)
         {
             if (hubUri == null) { throw new ArgumentNullException("hubUri"); }
-            return new Uri(hubUri, "./");
+            return new Uri(hubUri, "../");
         }
 
         /// <summary>

@@ -2,7 +2,7 @@
 // Uso: dotnet Servidores.dll notificador <puerto> [erp.json]. Escucha en 127.0.0.1; el stand-in del ERP da su URL
 // como NotifierBaseUrl en la respuesta de login (datos/erp.json).
 // Hubs: /hubs/chat, /hubs/presence, /hubs/notificaciones, /hubs/facturas, /hubs/filetransfer. Las rutas HTTP del
-// chat cuelgan de la carpeta madre de la URL del hub (ChatNotifierRutas.BaseDesdeHub): /hubs/api/chat/attachments.
+// chat cuelgan de la base, dos niveles sobre la URL del hub (ChatNotifierRutas.BaseDesdeHub): /api/chat/attachments.
 // Autenticación: el JWT HS256 que emite el stand-in del ERP (Bearer o access_token en la consulta). La clave es la
 // "claveFirma" (base64) del mismo fichero de datos del ERP; sin ella no se comprueba la firma, solo la caducidad.
 // El inquilino es el claim tenant_id o, si falta, codempresa; el usuario es sub.
@@ -164,7 +164,7 @@ public static class ServidorNotificador
         app.MapHub<HubNotificaciones>("/hubs/notificaciones");
         app.MapHub<HubFacturas>("/hubs/facturas");
         app.MapHub<HubArchivos>("/hubs/filetransfer");
-        app.MapPost("/hubs/api/chat/attachments", (Func<HttpContext, Task<IResult>>)SubirAdjunto).DisableAntiforgery();
+        app.MapPost("/api/chat/attachments", (Func<HttpContext, Task<IResult>>)SubirAdjunto).DisableAntiforgery();
         // El resumen de las notas de un documento, que el ERP pide con el token de quien consulta.
         app.MapGet("/hubs/api/chat/operaciones/{tipo}/{origenId}/notas-resumen", (HttpContext c, string tipo, string origenId, int codempresa) =>
         {
@@ -184,7 +184,7 @@ public static class ServidorNotificador
             await hub.Clients.Group(Clave(c.User)).SendAsync("NuevaFacturaRegistrada", factura);
             return Results.Ok();
         });
-        app.MapGet("/hubs/api/chat/attachments/{id}", (HttpContext c, string id) =>
+        app.MapGet("/api/chat/attachments/{id}", (HttpContext c, string id) =>
         {
             Adjunto a;
             lock (Candado)
