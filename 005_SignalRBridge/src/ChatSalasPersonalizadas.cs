@@ -55,7 +55,8 @@ namespace SignalRBridge
 
         public static bool PuedeQuitar(string? miRol, string? rolMiembro)
         {
-            return PuedeAdministrarMiembros(miRol) && Nivel(rolMiembro) < 4;
+            return PuedeAdministrarMiembros(miRol) && Nivel(rolMiembro) < 4
+                && (Nivel(miRol) >= 3 || Nivel(rolMiembro) < Nivel(miRol));
         }
 
         /// <summary>Crear: Administradores y Gerentes del servidor.</summary>
