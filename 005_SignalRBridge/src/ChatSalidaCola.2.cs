@@ -225,8 +225,19 @@ namespace SignalRBridge
                 }
                 lista.Add(tcs);
             }
-            Task.Delay(tiempo).ContinueWith(_ => tcs.TrySetResult(Buscar(clientMsgId)), TaskScheduler.Default);
+            Task.Delay(tiempo).ContinueWith(_ => tcs.TrySetResult(BuscarEsperado(clientMsgId, tcs)), TaskScheduler.Default);
             return tcs.Task;
+        }
+
+        /// <summary>La entrada que la espera sigue aguardando, aunque haya pasado a un reemplazo.</summary>
+        private ChatSalidaEntrada BuscarEsperado(string clientMsgId, TaskCompletionSource<ChatSalidaEntrada> tcs)
+        {
+            lock (_sync)
+            {
+                foreach (var par in _esperas)
+                    if (par.Value.Contains(tcs)) return Buscar(par.Key);
+            }
+            return Buscar(clientMsgId);
         }
 
         /// <summary>
