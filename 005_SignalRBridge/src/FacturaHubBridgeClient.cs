@@ -9,7 +9,7 @@ namespace SignalRBridge
     public sealed class FacturaHubBridgeClient : IDisposable
     {
         private readonly HubConnection _connection;
-        private readonly CancellationTokenSource _cts = new CancellationTokenSource();
+        private CancellationTokenSource _cts = new CancellationTokenSource();
         private readonly object _subsLock = new object();
 
         /// <summary>True cuando el web llamó a <see cref="SubscribeTenantAsync"/>.
@@ -49,6 +49,7 @@ namespace SignalRBridge
 
         public async Task StartAsync()
         {
+            RenovarCtsSiCancelado();
             if (_connection.State == HubConnectionState.Connected || _connection.State == HubConnectionState.Connecting)
             {
                 return;
@@ -68,6 +69,7 @@ namespace SignalRBridge
         /// </summary>
         public async Task StartWithRetryAsync()
         {
+            RenovarCtsSiCancelado();
             if (Interlocked.CompareExchange(ref _retryLoopActivo, 1, 0) != 0) return;
             try
             {
@@ -98,6 +100,17 @@ namespace SignalRBridge
                 }
             }
             finally { Interlocked.Exchange(ref _retryLoopActivo, 0); }
+        }
+
+        private void RenovarCtsSiCancelado()
+        {
+            lock (_subsLock)
+            {
+                if (_cts.IsCancellationRequested)
+                {
+                    _cts = new CancellationTokenSource();
+                }
+            }
         }
 
         public async Task StopAsync()
