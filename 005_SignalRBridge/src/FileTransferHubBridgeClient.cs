@@ -94,6 +94,11 @@ namespace SignalRBridge
                     await _connection.InvokeAsync("SendFileChunk", fileName, index, total, chunkB64, ruc).ConfigureAwait(false);
                     index++;
                 }
+
+                if (index == 0)
+                {
+                    await _connection.InvokeAsync("SendFileChunk", fileName, 0, total, string.Empty, ruc).ConfigureAwait(false);
+                }
             }
         }
 
