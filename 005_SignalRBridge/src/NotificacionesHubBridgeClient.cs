@@ -76,6 +76,7 @@ namespace SignalRBridge
 
         public async Task StartAsync()
         {
+            RenovarCtsSiCancelado();
             if (_connection.State != HubConnectionState.Disconnected)
             {
                 return;
@@ -84,7 +85,15 @@ namespace SignalRBridge
             await _connection.StartAsync().ConfigureAwait(false);
         }
 
-        private readonly System.Threading.CancellationTokenSource _cts = new System.Threading.CancellationTokenSource();
+        private System.Threading.CancellationTokenSource _cts = new System.Threading.CancellationTokenSource();
+
+        private void RenovarCtsSiCancelado()
+        {
+            lock (_subsLock)
+            {
+                if (_cts.IsCancellationRequested) _cts = new System.Threading.CancellationTokenSource();
+            }
+        }
 
         private int _retryLoopActivo;
 
@@ -92,6 +101,7 @@ namespace SignalRBridge
         public async Task StartWithRetryAsync()
         {
             if (Interlocked.CompareExchange(ref _retryLoopActivo, 1, 0) != 0) return;
+            RenovarCtsSiCancelado();
             try
             {
                 int[] esperasSeg = { 3, 5, 10, 20, 30, 60 };
