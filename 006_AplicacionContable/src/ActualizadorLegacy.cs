@@ -1040,11 +1040,11 @@ namespace AplicacionContable
                     }
                 }
             }
-            catch (InvalidOperationException)
+            catch (InvalidOperationException ioe) when (!(ioe.InnerException is Win32Exception w32 && w32.NativeErrorCode == 5))
             {
                 // ServiceController throws InvalidOperationException when the service does not
-                // exist, and that case is treated as not installed. Other exceptions give
-                // Desconocido.
+                // exist, and that case is treated as not installed. Access denied and other
+                // exceptions give Desconocido.
                 return EstadoServicio.NoInstalado;
             }
             catch
