@@ -167,9 +167,9 @@ namespace AplicacionContable.CajaBancos
                 // Columns are generated from the new table, so captions, widths and the sum must
                 // be reapplied after every DataSource change.
                 AjustarColumnas();
-                // Classes are taken from the rows just loaded, so the list follows whatever the
-                // current filters returned.
-                CargarClases(dt);
+                // Classes are taken from the rows loaded without the class filter, so the list
+                // follows the other filters and every class stays available.
+                CargarClases(clase == null ? dt : _ent.Listar(VariablesGlobales.CodEmpresa, chkSoloAbiertos.Checked, null));
 
                 ConciliacionPendienteResumen res = _ent.Resumen(VariablesGlobales.CodEmpresa);
                 lblResumen.Caption = string.Format(
