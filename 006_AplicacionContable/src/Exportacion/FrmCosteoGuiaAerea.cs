@@ -29,10 +29,12 @@ namespace AplicacionContable.Exportacion
 
         private DevExpress.XtraGrid.GridControl gridCosteo;
         private GridView viewCosteo;
+        private Font fuenteMargen;
 
         public FrmCosteoGuiaAerea()
         {
             InitializeComponent();
+            this.Disposed += delegate { fuenteMargen?.Dispose(); };
         }
 
         private void InitializeComponent()
@@ -234,6 +236,7 @@ namespace AplicacionContable.Exportacion
 
             columna.DisplayFormat.FormatType = DevExpress.Utils.FormatType.Numeric;
             columna.DisplayFormat.FormatString = formato;
+            columna.Summary.Clear();
             if (totalizar)
                 columna.Summary.Add(DevExpress.Data.SummaryItemType.Sum, campo, "{0:" + formato + "}");
         }
@@ -281,7 +284,9 @@ namespace AplicacionContable.Exportacion
                     // Zero counts as non-negative and shows green.
                     decimal numero = Convert.ToDecimal(valor);
                     e.Appearance.ForeColor = numero < 0 ? Color.Red : Color.Green;
-                    e.Appearance.Font = new Font(e.Appearance.Font, FontStyle.Bold);
+                    // One bold font serves every margin cell and is released with the form.
+                    if (fuenteMargen == null) fuenteMargen = new Font(e.Appearance.Font ?? gridCosteo.Font, FontStyle.Bold);
+                    e.Appearance.Font = fuenteMargen;
                 }
             }
 
