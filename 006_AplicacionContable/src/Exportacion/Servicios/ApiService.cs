@@ -319,7 +319,13 @@ namespace AplicacionContable.Exportacion.Servicios
         {
             try
             {
-                byte[] contenido = await _httpClient.GetByteArrayAsync(url);
+                Uri destino = _httpClient.BaseAddress != null ? new Uri(_httpClient.BaseAddress, url) : new Uri(url);
+                byte[] contenido;
+                if (_httpClient.BaseAddress != null && Uri.Compare(destino, _httpClient.BaseAddress, UriComponents.SchemeAndServer, UriFormat.Unescaped, StringComparison.OrdinalIgnoreCase) == 0)
+                    contenido = await _httpClient.GetByteArrayAsync(destino);
+                else
+                    using (var clienteDescarga = new HttpClient { Timeout = _httpClient.Timeout })
+                        contenido = await clienteDescarga.GetByteArrayAsync(destino);
 
                 using (var stream = new MemoryStream(contenido))
                 using (var wb = new XLWorkbook(stream))
@@ -331,17 +337,21 @@ namespace AplicacionContable.Exportacion.Servicios
                     var headerRow = ws.FirstRowUsed();
                     if (headerRow == null) return dt;
 
+                    var columnas = new List<int>();
                     foreach (var cell in headerRow.CellsUsed())
+                    {
                         dt.Columns.Add(cell.GetValue<string>()?.Trim());
+                        columnas.Add(cell.Address.ColumnNumber);
+                    }
 
                     foreach (var row in ws.RowsUsed(XLCellsUsedOptions.AllContents).Skip(1))
                     {
                         var dr = dt.NewRow();
                         int i = 0;
-                        // Only as many cells as there are headers are read, starting at column 1,
-                        // so cells beyond the last header are dropped.
-                        foreach (var cell in row.Cells(1, dt.Columns.Count))
+                        // Only the cells in columns that have a header are read.
+                        foreach (var col in columnas)
                         {
+                            var cell = row.Cell(col);
                             // Empty cells become DBNull and all other cells are stored as their
                             // string value, so numeric columns need converting downstream.
                             dr[i] = !cell.IsEmpty() ? (object)cell.GetValue<string>() : DBNull.Value;
