@@ -371,10 +371,10 @@ namespace AplicacionContable.FE.Fe
                 // The second write uses type 3 regardless of TipoDoc, together with the service's
                 // email flag.
                 await GuardaResultadoDoctoAsync(doc.ToString(), 3, respuesta.getClaveAcceso(), respuesta.getComprobanteID(), bEnviado, respuesta.getEstadoComprobante(), sMsg, respuesta.getNumeroAutorizacion(), documento_, respuesta.getFechaAutorizacion());
-                // Status codes come from the service state, not from the saved XML, so a voucher
-                // found AUTORIZADO only in the file can still be marked here; other states such as
+                // Status codes come from the service state and are skipped when the saved XML
+                // shows the voucher authorized; other states such as
                 // PROCESANDOSE leave the status untouched.
-                if (respuesta.getEstadoComprobante() != "AUTORIZADO")
+                if (respuesta.getEstadoComprobante() != "AUTORIZADO" && RespuestaSRI != "AUTORIZADO")
                 {
                     if (respuesta.getEstadoComprobante() == "DEVUELTA")
                     {
