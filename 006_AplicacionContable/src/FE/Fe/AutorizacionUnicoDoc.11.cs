@@ -92,11 +92,13 @@ namespace AplicacionContable.FE.Fe
 				BraneLia fact = new BraneLia();
 				string respuestaFINAL="";
 				// If the pending query still leaves a non-final state, the whole document is
-				// submitted again. The new state and messages go to res, and only RespuestaSRI and
-				// respuestaFINAL take them. Every later status write reads respuesta.
+				// submitted again. The new response goes to res; an authorized one then replaces
+				// respuesta, so every later status write reads it.
 				if ((RespuestaSRI == "DEVUELTA") || (RespuestaSRI == "PROCESANDOSE") || (RespuestaSRI == "ERROR") || (RespuestaSRI == ""))
 				{
 					res = fact.procesarComprobante(Liquidacion, true);
+					if (res.getEstadoComprobante() == "AUTORIZADO")
+						respuesta = res;
 					RespuestaSRI = res.getEstadoComprobante();
 					respuestaFINAL = string.Join(" | ", res.getMensajes().Select(m => m.getIdentificador() + "-" + m.getMensaje()));
 				}
