@@ -355,12 +355,13 @@ namespace AplicacionContable.FE.Fe
 
                         Entidades.Client.Fe cFE = new Entidades.Client.Fe();
                         await cFE.ActualizarEstadoEnvioAsync(clave, 1);
+                        bEnviado = 1;
                     }
 
                 }
 
                 // Second save: it deletes and re-adds the record, replacing the first save with
-                // the library's email flag.
+                // the real email flag.
                 await GuardaResultadoDoctoAsync(doc.ToString(), TipoDoc, respuesta.getClaveAcceso(), respuesta.getComprobanteID(), bEnviado, respuesta.getEstadoComprobante(), sMsg, respuesta.getNumeroAutorizacion(), documento_, respuesta.getFechaAutorizacion());
 
                 // Non-authorized states map to short codes: DEVUELTA to DEV, ERROR to ERR, NO
