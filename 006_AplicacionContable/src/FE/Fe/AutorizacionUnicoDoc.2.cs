@@ -92,10 +92,11 @@ namespace AplicacionContable.FE.Fe
                     comacc4.setFechaEmision(comacc22.getFechaEmision());
 
                     objRespuesta = branelia.procesarComprobantePendiente(comacc4);
+                    RespuestaSRI = objRespuesta.getEstadoComprobante();
                 }
 
-                // RespuestaSRI is not refreshed after a pending retry. This check and those below
-                // still use the first status, and only objRespuesta holds the retried answer.
+                // RespuestaSRI is refreshed after each pending retry, so this check and those
+                // below use the status of the latest answer held in objRespuesta.
                 if (RespuestaSRI == "PROCESANDOSE")
                 {
                     DorraVio.TiposComprobantes.ComprobantePendiente comacc3 = new DorraVio.TiposComprobantes.ComprobantePendiente();
@@ -113,6 +114,7 @@ namespace AplicacionContable.FE.Fe
                     comacc3.setFechaEmision(comacc22.getFechaEmision());
 
                     objRespuesta = branelia.procesarComprobantePendiente(comacc3);
+                    RespuestaSRI = objRespuesta.getEstadoComprobante();
                 }
                 if (RespuestaSRI == "ERROR")
                 {
@@ -131,6 +133,7 @@ namespace AplicacionContable.FE.Fe
                     comacc2.setFechaEmision(comacc22.getFechaEmision());
 
                     objRespuesta = branelia.procesarComprobantePendiente(comacc2);
+                    RespuestaSRI = objRespuesta.getEstadoComprobante();
                 }
 
                 // sMsg is never assigned, so sError ends up empty on both branches.
@@ -177,7 +180,7 @@ namespace AplicacionContable.FE.Fe
                     try
                     {
                         // This first save uses the chosen access key. The saves after this block
-                        // use the key from the response, which can be shorter than 49 characters.
+                        // use the same chosen key.
                         await GuardaResultadoDoctoAsync(doc, TipoDoc, claveAcceso, objRespuesta.getComprobanteID(), 0, objRespuesta.getEstadoComprobante(), sMsg, objRespuesta.getNumeroAutorizacion(), documento_, objRespuesta.getFechaAutorizacion());
                         GuardaLogSRI(doc, TipoDoc, objRespuesta);
                        
@@ -241,11 +244,11 @@ namespace AplicacionContable.FE.Fe
                     // when one was read and the service's date otherwise.
                     if (fechaAutorizacion != "")
                     {
-                        await GuardaResultadoDoctoAsync(doc, TipoDoc, objRespuesta.getClaveAcceso(), objRespuesta.getComprobanteID(), 0, objRespuesta.getEstadoComprobante(), sMsg, objRespuesta.getNumeroAutorizacion(), documento_, fechaAutorizacion);
+                        await GuardaResultadoDoctoAsync(doc, TipoDoc, claveAcceso, objRespuesta.getComprobanteID(), 0, objRespuesta.getEstadoComprobante(), sMsg, objRespuesta.getNumeroAutorizacion(), documento_, fechaAutorizacion);
                     }
                     else
                     {
-                        await GuardaResultadoDoctoAsync(doc, TipoDoc, objRespuesta.getClaveAcceso(), objRespuesta.getComprobanteID(), 0, objRespuesta.getEstadoComprobante(), sMsg, objRespuesta.getNumeroAutorizacion(), documento_, objRespuesta.getFechaAutorizacion());
+                        await GuardaResultadoDoctoAsync(doc, TipoDoc, claveAcceso, objRespuesta.getComprobanteID(), 0, objRespuesta.getEstadoComprobante(), sMsg, objRespuesta.getNumeroAutorizacion(), documento_, objRespuesta.getFechaAutorizacion());
                     }
 
                     try
@@ -419,7 +422,7 @@ namespace AplicacionContable.FE.Fe
             }
             catch (Exception e)
             {
-
+                LogAuto("REENVIAR_GENERAL", e);
             }
             return validaAutorizacion;
         }
