@@ -142,8 +142,8 @@ namespace AplicacionContable.FE.Fe
                         strMessage = strMessage + strError;
                     }
                     sCuenta.sError = strMessage;
-                    // This flag comes from the library's own email step. It is separate from the
-                    // API email sent further down.
+                    // This flag comes from the library's own email step. A confirmed API email
+                    // sent further down also sets it.
                     int bEnviado = respuesta.getCorreoEnviado() == true ? 1 : 0;
                     string psClaveAcceso = respuesta.getClaveAcceso();
                     string FechaAutorizacion = "";
@@ -360,12 +360,13 @@ namespace AplicacionContable.FE.Fe
 
                             Entidades.Client.Fe feCorreo = new Entidades.Client.Fe();
                             await feCorreo.ActualizarEstadoEnvioAsync(clave, 1);
+                            bEnviado = 1;
 
                         }
 
 
                     }
-                    // This second save replaces the first one with the library's email flag.
+                    // This second save replaces the first one with the email flag.
                     await GuardaResultadoDoctoAsync(doc.ToString(), TipoDoc, respuesta.getClaveAcceso(), respuesta.getComprobanteID(), bEnviado, respuesta.getEstadoComprobante(), strMessage, respuesta.getNumeroAutorizacion(), documento_, respuesta.getFechaAutorizacion());
 
                     // Non-authorized states map to short codes: DEVUELTA "DEV", ERROR "ERR", NO
@@ -419,7 +420,7 @@ namespace AplicacionContable.FE.Fe
             {
                 DorraVio.BraneLia objFE = new DorraVio.BraneLia();
 
-                string RutaComprobantesFacturacion = ruta + autorizacion + ".xml";
+                string RutaComprobantesFacturacion = ruta + autorizacion + ".pdf";
                 string mensaje = "";
                 string fechaautorizacion = "";
 
@@ -620,7 +621,7 @@ namespace AplicacionContable.FE.Fe
                 // on the download, and the later steps are skipped.
                 if (!System.IO.File.Exists(rutalogo))
                 {
-                    FileInfo infoarchivologo = new FileInfo(rutafirma);
+                    FileInfo infoarchivologo = new FileInfo(rutalogo);
                     string nuevaruta = rutalogo.Replace(infoarchivologo.Name, "");
                     if (Descarga_P12(nuevaruta, "logo") == 1)
                     {
