@@ -251,9 +251,9 @@ namespace AplicacionContable.FE.Fe
                     // above. When no date was read, the service's own date is kept.
                     if (fechaAutorizacion != "")
                     {
-                        await GuardaResultadoDoctoAsync(doc, TipoDoc, respuesta.getClaveAcceso(), respuesta.getComprobanteID(), 0, respuesta.getEstadoComprobante(), sMsg, respuesta.getNumeroAutorizacion(), documento_, fechaAutorizacion);
+                        await GuardaResultadoDoctoAsync(doc, TipoDoc, claveAcceso, respuesta.getComprobanteID(), 0, respuesta.getEstadoComprobante(), sMsg, respuesta.getNumeroAutorizacion(), documento_, fechaAutorizacion);
                     }
-                    else { await GuardaResultadoDoctoAsync(doc, TipoDoc, respuesta.getClaveAcceso(), respuesta.getComprobanteID(), 0, respuesta.getEstadoComprobante(), sMsg, respuesta.getNumeroAutorizacion(), documento_, respuesta.getFechaAutorizacion()); }
+                    else { await GuardaResultadoDoctoAsync(doc, TipoDoc, claveAcceso, respuesta.getComprobanteID(), 0, respuesta.getEstadoComprobante(), sMsg, respuesta.getNumeroAutorizacion(), documento_, respuesta.getFechaAutorizacion()); }
 
 
                     try
@@ -290,6 +290,7 @@ namespace AplicacionContable.FE.Fe
                         try
                         {
                             await new Entidades.Client.Remision().ActualizarStatusSRIAsync("AUT", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                            validaAutorizacion = "AUTORIZADO";
 
 
 
