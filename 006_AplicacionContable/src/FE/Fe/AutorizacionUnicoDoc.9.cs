@@ -57,9 +57,9 @@ namespace AplicacionContable.FE.Fe
             // The caller's ambiente_ is replaced by the catalog value, so the argument passed in
             // only matters for the pilot call above.
             ambiente_ = await ResolverAmbienteCatalogoEstrictoAsync();
-            // This is the value returned at the end. It is set to "AUTORIZADO" only inside the XML
-            // check in the non-authorized branch, and only when an authorization date was found
-            // there. On every other path the method returns "".
+            // This is the value returned at the end. It is set to "AUTORIZADO" when the SRI reports
+            // the invoice authorized, or when the XML check in the non-authorized branch finds it
+            // authorized with a date. On every other path the method returns "".
             string respuestaSRI = "";
             try
             {
@@ -206,6 +206,7 @@ namespace AplicacionContable.FE.Fe
                                     {
                                         await feAut.ActualizarFechaAu_EstadoAsync(respuesta.getClaveAcceso(), "AUTORIZADO", fechaAutorizacion);
                                         respuestaSRI = "AUTORIZADO";
+                                        RespuestaSRI = "AUTORIZADO";
                                     }
                                 }
                             }
@@ -281,6 +282,7 @@ namespace AplicacionContable.FE.Fe
 
                 if (RespuestaSRI == "AUTORIZADO")
                 {
+                    respuestaSRI = "AUTORIZADO";
                     try
                     {
                         Entidades.Client.Factura facts = new Entidades.Client.Factura();
