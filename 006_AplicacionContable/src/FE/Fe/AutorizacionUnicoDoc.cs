@@ -244,15 +244,14 @@ namespace AplicacionContable.FE.Fe
                     {
                     }
                     // The result is saved again. If the XML gave a date, it replaces the one from
-                    // the response. This call uses the raw response key, even if it is shorter
-                    // than 49 characters.
+                    // the response. This call uses the same key chosen above.
                     if (fechaAutorizacion != "")
                     {
-                        await GuardaResultadoDoctoAsync(doc, TipoDoc, FERespuesta.getClaveAcceso(), FERespuesta.getComprobanteID(), 0, FERespuesta.getEstadoComprobante(), sMsg, FERespuesta.getNumeroAutorizacion(), documento_, fechaAutorizacion);
+                        await GuardaResultadoDoctoAsync(doc, TipoDoc, respuestaactual, FERespuesta.getComprobanteID(), 0, FERespuesta.getEstadoComprobante(), sMsg, FERespuesta.getNumeroAutorizacion(), documento_, fechaAutorizacion);
                     }
                     else
                     {
-                        await GuardaResultadoDoctoAsync(doc, TipoDoc, FERespuesta.getClaveAcceso(), FERespuesta.getComprobanteID(), 0, FERespuesta.getEstadoComprobante(), sMsg, FERespuesta.getNumeroAutorizacion(), documento_, FERespuesta.getFechaAutorizacion());
+                        await GuardaResultadoDoctoAsync(doc, TipoDoc, respuestaactual, FERespuesta.getComprobanteID(), 0, FERespuesta.getEstadoComprobante(), sMsg, FERespuesta.getNumeroAutorizacion(), documento_, FERespuesta.getFechaAutorizacion());
                     }
                     try
                     {
@@ -276,6 +275,7 @@ namespace AplicacionContable.FE.Fe
                 // stored.
                 if (RespuestaSRI == "AUTORIZADO")
                 {
+                    validaAutorizacion = "Factura autorizada.";
                     try
                     {
                         if (fechaAutorizacion != "")
@@ -395,8 +395,7 @@ namespace AplicacionContable.FE.Fe
                                 }
 
                                 // The send state is updated only on success. A failed send leaves
-                                // validaAutorizacion unchanged on this path, so it can still be
-                                // empty even though the note is authorized.
+                                // the authorized message set at the start of this branch.
                                 if (seEnvio)
                                 {
                                     validaAutorizacion = "Factura autorizada y enviada";
@@ -411,12 +410,12 @@ namespace AplicacionContable.FE.Fe
                             LogAuto("REENVIAR_GENERAL", ex);
                         }
 
-                        // These checks read FERespuesta, the pending-query response, not
-                        // RespuestaSRI. After a successful resubmission FERespuesta may still hold
-                        // "ERROR", and then "ERR" overwrites the "AUT" written above.
+                        // These checks read FERespuesta, the pending-query response, except the
+                        // ERROR check, which reads RespuestaSRI so that a successful resubmission
+                        // keeps the "AUT" written above.
                         if (FERespuesta.getEstadoComprobante() != "DEVUELTA")
                         {
-                            if (FERespuesta.getEstadoComprobante() == "ERROR")
+                            if (RespuestaSRI == "ERROR")
                             {
                                 var GCreditos = new Entidades.Client.DevolucionFactura();
                                 await GCreditos.ActualizarStatusSRIAsync("ERR", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
