@@ -104,18 +104,28 @@ namespace AplicacionContable.FE.Fe
                     RespuestaSRI = resp_.getEstadoComprobante();
                 }
                 DorraVio.BraneLia objFF = new DorraVio.BraneLia();
-                // A second "PROCESANDOSE" or "ERROR" resubmits the voucher. Only the messages of
-                // that retry are kept, for the failure e-mail. RespuestaSRI and resp_ stay as they
-                // were.
+                // A second "PROCESANDOSE" or "ERROR" resubmits the voucher. The messages of that
+                // retry are kept for the failure e-mail. An authorized retry replaces resp_ and
+                // RespuestaSRI; any other keeps them as they were.
                 if (RespuestaSRI == "PROCESANDOSE")
                 {
                     Respuesta respReintento = objFF.procesarComprobante(Retencion, true);
                     respuestaFINAL = string.Join(" | ", respReintento.getMensajes().Select(m => m.getIdentificador() + "-" + m.getMensaje()));
+                    if (respReintento.getEstadoComprobante() == "AUTORIZADO")
+                    {
+                        resp_ = respReintento;
+                        RespuestaSRI = "AUTORIZADO";
+                    }
                 }
                 if (RespuestaSRI == "ERROR")
                 {
                     Respuesta respReintento = objFF.procesarComprobante(Retencion, true);
                     respuestaFINAL = string.Join(" | ", respReintento.getMensajes().Select(m => m.getIdentificador() + "-" + m.getMensaje()));
+                    if (respReintento.getEstadoComprobante() == "AUTORIZADO")
+                    {
+                        resp_ = respReintento;
+                        RespuestaSRI = "AUTORIZADO";
+                    }
                 }
                 if (RespuestaSRI != "AUTORIZADO")
                 {
@@ -396,10 +406,10 @@ namespace AplicacionContable.FE.Fe
                         documento_,
                         resp_.getFechaAutorizacion());
 
-                // The status code is chosen from the library's state, not from RespuestaSRI. So a
-                // voucher later found authorized in the XML can still be marked DEV, ERR, NOA or
-                // FIR here. Any other state leaves the status as it was.
-                if (resp_.getEstadoComprobante() != "AUTORIZADO")
+                // A voucher found authorized, by the library or in the XML, keeps its status. Otherwise
+                // the status code is chosen from the library's state. Any other state leaves the
+                // status as it was.
+                if (RespuestaSRI != "AUTORIZADO")
                 {
                     if (resp_.getEstadoComprobante() == "DEVUELTA")
                     {
