@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Data;
 using System.Drawing;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using DevExpress.XtraEditors;
 using DevExpress.XtraGrid;
@@ -27,7 +28,7 @@ namespace AplicacionContable
             _totalCompra = decimal.Round(totalCompra, 2, MidpointRounding.AwayFromZero);
             _editable = editable;
             _formas = new BindingList<CompraFormaPagoDeclaradaDto>(
-                (formas ?? new List<CompraFormaPagoDeclaradaDto>()).ToList());
+                (formas ?? new List<CompraFormaPagoDeclaradaDto>()).Select(CopiarForma).ToList());
             InitializeComponent();
             _grid.DataSource = _formas;
             _vista.OptionsBehavior.Editable = editable;
@@ -39,6 +40,13 @@ namespace AplicacionContable
             AcceptButton = editable ? cmdAceptar : cmdCancelar;
             _formas.ListChanged += delegate { ActualizarTotal(); };
             ActualizarTotal();
+        }
+
+        private static CompraFormaPagoDeclaradaDto CopiarForma(CompraFormaPagoDeclaradaDto forma)
+        {
+            if (forma == null) return null;
+            var clonar = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
+            return (CompraFormaPagoDeclaradaDto)clonar.Invoke(forma, null);
         }
 
         private void cmdAgregar_Click(object sender, EventArgs e) => AgregarForma();
@@ -82,7 +90,7 @@ namespace AplicacionContable
                     "Sistema Bradaren", MessageBoxButtons.OK, MessageBoxIcon.Information);
                 return;
             }
-            _formas.RemoveAt(handle);
+            _formas.RemoveAt(Enumerable.Range(0, _formas.Count).First(i => _vista.GetRowHandle(i) == handle));
         }
 
         private void Aceptar()
