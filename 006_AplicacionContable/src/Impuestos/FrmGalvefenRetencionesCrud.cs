@@ -473,6 +473,7 @@ namespace AplicacionContable.Impuestos
 
                         // ⚠️ CLAVE: actualiza el IdCab en el DataRow para poder “enlazar” los detalles
                         r["IdCab"] = newIdCab;
+                        r.AcceptChanges();
 
                         // Actualizamos los detalles nuevos que todavía no tengan IdCab
                         foreach (DataRow d in det.Rows)
@@ -552,6 +553,7 @@ namespace AplicacionContable.Impuestos
                             valorRetenido = ToDbl(r["valorRetenido"])
                         };
                         o.Agregar();
+                        r.AcceptChanges();
 
                     }
                     else if (r.RowState == DataRowState.Modified)
@@ -580,9 +582,9 @@ namespace AplicacionContable.Impuestos
                     }
                 }
 
-                // AcceptChanges runs only after every data-layer call succeeds. If one throws, the
-                // catch leaves all row states as they were, so the next save sends again the rows
-                // that were already sent.
+                // AcceptChanges runs only after every data-layer call succeeds. Each inserted row is
+                // accepted as soon as it is stored, so if a later call throws, the next save does
+                // not insert it again.
                 cab.AcceptChanges();
                 det.AcceptChanges();
                 XtraMessageBox.Show(this, "Cambios guardados correctamente.", "GALVEFEN", MessageBoxButtons.OK, MessageBoxIcon.Information);
