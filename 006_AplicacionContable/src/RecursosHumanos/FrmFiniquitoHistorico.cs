@@ -201,31 +201,40 @@ namespace AplicacionContable.RecursosHumanos
 
         private void CargarPrestamos()
         {
-            // The current _idActa is passed so the list can reflect the loan reserved by this
-            // acta. With 0, no acta is in context.
-            DataTable dt = _ent.ListarPrestamos(_codEmpresa, _codEmpleado, _idActa);
-            gridPrestamos.DataSource = dt;
-            if (gridViewPrestamos.Columns.Count > 0)
+            bool cargandoPrevio = _cargando;
+            _cargando = true;
+            try
             {
-                TituloColumna("codigoPrestamo", "Codigo");
-                TituloColumna("movimientoOriginal", "Mov. original");
-                TituloColumna("fecha", "Fecha");
-                TituloColumna("descripcion", "Descripcion");
-                TituloColumna("montoOriginal", "Monto original");
-                TituloColumna("montoPagado", "Pagado");
-                TituloColumna("saldoActual", "Saldo");
-                TituloColumna("cuotasPagadas", "Cuotas pagadas");
-                TituloColumna("cuotasPendientes", "Cuotas pendientes");
-                TituloColumna("ultimoPago", "Ultimo pago");
-                TituloColumna("estado", "Estado");
-                TituloColumna("seleccionable", "Seleccionable");
-                TituloColumna("motivoBloqueo", "Motivo del bloqueo");
+                // The current _idActa is passed so the list can reflect the loan reserved by this
+                // acta. With 0, no acta is in context.
+                DataTable dt = _ent.ListarPrestamos(_codEmpresa, _codEmpleado, _idActa);
+                gridPrestamos.DataSource = dt;
+                if (gridViewPrestamos.Columns.Count > 0)
+                {
+                    TituloColumna("codigoPrestamo", "Codigo");
+                    TituloColumna("movimientoOriginal", "Mov. original");
+                    TituloColumna("fecha", "Fecha");
+                    TituloColumna("descripcion", "Descripcion");
+                    TituloColumna("montoOriginal", "Monto original");
+                    TituloColumna("montoPagado", "Pagado");
+                    TituloColumna("saldoActual", "Saldo");
+                    TituloColumna("cuotasPagadas", "Cuotas pagadas");
+                    TituloColumna("cuotasPendientes", "Cuotas pendientes");
+                    TituloColumna("ultimoPago", "Ultimo pago");
+                    TituloColumna("estado", "Estado");
+                    TituloColumna("seleccionable", "Seleccionable");
+                    TituloColumna("motivoBloqueo", "Motivo del bloqueo");
+                }
+                gridViewPrestamos.BestFitColumns();
+                // Clearing the focus leaves the grid with no selected row after a reload. The chosen
+                // loan stays in _codigoPrestamo and _saldoPrestamo, not in the grid, so a refresh
+                // never changes the choice by itself.
+                gridViewPrestamos.FocusedRowHandle = GridControl.InvalidRowHandle;
             }
-            gridViewPrestamos.BestFitColumns();
-            // Clearing the focus leaves the grid with no selected row after a reload. The chosen
-            // loan stays in _codigoPrestamo and _saldoPrestamo, not in the grid, so a refresh
-            // never changes the choice by itself.
-            gridViewPrestamos.FocusedRowHandle = GridControl.InvalidRowHandle;
+            finally
+            {
+                _cargando = cargandoPrevio;
+            }
         }
 
         private void TituloColumna(string fieldName, string titulo)
