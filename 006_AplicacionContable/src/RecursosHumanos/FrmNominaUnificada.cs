@@ -84,7 +84,7 @@ namespace AplicacionContable.RecursosHumanos
             // The position is taken from ClientSize at load time. The right anchor keeps the
             // button at the same distance from the right edge when the form is resized.
             btnHistorial.Location = new Point(ClientSize.Width - btnHistorial.Width - 12, 8);
-            btnHistorial.Click += delegate { new FrmHistorialLaboral().ShowDialog(this); };
+            btnHistorial.Click += delegate { using (var frm = new FrmHistorialLaboral()) { frm.ShowDialog(this); } };
             Controls.Add(btnHistorial);
             // pnlTop is docked at the top and covers this area, so without BringToFront the button
             // would be hidden behind it.
