@@ -99,10 +99,11 @@ namespace AplicacionContable.RecursosHumanos
             string usuario = Usuario, pc = Pc;
             try
             {
-                // Both buttons are disabled so another download or a query cannot run against the
-                // same period while the background process is running.
+                // Both buttons and the tabs are disabled so another download, a query or a tab
+                // action cannot run against the same period while the background process is running.
                 btnDescargar.Enabled = false;
                 btnConsultar.Enabled = false;
+                xtabs.Enabled = false;
                 Cursor = Cursors.WaitCursor;
                 res = await Task.Run(() => proceso.DescargarYProcesar(ce, mes, anio, usuario, pc));
             }
@@ -117,6 +118,7 @@ namespace AplicacionContable.RecursosHumanos
             {
                 btnDescargar.Enabled = true;
                 btnConsultar.Enabled = true;
+                xtabs.Enabled = true;
                 Cursor = Cursors.Default;
             }
 
