@@ -109,6 +109,12 @@ namespace AplicacionContable.RecursosHumanos
             btnSelTodo.Click += delegate { MarcarTodo(true); };
             btnSelNada.Click += delegate { MarcarTodo(false); };
             btnReversar.Click += delegate { Reversar(); };
+            spMes.EditValueChanged += delegate { InvalidarPreview(); };
+            spAnio.EditValueChanged += delegate { InvalidarPreview(); };
+            txtEmpleado.EditValueChanged += delegate { InvalidarPreview(); };
+            chkRango.CheckedChanged += delegate { InvalidarPreview(); };
+            deDesde.EditValueChanged += delegate { InvalidarPreview(); };
+            deHasta.EditValueChanged += delegate { InvalidarPreview(); };
 
             lblResumen.Location = new Point(120, 88);
             lblResumen.AutoSizeMode = LabelAutoSizeMode.Horizontal;
@@ -149,6 +155,13 @@ namespace AplicacionContable.RecursosHumanos
         private DateTime? FechaHasta()
         {
             return chkRango.Checked && deHasta.EditValue != null ? (DateTime?)deHasta.DateTime.Date : null;
+        }
+
+        private void InvalidarPreview()
+        {
+            // A filter change makes the last preview stale until it is refreshed.
+            _puedeReversar = false;
+            btnReversar.Enabled = false;
         }
 
         private void Refrescar()
@@ -395,8 +408,8 @@ namespace AplicacionContable.RecursosHumanos
                 XtraMessageBox.Show("El motivo es obligatorio para reversar.", "Reversar horas extras", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return;
             }
-            // The period-level check comes from the last preview. If filters were changed without
-            // refreshing, this still reflects the earlier preview.
+            // The period-level check comes from the last preview. Changing a filter clears it
+            // until the preview is refreshed.
             if (!_puedeReversar)
             {
                 XtraMessageBox.Show("Existen bloqueos en el período. Resuélvalos y ejecute Preview de nuevo.", "Reversar horas extras", MessageBoxButtons.OK, MessageBoxIcon.Warning);
