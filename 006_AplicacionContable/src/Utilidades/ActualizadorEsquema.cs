@@ -217,6 +217,7 @@ namespace AplicacionContable.Utilidades
                 {
                     foreach (string lote in lotes)
                         Ejecutar(cn, lote, tx);
+                    RegistrarEnLedger(cn, archivo, tx);
                     tx.Commit();
                 }
                 catch
@@ -360,12 +361,17 @@ END", null);
 
         private static void RegistrarEnLedger(SqlConnection cn, ArchivoEsquema archivo)
         {
+            RegistrarEnLedger(cn, archivo, null);
+        }
+
+        private static void RegistrarEnLedger(SqlConnection cn, ArchivoEsquema archivo, SqlTransaction tx)
+        {
             // The IF NOT EXISTS avoids a primary-key violation if the name is already in the
             // ledger.
             using (var cmd = new SqlCommand(@"
 IF NOT EXISTS (SELECT 1 FROM dbo.BradarenMigracionAplicada WHERE Nombre = @n)
     INSERT dbo.BradarenMigracionAplicada (Nombre, Sha256, Equipo, Usuario)
-    VALUES (@n, @h, @e, @u);", cn))
+    VALUES (@n, @h, @e, @u);", cn, tx))
             {
                 cmd.Parameters.AddWithValue("@n", archivo.Relativa);
                 // The hash is computed again from the file on disk, not taken from the index. Both
