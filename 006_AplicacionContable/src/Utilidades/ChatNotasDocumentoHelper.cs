@@ -21,6 +21,7 @@ namespace AplicacionContable.Utilidades
 
         private int _origenCargado;
         private bool _consultando;
+        private bool _pendiente;
 
         // Última nota del documento, para que "abrir" salte sola al primer comentario nuevo del chat
         // (índice global; el cliente lo coteja con sus notas ya leídas). Vacío si el documento no tiene notas.
@@ -51,9 +52,9 @@ namespace AplicacionContable.Utilidades
 
         private async Task ActualizarAsync()
         {
-            // A call made while a query is still running is dropped, not queued, so the button
-            // reflects whichever document was loaded when that query started.
-            if (_consultando) return;
+            // A call made while a query is still running is queued and runs once that query ends,
+            // so the button ends up reflecting the latest loaded document.
+            if (_consultando) { _pendiente = true; return; }
             _consultando = true;
             try
             {
@@ -77,7 +78,7 @@ namespace AplicacionContable.Utilidades
                     _tipo, nroOrigen.ToString(), _obtenerCodempresa());
 
                 // Si mientras consultaba cambió de documento, descarta la respuesta vieja.
-                if (nroOrigen != _origenCargado)
+                if (nroOrigen != _origenCargado || _pendiente)
                     return;
 
                 if (resumen == null)
@@ -98,6 +99,11 @@ namespace AplicacionContable.Utilidades
             finally
             {
                 _consultando = false;
+                if (_pendiente)
+                {
+                    _pendiente = false;
+                    Actualizar();
+                }
             }
         }
 
