@@ -42,7 +42,9 @@ namespace AplicacionContable.Utilidades
                     WindowStyle = ProcessWindowStyle.Hidden
                 };
 
-                Process.Start(info);
+                using (Process.Start(info))
+                {
+                }
             }
             catch
             {
