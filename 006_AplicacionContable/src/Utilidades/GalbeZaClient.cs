@@ -123,7 +123,7 @@ namespace AplicacionContable.Utilidades
         public async Task<Agencia> ObtenerAgenciaEspecificaAsync(string idAgencia)
         {
             if (!_autenticacionLogin.TieneTokenValido)
-                throw new InvalidCastException("No se pudo autenticar.");
+                throw new InvalidOperationException("No se pudo autenticar.");
 
             return await GetApiService().ObtenerAgenciaEspecifica(idAgencia);
         }
@@ -131,7 +131,7 @@ namespace AplicacionContable.Utilidades
         public async Task<Houses2> ObtenerGuiaHouseAsync(string idAgencia)
         {
             if (!_autenticacionLogin.TieneTokenValido)
-                throw new InvalidCastException("No se pudo autenticar.");
+                throw new InvalidOperationException("No se pudo autenticar.");
 
             return await GetApiService().ObtenerGuiaHouse(idAgencia);
         }
@@ -139,7 +139,7 @@ namespace AplicacionContable.Utilidades
         public async Task<Houses> ObtenerGuiaHouse1Async(string idAgencia)
         {
             if (!_autenticacionLogin.TieneTokenValido)
-                throw new InvalidCastException("No se pudo autenticar.");
+                throw new InvalidOperationException("No se pudo autenticar.");
 
             return await GetApiService().ObtenerGuiaHouse1(idAgencia);
         }
@@ -148,7 +148,7 @@ namespace AplicacionContable.Utilidades
         public async Task<GuiaHouseDto> ObtenerObtenerGuiaHouse_FactAsync(string idAgency, DateTime starDate, DateTime endDate, string idCountryDestiny, bool byDateClose, bool report)
         {
             if (!_autenticacionLogin.TieneTokenValido)
-                throw new InvalidCastException("No se pudo autenticar.");
+                throw new InvalidOperationException("No se pudo autenticar.");
 
             return await GetApiService().ObtenerGuiaHouseFact(idAgency, starDate, endDate, idCountryDestiny, byDateClose, report);
         }
