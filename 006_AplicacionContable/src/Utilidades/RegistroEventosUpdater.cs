@@ -216,7 +216,7 @@ namespace AplicacionContable.Utilidades
         /// whitespace, ',' or a quote unless it is quoted.
         /// </summary>
         private static readonly Regex Secreto =
-            new Regex("(?i)((?:password|pwd|clave|token|api[_-]?key|secret|user\\s*id|uid)\\s*[:=]\\s*)" +
+            new Regex("(?i)((?:password|pwd|clave|token|api[_-]?key|secret|user\\s*id|uid)[\"']?\\s*[:=]\\s*)" +
                       "(\"[^\"]*\"|'[^']*'|[^;\\s,\"]+)", RegexOptions.CultureInvariant);
 
         /// <summary>
