@@ -55,9 +55,9 @@ namespace AplicacionContable.Utilidades
             host = Crock.WallyWest.DesEncriptar(host2);
             user = Crock.WallyWest.DesEncriptar(user2);
             pass = Crock.WallyWest.DesEncriptar(pass2);
-            // The day is fixed here, so each run only picks up files whose last write time falls
-            // on that one day.
-            DateTime fechaSeleccionada = new DateTime (2026, 2, 24);
+            // The day is the current date, so each run only picks up files whose last write time
+            // falls on that one day.
+            DateTime fechaSeleccionada = DateTime.Today;
             
             // Si NO usas UTC, NO conviertas a UTC, deja LOCAL
             DateTime inicioLocal = fechaSeleccionada.Date;
@@ -268,13 +268,13 @@ namespace AplicacionContable.Utilidades
                             string remoteFile = remoteDir + "/" + Path.GetFileName(file);
                             AppLog.Info("Destino final remoto | file=" + remoteFile);
 
-                            // When the file already exists, the result is set to true but the code
-                            // does not return here, so the upload below still runs and replaces
-                            // the remote file.
+                            // When the file already exists, the result is set to true and the code
+                            // returns here, so the remote file is kept as it is.
                             if (_xmlOrgdor.SafeExists(client, remoteFile))
                             {
                                 AppLog.Info("Ya existe en remoto, no se sube.");
                                 resultado = true;
+                                return resultado;
                             }
 
                             AppLog.Info("Subiendo archivo...");
@@ -403,7 +403,7 @@ namespace AplicacionContable.Utilidades
                         string remoteFile = remoteDir + "/" + Path.GetFileName(file);
                         AppLog.Info("Destino final remoto | file=" + remoteFile);
 
-                        // Unlike ProcesarArchivoXmlSolo, an existing remote file is kept here and
+                        // As in ProcesarArchivoXmlSolo, an existing remote file is kept here and
                         // nothing is uploaded.
                         if (_xmlOrgdor.SafeExists(client, remoteFile))
                         {
