@@ -20,9 +20,9 @@ public class ConexMySQL
         title = "Menu del programa";
         defaultResponse = "";
         xpos = 100; ypos = 200;
-        // InputBox returns an empty string on Cancel, so int.Parse throws FormatException then, as
+        // InputBox returns an empty string on Cancel, so int.TryParse yields 0 then, as
         // it does for any non-numeric text; the number is not range-checked.
-        decision = int.Parse(Interaction.InputBox(msg, title, defaultResponse, xpos, ypos));
+        int.TryParse(Interaction.InputBox(msg, title, defaultResponse, xpos, ypos), out decision);
         return decision;
     }
 }
