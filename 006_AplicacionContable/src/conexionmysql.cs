@@ -51,18 +51,23 @@ class ConexionMySQL
         dbcmd.Parameters.Clear();
         agregarParametro("@id", id);
         IDataReader reader = dbcmd.ExecuteReader();
-
-        while (reader.Read())
+        try
         {
-            // These casts throw if a column holds NULL.
-            string nombre = (string)reader["nombre"];
-            string ap_paterno = (string)reader["apellidoP"];
-            MessageBox.Show("Nombre: " + nombre + " " + ap_paterno, "Datos de la consulta", MessageBoxButtons.OK);
+            while (reader.Read())
+            {
+                // These casts throw if a column holds NULL.
+                string nombre = (string)reader["nombre"];
+                string ap_paterno = (string)reader["apellidoP"];
+                MessageBox.Show("Nombre: " + nombre + " " + ap_paterno, "Datos de la consulta", MessageBoxButtons.OK);
+            }
         }
-        // The reader must be closed before the shared command runs another statement on this
-        // connection.
-        reader.Close();
-        reader = null;
+        finally
+        {
+            // The reader must be closed before the shared command runs another statement on this
+            // connection.
+            reader.Close();
+            reader = null;
+        }
     }
     public void insertar(string emisor, string destinatario, string mensaje, int codempresa, DateTime fecha, string equipo, string tipo,string contribuyente)
     {
@@ -99,11 +104,10 @@ class ConexionMySQL
         agregarParametro("@nombre", nombre);
         agregarParametro("@apellidoP", apellidoP);
         agregarParametro("@apellidoM", apellidoM);
-        // These numbers are sent as culture-formatted text, so peso 1.5 becomes "1,5" under a
-        // comma-decimal culture.
-        agregarParametro("@edad", edad.ToString());
-        agregarParametro("@peso", peso.ToString());
-        agregarParametro("@talla", talla.ToString());
+        // These numbers are sent as typed values, so the culture's decimal separator does not apply.
+        agregarParametro("@edad", edad);
+        agregarParametro("@peso", peso);
+        agregarParametro("@talla", talla);
         agregarParametro("@id", id);
         dbcmd.ExecuteNonQuery();
 
