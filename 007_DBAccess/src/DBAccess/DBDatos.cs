@@ -334,7 +334,8 @@ namespace DBAccess
                 pvnombrebasededatos = null;
 
                 var probe = new DBAccess.DBDatos();
-                if (!probe.IntentarConexionDesdeCredentialManager())
+                if (!probe.IntentarConexionDesdeCredentialManager()
+                    || !string.Equals(probe._diagTargetsIntentados, targetNameNuevo, StringComparison.OrdinalIgnoreCase))
                 {
                     mensaje = "No se encontró credencial para el alias: " + aliasLimpio;
                     return false;
@@ -1071,7 +1072,6 @@ namespace DBAccess
         {
             try
             {
-                SqlBatchBuffer.Append(Cm);
                 SqlConnection cnSQL;
                 DataSet DS = new DataSet();
                 cnSQL = new SqlConnection(pCnStr);
@@ -1532,10 +1532,16 @@ namespace DBAccess
                 {
                     Auxx = 0;
                     cnSQL = new SqlConnection(pCnStr);
-                    cnSQL.Open();
-                    new SqlCommand(Trampa(aislarlaSql), cnSQL).ExecuteNonQuery();
-                    cnSQL.Close();
-                    cnSQL.Dispose();
+                    try
+                    {
+                        cnSQL.Open();
+                        new SqlCommand(Trampa(aislarlaSql), cnSQL).ExecuteNonQuery();
+                    }
+                    finally
+                    {
+                        cnSQL.Close();
+                        cnSQL.Dispose();
+                    }
                 }
 
                 laConsulta.E_soloNumeral("0", "0", "select 0");
@@ -1912,12 +1918,18 @@ namespace DBAccess
             try
             {
                 SqlConnection cnSQL = new SqlConnection(pCnStr);
-                cnSQL.Open();
-                SqlCommand cmd = new SqlCommand(strSQL, cnSQL);
-                cmd.Parameters.Add(NombreCampoFoto, SqlDbType.Image).Value = Foto;
-                cmd.ExecuteNonQuery();
-                cnSQL.Close();
-                cnSQL.Dispose();
+                try
+                {
+                    cnSQL.Open();
+                    SqlCommand cmd = new SqlCommand(strSQL, cnSQL);
+                    cmd.Parameters.Add(NombreCampoFoto, SqlDbType.Image).Value = Foto;
+                    cmd.ExecuteNonQuery();
+                }
+                finally
+                {
+                    cnSQL.Close();
+                    cnSQL.Dispose();
+                }
             }
             catch (SqlException ex)
             {
@@ -2335,7 +2347,6 @@ namespace DBAccess
                 cmdS.Parameters.Add("@centros", System.Data.SqlDbType.VarChar, 50).Value = "";
 
                 cnSQL.Open();
-                cmdS.ExecuteNonQuery();
 
                 var pRes = cmdS.Parameters.Add("@Resultado", System.Data.SqlDbType.Int);
                 pRes.Direction = System.Data.ParameterDirection.Output;
