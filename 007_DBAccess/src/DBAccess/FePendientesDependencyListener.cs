@@ -21,6 +21,7 @@ namespace DBAccess
 
         private int _debounceRunning;
         private volatile bool _started;
+        private readonly object _sync = new object();
 
         /// <summary>
         /// Evento para avisar al UI que hay cambios
@@ -47,19 +48,22 @@ namespace DBAccess
 
         public void Stop()
         {
-            if (!_started) return;
-            _started = false;
-
-            try
+            lock (_sync)
             {
-                if (_dep != null) _dep.OnChange -= OnDependencyChange;
+                if (!_started) return;
+                _started = false;
+
+                try
+                {
+                    if (_dep != null) _dep.OnChange -= OnDependencyChange;
+                }
+                catch { }
+
+                try { _cmd?.Dispose(); } catch { }
+                try { _cn?.Dispose(); } catch { }
+
+                try { SqlDependency.Stop(_cnStr); } catch { }
             }
-            catch { }
-
-            try { _cmd?.Dispose(); } catch { }
-            try { _cn?.Dispose(); } catch { }
-
-            try { SqlDependency.Stop(_cnStr); } catch { }
         }
 
         private void Subscribe()
@@ -112,13 +116,19 @@ namespace DBAccess
 
         private void OnDependencyChange(object sender, SqlNotificationEventArgs e)
         {
+            // A failed subscription or an unmonitorable query would fail again on re-subscription.
+            if (e.Type == SqlNotificationType.Subscribe || e.Info == SqlNotificationInfo.Invalid) return;
+
             // IMPORTANTÍSIMO: re-suscribir primero
-            if (_started)
+            lock (_sync)
             {
-                // The subscription is renewed before the notification is handled, so changes that
-                // occur while handling it are not lost. Re-subscription failures are ignored, and
-                // no further notifications arrive after one.
-                try { Subscribe(); } catch { }
+                if (_started)
+                {
+                    // The subscription is renewed before the notification is handled, so changes that
+                    // occur while handling it are not lost. Re-subscription failures are ignored, and
+                    // no further notifications arrive after one.
+                    try { Subscribe(); } catch { }
+                }
             }
 
             // An Invalid notification means the query cannot be monitored. It raises no event.
