@@ -6,9 +6,9 @@ using System.Text;
 namespace DBAccess
 {
     /// <summary>
-    /// The batch text and the accumulating flag are per thread, but the count and the lock are
-    /// shared by every thread. One thread's IniciarBatch or flush therefore resets the count that
-    /// another thread is still accumulating against.
+    /// The batch text, the accumulating flag and the count are per thread; only the lock is
+    /// shared by every thread. One thread's IniciarBatch or flush therefore leaves the count that
+    /// another thread is still accumulating against untouched.
     /// </summary>
     public static class SqlBatchBuffer
     {
@@ -16,8 +16,8 @@ namespace DBAccess
         [ThreadStatic] private static bool _acumulando;
         [ThreadStatic] private static StringBuilder _sb;
 
-        // contador compartido entre hilos
-        private static int _count;
+        // contador por hilo
+        [ThreadStatic] private static int _count;
 
         // lock global
         private static readonly object _lock = new object();
