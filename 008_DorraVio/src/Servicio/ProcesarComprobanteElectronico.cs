@@ -374,11 +374,11 @@ namespace DorraVio.Servicio {
                 //Ahora Procesamos la Respuesta que nos da la Verificación de Autorizacion de los Documentos
                 if (respuestaInterna.getRespuestaLote() != null) {
                     respuestaComprobanteLote.setClaveAccesoConsultada(respuestaInterna.getRespuestaLote().claveAccesoLoteConsultada);
-                    // The loop trusts this count, so a count larger than the array throws; Int16
+                    // The loop stops at the smaller of this count and the array length; Int16
                     // also fails above 32767.
                     int cantidadRespuestas = Convert.ToInt16(respuestaInterna.getRespuestaLote().numeroComprobantesLote);
                     DorraVio.SRI.Autorizacion.autorizacion[] arrAutorizaciones = respuestaInterna.getRespuestaLote().autorizaciones;
-                    for (int i = 0; i < cantidadRespuestas; i++) {
+                    for (int i = 0; i < cantidadRespuestas && i < arrAutorizaciones.Length; i++) {
                         Respuesta.Respuesta respComprobanteXLote = new Respuesta.Respuesta();
                         respComprobanteXLote.setEstadoComprobante(arrAutorizaciones[i].estado);
                         respComprobanteXLote.setNumeroAutorizacion(arrAutorizaciones[i].numeroAutorizacion);
@@ -396,6 +396,7 @@ namespace DorraVio.Servicio {
                         // Each authorization carries its document as text, so it is parsed to read
                         // the key and the document type.
                         XmlDocument xmlComprobante = objUtil.convertirStringToXML(arrAutorizaciones[i].comprobante);
+                        respComprobanteXLote.setClaveAcceso(xmlComprobante.GetElementsByTagName("claveAcceso").Item(0).FirstChild.Value);
                         respComprobanteXLote.setComprobanteID(xmlComprobante.GetElementsByTagName("claveAcceso").Item(0).FirstChild.Value.Substring(24, 15));
                         respuestaComprobanteLote.getRespuestas().Add(respComprobanteXLote);
 
@@ -409,8 +410,8 @@ namespace DorraVio.Servicio {
                             if (!Directory.Exists(dirAutorizados)) {
                                 Directory.CreateDirectory(dirAutorizados);
                             }
-                            // The key is never set on this per-document response before this
-                            // point, so the file name may be only ".xml".
+                            // The key was set on this per-document response from its own
+                            // document above, so each file gets its own name.
                             String nombreFichero = crearNombreFichero(respComprobanteXLote.getClaveAcceso());
                             String rutaCarpeta = Path.Combine(dirAutorizados, nombreFichero);
                             respuestaObtenerDoc.getComprobante().Save(rutaCarpeta);
@@ -420,9 +421,8 @@ namespace DorraVio.Servicio {
                             string claveAcceso = respuestaObtenerDoc.getComprobante().GetElementsByTagName("numeroAutorizacion").Item(0).FirstChild.Value;
                             string fechaAutorizacion = "";
                             try {
-                                // The date is read from the batch response document, not from this
-                                // document's authorization.
-                                fechaAutorizacion = respuestaInterna.getComprobante().GetElementsByTagName("fechaAutorizacion").Item(0).FirstChild.Value;
+                                // The date is read from this document's authorization response.
+                                fechaAutorizacion = respuestaObtenerDoc.getComprobante().GetElementsByTagName("fechaAutorizacion").Item(0).FirstChild.Value;
                                 if (fechaAutorizacion != null)
                                     if (fechaAutorizacion != "")
                                         respComprobanteXLote.setFechaAutorizacion(fechaAutorizacion);
@@ -445,9 +445,9 @@ namespace DorraVio.Servicio {
                 return respuestaComprobanteLote;
             } catch (Exception ex) {
                 // Any unexpected failure in the batch, including parsing or saving, is reported
-                // under the same build-error message.
+                // under one general message that carries the exception detail.
                 respuestaComprobanteLote.setError(true);
-                respuestaComprobanteLote.setMensajeGeneral(new MensajeGenerado("1000", "ERROR CREANDO EL XML DEL DOCUMENTO RECIBIDO", null, "EXCEPCION"));
+                respuestaComprobanteLote.setMensajeGeneral(new MensajeGenerado("1000", "ERROR PROCESANDO EL LOTE DE COMPROBANTES", ex.Message, "EXCEPCION"));
                 return respuestaComprobanteLote;
             }
         }
@@ -515,9 +515,11 @@ namespace DorraVio.Servicio {
                     }
                 } catch (Exception ex) {
                     // Errors while saving the XML or reading the reply replace the state with
-                    // ERROR, even if the document was authorized.
-                    respuestaComprobante.setEstadoComprobante("ERROR");
-                    respuestaComprobante.addMensaje(new MensajeGenerado("1000", "ERROR CONVIRTIENDO XML DE RESPUESTA A TEXTO", null, "EXCEPCION"));
+                    // ERROR, unless the document was authorized; then only a warning is added.
+                    bool autorizado = respuestaInterna != null && respuestaInterna.getEstadoComprobante() == "AUTORIZADO";
+                    if (!autorizado)
+                        respuestaComprobante.setEstadoComprobante("ERROR");
+                    respuestaComprobante.addMensaje(new MensajeGenerado("1000", autorizado ? "ERROR GUARDANDO EL XML AUTORIZADO" : "ERROR CONVIRTIENDO XML DE RESPUESTA A TEXTO", ex.Message, autorizado ? "WARNING" : "EXCEPCION"));
                     return respuestaComprobante;
                 }
 
