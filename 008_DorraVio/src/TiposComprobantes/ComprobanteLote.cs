@@ -178,7 +178,8 @@ namespace DorraVio.TiposComprobantes
                 // The "insertar" marker stands in for the collected text. It is replaced after
                 // serialization at line 562, which keeps the signed XML from being escaped as a
                 // text node.
-                comprobantesNode.AppendChild(comprobanteLote.CreateTextNode("insertar"));
+                if (!comprobantesNode.HasChildNodes)
+                    comprobantesNode.AppendChild(comprobanteLote.CreateTextNode("insertar"));
             }
             loteNode.AppendChild(comprobantesNode);
             comprobanteLote.AppendChild(loteNode);
