@@ -201,6 +201,7 @@ namespace DorraVio.TiposComprobantes
             // detalleImpuesto200s list. Dividends are added only inside this branch.
             if (reembolsos != null && reembolsos.Count > 0)
             {
+                impuestosNode = comprobanteRetencion.CreateDocumentFragment();
                 impuestosNode.AppendChild(util.construirXMLDetImpRembolsoRetencion200(detalleImpuesto200s, comprobanteRetencion));
 
                 if (dividendos != null && dividendos.Count > 0)
@@ -210,8 +211,8 @@ namespace DorraVio.TiposComprobantes
             }
 
 
-            // impuestosNode is appended only when it is non-null. It starts null and nothing in
-            // this method assigns it.
+            // impuestosNode is appended only when it is non-null. It starts null and is assigned
+            // only in the reimbursement branch.
             if (impuestosNode != null)
             {
                 documentoSustentoNode.AppendChild(impuestosNode);
