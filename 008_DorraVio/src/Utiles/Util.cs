@@ -551,23 +551,23 @@ namespace DorraVio.Utiles
                 impuestoNode.AppendChild(codDocReembolsoNode);
 
                 XmlNode estabDocReembolsoNode = xmlComprobante.CreateElement("estabDocReembolso");
-                estabDocReembolsoNode.AppendChild(xmlComprobante.CreateTextNode(impuesto.getCodDocReembolso()));
+                estabDocReembolsoNode.AppendChild(xmlComprobante.CreateTextNode(impuesto.getEstabDocReembolso()));
                 impuestoNode.AppendChild(estabDocReembolsoNode);
 
                 XmlNode ptoEmiDocReembolsoNode = xmlComprobante.CreateElement("ptoEmiDocReembolso");
-                ptoEmiDocReembolsoNode.AppendChild(xmlComprobante.CreateTextNode(impuesto.getCodDocReembolso()));
+                ptoEmiDocReembolsoNode.AppendChild(xmlComprobante.CreateTextNode(impuesto.getPtoEmiDocReembolso()));
                 impuestoNode.AppendChild(ptoEmiDocReembolsoNode);
 
                 XmlNode secuencialDocReembolsoNode = xmlComprobante.CreateElement("secuencialDocReembolso");
-                secuencialDocReembolsoNode.AppendChild(xmlComprobante.CreateTextNode(impuesto.getCodDocReembolso()));
+                secuencialDocReembolsoNode.AppendChild(xmlComprobante.CreateTextNode(impuesto.getSecuencialDocReembolso()));
                 impuestoNode.AppendChild(secuencialDocReembolsoNode);
 
                 XmlNode fechaEmisionDocReembolsoNode = xmlComprobante.CreateElement("fechaEmisionDocReembolso");
-                fechaEmisionDocReembolsoNode.AppendChild(xmlComprobante.CreateTextNode(impuesto.getCodDocReembolso()));
+                fechaEmisionDocReembolsoNode.AppendChild(xmlComprobante.CreateTextNode(impuesto.getFechaEmisionDocReembolso()));
                 impuestoNode.AppendChild(fechaEmisionDocReembolsoNode);
 
                 XmlNode numeroAutorizacionDocReembNode = xmlComprobante.CreateElement("numeroAutorizacionDocReemb");
-                numeroAutorizacionDocReembNode.AppendChild(xmlComprobante.CreateTextNode(impuesto.getCodDocReembolso()));
+                numeroAutorizacionDocReembNode.AppendChild(xmlComprobante.CreateTextNode(impuesto.getNumeroAutorizacionDocReemb()));
                 impuestoNode.AppendChild(numeroAutorizacionDocReembNode);
 
                 // Uses the same first-entry-not-null guard as the line-item helpers. Without it, a
@@ -649,59 +649,59 @@ namespace DorraVio.Utiles
                 docSustentoNode.AppendChild(numDocSustentoNode);
 
                 XmlNode fechaEmisionNode = xmlComprobante.CreateElement("fechaEmisionDocSustento");
-                fechaEmisionNode.AppendChild(xmlComprobante.CreateTextNode(impuesto.getNumDocSustento()));
+                fechaEmisionNode.AppendChild(xmlComprobante.CreateTextNode(impuesto.getFechaEmisionDocSustento()));
                 docSustentoNode.AppendChild(fechaEmisionNode);
 
                 XmlNode fechvaRegistroContable = xmlComprobante.CreateElement("fechaRegistroContable");
-                fechvaRegistroContable.AppendChild(xmlComprobante.CreateTextNode(impuesto.getNumDocSustento()));
+                fechvaRegistroContable.AppendChild(xmlComprobante.CreateTextNode(impuesto.getFechaRegistroContable()));
                 docSustentoNode.AppendChild(fechvaRegistroContable);
 
                 XmlNode numAutDocSustentoNode = xmlComprobante.CreateElement("numAutDocSustento");
-                numAutDocSustentoNode.AppendChild(xmlComprobante.CreateTextNode(impuesto.getNumDocSustento()));
+                numAutDocSustentoNode.AppendChild(xmlComprobante.CreateTextNode(impuesto.getNumAutDocSustento()));
                 docSustentoNode.AppendChild(numAutDocSustentoNode);
 
                 XmlNode pagoLocExtNode = xmlComprobante.CreateElement("pagoLocExt");
-                pagoLocExtNode.AppendChild(xmlComprobante.CreateTextNode(impuesto.getNumDocSustento()));
+                pagoLocExtNode.AppendChild(xmlComprobante.CreateTextNode(impuesto.getPagoLocExt()));
                 docSustentoNode.AppendChild(pagoLocExtNode);
 
                 XmlNode tipoRegiNode = xmlComprobante.CreateElement("tipoRegi");
-                tipoRegiNode.AppendChild(xmlComprobante.CreateTextNode(impuesto.getNumDocSustento()));
+                tipoRegiNode.AppendChild(xmlComprobante.CreateTextNode(impuesto.getTipoRegi()));
                 docSustentoNode.AppendChild(tipoRegiNode);
 
                 XmlNode paisEfecPagoNode = xmlComprobante.CreateElement("paisEfecPago");
-                paisEfecPagoNode.AppendChild(xmlComprobante.CreateTextNode(impuesto.getNumDocSustento()));
+                paisEfecPagoNode.AppendChild(xmlComprobante.CreateTextNode(impuesto.getPaisEfecPagoagoLocExt()));
                 docSustentoNode.AppendChild(paisEfecPagoNode);
 
                 XmlNode aplicConvenioNode = xmlComprobante.CreateElement("aplicConvDobTrib");
-                aplicConvenioNode.AppendChild(xmlComprobante.CreateTextNode(impuesto.getNumDocSustento()));
+                aplicConvenioNode.AppendChild(xmlComprobante.CreateTextNode(impuesto.getAplicConvDobTrib()));
                 docSustentoNode.AppendChild(aplicConvenioNode);
 
                 XmlNode aplicCopagoNode = xmlComprobante.CreateElement("aplicCopagExtSujRetNorLegnvDobTrib");
-                aplicCopagoNode.AppendChild(xmlComprobante.CreateTextNode(impuesto.getNumDocSustento()));
+                aplicCopagoNode.AppendChild(xmlComprobante.CreateTextNode(impuesto.getPagExtSujRetNorLeg()));
                 docSustentoNode.AppendChild(aplicCopagoNode);
 
                 XmlNode pagoRegFisNode = xmlComprobante.CreateElement("pagoRegFis");
-                pagoRegFisNode.AppendChild(xmlComprobante.CreateTextNode(impuesto.getNumDocSustento()));
+                pagoRegFisNode.AppendChild(xmlComprobante.CreateTextNode(impuesto.getPagoRegFis()));
                 docSustentoNode.AppendChild(pagoRegFisNode);
 
                 XmlNode totalCompRembolsoNode = xmlComprobante.CreateElement("totalComprobantesReembolso");
-                totalCompRembolsoNode.AppendChild(xmlComprobante.CreateTextNode(impuesto.getNumDocSustento()));
+                totalCompRembolsoNode.AppendChild(xmlComprobante.CreateTextNode(impuesto.getTotalComprobantesReembolso()));
                 docSustentoNode.AppendChild(totalCompRembolsoNode);
 
                 XmlNode importeTotBaseimpReeNode = xmlComprobante.CreateElement("totalBaseImponibleReembolso");
-                importeTotBaseimpReeNode.AppendChild(xmlComprobante.CreateTextNode(impuesto.getNumDocSustento()));
+                importeTotBaseimpReeNode.AppendChild(xmlComprobante.CreateTextNode(impuesto.getTotalBaseImponibleReembolso()));
                 docSustentoNode.AppendChild(importeTotBaseimpReeNode);
 
                 XmlNode totalImpuestReemboNode = xmlComprobante.CreateElement("totalImpuestoReembolso");
-                totalImpuestReemboNode.AppendChild(xmlComprobante.CreateTextNode(impuesto.getNumDocSustento()));
+                totalImpuestReemboNode.AppendChild(xmlComprobante.CreateTextNode(impuesto.getTotalImpuestoReembolso()));
                 docSustentoNode.AppendChild(totalImpuestReemboNode);
 
                 XmlNode totalSinImpuestosNode = xmlComprobante.CreateElement("totalSinImpuestos");
-                totalSinImpuestosNode.AppendChild(xmlComprobante.CreateTextNode(impuesto.getNumDocSustento()));
+                totalSinImpuestosNode.AppendChild(xmlComprobante.CreateTextNode(impuesto.getTotalSinImpuestos()));
                 docSustentoNode.AppendChild(totalSinImpuestosNode);
 
                 XmlNode importeTotalNode = xmlComprobante.CreateElement("importeTotal");
-                importeTotalNode.AppendChild(xmlComprobante.CreateTextNode(impuesto.getNumDocSustento()));
+                importeTotalNode.AppendChild(xmlComprobante.CreateTextNode(impuesto.getImporteTotal()));
                 docSustentoNode.AppendChild(importeTotalNode);
 
                 documentoSustentoNode.AppendChild (docSustentoNode);
