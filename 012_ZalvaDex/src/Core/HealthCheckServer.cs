@@ -133,6 +133,12 @@ public sealed class HealthCheckServer
                 }
                 catch (OperationCanceledException)
                 {
+                    // El servicio se está deteniendo (no es un fallo del cambio): la operación
+                    // queda pendiente.
+                    if (ct.IsCancellationRequested)
+                        return HealthCheckResult.De(HealthCheckOutcome.Pendiente,
+                            "El servicio se detuvo durante la validacion.", ultimaEtapa, ultimaVersion,
+                            recibidos: recibidos);
                     return HealthCheckResult.De(HealthCheckOutcome.Fallida,
                         "Se agoto el plazo leyendo el reporte de salud.", ultimaEtapa, ultimaVersion,
                         recibidos: recibidos);
