@@ -159,7 +159,7 @@ public sealed class JournalStore
             {
                 return;
             }
-            foreach (var a in Directory.GetFiles(CarpetaHistorial, "*.json").OrderByDescending(x => x).Skip(Math.Max(1, conservar)))
+            foreach (var a in Directory.GetFiles(CarpetaHistorial, "*.json").OrderBy(x => Path.GetFileName(x).StartsWith("corrupto-", StringComparison.Ordinal)).ThenByDescending(x => x).Skip(Math.Max(1, conservar)))
             {
                 TryDelete(a);
             }
