@@ -159,12 +159,17 @@ public sealed class OperationLock : IDisposable
             new SecurityIdentifier(WellKnownSidType.BuiltinAdministratorsSid, null),
             MutexRights.FullControl, AccessControlType.Allow));
 
-        // Creating under Global\ can fail, for example for lack of rights. The Local\ namespace
+        // Creating under Global\ can fail. Access denied means the mutex already exists and is
+        // held by another instance, so that error is not retried under Local\. The Local\ namespace
         // only excludes processes in the same session.
         try
         {
             nombreEfectivo = "Global\\" + nombre;
             return MutexAcl.Create(false, nombreEfectivo, out _, seguridad);
+        }
+        catch (UnauthorizedAccessException)
+        {
+            throw;
         }
         catch (Exception)
         {
