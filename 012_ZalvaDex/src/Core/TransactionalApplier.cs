@@ -202,6 +202,11 @@ public sealed class TransactionalApplier
         var falloClones = AgregarClones(acciones, declarados, paquete, journal, configParaClones);
         if (falloClones is not null)
             return falloClones;
+        var escritas = new HashSet<string>(
+            acciones.Where(a => a.Tipo != FileActionKind.Eliminar).Select(a => a.RutaRelativa),
+            StringComparer.OrdinalIgnoreCase);
+        acciones.RemoveAll(a => a.Tipo == FileActionKind.Eliminar
+            && a.Detalle == "Obsoleto por patron." && escritas.Contains(a.RutaRelativa));
 
         if (acciones.Count == 0)
             return ApplyResult.Fallo("PAQUETE_INVALIDO", "No hay nada que aplicar.", false);
@@ -772,10 +777,13 @@ public sealed class TransactionalApplier
 
         foreach (var accion in journal.Acciones)
         {
-            // Cancellation stops file restoration, yet version.cfg is still restored and the
-            // result still recorded. Actions not reached keep their earlier state.
+            // A stop mid-rollback leaves the journal in Revirtiendo, so the next start resumes the
+            // rollback. Actions not reached keep their earlier state.
             if (ct.IsCancellationRequested)
-                break;
+            {
+                store.Guardar(journal);
+                return ApplyResult.Fallo("ROLLBACK_INCOMPLETO", "Rollback interrumpido; se retoma al arrancar el servicio.");
+            }
             var destino = Path.Combine(_rules.Raiz, accion.RutaRelativa);
             try
             {
