@@ -47,7 +47,7 @@ public class UpdaterOptions
     /// </summary>
     public string[] ExesGestionados { get; set; }
     /// <summary>Ejecutable a relanzar tras completar la actualización.</summary>
-    public string ExePrincipal { get; set; } = "Bradaren.exe";
+    public string ExePrincipal { get; set; }
     /// <summary>Ventana máxima de verificación post-aplicación.</summary>
     public int SegundosVerificacion { get; set; } = 20;
     /// <summary>Tiempo máximo de la comprobación de salud; debe ser al menos 5 segundos.</summary>
