@@ -79,13 +79,14 @@ namespace Entidades.Client
                     || response.StatusCode == (HttpStatusCode)425
                     || response.StatusCode == (HttpStatusCode)429
                     || (response.IsSuccessStatusCode && !applied);
-                _operations.RecordResponse(
+                try { _operations.RecordResponse(
                     operation.OperationId,
                     (int)response.StatusCode,
                     response.Content?.Headers?.ContentType?.ToString(),
                     body,
                     applied,
-                    retryable);
+                    retryable); }
+                catch (Exception) { }
 
                 if (result != null)
                 {
