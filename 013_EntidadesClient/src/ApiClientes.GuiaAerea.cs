@@ -425,7 +425,7 @@ namespace Entidades.Client
                 {
                     case System.Text.Json.JsonValueKind.String:
                         var s = el.GetString();
-                        if (System.DateTime.TryParse(s, out var dt))
+                        if (el.TryGetDateTime(out var dt))
                         {
                             return dt;
                         }
