@@ -514,10 +514,12 @@ namespace Entidades.Client
                 Content = JsonContent.Create(input ?? new ArqueoAbrirAtomicoInputDto())
             };
             IdempotencyKeyHelper.Apply(msg);
-            HttpResponseMessage resp = await _atomicHttp.SendAsync(msg).ConfigureAwait(false);
-            resp.EnsureSuccessStatusCode();
-            return (await resp.Content.ReadFromJsonAsync<ArqueoAbrirAtomicoResultDto>().ConfigureAwait(false))
-                   ?? new ArqueoAbrirAtomicoResultDto();
+            using (HttpResponseMessage resp = await _atomicHttp.SendAsync(msg).ConfigureAwait(false))
+            {
+                resp.EnsureSuccessStatusCode();
+                return (await resp.Content.ReadFromJsonAsync<ArqueoAbrirAtomicoResultDto>().ConfigureAwait(false))
+                       ?? new ArqueoAbrirAtomicoResultDto();
+            }
         }
 
         public async Task<ArqueoGuardarInicialAtomicoResultDto> GuardarInicialAtomico(ArqueoGuardarInicialAtomicoInputDto input)
@@ -628,7 +630,7 @@ namespace Entidades.Client
         public async Task<ArqueoTablaDto> DiaNoRegistradoPlataformasPrevias(int codempresa, string sucursal, DateTime fecha)
         {
             using (HttpResponseMessage resp = await _http.GetAsync(
-                $"api/arqueo/dia-no-registrado/plataformas-previas?codempresa={codempresa}&sucursal={Uri.EscapeDataString(sucursal ?? "")}&fecha={Uri.EscapeDataString(fecha.Date.ToString("yyyy-MM-dd"))}").ConfigureAwait(false))
+                $"api/arqueo/dia-no-registrado/plataformas-previas?codempresa={codempresa}&sucursal={Uri.EscapeDataString(sucursal ?? "")}&fecha={Uri.EscapeDataString(fecha.Date.ToString("yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture))}").ConfigureAwait(false))
             {
                 resp.EnsureSuccessStatusCode();
                 return (await resp.Content.ReadFromJsonAsync<ArqueoTablaDto>().ConfigureAwait(false)) ?? new ArqueoTablaDto();
@@ -638,7 +640,7 @@ namespace Entidades.Client
         public async Task<ArqueoTablaDto> UltimosDocumentosDia(int codempresa, string sucursal, string vendedor, string usuario, DateTime fecha)
         {
             using (HttpResponseMessage resp = await _http.GetAsync(
-                $"api/arqueo/ultimos-documentos-dia?codempresa={codempresa}&sucursal={Uri.EscapeDataString(sucursal ?? "")}&vendedor={Uri.EscapeDataString(vendedor ?? "")}&usuario={Uri.EscapeDataString(usuario ?? "")}&fecha={Uri.EscapeDataString(fecha.Date.ToString("yyyy-MM-dd"))}").ConfigureAwait(false))
+                $"api/arqueo/ultimos-documentos-dia?codempresa={codempresa}&sucursal={Uri.EscapeDataString(sucursal ?? "")}&vendedor={Uri.EscapeDataString(vendedor ?? "")}&usuario={Uri.EscapeDataString(usuario ?? "")}&fecha={Uri.EscapeDataString(fecha.Date.ToString("yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture))}").ConfigureAwait(false))
             {
                 resp.EnsureSuccessStatusCode();
                 return (await resp.Content.ReadFromJsonAsync<ArqueoTablaDto>().ConfigureAwait(false)) ?? new ArqueoTablaDto();
@@ -648,7 +650,7 @@ namespace Entidades.Client
         public async Task<ArqueoTablaDto> DiaNoRegistradoArqueos(int codempresa, string sucursal, DateTime desde, DateTime hasta)
         {
             using (HttpResponseMessage resp = await _http.GetAsync(
-                $"api/arqueo/dia-no-registrado/arqueos?codempresa={codempresa}&sucursal={Uri.EscapeDataString(sucursal ?? "")}&desde={Uri.EscapeDataString(desde.Date.ToString("yyyy-MM-dd"))}&hasta={Uri.EscapeDataString(hasta.Date.ToString("yyyy-MM-dd"))}").ConfigureAwait(false))
+                $"api/arqueo/dia-no-registrado/arqueos?codempresa={codempresa}&sucursal={Uri.EscapeDataString(sucursal ?? "")}&desde={Uri.EscapeDataString(desde.Date.ToString("yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture))}&hasta={Uri.EscapeDataString(hasta.Date.ToString("yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture))}").ConfigureAwait(false))
             {
                 resp.EnsureSuccessStatusCode();
                 return (await resp.Content.ReadFromJsonAsync<ArqueoTablaDto>().ConfigureAwait(false)) ?? new ArqueoTablaDto();
@@ -658,7 +660,7 @@ namespace Entidades.Client
         public async Task<decimal> DiaNoRegistradoSaldoBase(int codempresa, string sucursal, DateTime fecha)
         {
             using (HttpResponseMessage resp = await _http.GetAsync(
-                $"api/arqueo/dia-no-registrado/saldo-base?codempresa={codempresa}&sucursal={Uri.EscapeDataString(sucursal ?? "")}&fecha={Uri.EscapeDataString(fecha.Date.ToString("yyyy-MM-dd"))}").ConfigureAwait(false))
+                $"api/arqueo/dia-no-registrado/saldo-base?codempresa={codempresa}&sucursal={Uri.EscapeDataString(sucursal ?? "")}&fecha={Uri.EscapeDataString(fecha.Date.ToString("yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture))}").ConfigureAwait(false))
             {
                 resp.EnsureSuccessStatusCode();
                 return await resp.Content.ReadFromJsonAsync<decimal>().ConfigureAwait(false);
