@@ -656,9 +656,13 @@ namespace Entidades.Client
         // col0 = pagina, col1 = fila-en-pagina (int).
         private static void LeerPosicion(GalvefenTablaDto t, out int pagina, out int fila)
         {
-            var row = GalvefenToDt(t).Rows[0];
-            pagina = int.Parse(row[0].ToString());
-            fila = int.Parse(row[1].ToString());
+            var dt = GalvefenToDt(t);
+            pagina = 0;
+            fila = 0;
+            if (dt.Rows.Count == 0) return;
+            var row = dt.Rows[0];
+            pagina = row[0] is DBNull ? 0 : int.Parse(row[0].ToString());
+            fila = row[1] is DBNull ? 0 : int.Parse(row[1].ToString());
         }
 
         // Copia todos los campos conocidos del DTO servidor a las propiedades del cliente.
