@@ -643,6 +643,10 @@ namespace Entidades.Client
             stockcero = dto.stockcero;
             duc = dto.duc;
             duv = dto.duv;
+            rentabilidad1 = dto.rentabilidad1;
+            rentabilidad2 = dto.rentabilidad2;
+            costopro1 = dto.costopro1;
+            costopro2 = dto.costopro2;
         }
 
         #endregion

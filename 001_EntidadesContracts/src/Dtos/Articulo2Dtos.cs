@@ -69,6 +69,8 @@ namespace Entidades.Contracts.Dtos
         public double costo1 { get; set; }
         public double costo2 { get; set; }
         public double costoFOB { get; set; }
+        public double costopro1 { get; set; }
+        public double costopro2 { get; set; }
         public DateTime duc { get; set; }
         public DateTime duv { get; set; }
         public string estado { get; set; }
@@ -82,6 +84,8 @@ namespace Entidades.Contracts.Dtos
         public double packstandard { get; set; }
         public double precio1 { get; set; }
         public double precio2 { get; set; }
+        public double rentabilidad1 { get; set; }
+        public double rentabilidad2 { get; set; }
         public double stockactual { get; set; }
         public DateTime stockcero { get; set; }
         public double stockmax { get; set; }
