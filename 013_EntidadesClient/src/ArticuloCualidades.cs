@@ -34,6 +34,7 @@ namespace Entidades.Client
             else
             {
                 this.codarticulo = codarticulo ?? "";
+                this.codempresa = codempresa;
             }
         }
 
@@ -94,6 +95,7 @@ namespace Entidades.Client
             else
             {
                 this.codarticulo = codarticulo ?? "";
+                this.codempresa = codempresa;
             }
         }
 
