@@ -105,6 +105,7 @@ namespace Entidades.Client
 
         private async Task InitializeFromApiAsync1(string codarticulo, string codmedida, int codempresa)
         {
+            this.codempresa = codempresa;
             if (string.IsNullOrWhiteSpace(codarticulo) || codempresa <= 0)
                 return;
             var dto = await ServiceLocator.ArticuloFraccion.Top1(codarticulo, codmedida, codempresa).ConfigureAwait(false);
@@ -176,6 +177,7 @@ namespace Entidades.Client
 
         public ArticuloFraccion(string codarticulo, string codmedida, int codempresa)
         {
+            this.codempresa = codempresa;
             if (string.IsNullOrWhiteSpace(codarticulo) || codempresa <= 0)
                 return;
             var dto = ServiceLocator.ArticuloFraccion.Top1(codarticulo, codmedida, codempresa).GetAwaiter().GetResult();
