@@ -150,11 +150,14 @@ namespace Entidades.Client
         /// <summary>Solicita recuperacion de contrasena.</summary>
         public async Task<PasswordRecoveryHttpResult> RequestPasswordRecoveryAsync(string usuario, int codempresa, string empresaAlias, string idempotencyKey, CancellationToken cancellationToken = default)
         {
-            var ruta = Uri.EscapeDataString((empresaAlias ?? "").Trim());
+            var alias = (empresaAlias ?? "").Trim();
+            var ruta = alias.Length == 0
+                ? "api/v2/auth/password-recovery"
+                : $"api/v2/auth/{Uri.EscapeDataString(alias)}/password-recovery";
             var body = new PasswordRecoveryRequestDto { Usuario = usuario ?? "", Codempresa = codempresa, Canal = CanalDesktop, DispositivoId = DeviceIdentity.Current };
             try
             {
-                using var mensaje = new HttpRequestMessage(HttpMethod.Post, $"api/v2/auth/{ruta}/password-recovery")
+                using var mensaje = new HttpRequestMessage(HttpMethod.Post, ruta)
                 {
                     Content = JsonContent.Create(body)
                 };
