@@ -307,7 +307,8 @@ namespace Entidades.Client.CajaChicaCircuitos.B
             {
                 return null;
             }
-            if (decimal.TryParse(limpio, NumberStyles.Number, CultureInfo.CurrentCulture, out var valor))
+            if (decimal.TryParse(limpio, NumberStyles.Number, CultureInfo.CurrentCulture, out var valor)
+                && GruposValidos(limpio, NumberFormatInfo.CurrentInfo))
             {
                 return valor;
             }
@@ -316,6 +317,18 @@ namespace Entidades.Client.CajaChicaCircuitos.B
                 return valor;
             }
             return null;
+        }
+
+        private static bool GruposValidos(string texto, NumberFormatInfo nf)
+        {
+            var g = nf.NumberGroupSeparator;
+            if (string.IsNullOrEmpty(g) || texto.IndexOf(g, StringComparison.Ordinal) < 0)
+            {
+                return true;
+            }
+            var d = string.IsNullOrEmpty(nf.NumberDecimalSeparator) ? -1 : texto.IndexOf(nf.NumberDecimalSeparator, StringComparison.Ordinal);
+            var entero = d >= 0 ? texto.Substring(0, d) : texto;
+            return entero.Split(new[] { g }, StringSplitOptions.None).Skip(1).All(p => p.Count(char.IsDigit) == 3);
         }
 
         public static DataTable TablaCierres(IEnumerable<CajaChicaCierreDto> cierres)
