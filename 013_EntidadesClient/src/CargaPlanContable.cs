@@ -532,7 +532,7 @@ public class CargaPlanContable
                 case System.Text.Json.JsonValueKind.String:
                 {
                     string s = je.GetString();
-                    if (System.DateTime.TryParse(s, out System.DateTime dtv))
+                    if (je.TryGetDateTime(out System.DateTime dtv))
                         return dtv;
                     return s;
                 }
