@@ -199,6 +199,7 @@ namespace Entidades.Client
 
             Task<VersionCatalogoDocumentos<T>> enCurso = null;
             bool hayQueRevalidarPorTtl = false;
+            VersionCatalogoDocumentos<T> enMemoria = null;
             lock (_sync)
             {
                 if (!slots.TryGetValue(clave, out Slot<T> slot))
@@ -209,6 +210,7 @@ namespace Entidades.Client
 
                 if (slot.Version != null)
                 {
+                    enMemoria = slot.Version;
                     if (_ahoraUtc() >= slot.RevalidarDesdeUtc && slot.EnCurso == null)
                         hayQueRevalidarPorTtl = true;
                 }
@@ -225,7 +227,7 @@ namespace Entidades.Client
                     // Revalidación en segundo plano; devolvemos ya lo que hay en memoria.
                     _ = RevalidarSlotAsync(slots, clave, codempresa, cargar, avisar, "ttl");
                 lock (_sync)
-                    return slots[clave].Version;
+                    return slots.TryGetValue(clave, out Slot<T> vigente) && vigente.Version != null ? vigente.Version : enMemoria;
             }
 
             return await enCurso.ConfigureAwait(false);
