@@ -267,7 +267,9 @@ namespace Entidades.Client
             using var resp = await HttpFactory.GuardadoPara(_http)
                 .PostAsJsonAsync("api/cliente/guardar-atomico", input).ConfigureAwait(false);
             await AsegurarGuardadoAsync(resp).ConfigureAwait(false);
-            var r = await resp.Content.ReadFromJsonAsync<ClienteGuardarAtomicoResultDto>().ConfigureAwait(false);
+            ClienteGuardarAtomicoResultDto r = null;
+            try { r = await resp.Content.ReadFromJsonAsync<ClienteGuardarAtomicoResultDto>().ConfigureAwait(false); }
+            catch (System.Text.Json.JsonException) { /* body ausente: se informa abajo */ }
             if (r == null)
             {
                 r = new ClienteGuardarAtomicoResultDto
@@ -287,7 +289,9 @@ namespace Entidades.Client
             var url = $"api/cliente/eliminar-atomico?codcliente={Uri.EscapeDataString(codcliente ?? "")}&codempresa={codempresa}";
             using var resp = await _http.PostAsync(url, null).ConfigureAwait(false);
             resp.EnsureSuccessStatusCode();
-            var o = await resp.Content.ReadFromJsonAsync<ClienteEliminarAtomicoResultDto>().ConfigureAwait(false);
+            ClienteEliminarAtomicoResultDto o = null;
+            try { o = await resp.Content.ReadFromJsonAsync<ClienteEliminarAtomicoResultDto>().ConfigureAwait(false); }
+            catch (System.Text.Json.JsonException) { /* body ausente: se informa abajo */ }
             if (o == null)
             {
                 o = new ClienteEliminarAtomicoResultDto
