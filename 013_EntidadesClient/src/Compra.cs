@@ -468,12 +468,16 @@ namespace Entidades.Client
             nrodoc = d.nrodoc ?? "";
             codempresa = d.codempresa;
             status = (d.status ?? "").Trim();
+            exento = d.exento;
             tarifaiva = d.tarifaiva;
             tarifaiva5 = d.tarifaiva5;
+            ice = d.ice;
+            irbp = d.irbp;
             numeroplanillaimp = d.numeroplanillaimp ?? "";
             codsustento = d.codsustento ?? "";
             tipodoc = d.tipodoc ?? "";
             formadepago1 = d.formadepago1 ?? "";
+            formadepago2 = d.formadepago2 ?? "";
             retencion = d.retencion;
             GALVEFEN = d.GALVEFEN;
             usuario = d.usuario ?? "";
