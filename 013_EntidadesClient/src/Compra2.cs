@@ -128,6 +128,9 @@ namespace Entidades.Client
             this.impuesto5 = dto.impuesto5;
             this.tarifaiva = dto.tarifaiva;
             this.tarifaiva5 = dto.tarifaiva5;
+            this.exento = dto.exento;
+            this.ice = dto.ice;
+            this.irbp = dto.irbp;
             this.otro = dto.otro;
             this.total = dto.total;
             this.saldo = dto.saldo;
