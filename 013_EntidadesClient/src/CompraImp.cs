@@ -73,6 +73,7 @@ namespace Entidades.Client
             if (dr != null)
             {
                 this.codcompra = dr.codcompra;
+                this.exento = dr.exento;
                 this.codproveedor = dr.codproveedor ?? "";
                 this.fecemis = dr.fecemis;
                 this.fecvenc = dr.fecvenc;
@@ -302,6 +303,7 @@ namespace Entidades.Client
             if (dr != null)
             {
                 this.codcompra = dr.codcompra;
+                this.exento = dr.exento;
                 this.codproveedor = dr.codproveedor ?? "";
                 this.fecemis = dr.fecemis;
                 this.fecvenc = dr.fecvenc;

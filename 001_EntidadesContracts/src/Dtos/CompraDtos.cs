@@ -198,6 +198,7 @@ namespace Entidades.Contracts.Dtos
         public string descripcion { get; set; }
         public double descuento { get; set; }
         public string establecimientoGalvefen { get; set; }
+        public double exento { get; set; }
         public DateTime fecemis { get; set; }
         public DateTime fechaRegistroGalvefen { get; set; }
         public DateTime fecvenc { get; set; }
