@@ -560,6 +560,10 @@ namespace Entidades.Client
                     parsed = new TResult();
                 if (!success)
                     CompletarErrorDurable(parsed, body, statusCode);
+                if (!success && retryable && parsed is AsientoAtomicoResultDto asientoRetry)
+                    asientoRetry.Retryable = true;
+                if (!success && retryable && parsed is ComprobanteEliminarAtomicoResultDto eliminarRetry)
+                    eliminarRetry.Retryable = true;
                 writeResultKey(parsed, operation.OperationId);
                 return parsed;
             }
