@@ -19,7 +19,7 @@ namespace Entidades.Client
 
         public async Task<List<ConfigCuentaHibridoDto>> ObtenerTodos(int codempresa)
         {
-            var resp = await _http.GetAsync($"api/configcuentahibrido/obtener-todos?codempresa={codempresa}")
+            using var resp = await _http.GetAsync($"api/configcuentahibrido/obtener-todos?codempresa={codempresa}")
                                   .ConfigureAwait(false);
             if (resp.StatusCode == HttpStatusCode.NotFound || resp.StatusCode == HttpStatusCode.BadRequest)
                 return new List<ConfigCuentaHibridoDto>();
@@ -30,7 +30,7 @@ namespace Entidades.Client
 
         public async Task<int> GuardarLista(int codempresa, List<ConfigCuentaHibridoDto> filas)
         {
-            var resp = await _http.PostAsJsonAsync(
+            using var resp = await _http.PostAsJsonAsync(
                     $"api/configcuentahibrido/guardar?codempresa={codempresa}",
                     filas ?? new List<ConfigCuentaHibridoDto>())
                 .ConfigureAwait(false);
