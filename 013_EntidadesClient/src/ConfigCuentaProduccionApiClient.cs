@@ -19,7 +19,7 @@ namespace Entidades.Client
 
         public async Task<System.Collections.Generic.List<ConfigCuentaProduccionDto>> ObtenerTodos(int codempresa)
         {
-            var resp = await _http.GetAsync($"api/configcuentaproduccion/obtener-todos?codempresa={codempresa}")
+            using var resp = await _http.GetAsync($"api/configcuentaproduccion/obtener-todos?codempresa={codempresa}")
                                   .ConfigureAwait(false);
             if (resp.StatusCode == HttpStatusCode.NotFound || resp.StatusCode == HttpStatusCode.BadRequest)
                 return new System.Collections.Generic.List<ConfigCuentaProduccionDto>();
@@ -31,7 +31,7 @@ namespace Entidades.Client
 
         public async Task<int> GuardarLista(int codempresa, System.Collections.Generic.List<ConfigCuentaProduccionDto> filas)
         {
-            var resp = await _http.PostAsJsonAsync(
+            using var resp = await _http.PostAsJsonAsync(
                     $"api/configcuentaproduccion/guardar?codempresa={codempresa}",
                     filas ?? new System.Collections.Generic.List<ConfigCuentaProduccionDto>())
                 .ConfigureAwait(false);
