@@ -77,7 +77,7 @@ namespace Entidades.Client
                 cancellationToken.ThrowIfCancellationRequested();
                 ultimo = await ConsultarEstadoAsync(correoSolicitudId, cancellationToken).ConfigureAwait(false);
                 avance?.Report(ultimo);
-                if (ultimo != null && ultimo.Exito && ultimo.Terminal)
+                if (ultimo != null && ultimo.Terminal)
                     return ultimo;
 
                 await Task.Delay(IntervaloSondeo, cancellationToken).ConfigureAwait(false);
