@@ -67,7 +67,7 @@ namespace Entidades.Client
 
         public async System.Threading.Tasks.Task ActualizarSaldoAsync(double saldo, int numero, int codempresa)
         {
-            if (ExisteReg(numero, codempresa))
+            if (await ExisteRegAsync(numero, codempresa).ConfigureAwait(false))
                 await ServiceLocator.Cotizacion2.ActualizarSaldo(saldo, numero, codempresa).ConfigureAwait(false);
         }
 
@@ -115,6 +115,15 @@ namespace Entidades.Client
             var dto = await ServiceLocator.Cotizacion2.Top1(codcotizacion, codempresa).ConfigureAwait(false);
             if (dto != null)
             {
+                this.ruccliente = dto.ruccliente ?? "";
+                this.exento = (double)dto.exento;
+                this.tarifaiva = (double)dto.tarifaiva;
+                this.ice = (double)dto.ice;
+                this.irbp = (double)dto.irbp;
+                this.codcorrelativo = dto.codcorrelativo ?? "";
+                this.SubtotalSinDesc = (double)dto.SubtotalSinDesc;
+                this.Efectivo = (double)dto.Efectivo;
+                this.Cambio = (double)dto.Cambio;
                 this.codcotizacion = dto.codcotizacion;
                 this.codcliente = dto.codcliente ?? "";
                 this.codvendedor = dto.codvendedor ?? "";
@@ -214,6 +223,15 @@ namespace Entidades.Client
             var dto = ServiceLocator.Cotizacion2.Top1(codcotizacion, codempresa).GetAwaiter().GetResult();
             if (dto != null)
             {
+                this.ruccliente = dto.ruccliente ?? "";
+                this.exento = (double)dto.exento;
+                this.tarifaiva = (double)dto.tarifaiva;
+                this.ice = (double)dto.ice;
+                this.irbp = (double)dto.irbp;
+                this.codcorrelativo = dto.codcorrelativo ?? "";
+                this.SubtotalSinDesc = (double)dto.SubtotalSinDesc;
+                this.Efectivo = (double)dto.Efectivo;
+                this.Cambio = (double)dto.Cambio;
                 this.codcotizacion = dto.codcotizacion;
                 this.codcliente = dto.codcliente ?? "";
                 this.codvendedor = dto.codvendedor ?? "";
