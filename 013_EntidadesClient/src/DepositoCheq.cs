@@ -302,7 +302,7 @@ namespace Entidades.Client
                 {
                     case JsonValueKind.String:
                         string s = je.GetString();
-                        if (DateTime.TryParse(s, out var dt))
+                        if (je.TryGetDateTime(out var dt))
                             return dt;
                         return s;
                     case JsonValueKind.Number:
