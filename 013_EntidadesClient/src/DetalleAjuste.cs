@@ -151,7 +151,7 @@ namespace Entidades.Client
                     case System.Text.Json.JsonValueKind.String:
                         {
                             var s = je.GetString();
-                            if (DateTime.TryParse(s, out var dt)) return dt;
+                            if (je.TryGetDateTime(out var dt)) return dt;
                             return s;
                         }
                     case System.Text.Json.JsonValueKind.Number:
