@@ -178,6 +178,10 @@ namespace Entidades.Client
             precio = dto.precio;
             total = dto.total;
             porcdescuento = dto.porcdescuento;
+            descuento = dto.descuento;
+            totalsindesc = dto.totalsindesc;
+            costo = dto.costo;
+            preciouni = dto.preciouni;
             this.registro = registro;
             this.codempresa = codempresa;
             this.codcotizacion = codcotizacion;
