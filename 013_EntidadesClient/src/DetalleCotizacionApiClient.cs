@@ -23,7 +23,7 @@ namespace Entidades.Client
         public async Task<DetalleCotizacionDto> Top1Async(int registro, int codcotizacion, int codempresa)
         {
             var url = string.Format("api/detalle-cotizacion/top1?registro={0}&codcotizacion={1}&codempresa={2}", registro, codcotizacion, codempresa);
-            var resp = await _http.GetAsync(url).ConfigureAwait(false);
+            using var resp = await _http.GetAsync(url).ConfigureAwait(false);
             if (resp.StatusCode == System.Net.HttpStatusCode.NotFound || resp.StatusCode == System.Net.HttpStatusCode.BadRequest) return null;
             resp.EnsureSuccessStatusCode();
             return await resp.Content.ReadFromJsonAsync<DetalleCotizacionDto>().ConfigureAwait(false);
@@ -67,32 +67,32 @@ namespace Entidades.Client
 
         public async Task AgregarAsync(DetalleCotizacionAgregarInputDto input)
         {
-            var resp = await _http.PostAsJsonAsync("api/detalle-cotizacion/agregar", input).ConfigureAwait(false);
+            using var resp = await _http.PostAsJsonAsync("api/detalle-cotizacion/agregar", input).ConfigureAwait(false);
             resp.EnsureSuccessStatusCode();
         }
 
         public async Task AgregarMAsync(DetalleCotizacionAgregarMInputDto input)
         {
-            var resp = await _http.PostAsJsonAsync("api/detalle-cotizacion/agregar-m", input).ConfigureAwait(false);
+            using var resp = await _http.PostAsJsonAsync("api/detalle-cotizacion/agregar-m", input).ConfigureAwait(false);
             resp.EnsureSuccessStatusCode();
         }
 
         public async Task ModificarAsync(DetalleCotizacionModificarInputDto input)
         {
-            var resp = await _http.PostAsJsonAsync("api/detalle-cotizacion/modificar", input).ConfigureAwait(false);
+            using var resp = await _http.PostAsJsonAsync("api/detalle-cotizacion/modificar", input).ConfigureAwait(false);
             resp.EnsureSuccessStatusCode();
         }
 
         public async Task ModificarMAsync(DetalleCotizacionModificarMInputDto input)
         {
-            var resp = await _http.PostAsJsonAsync("api/detalle-cotizacion/modificar-m", input).ConfigureAwait(false);
+            using var resp = await _http.PostAsJsonAsync("api/detalle-cotizacion/modificar-m", input).ConfigureAwait(false);
             resp.EnsureSuccessStatusCode();
         }
 
         public async Task EliminarAsync(int codcotizacion, int codempresa)
         {
             var url = string.Format("api/detalle-cotizacion/eliminar?codcotizacion={0}&codempresa={1}", codcotizacion, codempresa);
-            var resp = await _http.PostAsync(url, null).ConfigureAwait(false);
+            using var resp = await _http.PostAsync(url, null).ConfigureAwait(false);
             resp.EnsureSuccessStatusCode();
         }
     }
