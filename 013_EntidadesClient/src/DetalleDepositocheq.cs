@@ -234,7 +234,7 @@ namespace Entidades.Client
             {
                 switch (je.ValueKind)
                 {
-                    case JsonValueKind.String: var s = je.GetString(); return DateTime.TryParse(s, out var d) ? (object)d : s;
+                    case JsonValueKind.String: var s = je.GetString(); return je.TryGetDateTime(out var d) ? (object)d : s;
                     case JsonValueKind.Number: if (je.TryGetInt64(out var l)) return l; if (je.TryGetDouble(out var dbl)) return dbl; return je.GetRawText();
                     case JsonValueKind.True: return true;
                     case JsonValueKind.False: return false;
