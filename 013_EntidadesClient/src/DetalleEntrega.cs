@@ -12,6 +12,7 @@ namespace Entidades.Client
 			if (dto != null)
 			{
 				codarticulo = dto.codarticulo ?? "";
+				totalsindesc = dto.totalsindesc;
 				cantidad = dto.cantidad;
 				precio = dto.precio;
 				total = dto.total;
@@ -52,6 +53,7 @@ namespace Entidades.Client
 			if (dto != null)
 			{
 				codarticulo = dto.codarticulo ?? "";
+				totalsindesc = dto.totalsindesc;
 				cantidad = dto.cantidad;
 				precio = dto.precio;
 				total = dto.total;
