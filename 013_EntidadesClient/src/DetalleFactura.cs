@@ -366,7 +366,7 @@ namespace Entidades.Client
                 bool esString = false;
                 foreach (var vals in filas)
                 {
-                    if (vals[c] is null) continue;
+                    if (vals[c] is null || vals[c] is DBNull) continue;
                     encontrado = true;
                     esString = vals[c] is string;
                     break;
