@@ -73,6 +73,9 @@ namespace Entidades.Client
                 precio = dto.precio;
                 total = dto.total;
                 porcdescuento = dto.porcdescuento;
+                codlista = dto.codlista ?? "";
+                descuento = dto.descuento;
+                totalsindesc = dto.totalsindesc;
                 this.registro = registro;
                 this.codempresa = codempresa;
                 this.codfactura = codfactura;
@@ -125,6 +128,9 @@ namespace Entidades.Client
                 precio = dto.precio;
                 total = dto.total;
                 porcdescuento = dto.porcdescuento;
+                codlista = dto.codlista ?? "";
+                descuento = dto.descuento;
+                totalsindesc = dto.totalsindesc;
                 this.registro = registro;
                 this.codempresa = codempresa;
                 this.codfactura = codfactura;
