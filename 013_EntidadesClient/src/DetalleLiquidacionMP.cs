@@ -96,6 +96,8 @@ namespace Entidades.Client
                 lb_cola = dto.lb_cola;
                 clase = dto.clase ?? "";
 
+                fecemis2 = dto.fecemis2;
+                fechainc2 = dto.fechainc2;
                 usuario = dto.usuario ?? "";
                 estado = dto.estado ?? "";
             }
@@ -193,6 +195,8 @@ namespace Entidades.Client
                 lb_cola = dto.lb_cola;
                 clase = dto.clase ?? "";
 
+                fecemis2 = dto.fecemis2;
+                fechainc2 = dto.fechainc2;
                 usuario = dto.usuario ?? "";
                 estado = dto.estado ?? "";
             }
