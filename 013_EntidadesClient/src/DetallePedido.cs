@@ -46,6 +46,7 @@ namespace Entidades.Client
                 this.total = dto.total;
                 this.porcdescuento = dto.porcdescuento;
                 this.descuento = dto.descuento;
+                this.totalsindesc = dto.totalsindesc;
                 this.registro = registro;
                 this.codempresa = codempresa;
                 this.codpedido = codpedido;
@@ -169,6 +170,7 @@ namespace Entidades.Client
                 this.total = dto.total;
                 this.porcdescuento = dto.porcdescuento;
                 this.descuento = dto.descuento;
+                this.totalsindesc = dto.totalsindesc;
                 this.registro = registro;
                 this.codempresa = codempresa;
                 this.codpedido = codpedido;
