@@ -20,12 +20,12 @@ namespace Entidades.Client
             dt.Columns.AddDedup("codarticulo", typeof(string));
             dt.Columns.AddDedup("nombrearticulo", typeof(string));
             dt.Columns.AddDedup("codmedida", typeof(string));
-            dt.Columns.AddDedup("cantidad", typeof(double));
+            dt.Columns.AddDedup("cantidad", typeof(decimal));
             dt.Columns.AddDedup("registro", typeof(int));
             dt.Columns.AddDedup("tipoorigen", typeof(string));
             dt.Columns.AddDedup("nroorigen", typeof(int));
             dt.Columns.AddDedup("renglonorigen", typeof(int));
-            dt.Columns.AddDedup("pendiente", typeof(double));
+            dt.Columns.AddDedup("pendiente", typeof(decimal));
             dt.Columns.AddDedup("lote", typeof(string));
             foreach (var row in lista)
                 dt.Rows.Add(
@@ -52,8 +52,8 @@ namespace Entidades.Client
             dt.Columns.AddDedup("codarticulo", typeof(string));
             dt.Columns.AddDedup("nombrearticulo", typeof(string));
             dt.Columns.AddDedup("codmedida", typeof(string));
-            dt.Columns.AddDedup("cantidad", typeof(double));
-            dt.Columns.AddDedup("pendiente", typeof(double));
+            dt.Columns.AddDedup("cantidad", typeof(decimal));
+            dt.Columns.AddDedup("pendiente", typeof(decimal));
             foreach (var row in lista)
                 dt.Rows.Add(
                     row.registro,
