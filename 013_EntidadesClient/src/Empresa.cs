@@ -398,7 +398,7 @@ namespace Entidades.Client
                 {
                     case System.Text.Json.JsonValueKind.String:
                         string s = je.GetString();
-                        if (DateTime.TryParse(s, out DateTime dtp)) return dtp;   // fechas del servidor -> DateTime
+                        if (je.TryGetDateTime(out DateTime dtp)) return dtp;   // fechas del servidor -> DateTime
                         return s;
                     case System.Text.Json.JsonValueKind.Number:
                         if (je.TryGetInt64(out long lv)) return lv;
