@@ -207,7 +207,8 @@ namespace Entidades.Client
                 return Fallo("Seleccione la empresa de destino.", "INVALID_INPUT");
 
             string ruta = Endpoint + "/copiar?archivo=" + Uri.EscapeDataString(archivo)
-                        + "&codempresaDestino=" + codempresaDestino.ToString(CultureInfo.InvariantCulture);
+                        + "&codempresaDestino=" + codempresaDestino.ToString(CultureInfo.InvariantCulture)
+                        + SufijoEmpresa(true);
 
             using var request = new HttpRequestMessage(HttpMethod.Post, ruta);
             IdempotencyKeyHelper.Apply(request);
@@ -231,6 +232,7 @@ namespace Entidades.Client
             {
                 foreach (var item in vigentes)
                 {
+                    if (item == null || string.IsNullOrWhiteSpace(item.Archivo)) continue;
                     string ruta = RutaCache(item);
                     if (ruta != null) validas.Add(Path.GetFileName(ruta));
                 }
