@@ -41,6 +41,7 @@ namespace Entidades.Client
         {
             var img = new Bitmap(100, 100);
             var bytes = logo2 != null ? Image2Bytes(logo2) : Image2Bytes(img);
+            img.Dispose();
             await ServiceLocator.EmpresaParametros.ActualizarLogo2(new EmpresaParametrosActualizarLogoInputDto
             {
                 codempresa = codempresa,
@@ -243,6 +244,7 @@ namespace Entidades.Client
         {
             var img = new Bitmap(100, 100);
             var bytes = logo2 != null ? Image2Bytes(logo2) : Image2Bytes(img);
+            img.Dispose();
             ServiceLocator.EmpresaParametros.ActualizarLogo2(new EmpresaParametrosActualizarLogoInputDto
             {
                 codempresa = codempresa,
