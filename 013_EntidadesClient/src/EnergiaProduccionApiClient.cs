@@ -87,7 +87,7 @@ namespace Entidades.Client
         {
             var url = $"api/energiaproduccion/conciliar?codempresa={codempresa}&anio={anio}&mes={mes}" +
                       $"&usuario={Uri.EscapeDataString(usuario ?? "")}";
-            var response = await HttpFactory.LongInstance.PostAsync(url, null).ConfigureAwait(false);
+            using var response = await HttpFactory.LongInstance.PostAsync(url, null).ConfigureAwait(false);
             if (!response.IsSuccessStatusCode)
                 throw new InvalidOperationException(await ApiErrorHelper.LeerDetalleAsync(response).ConfigureAwait(false));
 
@@ -96,7 +96,7 @@ namespace Entidades.Client
 
         public async Task<EnergiaConciliacionDto> ObtenerConciliacion(int codempresa, int anio, int mes)
         {
-            var response = await _http.GetAsync(
+            using var response = await _http.GetAsync(
                 $"api/energiaproduccion/conciliacion?codempresa={codempresa}&anio={anio}&mes={mes}").ConfigureAwait(false);
             if (response.StatusCode == HttpStatusCode.NotFound ||
                 response.StatusCode == HttpStatusCode.BadRequest)
@@ -108,7 +108,7 @@ namespace Entidades.Client
 
         public async Task<EnergiaDiagramaDto> ObtenerDiagrama(int codempresa)
         {
-            var response = await _http.GetAsync(
+            using var response = await _http.GetAsync(
                 $"api/energiaproduccion/diagrama?codempresa={codempresa}").ConfigureAwait(false);
             if (response.StatusCode == HttpStatusCode.NotFound ||
                 response.StatusCode == HttpStatusCode.BadRequest)
@@ -121,7 +121,7 @@ namespace Entidades.Client
 
         private async Task<T> Post<T>(string url, object body)
         {
-            var response = await _http.PostAsJsonAsync(url, body).ConfigureAwait(false);
+            using var response = await _http.PostAsJsonAsync(url, body).ConfigureAwait(false);
             if (!response.IsSuccessStatusCode)
                 throw new InvalidOperationException(await ApiErrorHelper.LeerDetalleAsync(response).ConfigureAwait(false));
 
@@ -130,7 +130,7 @@ namespace Entidades.Client
 
         private async Task<List<T>> GetLista<T>(string url)
         {
-            var response = await _http.GetAsync(url).ConfigureAwait(false);
+            using var response = await _http.GetAsync(url).ConfigureAwait(false);
             if (response.StatusCode == HttpStatusCode.NotFound ||
                 response.StatusCode == HttpStatusCode.BadRequest)
                 return new List<T>();
