@@ -196,10 +196,10 @@ namespace Entidades.Client
             => _http = http ?? throw new ArgumentNullException(nameof(http));
 
         public Task<DescuadreContableTablaDto> Listar(int codempresa, int anio, string familias, decimal tolerancia)
-            => GetTabla($"api/descuadre-contable/listar?codempresa={codempresa}&anio={anio}&familias={Uri.EscapeDataString(familias ?? "")}&tolerancia={tolerancia}");
+            => GetTabla($"api/descuadre-contable/listar?codempresa={codempresa}&anio={anio}&familias={Uri.EscapeDataString(familias ?? "")}&tolerancia={tolerancia.ToString(System.Globalization.CultureInfo.InvariantCulture)}");
 
         public Task<DescuadreContableTablaDto> ListarAsientoVsDocumento(int codempresa, int anio, decimal tolerancia)
-            => GetTabla($"api/descuadre-contable/asiento-vs-documento?codempresa={codempresa}&anio={anio}&tolerancia={tolerancia}");
+            => GetTabla($"api/descuadre-contable/asiento-vs-documento?codempresa={codempresa}&anio={anio}&tolerancia={tolerancia.ToString(System.Globalization.CultureInfo.InvariantCulture)}");
 
         public Task<DescuadreContableTablaDto> ListarNCSeguroCaja(int codempresa, int anio)
             => GetTabla($"api/descuadre-contable/nc-seguro-caja?codempresa={codempresa}&anio={anio}");
