@@ -1154,6 +1154,16 @@ namespace Entidades.Client
 
 
 
+        /// <summary>Lanza si la API no confirmó el guardado de la información adicional.</summary>
+        private static void ConfirmarInfoAdicional(InfoAdicionalFacturaResultDto res)
+        {
+            if (res == null || !res.Success)
+                throw new InvalidOperationException(
+                    res != null
+                        ? (res.Error ?? res.PasoQueFallo ?? "La operación no fue confirmada.")
+                        : "La API no devolvió un resultado.");
+        }
+
         /// <summary>
         /// Clone de Factura.AgregarInfoAdicional (cliente → client → server).
         /// </summary>
@@ -1184,7 +1194,7 @@ namespace Entidades.Client
                 info_aux4 = info_aux4 ?? "",
                 TieneInfoAdicional2 = false
             };
-            ServiceLocator.Factura.GuardarInfoAdicionalFactura(input).GetAwaiter().GetResult();
+            ConfirmarInfoAdicional(ServiceLocator.Factura.GuardarInfoAdicionalFactura(input).GetAwaiter().GetResult());
         }
 
 
@@ -1219,7 +1229,7 @@ namespace Entidades.Client
                 info_aux4 = info_aux4 ?? "",
                 TieneInfoAdicional2 = false
             };
-            await ServiceLocator.Factura.GuardarInfoAdicionalFactura(input).ConfigureAwait(false);
+            ConfirmarInfoAdicional(await ServiceLocator.Factura.GuardarInfoAdicionalFactura(input).ConfigureAwait(false));
         }
 
 
@@ -1254,7 +1264,7 @@ namespace Entidades.Client
                 infoadicional4 = infoadicional4 ?? "",
                 titulo4 = titulo4 ?? ""
             };
-            ServiceLocator.Factura.GuardarInfoAdicionalFactura(input).GetAwaiter().GetResult();
+            ConfirmarInfoAdicional(ServiceLocator.Factura.GuardarInfoAdicionalFactura(input).GetAwaiter().GetResult());
         }
 
 
@@ -1289,7 +1299,7 @@ namespace Entidades.Client
                 infoadicional4 = infoadicional4 ?? "",
                 titulo4 = titulo4 ?? ""
             };
-            await ServiceLocator.Factura.GuardarInfoAdicionalFactura(input).ConfigureAwait(false);
+            ConfirmarInfoAdicional(await ServiceLocator.Factura.GuardarInfoAdicionalFactura(input).ConfigureAwait(false));
         }
 
 
@@ -1309,7 +1319,7 @@ namespace Entidades.Client
                 TienePlaca = true,
                 placa = placa ?? ""
             };
-            ServiceLocator.Factura.GuardarInfoAdicionalFactura(input).GetAwaiter().GetResult();
+            ConfirmarInfoAdicional(ServiceLocator.Factura.GuardarInfoAdicionalFactura(input).GetAwaiter().GetResult());
         }
 
 
@@ -1329,7 +1339,7 @@ namespace Entidades.Client
                 TienePlaca = true,
                 placa = placa ?? ""
             };
-            await ServiceLocator.Factura.GuardarInfoAdicionalFactura(input).ConfigureAwait(false);
+            ConfirmarInfoAdicional(await ServiceLocator.Factura.GuardarInfoAdicionalFactura(input).ConfigureAwait(false));
         }
 
 
@@ -1389,7 +1399,7 @@ namespace Entidades.Client
                 TieneCodigoAuxiliarTransporte = true,
                 codauxiliarTransporte = valor == 1 ? 1 : 0
             };
-            ServiceLocator.Factura.GuardarInfoAdicionalFactura(input).GetAwaiter().GetResult();
+            ConfirmarInfoAdicional(ServiceLocator.Factura.GuardarInfoAdicionalFactura(input).GetAwaiter().GetResult());
         }
 
 
@@ -1409,7 +1419,7 @@ namespace Entidades.Client
                 TieneCodigoAuxiliarTransporte = true,
                 codauxiliarTransporte = valor == 1 ? 1 : 0
             };
-            await ServiceLocator.Factura.GuardarInfoAdicionalFactura(input).ConfigureAwait(false);
+            ConfirmarInfoAdicional(await ServiceLocator.Factura.GuardarInfoAdicionalFactura(input).ConfigureAwait(false));
         }
 
 
