@@ -105,7 +105,7 @@ namespace Entidades.Client
                         idempotencyKey,
                         readBodyKey: () => input.IdempotencyKey,
                         writeBodyKey: value => input.IdempotencyKey = value,
-                        value => value != null && value.Success,
+                        (CobroAtomicoResultDto value) => value != null && value.Success,
                         preparedOperation: durableOperation).ConfigureAwait(false);
                 }
                 catch (HttpRequestException) when (!string.IsNullOrWhiteSpace(input.IdempotencyKey))
@@ -121,7 +121,7 @@ namespace Entidades.Client
                         input.IdempotencyKey,
                         readBodyKey: () => input.IdempotencyKey,
                         writeBodyKey: value => input.IdempotencyKey = value,
-                        value => value != null && value.Success,
+                        (CobroAtomicoResultDto value) => value != null && value.Success,
                         preparedOperation: durableOperation).ConfigureAwait(false);
                 }
 
@@ -430,7 +430,7 @@ namespace Entidades.Client
 
         public async Task ActualizarStatusSRI_ALL(int codempresa, DateTime fecha)
         {
-            var url = $"api/factura/actualizar-status-sri-all?codempresa={codempresa}&fecha={fecha:yyyy-MM-dd}";
+            var url = FormattableString.Invariant($"api/factura/actualizar-status-sri-all?codempresa={codempresa}&fecha={fecha:yyyy-MM-dd}");
             using var resp = await _http.PostAsync(url, null).ConfigureAwait(false);
             resp.EnsureSuccessStatusCode();
         }
@@ -809,7 +809,7 @@ namespace Entidades.Client
                 var send = await EnviarDurableAsync<FacturaAnulacionInputDto, FacturaAnulacionResultDto>(_http, "api/factura/anular-atomico", input, input.IdempotencyKey,
                     readBodyKey: () => input.IdempotencyKey,
                     writeBodyKey: value => input.IdempotencyKey = value,
-                    value => value != null && value.Success).ConfigureAwait(false);
+                    (FacturaAnulacionResultDto value) => value != null && value.Success).ConfigureAwait(false);
                 if (send.Result != null)
                 {
                     send.Result.IdempotencyKey = send.OperationId;
@@ -839,7 +839,7 @@ namespace Entidades.Client
             => PostVoid($"api/factura/actualizar-factura?codfactura={codfactura}&codempresa={codempresa}&nroautorizacion={E(nroautorizacion)}&serie={E(serie)}&docum={E(docum)}");
 
         public Task ActualizarTipoFactura(int codfactura, int codempresa, string documento, string clave, DateTime fecemis, DateTime fecvenc)
-            => PostVoid($"api/factura/actualizar-tipo-factura?codfactura={codfactura}&codempresa={codempresa}&documento={E(documento)}&clave={E(clave)}&fecemis={fecemis:yyyy-MM-ddTHH:mm:ss}&fecvenc={fecvenc:yyyy-MM-ddTHH:mm:ss}");
+            => PostVoid(FormattableString.Invariant($"api/factura/actualizar-tipo-factura?codfactura={codfactura}&codempresa={codempresa}&documento={E(documento)}&clave={E(clave)}&fecemis={fecemis:yyyy-MM-ddTHH:mm:ss}&fecvenc={fecvenc:yyyy-MM-ddTHH:mm:ss}"));
 
         public Task ActualizarArqueo(int codarqueo, int factura, int codempresa)
             => PostVoid($"api/factura/actualizar-arqueo?codarqueo={codarqueo}&factura={factura}&codempresa={codempresa}");
