@@ -257,9 +257,10 @@ namespace Entidades.Client
                 {
                     case System.Text.Json.JsonValueKind.String:
                         var s = e.GetString();
-                        return DateTime.TryParse(s, out var dt) ? (object)dt : s;
+                        return e.TryGetDateTime(out var dt) ? (object)dt : s;
                     case System.Text.Json.JsonValueKind.Number:
                         if (e.TryGetInt64(out var l)) return l;
+                        if (e.TryGetDecimal(out var m)) return m;
                         if (e.TryGetDouble(out var d)) return d;
                         return e.GetRawText();
                     case System.Text.Json.JsonValueKind.True: return true;
