@@ -128,6 +128,7 @@ namespace Entidades.Client
                 this.Name = dto.Name;
                 this.City = dto.City;
                 this.Status = dto.Status;
+                this.codcliente = dto.codcliente;
                 this.codempresa = dto.codempresa;
             }
         }
@@ -177,6 +178,7 @@ namespace Entidades.Client
                 this.Name = dto.Name;
                 this.City = dto.City;
                 this.Status = dto.Status;
+                this.codcliente = dto.codcliente;
                 this.codempresa = dto.codempresa;
             }
         }
