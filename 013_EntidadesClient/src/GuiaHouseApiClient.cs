@@ -106,8 +106,8 @@ namespace Entidades.Client
         {
             var url =
                 $"api/guia-house/obtener-x-facturar?codempresa={codempresa}" +
-                $"&fechaIni={Uri.EscapeDataString(fechaIni.ToString("yyyy-MM-ddTHH:mm:ss"))}" +
-                $"&fechaFin={Uri.EscapeDataString(fechaFin.ToString("yyyy-MM-ddTHH:mm:ss"))}";
+                $"&fechaIni={Uri.EscapeDataString(fechaIni.ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture))}" +
+                $"&fechaFin={Uri.EscapeDataString(fechaFin.ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture))}";
             using var resp = await _http.GetAsync(url).ConfigureAwait(false);
             resp.EnsureSuccessStatusCode();
             return await resp.Content.ReadFromJsonAsync<GalvefenTablaDto>().ConfigureAwait(false)
