@@ -128,7 +128,7 @@ namespace Entidades.Client
 
         public async System.Threading.Tasks.Task<int> AgregarAsync(GuiaHouseFactDto input)
         {
-            var m = await _http
+            using var m = await _http
                 .PostAsJsonAsync("api/guia-house-fact/agregar", input)
                 .ConfigureAwait(false);
             m.EnsureSuccessStatusCode();
