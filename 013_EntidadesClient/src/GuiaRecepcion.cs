@@ -128,7 +128,7 @@ namespace Entidades.Client
                 var isString = false;
                 foreach (var obj in rows)
                 {
-                    if (obj[i] is null) continue;
+                    if (obj[i] is null || obj[i] is DBNull) continue;
                     hasNonNull = true;
                     isString = obj[i] is string;
                     break;
