@@ -484,7 +484,11 @@ namespace Entidades.Client
             var techo = Task.Delay(TechoReautenticacion, cts.Token);
             var ganador = await Task.WhenAny(tcs.Task, techo).ConfigureAwait(false);
             if (ganador != tcs.Task)
+            {
+                if (!techo.IsCanceled && Interlocked.CompareExchange(ref _reautenticacionTcs, null, tcs) == tcs)
+                    tcs.TrySetResult(false);
                 return false;
+            }
 
             cts.Cancel();
             try { return await tcs.Task.ConfigureAwait(false); }
