@@ -43,6 +43,7 @@ namespace Entidades.Client
                 {
                     Token = "";
                     TokenExpiresAtUtc = DateTime.MinValue;
+                    Instance.DefaultRequestHeaders.Authorization = null;
                     return false;
                 }
                 var body = await resp.Content.ReadAsStringAsync().ConfigureAwait(false);
@@ -75,6 +76,7 @@ namespace Entidades.Client
                 {
                     Token = "";
                     TokenExpiresAtUtc = DateTime.MinValue;
+                    Instance.DefaultRequestHeaders.Authorization = null;
                     return false;
                 }
                 var body = await resp.Content.ReadAsStringAsync().ConfigureAwait(false);
@@ -110,6 +112,7 @@ namespace Entidades.Client
                 {
                     Token = "";
                     TokenExpiresAtUtc = DateTime.MinValue;
+                    Instance.DefaultRequestHeaders.Authorization = null;
                     return false;
                 }
                 var body = resp.Content.ReadAsStringAsync().GetAwaiter().GetResult();
@@ -140,6 +143,7 @@ namespace Entidades.Client
                 {
                     Token = "";
                     TokenExpiresAtUtc = DateTime.MinValue;
+                    Instance.DefaultRequestHeaders.Authorization = null;
                     return false;
                 }
                 var body = resp.Content.ReadAsStringAsync().GetAwaiter().GetResult();
