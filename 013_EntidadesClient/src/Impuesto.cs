@@ -136,7 +136,7 @@ namespace Entidades.Client
             {
                 return ServiceLocator.Impuesto.ObtenerCuentaIvaPrincipalParam(codempresa).GetAwaiter().GetResult() ?? "";
             }
-            catch { return ""; }
+            catch { throw; }
         }
 
         public string ObtenerCuentaIvaCincoPorcParam(int codempresa)
@@ -151,7 +151,7 @@ namespace Entidades.Client
         public async System.Threading.Tasks.Task<string> ObtenerCuentaIvaPrincipalParamAsync(int codempresa)
         {
             try { return await ServiceLocator.Impuesto.ObtenerCuentaIvaPrincipalParam(codempresa).ConfigureAwait(false) ?? ""; }
-            catch { return ""; }
+            catch { throw; }
         }
 
         public async System.Threading.Tasks.Task<string> ObtenerCuentaIvaCincoPorcParamAsync(int codempresa)
