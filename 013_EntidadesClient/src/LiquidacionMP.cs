@@ -46,6 +46,7 @@ namespace Entidades.Client
                 this.fecemis = data.fecemis;
                 this.descripcion = data.descripcion ?? "";
                 this.lote_real = data.lote_real ?? "";
+                this.aguaje = data.aguaje ?? "";
                 this.tipo = data.tipo ?? "";
                 this.status = data.status ?? "";
                 this.descabezar = data.descabezar;
@@ -172,6 +173,7 @@ namespace Entidades.Client
                 this.fecemis = data.fecemis;
                 this.descripcion = data.descripcion ?? "";
                 this.lote_real = data.lote_real ?? "";
+                this.aguaje = data.aguaje ?? "";
                 this.tipo = data.tipo ?? "";
                 this.status = data.status ?? "";
                 this.descabezar = data.descabezar;
