@@ -106,6 +106,7 @@ namespace Entidades.Client
         }
         private async Task InitializeFromApiAsync(string codmarca, int codempresa)
         {
+            this.codempresa = codempresa;
             var dto = await ServiceLocator.Marca.Top1(codmarca, codempresa).ConfigureAwait(false);
             if (dto != null)
             {
@@ -132,6 +133,7 @@ namespace Entidades.Client
 
         public Marca(string codmarca, int codempresa)
         {
+            this.codempresa = codempresa;
             var dto = ServiceLocator.Marca.Top1(codmarca, codempresa).GetAwaiter().GetResult();
             if (dto != null)
             {
