@@ -252,7 +252,7 @@ namespace Entidades.Client
                 {
                     case System.Text.Json.JsonValueKind.String:
                         var s = el.GetString();
-                        return DateTime.TryParse(s, out var dt) ? (object?)dt : s;
+                        return el.TryGetDateTime(out var dt) ? (object?)dt : s;
                     case System.Text.Json.JsonValueKind.Number:
                         return el.TryGetInt64(out var l) ? (object?)l : el.TryGetDouble(out var d) ? (object?)d : el.GetRawText();
                     case System.Text.Json.JsonValueKind.True: return true;
