@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Net.Http;
 using System.Net.Http.Json;
@@ -306,13 +307,13 @@ namespace Entidades.Client
 
         public async Task AgregarProveedor(string codproveedor, string codcompra, int codmovimiento, int codempresa, double monto)
         {
-            using var resp = await _http.PostAsync($"api/movimiento-banco/agregar-proveedor?codproveedor={Uri.EscapeDataString(codproveedor ?? "")}&codcompra={Uri.EscapeDataString(codcompra ?? "")}&codmovimiento={codmovimiento}&codempresa={codempresa}&monto={monto}", null).ConfigureAwait(false);
+            using var resp = await _http.PostAsync($"api/movimiento-banco/agregar-proveedor?codproveedor={Uri.EscapeDataString(codproveedor ?? "")}&codcompra={Uri.EscapeDataString(codcompra ?? "")}&codmovimiento={codmovimiento}&codempresa={codempresa}&monto={monto.ToString(CultureInfo.InvariantCulture)}", null).ConfigureAwait(false);
             resp.EnsureSuccessStatusCode();
         }
 
         public async Task SaldoImportacion(int codcompra, int codempresa, double monto, string op)
         {
-            using var resp = await _http.PostAsync($"api/movimiento-banco/saldo-importacion?codcompra={codcompra}&codempresa={codempresa}&monto={monto}&op={Uri.EscapeDataString(op ?? "")}", null).ConfigureAwait(false);
+            using var resp = await _http.PostAsync($"api/movimiento-banco/saldo-importacion?codcompra={codcompra}&codempresa={codempresa}&monto={monto.ToString(CultureInfo.InvariantCulture)}&op={Uri.EscapeDataString(op ?? "")}", null).ConfigureAwait(false);
             resp.EnsureSuccessStatusCode();
         }
 
@@ -397,7 +398,7 @@ namespace Entidades.Client
                             TipoOperacion = input.EsModificacion ? "MODIFICACION" : "ALTA",
                             IdempotencyKey = operation.OperationId,
                             Success = result != null && result.Success,
-                            Error = result?.Error ?? ErrorRespuestaDurable(send),
+                            Error = result != null && result.Success ? result.Error : (result?.Error ?? ErrorRespuestaDurable(send)),
                             Codmovimiento = result?.CodmovimientoBanco ?? 0,
                             CodmovimientoBancoSG = result?.CodmovimientoBancoSG ?? 0,
                             CodmovimientoCaja = result?.CodmovimientoCaja ?? 0,
@@ -441,7 +442,7 @@ namespace Entidades.Client
                             TipoOperacion = operation.Route.Contains("anular") ? "ANULACION" : "ACTIVACION",
                             IdempotencyKey = operation.OperationId,
                             Success = result != null && result.Success,
-                            Error = result?.Error ?? ErrorRespuestaDurable(send),
+                            Error = result != null && result.Success ? result.Error : (result?.Error ?? ErrorRespuestaDurable(send)),
                             Codmovimiento = result?.Codmovimiento ?? input.codmovimiento,
                             NumeroComprobante = result?.NumeroComprobante ?? 0,
                             NumeroReverso = result?.NumeroReverso ?? 0
@@ -483,7 +484,7 @@ namespace Entidades.Client
                             TipoOperacion = "ORIGEN_MODIFICACION",
                             IdempotencyKey = operation.OperationId,
                             Success = result != null && result.Success,
-                            Error = result?.Error ?? ErrorRespuestaDurable(send),
+                            Error = result != null && result.Success ? result.Error : (result?.Error ?? ErrorRespuestaDurable(send)),
                             Codmovimiento = result?.Estado?.Codmovimiento ?? input.Codmovimiento
                         });
                         continue;
@@ -522,7 +523,7 @@ namespace Entidades.Client
                             TipoOperacion = "ORIGEN_ANULACION",
                             IdempotencyKey = operation.OperationId,
                             Success = result != null && result.Success,
-                            Error = result?.Error ?? ErrorRespuestaDurable(send),
+                            Error = result != null && result.Success ? result.Error : (result?.Error ?? ErrorRespuestaDurable(send)),
                             Codmovimiento = result?.Estado?.Codmovimiento ?? input.Codmovimiento
                         });
                     }
