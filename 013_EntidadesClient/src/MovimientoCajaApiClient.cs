@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
@@ -179,7 +180,7 @@ namespace Entidades.Client
         public async Task<bool> VerificarMovimientoAdicionalRegistrado(int codempresa, string codcliente, decimal valor, DateTime fecha)
         {
             using var resp = await _http.GetAsync(
-                $"api/movimiento-caja/verificar-movimiento-adicional?codempresa={codempresa}&codcliente={Uri.EscapeDataString(codcliente ?? "")}&valor={valor}&fecha={Uri.EscapeDataString(fecha.ToString("o"))}")
+                $"api/movimiento-caja/verificar-movimiento-adicional?codempresa={codempresa}&codcliente={Uri.EscapeDataString(codcliente ?? "")}&valor={Uri.EscapeDataString(valor.ToString(CultureInfo.InvariantCulture))}&fecha={Uri.EscapeDataString(fecha.ToString("o"))}")
                 .ConfigureAwait(false);
             resp.EnsureSuccessStatusCode();
             return await resp.Content.ReadFromJsonAsync<bool>().ConfigureAwait(false);
@@ -258,7 +259,7 @@ namespace Entidades.Client
         public async Task<MovimientoCajaTablaDto> ExisteCodMovimiento(DateTime fecha, string tipodoc, double monto, int codempresa)
         {
             using var resp = await _http.GetAsync(
-                $"api/movimiento-caja/existe-cod-movimiento?fecha={Uri.EscapeDataString(fecha.ToString("o"))}&tipodoc={Uri.EscapeDataString(tipodoc ?? "")}&monto={monto}&codempresa={codempresa}")
+                $"api/movimiento-caja/existe-cod-movimiento?fecha={Uri.EscapeDataString(fecha.ToString("o"))}&tipodoc={Uri.EscapeDataString(tipodoc ?? "")}&monto={Uri.EscapeDataString(monto.ToString(CultureInfo.InvariantCulture))}&codempresa={codempresa}")
                 .ConfigureAwait(false);
             resp.EnsureSuccessStatusCode();
             return await resp.Content.ReadFromJsonAsync<MovimientoCajaTablaDto>().ConfigureAwait(false)
