@@ -53,7 +53,7 @@ namespace Entidades.Client
             { "saldo",             typeof(decimal) },
             { "saldoAnterior",     typeof(decimal) },
             { "nuevo",             typeof(int) },
-            { "nroorigen",         typeof(int) },
+            { "nroorigen",         typeof(long) },
         };
 
         public sealed class DiarioVisorDatos
