@@ -409,7 +409,7 @@ namespace Entidades.Client
                 {
                     case JsonValueKind.String:
                         var s = je.GetString();
-                        return DateTime.TryParse(s, out var d) ? (object)d : s;
+                        return je.TryGetDateTime(out var d) ? (object)d : s;
                     case JsonValueKind.Number:
                         return je.TryGetInt64(out var l) ? (object)l : (je.TryGetDouble(out var db) ? (object)db : je.GetRawText());
                     case JsonValueKind.True: return true;
