@@ -31,7 +31,7 @@ namespace Entidades.Client
 
         public async Task<OrdenDto> Top1Async(int codorden, int codempresa)
         {
-            var resp = await _http.GetAsync($"api/orden/top1?codorden={codorden}&codempresa={codempresa}").ConfigureAwait(false);
+            using var resp = await _http.GetAsync($"api/orden/top1?codorden={codorden}&codempresa={codempresa}").ConfigureAwait(false);
             if (resp.StatusCode == System.Net.HttpStatusCode.NotFound || resp.StatusCode == System.Net.HttpStatusCode.BadRequest)
                 return null;
             resp.EnsureSuccessStatusCode();
