@@ -340,7 +340,7 @@ namespace Entidades.Client
                 {
                     case JsonValueKind.String:
                         var s = je.GetString();
-                        return DateTime.TryParse(s, out var dt) ? (object)dt : s;
+                        return je.TryGetDateTime(out var dt) ? (object)dt : s;
                     case JsonValueKind.Number:
                         if (je.TryGetInt64(out var l)) return l;
                         if (je.TryGetDouble(out var d)) return d;
