@@ -282,67 +282,81 @@ namespace Entidades.Client
 
         public async Task<List<Op2FilaDto>> ObtenerTodos(int codempresa)
         {
-            var resp = await _http.GetAsync($"api/ordenproduccion2/obtener-todos?codempresa={codempresa}").ConfigureAwait(false);
-            if (resp.StatusCode == HttpStatusCode.NotFound || resp.StatusCode == HttpStatusCode.BadRequest)
-                return new List<Op2FilaDto>();
-            resp.EnsureSuccessStatusCode();
-            return await resp.Content.ReadFromJsonAsync<List<Op2FilaDto>>().ConfigureAwait(false) ?? new List<Op2FilaDto>();
+            using (var resp = await _http.GetAsync($"api/ordenproduccion2/obtener-todos?codempresa={codempresa}").ConfigureAwait(false))
+            {
+                if (resp.StatusCode == HttpStatusCode.NotFound || resp.StatusCode == HttpStatusCode.BadRequest)
+                    return new List<Op2FilaDto>();
+                resp.EnsureSuccessStatusCode();
+                return await resp.Content.ReadFromJsonAsync<List<Op2FilaDto>>().ConfigureAwait(false) ?? new List<Op2FilaDto>();
+            }
         }
 
         public async Task<Op2FilaDto> ObtenerPorCodigo(int codempresa, int codorden)
         {
-            var resp = await _http.GetAsync($"api/ordenproduccion2/obtener/{codempresa}/{codorden}").ConfigureAwait(false);
-            if (resp.StatusCode == HttpStatusCode.NotFound || resp.StatusCode == HttpStatusCode.BadRequest)
-                return null;
-            resp.EnsureSuccessStatusCode();
-            return await resp.Content.ReadFromJsonAsync<Op2FilaDto>().ConfigureAwait(false);
+            using (var resp = await _http.GetAsync($"api/ordenproduccion2/obtener/{codempresa}/{codorden}").ConfigureAwait(false))
+            {
+                if (resp.StatusCode == HttpStatusCode.NotFound || resp.StatusCode == HttpStatusCode.BadRequest)
+                    return null;
+                resp.EnsureSuccessStatusCode();
+                return await resp.Content.ReadFromJsonAsync<Op2FilaDto>().ConfigureAwait(false);
+            }
         }
 
         public async Task<List<Op2MaterialDto>> ObtenerMateriales(int codempresa, int codorden)
         {
-            var resp = await _http.GetAsync($"api/ordenproduccion2/materiales/{codempresa}/{codorden}").ConfigureAwait(false);
-            if (resp.StatusCode == HttpStatusCode.NotFound || resp.StatusCode == HttpStatusCode.BadRequest)
-                return new List<Op2MaterialDto>();
-            resp.EnsureSuccessStatusCode();
-            return await resp.Content.ReadFromJsonAsync<List<Op2MaterialDto>>().ConfigureAwait(false) ?? new List<Op2MaterialDto>();
+            using (var resp = await _http.GetAsync($"api/ordenproduccion2/materiales/{codempresa}/{codorden}").ConfigureAwait(false))
+            {
+                if (resp.StatusCode == HttpStatusCode.NotFound || resp.StatusCode == HttpStatusCode.BadRequest)
+                    return new List<Op2MaterialDto>();
+                resp.EnsureSuccessStatusCode();
+                return await resp.Content.ReadFromJsonAsync<List<Op2MaterialDto>>().ConfigureAwait(false) ?? new List<Op2MaterialDto>();
+            }
         }
 
         public async Task<List<Op2ModDto>> ObtenerMOD(int codempresa, int codorden)
         {
-            var resp = await _http.GetAsync($"api/ordenproduccion2/mod/{codempresa}/{codorden}").ConfigureAwait(false);
-            if (resp.StatusCode == HttpStatusCode.NotFound || resp.StatusCode == HttpStatusCode.BadRequest)
-                return new List<Op2ModDto>();
-            resp.EnsureSuccessStatusCode();
-            return await resp.Content.ReadFromJsonAsync<List<Op2ModDto>>().ConfigureAwait(false) ?? new List<Op2ModDto>();
+            using (var resp = await _http.GetAsync($"api/ordenproduccion2/mod/{codempresa}/{codorden}").ConfigureAwait(false))
+            {
+                if (resp.StatusCode == HttpStatusCode.NotFound || resp.StatusCode == HttpStatusCode.BadRequest)
+                    return new List<Op2ModDto>();
+                resp.EnsureSuccessStatusCode();
+                return await resp.Content.ReadFromJsonAsync<List<Op2ModDto>>().ConfigureAwait(false) ?? new List<Op2ModDto>();
+            }
         }
 
         public async Task<List<Op2CifDto>> ObtenerCIF(int codempresa, int codorden)
         {
-            var resp = await _http.GetAsync($"api/ordenproduccion2/cif/{codempresa}/{codorden}").ConfigureAwait(false);
-            if (resp.StatusCode == HttpStatusCode.NotFound || resp.StatusCode == HttpStatusCode.BadRequest)
-                return new List<Op2CifDto>();
-            resp.EnsureSuccessStatusCode();
-            return await resp.Content.ReadFromJsonAsync<List<Op2CifDto>>().ConfigureAwait(false) ?? new List<Op2CifDto>();
+            using (var resp = await _http.GetAsync($"api/ordenproduccion2/cif/{codempresa}/{codorden}").ConfigureAwait(false))
+            {
+                if (resp.StatusCode == HttpStatusCode.NotFound || resp.StatusCode == HttpStatusCode.BadRequest)
+                    return new List<Op2CifDto>();
+                resp.EnsureSuccessStatusCode();
+                return await resp.Content.ReadFromJsonAsync<List<Op2CifDto>>().ConfigureAwait(false) ?? new List<Op2CifDto>();
+            }
         }
 
         public async Task<List<Op2EntradaDto>> ObtenerEntradas(int codempresa, int codorden)
         {
-            var resp = await _http.GetAsync($"api/ordenproduccion2/entradas/{codempresa}/{codorden}")
-                .ConfigureAwait(false);
-            if (resp.StatusCode == HttpStatusCode.NotFound || resp.StatusCode == HttpStatusCode.BadRequest)
-                return new List<Op2EntradaDto>();
-            resp.EnsureSuccessStatusCode();
-            return await resp.Content.ReadFromJsonAsync<List<Op2EntradaDto>>().ConfigureAwait(false) ?? new List<Op2EntradaDto>();
+            using (var resp = await _http.GetAsync($"api/ordenproduccion2/entradas/{codempresa}/{codorden}")
+                .ConfigureAwait(false))
+            {
+                if (resp.StatusCode == HttpStatusCode.NotFound || resp.StatusCode == HttpStatusCode.BadRequest)
+                    return new List<Op2EntradaDto>();
+                resp.EnsureSuccessStatusCode();
+                return await resp.Content.ReadFromJsonAsync<List<Op2EntradaDto>>().ConfigureAwait(false) ?? new List<Op2EntradaDto>();
+            }
         }
 
         public async Task<List<Op2VarianzaDto>> ObtenerVarianzas(int codempresa, int codorden)
         {
-            var resp = await _http.GetAsync($"api/ordenproduccion2/varianzas/{codempresa}/{codorden}")
-                .ConfigureAwait(false);
-            if (resp.StatusCode == HttpStatusCode.NotFound || resp.StatusCode == HttpStatusCode.BadRequest)
-                return new List<Op2VarianzaDto>();
-            resp.EnsureSuccessStatusCode();
-            return await resp.Content.ReadFromJsonAsync<List<Op2VarianzaDto>>().ConfigureAwait(false) ?? new List<Op2VarianzaDto>();
+            using (var resp = await _http.GetAsync($"api/ordenproduccion2/varianzas/{codempresa}/{codorden}")
+                .ConfigureAwait(false))
+            {
+                if (resp.StatusCode == HttpStatusCode.NotFound || resp.StatusCode == HttpStatusCode.BadRequest)
+                    return new List<Op2VarianzaDto>();
+                resp.EnsureSuccessStatusCode();
+                return await resp.Content.ReadFromJsonAsync<List<Op2VarianzaDto>>().ConfigureAwait(false) ?? new List<Op2VarianzaDto>();
+            }
         }
 
         /// <summary>
@@ -353,13 +367,15 @@ namespace Entidades.Client
         {
             var d0 = desde.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
             var d1 = hasta.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
-            var resp = await _http.GetAsync(
+            using (var resp = await _http.GetAsync(
                 $"api/ordenproduccion2/varianzas-periodo?codempresa={codempresa}&desde={d0}&hasta={d1}")
-                .ConfigureAwait(false);
-            if (resp.StatusCode == HttpStatusCode.NotFound || resp.StatusCode == HttpStatusCode.BadRequest)
-                return new List<Op2VarianzaPeriodoDto>();
-            resp.EnsureSuccessStatusCode();
-            return await resp.Content.ReadFromJsonAsync<List<Op2VarianzaPeriodoDto>>().ConfigureAwait(false) ?? new List<Op2VarianzaPeriodoDto>();
+                .ConfigureAwait(false))
+            {
+                if (resp.StatusCode == HttpStatusCode.NotFound || resp.StatusCode == HttpStatusCode.BadRequest)
+                    return new List<Op2VarianzaPeriodoDto>();
+                resp.EnsureSuccessStatusCode();
+                return await resp.Content.ReadFromJsonAsync<List<Op2VarianzaPeriodoDto>>().ConfigureAwait(false) ?? new List<Op2VarianzaPeriodoDto>();
+            }
         }
     }
 }
