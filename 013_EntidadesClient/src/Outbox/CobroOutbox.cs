@@ -80,10 +80,16 @@ namespace Entidades.Client.Outbox
                 Etiqueta = etiqueta ?? ""
             };
 
-            _store.Append(item);
+            lock (_onSuccessCallbacks)
+            {
+                if (onSuccess != null) _onSuccessCallbacks[item.Id] = onSuccess;
+                if (onError != null) _onErrorCallbacks[item.Id] = onError;
+            }
 
-            if (onSuccess != null) _onSuccessCallbacks[item.Id] = onSuccess;
-            if (onError != null) _onErrorCallbacks[item.Id] = onError;
+            lock (_storeLock)
+            {
+                _store.Append(item);
+            }
 
             // Pump inmediato asíncrono
             System.Threading.ThreadPool.QueueUserWorkItem(_ => TryProcessQueue());
@@ -93,14 +99,17 @@ namespace Entidades.Client.Outbox
 
         public bool ReintentarManual(string id)
         {
-            var items = _store.LoadAll();
-            var item = items.FirstOrDefault(i => i.Id == id);
-            if (item == null || item.Status != "Failed")
-                return false;
+            lock (_storeLock)
+            {
+                var items = _store.LoadAll();
+                var item = items.FirstOrDefault(i => i.Id == id);
+                if (item == null || item.Status != "Failed")
+                    return false;
 
-            item.Status = "Pending";
-            item.NextRetryAt = DateTime.UtcNow;
-            _store.Rewrite(items);
+                item.Status = "Pending";
+                item.NextRetryAt = DateTime.UtcNow;
+                _store.Rewrite(items);
+            }
 
             System.Threading.ThreadPool.QueueUserWorkItem(_ => TryProcessQueue());
             return true;
@@ -179,7 +188,16 @@ namespace Entidades.Client.Outbox
 
                 if (dirty)
                 {
-                    _store.Rewrite(items);
+                    lock (_storeLock)
+                    {
+                        var actuales = _store.LoadAll();
+                        for (int i = 0; i < actuales.Count; i++)
+                        {
+                            var procesado = pending.FirstOrDefault(p => p.Id == actuales[i].Id);
+                            if (procesado != null) actuales[i] = procesado;
+                        }
+                        _store.Rewrite(actuales);
+                    }
                 }
             }
             catch (Exception)
@@ -252,9 +270,13 @@ namespace Entidades.Client.Outbox
 
         private void InvocarCallbackSuccess(string id, CobroAtomicoResultDto result)
         {
-            if (!_onSuccessCallbacks.TryGetValue(id, out var cb)) return;
-            _onSuccessCallbacks.Remove(id);
-            _onErrorCallbacks.Remove(id);
+            Action<CobroAtomicoResultDto> cb;
+            lock (_onSuccessCallbacks)
+            {
+                if (!_onSuccessCallbacks.TryGetValue(id, out cb)) return;
+                _onSuccessCallbacks.Remove(id);
+                _onErrorCallbacks.Remove(id);
+            }
 
             PostAlUiThread(() =>
             {
@@ -264,9 +286,13 @@ namespace Entidades.Client.Outbox
 
         private void InvocarCallbackError(string id, string mensaje)
         {
-            if (!_onErrorCallbacks.TryGetValue(id, out var cb)) return;
-            _onErrorCallbacks.Remove(id);
-            _onSuccessCallbacks.Remove(id);
+            Action<string> cb;
+            lock (_onSuccessCallbacks)
+            {
+                if (!_onErrorCallbacks.TryGetValue(id, out cb)) return;
+                _onErrorCallbacks.Remove(id);
+                _onSuccessCallbacks.Remove(id);
+            }
 
             PostAlUiThread(() =>
             {
@@ -287,6 +313,7 @@ namespace Entidades.Client.Outbox
         }
 
         private readonly object _processingLock = new object();
+        private readonly object _storeLock = new object();
         private readonly Dictionary<string, Action<CobroAtomicoResultDto>> _onSuccessCallbacks = new Dictionary<string, Action<CobroAtomicoResultDto>>();
         private readonly Dictionary<string, Action<string>> _onErrorCallbacks = new Dictionary<string, Action<string>>();
     }
