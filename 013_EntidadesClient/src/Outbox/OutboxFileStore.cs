@@ -108,8 +108,8 @@ namespace Entidades.Client.Outbox
                     }
                 }
 
-                if (File.Exists(_path)) File.Delete(_path);
-                File.Move(tempPath, _path);
+                if (File.Exists(_path)) File.Replace(tempPath, _path, null);
+                else File.Move(tempPath, _path);
             }
         }
 
