@@ -358,7 +358,8 @@ public class PagoApiClient : IPagoService
         var operacion = PrepararPagoGlobalDurable(input);
         return EnviarOperacionDurableAsync(
             operacion,
-            value => value != null,
+            value => value != null && (value.Fallidos == 0 || value.Resultados == null ||
+                                       value.Resultados.Any(r => r?.Success == true)),
             failure => new PagoGlobalAtomicoResultDto
             {
                 IdempotencyKey = failure.Key,
