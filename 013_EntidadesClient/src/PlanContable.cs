@@ -376,7 +376,7 @@ namespace Entidades.Client
         }
 
         // Los valores pueden llegar como JsonElement; los escalares se desenvuelven a tipos CLR.
-        // Los strings que parsean como fecha se devuelven como DateTime; objetos y arreglos
+        // Los strings con fecha en formato ISO 8601 se devuelven como DateTime; objetos y arreglos
         // se devuelven sin cambios.
         private static object Unwrap(object v)
         {
@@ -387,7 +387,7 @@ namespace Entidades.Client
                 {
                     case JsonValueKind.String:
                         string s = je.GetString();
-                        if (DateTime.TryParse(s, out DateTime fecha)) return fecha;
+                        if (je.TryGetDateTime(out DateTime fecha)) return fecha;
                         return s;
                     case JsonValueKind.Number:
                         if (je.TryGetInt64(out long l)) return l;
