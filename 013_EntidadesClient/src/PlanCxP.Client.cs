@@ -153,7 +153,7 @@ namespace Entidades.Client
                 {
                     case System.Text.Json.JsonValueKind.String:
                         var s = je.GetString();
-                        if (DateTime.TryParse(s, out var d)) return d;
+                        if (je.TryGetDateTime(out var d)) return d;
                         return s;
 
                     case System.Text.Json.JsonValueKind.Number:
