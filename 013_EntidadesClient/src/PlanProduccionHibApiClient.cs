@@ -147,11 +147,13 @@ namespace Entidades.Client
 
         private async Task<List<T>> Leer<T>(string url)
         {
-            var resp = await _http.GetAsync(url).ConfigureAwait(false);
-            if (resp.StatusCode == HttpStatusCode.NotFound || resp.StatusCode == HttpStatusCode.BadRequest)
-                return new List<T>();
-            resp.EnsureSuccessStatusCode();
-            return await resp.Content.ReadFromJsonAsync<List<T>>().ConfigureAwait(false) ?? new List<T>();
+            using (var resp = await _http.GetAsync(url).ConfigureAwait(false))
+            {
+                if (resp.StatusCode == HttpStatusCode.NotFound || resp.StatusCode == HttpStatusCode.BadRequest)
+                    return new List<T>();
+                resp.EnsureSuccessStatusCode();
+                return await resp.Content.ReadFromJsonAsync<List<T>>().ConfigureAwait(false) ?? new List<T>();
+            }
         }
 
         public Task<List<PphFilaDto>> ObtenerTodos(int ce)
@@ -159,11 +161,13 @@ namespace Entidades.Client
 
         public async Task<PphFilaDto> ObtenerPorCodigo(int ce, int planid)
         {
-            var resp = await _http.GetAsync($"api/planproduccionhib/obtener/{ce}/{planid}").ConfigureAwait(false);
-            if (resp.StatusCode == HttpStatusCode.NotFound || resp.StatusCode == HttpStatusCode.BadRequest)
-                return null;
-            resp.EnsureSuccessStatusCode();
-            return await resp.Content.ReadFromJsonAsync<PphFilaDto>().ConfigureAwait(false);
+            using (var resp = await _http.GetAsync($"api/planproduccionhib/obtener/{ce}/{planid}").ConfigureAwait(false))
+            {
+                if (resp.StatusCode == HttpStatusCode.NotFound || resp.StatusCode == HttpStatusCode.BadRequest)
+                    return null;
+                resp.EnsureSuccessStatusCode();
+                return await resp.Content.ReadFromJsonAsync<PphFilaDto>().ConfigureAwait(false);
+            }
         }
 
         public Task<List<PphDetalleDto>> ObtenerDetalle(int ce, int planid)
