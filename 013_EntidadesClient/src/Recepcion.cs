@@ -230,7 +230,7 @@ namespace Entidades.Client
                 {
                     case JsonValueKind.String:
                         string s = e.GetString();
-                        if (DateTime.TryParse(s, out var dtv)) return dtv;
+                        if (e.TryGetDateTime(out var dtv)) return dtv;
                         return s;
                     case JsonValueKind.Number:
                         if (e.TryGetInt64(out var l)) return l;
