@@ -107,29 +107,35 @@ namespace Entidades.Client
 
         public async Task<List<RbomFilaDto>> ObtenerTodos(int codempresa)
         {
-            var resp = await _http.GetAsync($"api/recetabom/obtener-todos?codempresa={codempresa}").ConfigureAwait(false);
-            if (resp.StatusCode == HttpStatusCode.NotFound || resp.StatusCode == HttpStatusCode.BadRequest)
-                return new List<RbomFilaDto>();
-            resp.EnsureSuccessStatusCode();
-            return await resp.Content.ReadFromJsonAsync<List<RbomFilaDto>>().ConfigureAwait(false) ?? new List<RbomFilaDto>();
+            using (var resp = await _http.GetAsync($"api/recetabom/obtener-todos?codempresa={codempresa}").ConfigureAwait(false))
+            {
+                if (resp.StatusCode == HttpStatusCode.NotFound || resp.StatusCode == HttpStatusCode.BadRequest)
+                    return new List<RbomFilaDto>();
+                resp.EnsureSuccessStatusCode();
+                return await resp.Content.ReadFromJsonAsync<List<RbomFilaDto>>().ConfigureAwait(false) ?? new List<RbomFilaDto>();
+            }
         }
 
         public async Task<RbomFilaDto> ObtenerPorCodigo(int codempresa, int recetaid)
         {
-            var resp = await _http.GetAsync($"api/recetabom/obtener/{codempresa}/{recetaid}").ConfigureAwait(false);
-            if (resp.StatusCode == HttpStatusCode.NotFound || resp.StatusCode == HttpStatusCode.BadRequest)
-                return null; // sin fila → null
-            resp.EnsureSuccessStatusCode();
-            return await resp.Content.ReadFromJsonAsync<RbomFilaDto>().ConfigureAwait(false);
+            using (var resp = await _http.GetAsync($"api/recetabom/obtener/{codempresa}/{recetaid}").ConfigureAwait(false))
+            {
+                if (resp.StatusCode == HttpStatusCode.NotFound || resp.StatusCode == HttpStatusCode.BadRequest)
+                    return null; // sin fila → null
+                resp.EnsureSuccessStatusCode();
+                return await resp.Content.ReadFromJsonAsync<RbomFilaDto>().ConfigureAwait(false);
+            }
         }
 
         public async Task<List<RbomDetalleDto>> ObtenerDetalle(int codempresa, int recetaid)
         {
-            var resp = await _http.GetAsync($"api/recetabom/detalle/{codempresa}/{recetaid}").ConfigureAwait(false);
-            if (resp.StatusCode == HttpStatusCode.NotFound || resp.StatusCode == HttpStatusCode.BadRequest)
-                return new List<RbomDetalleDto>();
-            resp.EnsureSuccessStatusCode();
-            return await resp.Content.ReadFromJsonAsync<List<RbomDetalleDto>>().ConfigureAwait(false) ?? new List<RbomDetalleDto>();
+            using (var resp = await _http.GetAsync($"api/recetabom/detalle/{codempresa}/{recetaid}").ConfigureAwait(false))
+            {
+                if (resp.StatusCode == HttpStatusCode.NotFound || resp.StatusCode == HttpStatusCode.BadRequest)
+                    return new List<RbomDetalleDto>();
+                resp.EnsureSuccessStatusCode();
+                return await resp.Content.ReadFromJsonAsync<List<RbomDetalleDto>>().ConfigureAwait(false) ?? new List<RbomDetalleDto>();
+            }
         }
     }
 }
