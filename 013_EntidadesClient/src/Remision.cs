@@ -220,7 +220,7 @@ namespace Entidades.Client
                         {
                             string s = je.GetString();
                             DateTime dt;
-                            return DateTime.TryParse(s, out dt) ? (object)dt : s;
+                            return je.TryGetDateTime(out dt) ? (object)dt : s;
                         }
                     case System.Text.Json.JsonValueKind.Number:
                         {
