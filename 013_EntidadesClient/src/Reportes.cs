@@ -1130,8 +1130,8 @@ namespace Entidades.Client
         }
 
         /// <summary>
-        /// Convierte un valor de servidor a su tipo nativo: los textos que se pueden leer como
-        /// fecha pasan a <see cref="DateTime"/>, los numeros a <c>long</c> o <c>double</c> y los
+        /// Convierte un valor de servidor a su tipo nativo: los textos con fecha ISO 8601 y
+        /// hora pasan a <see cref="DateTime"/>, los numeros a <c>long</c> o <c>double</c> y los
         /// valores logicos a <c>bool</c>.
         /// </summary>
         private static object Unwrap(object v)
@@ -1142,7 +1142,8 @@ namespace Entidades.Client
                 {
                     case JsonValueKind.String:
                         string s = je.GetString();
-                        if (DateTime.TryParse(s, out DateTime fecha)) return fecha;
+                        if (s is { Length: > 10 } && s[10] == 'T'
+                            && je.TryGetDateTime(out DateTime fecha)) return fecha;
                         return s;
                     case JsonValueKind.Number:
                         if (je.TryGetInt64(out long l)) return l;
