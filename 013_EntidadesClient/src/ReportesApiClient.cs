@@ -35,17 +35,17 @@ namespace Entidades.Client
         // Ventas / Facturación
         // ------------------------------------------------------------
         public Task<GalvefenTablaDto> Factura(int codfactura, int codempresa, double montopagado, double vuelto)
-            => GetDocumento($"api/reportes/factura?codfactura={codfactura}&codempresa={codempresa}&montopagado={montopagado}&vuelto={vuelto}");
+            => GetDocumento(FormattableString.Invariant($"api/reportes/factura?codfactura={codfactura}&codempresa={codempresa}&montopagado={montopagado}&vuelto={vuelto}"));
         public Task<GalvefenTablaDto> FacturaRide(int codfactura, int codempresa, double montopagado, double vuelto)
-            => GetDocumento($"api/reportes/factura-ride?codfactura={codfactura}&codempresa={codempresa}&montopagado={montopagado}&vuelto={vuelto}");
+            => GetDocumento(FormattableString.Invariant($"api/reportes/factura-ride?codfactura={codfactura}&codempresa={codempresa}&montopagado={montopagado}&vuelto={vuelto}"));
         public Task<GalvefenTablaDto> FacturaContable(int codfactura, int codempresa)
             => Get($"api/reportes/factura-contable?codfactura={codfactura}&codempresa={codempresa}");
         public Task<GalvefenTablaDto> Cotizacion2(int codfactura, int codempresa, double montopagado, double vuelto)
-            => Get($"api/reportes/cotizacion2?codfactura={codfactura}&codempresa={codempresa}&montopagado={montopagado}&vuelto={vuelto}");
+            => Get(FormattableString.Invariant($"api/reportes/cotizacion2?codfactura={codfactura}&codempresa={codempresa}&montopagado={montopagado}&vuelto={vuelto}"));
         public Task<GalvefenTablaDto> Cotizacion3(int codfactura, int codempresa, double montopagado, double vuelto)
-            => Get($"api/reportes/cotizacion3?codfactura={codfactura}&codempresa={codempresa}&montopagado={montopagado}&vuelto={vuelto}");
+            => Get(FormattableString.Invariant($"api/reportes/cotizacion3?codfactura={codfactura}&codempresa={codempresa}&montopagado={montopagado}&vuelto={vuelto}"));
         public Task<GalvefenTablaDto> Cotizacion(int codfactura, int codempresa, double montopagado, double vuelto)
-            => Get($"api/reportes/cotizacion?codfactura={codfactura}&codempresa={codempresa}&montopagado={montopagado}&vuelto={vuelto}");
+            => Get(FormattableString.Invariant($"api/reportes/cotizacion?codfactura={codfactura}&codempresa={codempresa}&montopagado={montopagado}&vuelto={vuelto}"));
         public Task<GalvefenTablaDto> RetencionCaja(int movcaja, int codempresa, string tipo, string sucursal)
             => GetDocumento($"api/reportes/retencion-caja?movcaja={movcaja}&codempresa={codempresa}&tipo={Uri.EscapeDataString(tipo ?? "")}&sucursal={Uri.EscapeDataString(sucursal ?? "")}");
 
