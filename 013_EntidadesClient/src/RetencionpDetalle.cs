@@ -319,24 +319,48 @@ namespace Entidades.Client
 
         public void ReemplazarDetalles(int codRetencion, int codempresa, List<RetencionpDetalle> nuevosDetalles)
         {
+            var anteriores = new List<RetencionpDetalleDto>();
+            foreach (DataRow fila in ObtenerTodos(codRetencion, codempresa).Rows)
+            {
+                var previo = ServiceLocator.RetencionpDetalle.Top1((int)fila["registro"], codRetencion, codempresa)
+                    .GetAwaiter().GetResult();
+                if (previo != null)
+                {
+                    anteriores.Add(previo);
+                }
+            }
+
             Eliminar(codRetencion, codempresa);
             if (nuevosDetalles == null)
             {
                 return;
             }
 
-            var reg = 1;
-            foreach (var d in nuevosDetalles)
+            try
             {
-                if (d == null)
+                var reg = 1;
+                foreach (var d in nuevosDetalles)
                 {
-                    continue;
+                    if (d == null)
+                    {
+                        continue;
+                    }
+
+                    d.codRetencion = codRetencion;
+                    d.codempresa = codempresa;
+                    d.registro = reg++;
+                    d.Agregar();
+                }
+            }
+            catch
+            {
+                Eliminar(codRetencion, codempresa);
+                foreach (var previo in anteriores)
+                {
+                    ServiceLocator.RetencionpDetalle.Agregar(previo).GetAwaiter().GetResult();
                 }
 
-                d.codRetencion = codRetencion;
-                d.codempresa = codempresa;
-                d.registro = reg++;
-                d.Agregar();
+                throw;
             }
         }
 
