@@ -124,9 +124,9 @@ public sealed class JournalStore
                 return [];
             }
             // Sorting by full path is chronological only because every history name starts with a
-            // timestamp; "corrupto-" files sort before the dated ones.
+            // timestamp; "corrupto-" files go after the dated ones.
             var archivos = Directory.GetFiles(CarpetaHistorial, "*.json")
-                .OrderByDescending(x => x)
+                .OrderBy(x => Path.GetFileName(x).StartsWith("corrupto-", StringComparison.Ordinal)).ThenByDescending(x => x)
                 .Take(maximo);
             var res = new List<UpdateJournal>();
             foreach (var a in archivos)
