@@ -250,7 +250,16 @@ namespace AplicacionContable.RecursosHumanos
 
         private void CargarHistorial()
         {
-            gridActas.DataSource = _ent.ListarActas(_codEmpresa, _codEmpleado);
+            // The rebind focuses the first row; _cargando keeps the focus handler from loading that
+            // acta in place of the current one, and the focus is cleared so any acta can be picked.
+            bool cargandoPrevio = _cargando;
+            _cargando = true;
+            try
+            {
+                gridActas.DataSource = _ent.ListarActas(_codEmpresa, _codEmpleado);
+                gridViewActas.FocusedRowHandle = GridControl.InvalidRowHandle;
+            }
+            finally { _cargando = cargandoPrevio; }
             gridViewActas.BestFitColumns();
             // The log is loaded only for an acta that exists. With _idActa at 0, the log grid
             // keeps whatever it showed before.
