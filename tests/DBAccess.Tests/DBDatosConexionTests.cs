@@ -88,5 +88,25 @@ namespace DBAccess.Tests
                 Guardar("Bradaren.Sql.Main", habiaMain ? main.Password : "");
             }
         }
+
+        [Fact]
+        public void CambiarAUnAliasSinCredencialFallaAunqueExistaLaPrincipal()
+        {
+            Directory.CreateDirectory(Carpeta);
+            string targetAnterior = Leer(ArchivoTarget);
+            var main = new Credential { Target = "Bradaren.Sql.Main", Type = CredentialType.Generic };
+            bool habiaMain = main.Load();
+            try
+            {
+                Guardar("Bradaren.Sql.Main", "servidor=srvmain;baseDatos=Principal;usuario=ana;clave=x1;winAuth=N");
+                Assert.False(DBDatos.CambiarConexionPorAlias("PruebaSinCredencial", out string mensaje));
+                Assert.Contains("PruebaSinCredencial", mensaje);
+            }
+            finally
+            {
+                Restaurar(ArchivoTarget, targetAnterior);
+                Guardar("Bradaren.Sql.Main", habiaMain ? main.Password : "");
+            }
+        }
     }
 }
