@@ -166,8 +166,8 @@ namespace AplicacionContable.FE.Fe
                     catch (Exception) { }
                 }
 
-                // The sent flag is taken from the first response, before the supplier e-mail is
-                // tried below.
+                // The sent flag is taken from the response, before the supplier e-mail is tried
+                // below; a confirmed supplier e-mail also sets it.
                 int bEnviado = resp_.getCorreoEnviado() == true ? 1 : 0;
                 string claveAcceso = resp_.getClaveAcceso();
                 string fechaAutorizacion = "";
@@ -390,6 +390,7 @@ namespace AplicacionContable.FE.Fe
                                 // actualizar envio_SRI a 1 si enviado
                                 global::Entidades.Client.Fe objfe = new global::Entidades.Client.Fe();
                                 await objfe.ActualizarEstadoEnvioAsync(clave, 1);
+                                bEnviado = 1;
                             }
                         }
                     }
