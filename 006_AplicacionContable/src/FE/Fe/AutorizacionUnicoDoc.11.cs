@@ -357,16 +357,17 @@ namespace AplicacionContable.FE.Fe
 							validaAutorizacion = "Factura autorizada y enviada";
 							Entidades.Client.Fe doc1212 = new Entidades.Client.Fe();
 							await doc1212.ActualizarEstadoEnvioAsync(clave_acceso, 1);
+							bEnviado = 1;
 						}
 					}
 				}
-				// This second save carries bEnviado from the first response's mail flag, not from
-				// blnCorreoEnviado.
+				// This second save carries bEnviado: the response's mail flag, or 1 after a
+				// confirmed supplier mail.
 				await GuardaResultadoDoctoAsync(doc.ToString(), TipoDoc, respuesta.getClaveAcceso(), respuesta.getComprobanteID(), bEnviado, respuesta.getEstadoComprobante(), sMsg, respuesta.getNumeroAutorizacion(), documento_, respuesta.getFechaAutorizacion());
 				// Status codes written to the purchase: DEVUELTA→DEV, ERROR→ERR, NO
-				// AUTORIZADO→NOA, FIRMADO→FIR. Any other non-authorized state leaves the purchase
-				// status unchanged.
-				if (respuesta.getEstadoComprobante() != "AUTORIZADO"){
+				// AUTORIZADO→NOA, FIRMADO→FIR. A voucher the authorization XML shows authorized,
+				// and any other non-authorized state, leave the purchase status unchanged.
+				if (respuesta.getEstadoComprobante() != "AUTORIZADO" && validaAutorizacion == ""){
 					if (respuesta.getEstadoComprobante() == "DEVUELTA")
 					{
 						Compra rempda = new Compra();
