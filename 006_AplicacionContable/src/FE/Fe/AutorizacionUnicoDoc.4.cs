@@ -106,9 +106,11 @@ namespace AplicacionContable.FE.Fe
                     // empty otherwise.
                     if (RespuestaSRI == "DEVUELTA" || RespuestaSRI == "PROCESANDOSE" || RespuestaSRI == "ERROR" || RespuestaSRI == "")
                     {
-                        // The retry answer only updates RespuestaSRI; everything stored below
-                        // still reads the original respuesta object.
+                        // The retry answer updates RespuestaSRI; an authorized one also replaces
+                        // respuesta, so everything stored below reads it.
                         DorraVio.Respuesta.Respuesta respuestaReintento = f.procesarComprobante(Liquidacion, true);
+                        if (respuestaReintento.getEstadoComprobante() == "AUTORIZADO")
+                            respuesta = respuestaReintento;
                         RespuestaSRI = respuestaReintento.getEstadoComprobante();
                         respuestaFINAL = string.Join(" | ", respuestaReintento.getMensajes().Select(m => (m.getIdentificador() + "-" + m.getMensaje())));
                     }
@@ -165,8 +167,9 @@ namespace AplicacionContable.FE.Fe
                     }
 
                     detalleFac.sError = sMsg;
-                    // The library's email-sent flag is stored as 0 or 1; the first save below
-                    // always writes 0 and the final save writes this value.
+                    // The library's email-sent flag is stored as 0 or 1, and a confirmed supplier
+                    // email also sets it; the first save below always writes 0 and the final save
+                    // writes this value.
                     int bEnviado = ((respuesta.getCorreoEnviado() == false) ? 0 : 1);
 
                     string claveAcceso = respuesta.getClaveAcceso();
@@ -340,6 +343,7 @@ namespace AplicacionContable.FE.Fe
                                 validaAutorizacion = "Factura autorizada y enviada";
                                 Entidades.Client.Fe xDato = new Entidades.Client.Fe();
                                 await xDato.ActualizarEstadoEnvioAsync(nameFic, 1);
+                                bEnviado = 1;
                             }
                         }
                     }
@@ -353,8 +357,9 @@ namespace AplicacionContable.FE.Fe
 
 
                     // Maps the library state to the short code stored on the purchase: DEV, ERR or
-                    // NOA; "AUTORIZADO" leaves the stored code unchanged.
-                    switch (respuesta.getEstadoComprobante())
+                    // NOA; "AUTORIZADO", by the library or by the response file, leaves the stored
+                    // code unchanged.
+                    switch (validaAutorizacion == "" ? respuesta.getEstadoComprobante() : "AUTORIZADO")
                     {
                         case "AUTORIZADO":                            
                             break;
