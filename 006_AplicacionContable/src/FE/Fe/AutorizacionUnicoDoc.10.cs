@@ -102,8 +102,8 @@ namespace AplicacionContable.FE.Fe
                 }
                 DorraVio.BraneLia ffact = new DorraVio.BraneLia();
                 // A voucher still processing, or one whose follow-up came back as ERROR, is
-                // submitted once more; only the messages of this resend go into the alert, and
-                // respuesta itself is not replaced.
+                // submitted once more; the messages of this resend go into the alert, and an
+                // authorized answer replaces respuesta and RespuestaSRI.
                 if (RespuestaSRI == "PROCESANDOSE")
                 {
                     resultado_comprobante = ffact.procesarComprobante(Retencion, true);
@@ -112,6 +112,11 @@ namespace AplicacionContable.FE.Fe
                                         m.getIdentificador() + "-" + m.getMensaje()
                                     )
                                 );
+                    if (resultado_comprobante.getEstadoComprobante() == "AUTORIZADO")
+                    {
+                        respuesta = resultado_comprobante;
+                        RespuestaSRI = "AUTORIZADO";
+                    }
                 }
                 if (RespuestaSRI == "ERROR")
                 {
@@ -121,6 +126,11 @@ namespace AplicacionContable.FE.Fe
                                         m.getIdentificador() + "-" + m.getMensaje()
                                     )
                                 );
+                    if (resultado_comprobante.getEstadoComprobante() == "AUTORIZADO")
+                    {
+                        respuesta = resultado_comprobante;
+                        RespuestaSRI = "AUTORIZADO";
+                    }
 
                 }
                 // Before alerting, this waits briefly for any authorization XML still being
@@ -365,11 +375,12 @@ namespace AplicacionContable.FE.Fe
                             validaAutorizacion = "Factura autorizada y enviada";
                             Entidades.Client.Fe fe = new Entidades.Client.Fe();
                             await fe.ActualizarEstadoEnvioAsync(nombreArchivo, 1);
+                            bEnviado = 1;
                         }
                     }
                 }
-                // The second write uses type 3 regardless of TipoDoc, together with the service's
-                // email flag.
+                // The second write uses type 3 regardless of TipoDoc, together with the email
+                // flag.
                 await GuardaResultadoDoctoAsync(doc.ToString(), 3, respuesta.getClaveAcceso(), respuesta.getComprobanteID(), bEnviado, respuesta.getEstadoComprobante(), sMsg, respuesta.getNumeroAutorizacion(), documento_, respuesta.getFechaAutorizacion());
                 // Status codes come from the service state and are skipped when the saved XML
                 // shows the voucher authorized; other states such as
