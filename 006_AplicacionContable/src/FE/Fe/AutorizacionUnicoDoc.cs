@@ -82,7 +82,7 @@ namespace AplicacionContable.FE.Fe
                 // method and it may still be running when the method returns.
                 _ = SubirAlVpsAsync(factura.getClaveAcc(), doc, TipoDoc, nuevaSecuencia);
 
-                string RespuestaSRI = FERespuesta.getEstadoComprobante();
+                string RespuestaSRI = FERespuesta.getEstadoComprobante() ?? "";
                 respuestaanterior = RespuestaSRI;
                 // An empty status is handled like a pending one and triggers the pending-document
                 // query.
@@ -128,11 +128,14 @@ namespace AplicacionContable.FE.Fe
                 DorraVio.BraneLia factura1 = new DorraVio.BraneLia();
                 string respuestaFINAL = "";
                 // At most one resubmission per state. Because PROCESANDOSE is checked before
-                // ERROR, a resubmission that returns ERROR gets one more attempt below.
-                // FERespuesta is left unchanged, so only RespuestaSRI reflects the result.
+                // ERROR, a resubmission that returns ERROR gets one more attempt below. Only
+                // RespuestaSRI reflects the result, unless it is authorized; then it also replaces
+                // FERespuesta.
                 if (RespuestaSRI == "PROCESANDOSE")
                 {
                     FERespuestaFinal = factura1.procesarComprobante(factura, true);
+                    if (FERespuestaFinal.getEstadoComprobante() == "AUTORIZADO")
+                        FERespuesta = FERespuestaFinal;
                     RespuestaSRI = FERespuestaFinal.getEstadoComprobante();
                     respuestaFINAL = String.Join(" | ", FERespuestaFinal.getMensajes().Select(m => (m.getIdentificador() + "-" + m.getMensaje())));
                 }
@@ -140,6 +143,8 @@ namespace AplicacionContable.FE.Fe
                 if (RespuestaSRI == "ERROR")
                 {
                     FERespuestaFinal = factura1.procesarComprobante(factura, true);
+                    if (FERespuestaFinal.getEstadoComprobante() == "AUTORIZADO")
+                        FERespuesta = FERespuestaFinal;
                     RespuestaSRI = FERespuestaFinal.getEstadoComprobante();
                     respuestaFINAL = String.Join(" | ", FERespuestaFinal.getMensajes().Select(m => (m.getIdentificador() + "-" + m.getMensaje())));
                 }
@@ -224,14 +229,15 @@ namespace AplicacionContable.FE.Fe
                             try
                             {
                                 // An "AUTORIZADO" state in the downloaded XML overrides the failed
-                                // live status for the return value. Even so, the AUTORIZADO branch
-                                // below does not run, because RespuestaSRI is left unchanged.
+                                // live status for the return value. With a date, it also sets
+                                // RespuestaSRI, so the AUTORIZADO branch below runs.
                                 if (elemento.ToString() == "AUTORIZADO")
                                 {
                                     Entidades.Client.Fe GFE = new Entidades.Client.Fe();
                                     if (fechaAutorizacion != "")
                                     {
                                         await GFE.ActualizarFechaAu_EstadoAsync(respuestaactual, "AUTORIZADO", fechaAutorizacion);
+                                        RespuestaSRI = "AUTORIZADO";
                                     }
                                     validaAutorizacion = "AUTORIZADO";
                                 }
@@ -271,8 +277,8 @@ namespace AplicacionContable.FE.Fe
                     }
                 }
 
-                // fechaAutorizacion is always empty on this path, so the response date is the one
-                // stored.
+                // fechaAutorizacion is set on this path only when the downloaded XML showed the
+                // note authorized; otherwise the response date is the one stored.
                 if (RespuestaSRI == "AUTORIZADO")
                 {
                     validaAutorizacion = "Factura autorizada.";
