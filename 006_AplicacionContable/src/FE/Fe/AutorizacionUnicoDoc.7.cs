@@ -83,7 +83,7 @@ namespace AplicacionContable.FE.Fe
                     // This call is not awaited, so it runs alongside the authorization. Any
                     // exception it raises is not observed here.
                     SubirAlVpsAsync(notaCredito.getClaveAcc(), doc, TipoDoc, consec);
-                    string varRespSRI = respuesta.getEstadoComprobante();
+                    string varRespSRI = respuesta.getEstadoComprobante() ?? "";
                     // The first state is kept so the support mail can show both the first and the
                     // second answer.
                     string varRespSRIAnterior = varRespSRI;
@@ -143,9 +143,11 @@ namespace AplicacionContable.FE.Fe
                     // block.
                     if (varRespSRI == "PROCESANDOSE")
                     {
-                        // The retry result is kept only in varRespSRI and respuestaFINAL.
-                        // Everything below still reads claves, dates and states from respuesta.
+                        // The retry result is kept in varRespSRI and respuestaFINAL. An authorized
+                        // one also replaces respuesta, which everything below reads.
                         respuestaReintento = clsFact.procesarComprobante(notaCredito, true);
+                        if (respuestaReintento.getEstadoComprobante() == "AUTORIZADO")
+                            respuesta = respuestaReintento;
                         varRespSRI = respuestaReintento.getEstadoComprobante();
                         respuestaFINAL = string.Join(" | ", respuestaReintento.getMensajes().Select(m => $"{m.getIdentificador()}-{m.getMensaje()}"));
 
@@ -154,6 +156,8 @@ namespace AplicacionContable.FE.Fe
                     {
 
                         respuestaReintento = clsFact.procesarComprobante(notaCredito, true);
+                        if (respuestaReintento.getEstadoComprobante() == "AUTORIZADO")
+                            respuesta = respuestaReintento;
                         varRespSRI = respuestaReintento.getEstadoComprobante();
                         respuestaFINAL = string.Join(" | ", respuestaReintento.getMensajes().Select(m => $"{m.getIdentificador()}-{m.getMensaje()}"));
                     }
@@ -249,14 +253,15 @@ namespace AplicacionContable.FE.Fe
                                 try
                                 {
                                     // An AUTORIZADO in the downloaded XML makes this method return
-                                    // "AUTORIZADO", even though varRespSRI stays unauthorized and
-                                    // the mail and PDF branch below is skipped.
+                                    // "AUTORIZADO". With a date, it also sets varRespSRI, so the
+                                    // mail and PDF branch below runs.
                                     if (item.ToString() == "AUTORIZADO")
                                     {
                                         var objFe = new Entidades.Client.Fe();
                                         if (fechaAutorizacion != "")
                                         {
                                             await objFe.ActualizarFechaAu_EstadoAsync(rutaxml, "AUTORIZADO", fechaAutorizacion);
+                                            varRespSRI = "AUTORIZADO";
                                         }
                                         validaAutorizacion = "AUTORIZADO";
                                     }
@@ -271,14 +276,15 @@ namespace AplicacionContable.FE.Fe
                         }
 
                         // The result is saved again, now with the date from the XML when one was
-                        // found, so it replaces the date from the earlier save.
+                        // found, so it replaces the date from the earlier save. It uses the same
+                        // key chosen above.
                         if (fechaAutorizacion != "")
                         {
-                            await GuardaResultadoDoctoAsync(doc, TipoDoc, respuesta.getClaveAcceso(), respuesta.getComprobanteID(), 0, respuesta.getEstadoComprobante(), sMsg, respuesta.getNumeroAutorizacion(), documento_, fechaAutorizacion);
+                            await GuardaResultadoDoctoAsync(doc, TipoDoc, rutaxml, respuesta.getComprobanteID(), 0, respuesta.getEstadoComprobante(), sMsg, respuesta.getNumeroAutorizacion(), documento_, fechaAutorizacion);
                         }
                         else
                         {
-                            await GuardaResultadoDoctoAsync(doc, TipoDoc, respuesta.getClaveAcceso(), respuesta.getComprobanteID(), 0, respuesta.getEstadoComprobante(), sMsg, respuesta.getNumeroAutorizacion(), documento_, respuesta.getFechaAutorizacion());
+                            await GuardaResultadoDoctoAsync(doc, TipoDoc, rutaxml, respuesta.getComprobanteID(), 0, respuesta.getEstadoComprobante(), sMsg, respuesta.getNumeroAutorizacion(), documento_, respuesta.getFechaAutorizacion());
                         }
 
                         try
@@ -303,17 +309,16 @@ namespace AplicacionContable.FE.Fe
                         }
 
                     }
-                    // varRespSRI can come from a retry, while respuesta may still hold an older
-                    // non-authorized answer. Values taken from respuesta here can therefore
-                    // disagree with the retry's outcome.
+                    // respuesta may still hold a non-authorized answer when the downloaded XML
+                    // showed the note authorized.
                     if (varRespSRI == "AUTORIZADO")
                     {
+                        validaAutorizacion = "Factura autorizada.";
 
                         try
                         {
-                            // fechaAutorizacion is always "" when this branch is reached, because
-                            // only the non-authorized branch fills it, so the else path is the one
-                            // that runs.
+                            // fechaAutorizacion is filled only when the downloaded XML showed the
+                            // note authorized; otherwise the else path runs.
                             if (fechaAutorizacion != "")
                             {
                                 await GuardaResultadoDoctoAsync(doc, TipoDoc, respuesta.getClaveAcceso(), respuesta.getComprobanteID(), 0, respuesta.getEstadoComprobante(), sMsg, respuesta.getNumeroAutorizacion(), documento_, fechaAutorizacion);
@@ -400,8 +405,8 @@ namespace AplicacionContable.FE.Fe
                                     }
 
                                     // The success text and the sent flag are set only when the
-                                    // mail helper returns true. Otherwise validaAutorizacion can
-                                    // stay "".
+                                    // mail helper returns true. Otherwise validaAutorizacion keeps
+                                    // the authorized message set at the start of this branch.
                                     if (sEnviado)
                                     {
                                         validaAutorizacion = "Factura autorizada y enviada";
@@ -415,14 +420,13 @@ namespace AplicacionContable.FE.Fe
                             {
                                 LogAuto("REENVIAR_GENERAL", ex);
                             }
-                            // This cascade uses respuesta, not varRespSRI. When respuesta still
-                            // holds an older answer, the status written here can differ from the
-                            // outcome of the retry.
+                            // This cascade uses respuesta, except the ERROR check, which reads
+                            // varRespSRI so that the "AUT" written above is kept.
                             if (respuesta.getEstadoComprobante() == "DEVUELTA")
                             {
 
                             }
-                            else if (respuesta.getEstadoComprobante() == "ERROR")
+                            else if (varRespSRI == "ERROR")
                             {
                                 var objrem = new Entidades.Client.DevolucionFactura();
                                 await objrem.ActualizarStatusSRIAsync("ERR", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
