@@ -93,10 +93,10 @@ namespace AplicacionContable.FE.Fe
                     cp.setAlterno(factura.getAlterno());
                     cp.setFechaEmision(factura.getFechaEmision());
 
-                    // Only respuesta is replaced by the pending query; RespuestaSRI keeps the
-                    // first state. The branches below are chosen by the original state, while the
-                    // saved key, number and dates come from the newer response.
+                    // respuesta and RespuestaSRI are replaced by the pending query, so the
+                    // branches below are chosen by the state of the latest answer.
                     respuesta = ff.procesarComprobantePendiente(cp);
+                    RespuestaSRI = respuesta.getEstadoComprobante();
                 }
                 if (RespuestaSRI == "PROCESANDOSE")
                 {
@@ -115,6 +115,7 @@ namespace AplicacionContable.FE.Fe
                     cp.setFechaEmision(factura.getFechaEmision());
 
                     respuesta = ff.procesarComprobantePendiente(cp);
+                    RespuestaSRI = respuesta.getEstadoComprobante();
 
                 }
 
@@ -135,6 +136,7 @@ namespace AplicacionContable.FE.Fe
                     cp.setFechaEmision(factura.getFechaEmision());
 
                     respuesta = ff.procesarComprobantePendiente(cp);
+                    RespuestaSRI = respuesta.getEstadoComprobante();
                 }
 
                 if (RespuestaSRI != "AUTORIZADO")
@@ -218,7 +220,8 @@ namespace AplicacionContable.FE.Fe
                         }
 
                         // Any node whose state is AUTORIZADO sets the return value. The stored
-                        // date and state are updated only when a date was found above.
+                        // date and state are updated, and the AUTORIZADO branch below runs, only
+                        // when a date was found above.
                         foreach (var aut in estado)
                         {
                             try
@@ -227,7 +230,7 @@ namespace AplicacionContable.FE.Fe
                                 if (aut.ToString() == "AUTORIZADO")
                                 {
                                     Entidades.Client.Fe fe = new Entidades.Client.Fe();
-                                    if (fechaAutorizacion != "") { await fe.ActualizarFechaAu_EstadoAsync(claveAcceso, "AUTORIZADO", fechaAutorizacion); }
+                                    if (fechaAutorizacion != "") { await fe.ActualizarFechaAu_EstadoAsync(claveAcceso, "AUTORIZADO", fechaAutorizacion); RespuestaSRI = "AUTORIZADO"; }
 
                                     validaAutorizacion = "AUTORIZADO";
                                 }
@@ -395,11 +398,10 @@ namespace AplicacionContable.FE.Fe
                         }
                         else
                         {
-                            if (respuesta.getEstadoComprobante() == "ERROR")
+                            if (RespuestaSRI == "ERROR")
                             {
-                                // Because of the forced state above, this path can be reached in
-                                // test mode even though the service answered ERROR. This may
-                                // overwrite the AUT status set earlier.
+                                // RespuestaSRI is checked here, so the AUT status set earlier
+                                // is kept.
                                 await new Entidades.Client.Remision().ActualizarStatusSRIAsync("ERR", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
                             }
                             else
@@ -437,6 +439,7 @@ namespace AplicacionContable.FE.Fe
             }
             catch (Exception e)
             {
+                LogAuto("REENVIAR_GENERAL", e);
             }
 
 
