@@ -223,13 +223,15 @@ namespace AplicacionContable.FE.Fe
                             try
                             {
                                 // Any entry with status AUTORIZADO sets the result. The stored
-                                // date and status are only updated when a date was found.
+                                // date and status are only updated, and the AUTORIZADO branch
+                                // below only runs, when a date was found.
                                 if (item.ToString() == "AUTORIZADO")
                                 {
                                     Entidades.Client.Fe fe = new Entidades.Client.Fe();
                                     if (fechaAutorizacion != "")
                                     {
                                         await fe.ActualizarFechaAu_EstadoAsync(claveAcceso, "AUTORIZADO", fechaAutorizacion);
+                                        RespuestaSRI = "AUTORIZADO";
                                     }
                                     validaAutorizacion = "AUTORIZADO";
                                 }
@@ -291,6 +293,7 @@ namespace AplicacionContable.FE.Fe
                             // numero_ is the guide number used for the status update, while doc
                             // was only used to load the guide.
                             await entFact.ActualizarStatusSRIAsync("AUT", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                            validaAutorizacion = "AUTORIZADO";
 
                             
                             if (fechaAutorizacion == "")
@@ -392,12 +395,13 @@ namespace AplicacionContable.FE.Fe
                         catch (Exception ex) { LogAuto("REENVIAR_GENERAL", ex); }
 
                         // This chain uses the service's own state rather than RespuestaSRI, so
-                        // DEVUELTA and NO AUTORIZADO leave the stored status unchanged.
+                        // DEVUELTA and NO AUTORIZADO leave the stored status unchanged; the ERROR
+                        // check reads RespuestaSRI, so the AUT status set above is kept.
                         if (objRespuesta.getEstadoComprobante() == "DEVUELTA")
                         {
                             
                         }
-                        else if (objRespuesta.getEstadoComprobante() == "ERROR")
+                        else if (RespuestaSRI == "ERROR")
                         {
                             await new Entidades.Client.Remision().ActualizarStatusSRIAsync("ERR", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
                            
