@@ -140,9 +140,9 @@ namespace AplicacionContable.FE.Fe
 
                 GuardaLogSRI(doc, 1, respuesta);
                 string fechaAutorizacion = "";
-                // Only this branch can set the return value to "AUTORIZADO". It does so when the
-                // authority's answer file confirms authorization with a non-empty date. Otherwise
-                // the method returns "".
+                // Only this branch can set the return value to "AUTORIZADO". It does so, and sets
+                // RespuestaSRI, when the authority's answer file confirms authorization with a
+                // non-empty date.
                 if (RespuestaSRI != "AUTORIZADO")
                 {
                     var doc2 = Path.Combine(rutaautorizado + @"\Facturas\" + respuesta.getClaveAcceso() + "_sri.xml");
@@ -201,6 +201,7 @@ namespace AplicacionContable.FE.Fe
                                         // nothing here.
                                         await Fe.ActualizarFechaAu_EstadoAsync(respuesta.getClaveAcceso(), "AUTORIZADO", fechaAutorizacion);
                                         respuestaSRI = "AUTORIZADO";
+                                        RespuestaSRI = "AUTORIZADO";
                                     }
 
                                 }
@@ -288,10 +289,9 @@ namespace AplicacionContable.FE.Fe
 
                 try
                 {
-                    // The notification depends on the response state, not on the answer file. A
-                    // document the file shows as authorized is still reported when the response
-                    // state differs. The send is not awaited, so a failure there is not caught
-                    // here.
+                    // The notification depends on the response state, or on the answer file when
+                    // it shows the document authorized. The send is not awaited, so a failure
+                    // there is not caught here.
                     if (RespuestaSRI != "AUTORIZADO")
                     {
                         var configCorreo = await ClsFacturacion.ObtenCofigCorreoAsync();
@@ -299,8 +299,8 @@ namespace AplicacionContable.FE.Fe
                     }
                 }
                 catch (Exception ex) { }
-                // This test also uses the response state. A document that was authorized only
-                // according to the answer file gets no PDF or status update in this block.
+                // This test also uses the response state, or the answer file when it shows the
+                // document authorized.
                 if (RespuestaSRI == "AUTORIZADO")
                 {
                     try
@@ -362,21 +362,21 @@ namespace AplicacionContable.FE.Fe
                         // The sent flag is stored as 1 or 0 alongside the final response state.
                         await GuardaResultadoDoctoAsync(doc, 1, respuesta.getClaveAcceso(), respuesta.getComprobanteID(), ((enviado == true) ? 1 : 0), respuesta.getEstadoComprobante(), sMsg, respuesta.getNumeroAutorizacion(), documento_, respuesta.getFechaAutorizacion());
 
-                        if (respuesta.getEstadoComprobante() == "DEVUELTA")
+                        if (RespuestaSRI == "DEVUELTA")
                         {
                             Factura Fad = new Factura();
                             await Fad.ActualizarStatusSRIAsync("DEV", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
                         }
                         else
                         {
-                            if (respuesta.getEstadoComprobante() == "ERROR")
+                            if (RespuestaSRI == "ERROR")
                             {
                                 Factura Fad = new Factura();
                                 await Fad.ActualizarStatusSRIAsync("ERR", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
                             }
                             else
                             {
-                                if (respuesta.getEstadoComprobante() == "NO AUTORIZADO")
+                                if (RespuestaSRI == "NO AUTORIZADO")
                                 {
                                     Factura Fad = new Factura();
                                     await Fad.ActualizarStatusSRIAsync("NOA", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
