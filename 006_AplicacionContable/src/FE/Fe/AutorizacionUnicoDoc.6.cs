@@ -223,11 +223,10 @@ namespace AplicacionContable.FE.Fe
                                     if (fechaAutorizacion != "")
                                     {
                                         await clfe.ActualizarFechaAu_EstadoAsync(respuesta.getClaveAcceso(), "AUTORIZADO", fechaAutorizacion);
-                                        // This is the only place respuestaSRI is set. The method
-                                        // therefore returns "AUTORIZADO" only when the downloaded
-                                        // XML confirms it with a date; every other path returns
-                                        // "".
+                                        // respuestaSRI is set only here. RespuestaSRI is set too,
+                                        // so the AUTORIZADO branch below runs.
                                         respuestaSRI = "AUTORIZADO";
+                                        RespuestaSRI = "AUTORIZADO";
                                     }
                                 }
                             }
@@ -297,9 +296,8 @@ namespace AplicacionContable.FE.Fe
 
                 }
 
-                // This branch depends only on the state the service returned. An authorization
-                // found only in the downloaded XML does not lead to the XML copy, the PDF or the
-                // customer e-mail.
+                // This branch runs for the state the service returned, or for an authorization
+                // found in the downloaded XML.
                 if (RespuestaSRI == "AUTORIZADO")
                 {
                     try
@@ -415,7 +413,7 @@ namespace AplicacionContable.FE.Fe
                         await GuardaResultadoDoctoAsync(doc, 1, respuesta.getClaveAcceso(), respuesta.getComprobanteID(), enviado == true ? 1 : 0, respuesta.getEstadoComprobante(), sMsg, respuesta.getNumeroAutorizacion(), documento_, respuesta.getFechaAutorizacion());
                         // This repeats the status mapping after sending, so the invoice's SRI
                         // status reflects the service's state even if an earlier update failed.
-                        if (respuesta.getEstadoComprobante() == "ERROR")
+                        if (RespuestaSRI == "ERROR")
                         {
                             Entidades.Client.Factura clfact = new Entidades.Client.Factura();
                             await clfact.ActualizarStatusSRIAsync("ERR", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
