@@ -247,10 +247,10 @@ namespace AplicacionContable.FE.Fe
                                     if (fechaAutorizacion != "")
                                     {
                                         await fe.ActualizarFechaAu_EstadoAsync(miRespuesta.getClaveAcceso(), "AUTORIZADO", fechaAutorizacion);
-                                        // This changes the returned value only. The filing, PDF
-                                        // and email block further down tests RespuestaSRI, which
-                                        // stays as the authority answered.
+                                        // This changes the returned value and RespuestaSRI, so the
+                                        // filing, PDF and email block further down runs.
                                         respuestaSRI = "AUTORIZADO";
+                                        RespuestaSRI = "AUTORIZADO";
                                     }
                                 }
                             }
@@ -402,7 +402,7 @@ namespace AplicacionContable.FE.Fe
                         // The result is saved again with the sent flag: 1 when the email went out,
                         // 0 otherwise.
                         await GuardaResultadoDoctoAsync(doc, 1, miRespuesta.getClaveAcceso(), miRespuesta.getComprobanteID(), enviado ? 1 : 0, miRespuesta.getEstadoComprobante(), smsg, miRespuesta.getNumeroAutorizacion(), documento_, miRespuesta.getFechaAutorizacion());
-                        if (miRespuesta.getEstadoComprobante() == "ERROR")
+                        if (RespuestaSRI == "ERROR")
                         {
                             Entidades.Client.Factura auData8 = new Entidades.Client.Factura();
                             await auData8.ActualizarStatusSRIAsync("ERR", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
