@@ -380,8 +380,8 @@ namespace DorraVio.Ride
                         tableCompEncabezado.AddCell(cell);
 
                         // Each destinatario gets its own block listing its first 13 detalle lines.
-                        // The loop below renders the remaining lines of the document 13 at a time.
-                        // All of those extra blocks use the first destinatario's own detalle list.
+                        // The loop below renders the remaining lines of the first destinatario 13
+                        // at a time.
                         XmlNodeList destinatarios = xmlComprobante.GetElementsByTagName("destinatario");
                         XmlNodeList destinatariosAux = xmlComprobante.GetElementsByTagName("destinatario");
                         int hmtl_count = destinatarios.Count;
@@ -398,13 +398,13 @@ namespace DorraVio.Ride
                             tableCompEncabezado.AddCell(cell);
                         }
 
-                        // Counts every detalle in the whole document, not per destinatario.
-                        // Example: with 30 lines, hmtl_count starts at 17 and the loop runs twice,
-                        // calling CrearTablaGuia with 30 and then 17.
-                        XmlNodeList detallesGuia = xmlComprobante.GetElementsByTagName("detalle");
+                        // Counts the detalle of the first destinatario. Example: with 30 lines,
+                        // hmtl_count starts at 17 and the loop runs twice, calling CrearTablaGuia
+                        // with 26 and then 39.
+                        XmlNodeList detallesGuia = destinatariosAux.Count > 0 ? ((XmlElement)destinatariosAux.Item(0)).GetElementsByTagName("detalle") : xmlComprobante.GetElementsByTagName("detalle");
                         int detallesLength = detallesGuia.Count;
                         hmtl_count = detallesLength - 13;
-                        // paginas is counted here but never read.
+                        // paginas is the end row of each extra table.
                         int paginas = 13;
 
                         //1ERA PAGINA (13 REGISTROS)
@@ -412,9 +412,9 @@ namespace DorraVio.Ride
                         {
                             while (hmtl_count > 0)
                             {
-                                paginas = paginas + 1;
+                                paginas = paginas + 13;
 
-                                cell = new PdfPCell(this.CrearTablaGuia((XmlElement)destinatariosAux.Item(0), detallesLength));
+                                cell = new PdfPCell(this.CrearTablaGuia((XmlElement)destinatariosAux.Item(0), paginas));
 
                                 cell.Border = 0;
                                 cell.Padding = 2;
@@ -571,9 +571,9 @@ namespace DorraVio.Ride
             celda.HorizontalAlignment = 1;
             tabla.AddCell(celda);
 
-            // One row per impuesto element. The supporting document number is read per element.
-            // fechaEmisionDocSustento and periodoFiscal are always taken from the first occurrence
-            // in the document, so every row shows the same date and period.
+            // One row per impuesto element. The supporting document number and issue date are read
+            // per element, the date from the document's first occurrence when the element has
+            // none. periodoFiscal is taken from the document, so every row shows the same period.
             XmlNodeList list = xmlComprobante.GetElementsByTagName("impuesto");
             int length = list.Count;
 
@@ -587,7 +587,7 @@ namespace DorraVio.Ride
                 celda.HorizontalAlignment = 1;
                 tabla.AddCell(celda);
 
-                string fechaEmision = xmlComprobante.GetElementsByTagName("fechaEmisionDocSustento").Item(0).FirstChild.Value;
+                string fechaEmision = element.GetElementsByTagName("fechaEmisionDocSustento").Count > 0 ? element.GetElementsByTagName("fechaEmisionDocSustento").Item(0).FirstChild.Value : xmlComprobante.GetElementsByTagName("fechaEmisionDocSustento").Item(0).FirstChild.Value;
 
                 celda = new PdfPCell(new Phrase(fechaEmision, font7));
                 celda.Padding = 2;
@@ -696,10 +696,9 @@ namespace DorraVio.Ride
 
 
         /// <summary>
-        /// Renders detalle rows from index 13 up to vCantidad - 1 of this element's detalles.
-        /// vCantidad must not exceed that element's detalle count, or Item(j) is null and the
-        /// method returns null through its catch. The table has 4 + detAdicional columns, but only
-        /// 4 headers are written before the data rows.
+        /// Renders detalle rows from index vCantidad - 13 up to vCantidad - 1 of this element's
+        /// detalles, stopping at its last row. The table has 4 + detAdicional columns, with one
+        /// header per detAdicional between Descripción and Código Principal.
         /// </summary>
         private PdfPTable CrearTablaGuia(XmlElement element, int vCantidad)
         {
@@ -727,6 +726,14 @@ namespace DorraVio.Ride
                 celda.HorizontalAlignment = 1;
                 tabla.AddCell(celda);
 
+                for (int i = 0; i < lar; i++)
+                {
+                    celda = new PdfPCell(new Phrase(detalladsAdic.Item(i).Attributes.Item(0).FirstChild.Value, font7));
+                    celda.Padding = 1;
+                    celda.HorizontalAlignment = 1;
+                    tabla.AddCell(celda);
+                }
+
                 celda = new PdfPCell(new Phrase("Código Principal", font7));
                 celda.Padding = 1;
                 celda.HorizontalAlignment = 1;
@@ -740,7 +747,7 @@ namespace DorraVio.Ride
 
 
 
-                for (int j = 13; j < vCantidad; j++)
+                for (int j = vCantidad - 13; j < vCantidad && j < detalles.Count; j++)
                 {
 
                     XmlElement element2 = (XmlElement)detalles.Item(j);
@@ -762,9 +769,9 @@ namespace DorraVio.Ride
                     {
                         XmlNode element1 = detalladsAdic.Item(i);
 
-                        // Reads the second attribute of each detAdicional, the value, the same way
-                        // as the first-page table does at 912.
-                        String detallesA = element1.Attributes.Item(1).FirstChild.Value;
+                        // Reads the second attribute, the value, of each detAdicional of this row,
+                        // the same way as the first-page table does.
+                        String detallesA = element1.ParentNode.ParentNode == element2 ? element1.Attributes.Item(1).FirstChild.Value : "";
 
                         celda = new PdfPCell(new Phrase(detallesA, font7));
                         celda.Padding = 1;
@@ -969,7 +976,7 @@ namespace DorraVio.Ride
                 {
                     XmlNode element1 = detalls.Item(i);
 
-                    String detallesA = element1.Attributes.Item(1).FirstChild.Value;
+                    String detallesA = element1.ParentNode.ParentNode == element2 ? element1.Attributes.Item(1).FirstChild.Value : "";
 
                     celda2 = new PdfPCell(new Phrase(detallesA, font7));
                     celda2.Padding = 1;
@@ -2402,13 +2409,12 @@ namespace DorraVio.Ride
         }
 
         /// <summary>
-        /// Formats with the current culture's group and decimal separators, then turns every ","
-        /// into ".". With a culture whose group separator is ",", 1234.5 becomes "1.234.50". With
-        /// one whose decimal separator is ",", it becomes "1234.50".
+        /// Formats with two decimals and no group separators, then turns every "," into ".".
+        /// Example: 1234.5 becomes "1234.50".
         /// </summary>
         private static string formatDouble(double num)
         {
-            return string.Format("{0:#,0.00}", num).Replace(",", ".");
+            return string.Format("{0:0.00}", num).Replace(",", ".");
         }
     }
 }
