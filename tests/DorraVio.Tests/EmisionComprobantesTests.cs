@@ -285,6 +285,46 @@ namespace DorraVio.Tests
             Assert.Equal("39", respuesta.getMensajes()[0].getIdentificador());
         }
 
+        // Dos destinatarios de diez detalles: la tabla extra de la guía solo cuenta los del primero.
+        [Fact]
+        public void GuiaDeDosDestinatarios_SeAutorizaConSuRide()
+        {
+            GuiaRemision guia = new GuiaRemision();
+            entorno.Emisor(guia, "06", entorno.Config());
+            guia.setFechaIniTransporte(DateTime.Today.ToString("dd/MM/yyyy"));
+            guia.setFechaFinTransporte(DateTime.Today.ToString("dd/MM/yyyy"));
+            guia.setDirPartida("Quito");
+            guia.setRazonSocialTransportista("Transportes S.A.");
+            guia.setTipoIdentificacionTransportista("04");
+            guia.setRucTransportista("1790099887001");
+            guia.setPlaca("PBA1234");
+            for (int d = 1; d <= 2; d++)
+            {
+                Destinatario destinatario = new Destinatario();
+                destinatario.setIdentificacionDestinatario("171003406" + d);
+                destinatario.setRazonSocialDestinatario("Cliente " + d);
+                destinatario.setDirDestinatario("Quito");
+                destinatario.setMotivoTraslado("Venta");
+                List<DetalleGuiaRemision> detalles = new List<DetalleGuiaRemision>();
+                for (int i = 1; i <= 10; i++)
+                {
+                    DetalleGuiaRemision detalle = new DetalleGuiaRemision();
+                    detalle.setCodigoInterno("P" + i);
+                    detalle.setDescripcion("Artículo " + i);
+                    detalle.setCantidad("1.00");
+                    detalles.Add(detalle);
+                }
+                destinatario.setDetalles(detalles);
+                guia.getDestinatarios().Add(destinatario);
+            }
+
+            var respuesta = new BraneLia().procesarComprobante(guia, firmar: true);
+
+            Assert.Equal("AUTORIZADO", respuesta.getEstadoComprobante());
+            Assert.DoesNotContain(respuesta.getMensajes(), m => m.getTipo() == "WARNING");
+            AssertArchivosAutorizados(guia.getConfigAplicacion(), "Guías de Remisión", respuesta.getClaveAcceso());
+        }
+
         [Fact]
         public void ClaveDeFirmaErrada_DevuelveError()
         {
