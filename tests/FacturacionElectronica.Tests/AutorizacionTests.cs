@@ -229,6 +229,66 @@ namespace FacturacionElectronica.Tests
             Assert.Equal("PROCESANDOSE", await Entorno.EstadoFe(documento));
         }
 
+        // El último registro que la autorización guarda en el ERP conserva el correo enviado al destinatario.
+        [Fact]
+        public async Task AutirizarGuia_guarda_el_correo_como_enviado()
+        {
+            await Entorno.EmitidoHoy("remision", "top1", "codremision", 601, "fecemis");
+            string documento = Entorno.Documento();
+            Assert.Equal("Factura autorizada y enviada", await entorno.Autorizador().AutirizarGuia("601", 6, 1, 601, documento, ""));
+            using (var resp = await HttpFactory.Instance.GetAsync("api/fe/listar?psNoComprobante=" + documento + "&codempresa=1"))
+                Assert.Equal(1, (int)JArray.Parse(await resp.Content.ReadAsStringAsync()).Last(r => r["psNoComprobante"] != null)["piEmailEnviado"]);
+        }
+
+        // RIDE de una guía de dos destinatarios de diez detalles: la tabla extra solo cuenta los del primero.
+        [Fact]
+        public void Ridex_guia_de_dos_destinatarios_crea_el_pdf()
+        {
+            var guia = new DorraVio.TiposComprobantes.GuiaRemision();
+            guia.setAmbiente("1");
+            guia.setTipoEmision("1");
+            guia.setRazonSocial("EMPRESA DE PRUEBA S.A.");
+            guia.setRuc("1790011223001");
+            guia.setCodDoc("06");
+            guia.setEstablecimiento("001");
+            guia.setPtoEmision("002");
+            guia.setSecuencial("000000001");
+            guia.setAlterno("12345678");
+            guia.setDirMatriz("Quito");
+            guia.setObligadoContabilidad("SI");
+            guia.setFechaIniTransporte(DateTime.Today.ToString("dd/MM/yyyy"));
+            guia.setFechaFinTransporte(DateTime.Today.ToString("dd/MM/yyyy"));
+            guia.setDirPartida("Quito");
+            guia.setRazonSocialTransportista("Transportes S.A.");
+            guia.setTipoIdentificacionTransportista("04");
+            guia.setRucTransportista("1790099887001");
+            guia.setPlaca("PBA1234");
+            for (int d = 1; d <= 2; d++)
+            {
+                var destinatario = new DorraVio.TiposComprobantes.Bloques.Destinatario();
+                destinatario.setIdentificacionDestinatario("171003406" + d);
+                destinatario.setRazonSocialDestinatario("Cliente " + d);
+                destinatario.setDirDestinatario("Quito");
+                destinatario.setMotivoTraslado("Venta");
+                destinatario.setDetalles(Enumerable.Range(1, 10).Select(i =>
+                {
+                    var detalle = new DorraVio.TiposComprobantes.Bloques.DetalleGuiaRemision();
+                    detalle.setCodigoInterno("P" + i);
+                    detalle.setDescripcion("Artículo " + i);
+                    detalle.setCantidad("1.00");
+                    return detalle;
+                }).ToList());
+                guia.getDestinatarios().Add(destinatario);
+            }
+            string pdf = Path.Combine(Entorno.Carpeta, "guia-" + Guid.NewGuid().ToString("N") + ".pdf");
+
+            new GeneraRIDE.Ridex().CrearRide(guia.crearXMLComprobante(), guia.getClaveAcc(), pdf, Path.Combine(Entorno.Carpeta, "logo.png"), "");
+
+            // Un PDF a medias no lleva su cierre %%EOF.
+            Assert.EndsWith("%%EOF", File.ReadAllText(pdf).TrimEnd());
+            File.Delete(pdf);
+        }
+
         // La guía solo vuelve a consultar una devuelta con el mensaje 43: la de clave de 50 cifras, que el SRI
         // devuelve con el 35, queda DEVUELTA en el ERP.
         [Fact]
