@@ -63,13 +63,14 @@ namespace SignalRBridge
             await _connection.StartAsync().ConfigureAwait(false);
         }
 
-        private readonly System.Threading.CancellationTokenSource _cts = new System.Threading.CancellationTokenSource();
+        private System.Threading.CancellationTokenSource _cts = new System.Threading.CancellationTokenSource();
         private int _retryLoopActivo;
 
         /// <summary>Ver FacturaHubBridgeClient.StartWithRetryAsync.</summary>
         public async Task StartWithRetryAsync()
         {
             if (Interlocked.CompareExchange(ref _retryLoopActivo, 1, 0) != 0) return;
+            if (_cts.IsCancellationRequested) _cts = new System.Threading.CancellationTokenSource();
             try
             {
                 int[] esperasSeg = { 3, 5, 10, 20, 30, 60 };
