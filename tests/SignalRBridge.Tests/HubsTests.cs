@@ -113,6 +113,53 @@ namespace SignalRBridge.Tests
             }
         }
 
+        /// <summary>Detenido y arrancado otra vez, el cliente de facturas vuelve a suscribirse y recibe los avisos.</summary>
+        [Fact]
+        public async Task FacturaLlegaTrasDetenerYVolverAArrancar()
+        {
+            ServiceLocator.Configurar(Sesion.Erp);
+            AuthLoginResponseDto r = await new AuthApiClient().LoginAsync("admin", "clave123", 1);
+            Assert.True(r.Success, r.Error);
+            HttpFactory.SetJwt(r.AccessToken, r.AccessTokenExpiresAt);
+            using (var f = new FacturaHubBridgeClient(r.NotifierBaseUrl.TrimEnd('/') + "/hubs/facturas", () => Task.FromResult(r.AccessToken)))
+            {
+                var aviso = new TaskCompletionSource<NuevaFacturaPayload>();
+                f.NuevaFacturaRegistrada += p => aviso.TrySetResult(p);
+                await f.StartAsync();
+                await f.StopAsync();
+                await f.StartAsync();
+                await f.SubscribeTenantAsync();
+                await new Factura { codempresa = 1, codcliente = "C001", fecemis = DateTime.Today, total = 115 }.AgregarAsync();
+                Assert.True((await Sesion.Esperar(aviso.Task)).CodFactura > 0);
+            }
+        }
+
+        [Fact]
+        public async Task ArchivoVacioLlega()
+        {
+            var admin = await Sesion.IniciarAsync("admin", "clave123");
+            string archivo = Path.Combine(Path.GetTempPath(), "prueba-" + Guid.NewGuid().ToString("N") + ".bin");
+            File.WriteAllBytes(archivo, new byte[0]);
+            try
+            {
+                using (var t = new FileTransferHubBridgeClient(admin.Hub("filetransfer"), admin.Proveedor))
+                {
+                    var fin = new TaskCompletionSource<FileTransferCompletedPayload>();
+                    t.TransferenciaCompletada += p => fin.TrySetResult(p);
+                    t.TransferenciaFallida += p => fin.TrySetResult(p);
+                    await t.StartAsync();
+                    await t.SendFileAsync(archivo, "1790012345001");
+                    FileTransferCompletedPayload r = await Sesion.Esperar(fin.Task);
+                    Assert.True(r.Success, r.Error);
+                    Assert.Empty(File.ReadAllBytes(r.SavedPath));
+                }
+            }
+            finally
+            {
+                File.Delete(archivo);
+            }
+        }
+
         [Fact]
         public async Task ArchivoDeVariosTrozosLlegaEntero()
         {
