@@ -310,7 +310,7 @@ namespace Entidades.Client
             if (v is JsonElement je)
                 switch (je.ValueKind)
                 {
-                    case JsonValueKind.String: { var s = je.GetString(); return DateTime.TryParse(s, out var dt) ? (object)dt : s; }
+                    case JsonValueKind.String: { var s = je.GetString(); return je.TryGetDateTime(out var dt) ? (object)dt : s; }
                     case JsonValueKind.Number: return je.TryGetInt64(out long l) ? (object)l : (je.TryGetDouble(out double d) ? (object)d : je.GetRawText());
                     case JsonValueKind.True:  return true;
                     case JsonValueKind.False: return false;
