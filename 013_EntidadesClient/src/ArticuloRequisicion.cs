@@ -84,7 +84,7 @@ namespace Entidades.Client
                 {
                     case JsonValueKind.String:
                         string sVal = el.GetString()!;
-                        if (DateTime.TryParse(sVal, out var dtVal)) return dtVal;
+                        if (el.TryGetDateTime(out var dtVal)) return dtVal;
                         return sVal;
                     case JsonValueKind.Number:
                         if (el.TryGetInt64(out long l)) return l;
