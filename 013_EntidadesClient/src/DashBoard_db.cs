@@ -145,7 +145,7 @@ namespace Entidades.Client
                 {
                     case JsonValueKind.String:
                         var s = el.GetString();
-                        if (DateTime.TryParse(s, out var dt2)) return dt2;
+                        if (el.TryGetDateTime(out var dt2)) return dt2;
                         return s;
                     case JsonValueKind.Number:
                         if (el.TryGetInt64(out var l)) return l;
