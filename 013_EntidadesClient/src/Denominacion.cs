@@ -320,7 +320,7 @@ namespace Entidades.Client
                     case JsonValueKind.String:
                         {
                             var s = je.GetString();
-                            if (DateTime.TryParse(s, out var dt2)) return dt2;
+                            if (je.TryGetDateTime(out var dt2)) return dt2;
                             return s;
                         }
                     case JsonValueKind.Number:
