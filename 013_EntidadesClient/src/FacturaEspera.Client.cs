@@ -300,7 +300,7 @@ namespace Entidades.Client
                 case JsonValueKind.Null:  return null;
                 case JsonValueKind.String:
                     var s = je.GetString();
-                    if (DateTime.TryParse(s, out var dt)) return dt;
+                    if (je.TryGetDateTime(out var dt)) return dt;
                     return s;
                 default:
                     return je.GetRawText();
