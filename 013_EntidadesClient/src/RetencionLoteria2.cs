@@ -81,7 +81,7 @@ namespace Entidades.Client
                 {
                     case System.Text.Json.JsonValueKind.String:
                         var s = el.GetString();
-                        if (DateTime.TryParse(s, out var dt)) return dt;
+                        if (el.TryGetDateTime(out var dt)) return dt;
                         return s;
                     case System.Text.Json.JsonValueKind.Number:
                         if (el.TryGetInt64(out var lg)) return lg;
