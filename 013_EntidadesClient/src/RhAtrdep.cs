@@ -415,7 +415,7 @@ public class RhAtrdep
               {
                   case System.Text.Json.JsonValueKind.String:
                       var s = je.GetString();
-                      return DateTime.TryParse(s, out var d) ? (object)d : s;
+                      return je.TryGetDateTime(out var d) ? (object)d : s;
                   case System.Text.Json.JsonValueKind.Number:
                       if (je.TryGetInt64(out var l)) return l;
                       if (je.TryGetDouble(out var dbl)) return dbl;
