@@ -238,7 +238,7 @@ namespace Entidades.Client
             {
                 case JsonValueKind.String:
                     var s = e.GetString();
-                    return DateTime.TryParse(s, out var dt) ? (object)dt : s;
+                    return e.TryGetDateTime(out var dt) ? (object)dt : s;
                 case JsonValueKind.Number:
                     if (e.TryGetInt64(out var l)) return l;
                     if (e.TryGetDouble(out var d)) return d;
