@@ -309,7 +309,7 @@ namespace Entidades.Client
                     case JsonValueKind.String:
                         {
                             var s = el.GetString();
-                            if (DateTime.TryParse(s, out var dt)) return dt;
+                            if (el.TryGetDateTime(out var dt)) return dt;
                             return (object)s ?? DBNull.Value;
                         }
                     case JsonValueKind.Number:
