@@ -437,7 +437,7 @@ namespace Entidades.Client
                     case System.Text.Json.JsonValueKind.String:
                         {
                             var s = je.GetString();
-                            return DateTime.TryParse(s, out var dt) ? (object)dt : s;
+                            return je.TryGetDateTime(out var dt) ? (object)dt : s;
                         }
                     case System.Text.Json.JsonValueKind.Number:
                         return je.TryGetInt64(out var l) ? (object)l
