@@ -249,7 +249,7 @@ public class RhMovimientos_Descuento
             {
                 case System.Text.Json.JsonValueKind.String:
                     var s = el.GetString();
-                    return DateTime.TryParse(s, out var dt) ? dt : s;
+                    return el.TryGetDateTime(out var dt) ? dt : s;
                 case System.Text.Json.JsonValueKind.Number:
                     return el.TryGetInt64(out var l) ? l : (el.TryGetDouble(out var d) ? d : el.GetRawText());
                 case System.Text.Json.JsonValueKind.True: return true;
