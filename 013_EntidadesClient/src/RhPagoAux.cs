@@ -187,7 +187,7 @@ namespace Entidades.Client
                 {
                     case JsonValueKind.String:
                         var s = je.GetString();
-                        return DateTime.TryParse(s, out var d) ? d : (object)s;
+                        return je.TryGetDateTime(out var d) ? d : (object)s;
                     case JsonValueKind.Number:
                         if (je.TryGetInt64(out var l)) return (object)l;
                         if (je.TryGetDouble(out var dd)) return (object)dd;
