@@ -284,7 +284,7 @@ namespace Entidades.Client
                 {
                     case JsonValueKind.String:
                         var s = je.GetString();
-                        if (DateTime.TryParse(s, out var dt)) return dt;
+                        if (je.TryGetDateTime(out var dt)) return dt;
                         return s;
                     case JsonValueKind.Number:
                         if (je.GetRawText().IndexOfAny(new[] { '.', 'e', 'E' }) < 0 && je.TryGetInt64(out var l)) return l;
