@@ -457,7 +457,7 @@ namespace Entidades.Client
                 {
                     case JsonValueKind.String:
                         var s = je.GetString();
-                        return DateTime.TryParse(s, out var dt) ? (object)dt : s;
+                        return je.TryGetDateTime(out var dt) ? (object)dt : s;
                     case JsonValueKind.Number:
                         if (je.GetRawText().IndexOfAny(new[] { '.', 'e', 'E' }) < 0 && je.TryGetInt64(out var l)) return l;
                         if (je.TryGetDecimal(out var dec)) return dec;
