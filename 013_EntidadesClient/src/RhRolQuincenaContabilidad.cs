@@ -156,7 +156,7 @@ namespace Entidades.Client
                     case JsonValueKind.String:
                         {
                             var s = je.GetString();
-                            return DateTime.TryParse(s, out var dtp) ? (object)dtp : s;
+                            return je.TryGetDateTime(out var dtp) ? (object)dtp : s;
                         }
                     case JsonValueKind.Number:
                         if (je.TryGetInt64(out var l)) return l;
