@@ -177,7 +177,7 @@ namespace Entidades.Client
 				{
 					case JsonValueKind.String:
 						var s = je.GetString();
-						if (DateTime.TryParse(s, out var d)) return d;
+						if (je.TryGetDateTime(out var d)) return d;
 						return s;
 					case JsonValueKind.Number:
 						if (je.TryGetInt64(out var l)) return l;
