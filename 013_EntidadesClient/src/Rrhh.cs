@@ -221,7 +221,7 @@ namespace Entidades.Client
                     case JsonValueKind.String:
                         {
                             var s = je.GetString();
-                            if (DateTime.TryParse(s, out var dt)) return dt;
+                            if (je.TryGetDateTime(out var dt)) return dt;
                             return s;
                         }
                     case JsonValueKind.Number:
