@@ -325,7 +325,7 @@ namespace Entidades.Client
                 switch (je.ValueKind)
                 {
                     case System.Text.Json.JsonValueKind.String:
-                        { var s = je.GetString(); System.DateTime dt; if (System.DateTime.TryParse(s, out dt)) return dt; return s; }
+                        { var s = je.GetString(); System.DateTime dt; if (je.TryGetDateTime(out dt)) return dt; return s; }
                     case System.Text.Json.JsonValueKind.Number:
                         { long l; if (je.TryGetInt64(out l)) return l; double d; if (je.TryGetDouble(out d)) return d; return je.GetRawText(); }
                     case System.Text.Json.JsonValueKind.True: return true;
