@@ -117,7 +117,7 @@ namespace Entidades.Client
                     case System.Text.Json.JsonValueKind.String:
                         var s = je.GetString();
                         // Reconstruye DateTime si el string parsea.
-                        if (System.DateTime.TryParse(s, out var dt)) return dt;
+                        if (je.TryGetDateTime(out var dt)) return dt;
                         return s;
                     case System.Text.Json.JsonValueKind.Number:
                         if (je.TryGetInt64(out var l)) return l;
