@@ -242,7 +242,7 @@ namespace Entidades.Client
                 {
                     case JsonValueKind.String:
                         string? s = el.GetString();
-                        if (DateTime.TryParse(s, out DateTime dt)) return dt;
+                        if (el.TryGetDateTime(out DateTime dt)) return dt;
                         return s;
                     case JsonValueKind.Number:
                         if (el.TryGetInt64(out long l)) return l;
