@@ -227,7 +227,7 @@ namespace Entidades.Client
         }
         private static object? Unwrap(object? v) => v is System.Text.Json.JsonElement j ? j.ValueKind switch
         {
-            System.Text.Json.JsonValueKind.String => j.GetString() is string s && DateTime.TryParse(s, out var dt) ? (object)dt : j.GetString(),
+            System.Text.Json.JsonValueKind.String => j.TryGetDateTime(out var dt) ? (object)dt : j.GetString(),
             System.Text.Json.JsonValueKind.Number => j.TryGetInt64(out var i64) ? (object)i64 : (j.TryGetDouble(out var d) ? (object)d : j.GetRawText()),
             System.Text.Json.JsonValueKind.True => true,
             System.Text.Json.JsonValueKind.False => false,
