@@ -21,7 +21,7 @@ namespace Entidades.Client
         public async Task<RhResultadoCalculoDto> Calcular(string codempleado, int anio, double totalUtilidad, int codempresa)
         {
             using var resp = await _http
-                .GetAsync($"api/rh-calculo-utilidades/calcular?codempleado={Uri.EscapeDataString(codempleado ?? "")}&anio={anio}&totalUtilidad={totalUtilidad}&codempresa={codempresa}")
+                .GetAsync($"api/rh-calculo-utilidades/calcular?codempleado={Uri.EscapeDataString(codempleado ?? "")}&anio={anio}&totalUtilidad={totalUtilidad.ToString(System.Globalization.CultureInfo.InvariantCulture)}&codempresa={codempresa}")
                 .ConfigureAwait(false);
             resp.EnsureSuccessStatusCode();
             return await resp.Content.ReadFromJsonAsync<RhResultadoCalculoDto>().ConfigureAwait(false) ?? new RhResultadoCalculoDto();
