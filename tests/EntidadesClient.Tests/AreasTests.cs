@@ -97,6 +97,39 @@ namespace EntidadesClient.Tests
             Assert.Equal((p.nombre, p.razonsocial, p.tlf), (leido.nombre, leido.razonsocial, leido.tlf));
         }
 
+        // Una compra cargada y modificada conserva su exento, ICE, IRBP y segunda forma de pago.
+        [Fact]
+        public async Task Compras_compra_modificada_conserva_sus_impuestos()
+        {
+            await Sesion.IniciarAsync();
+            int cod = (int)(System.DateTime.UtcNow.Ticks / 10000 % 1000000000);
+            await new Compra { codcompra = cod, codproveedor = "P001", exento = 15, ice = 2, irbp = 0.5, formadepago2 = "20", codempresa = E }.AgregarAsync();
+            await (await Compra.CreateAsync(cod, E)).ModificarAsync();
+            var leida = await Compra.CreateAsync(cod, E);
+            Assert.Equal((15d, 2d, 0.5d, "20"), (leida.exento, leida.ice, leida.irbp, leida.formadepago2));
+        }
+
+        // Un código de cuenta con puntos se lee como texto, no como fecha.
+        [Fact]
+        public async Task Contabilidad_codigo_de_cuenta_no_es_fecha()
+        {
+            await Sesion.IniciarAsync();
+            var d = new DetalleComprobante { codcuenta = "1.1.01", descripcion = Sesion.Codigo(), debe = 10, numerocomprobante = 9001, mes = 12, año = 2026, ejercicio = 2026, codempresa = E };
+            await d.AgregarAsync();
+            var fila = Assert.Single((await new DetalleComprobante().ObtenerTodosPaginadoAsync(d.numerocomprobante, E)).Rows.Cast<DataRow>(), f => (string)f["descripcion"] == d.descripcion);
+            Assert.Equal("1.1.01", fila["codcuenta"]);
+        }
+
+        // En caja chica, con la configuración regional de Ecuador, un importe escrito con punto decimal no se lee cien veces mayor.
+        [Fact]
+        public void Caja_chica_importe_con_punto_decimal()
+        {
+            var cultura = System.Globalization.CultureInfo.CurrentCulture;
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("es-EC");
+            try { Assert.Equal(12.50m, Entidades.Client.CajaChicaCircuitos.B.CajaChicaOperacionBPresentacion.LeerImporte("12.50")); }
+            finally { System.Globalization.CultureInfo.CurrentCulture = cultura; }
+        }
+
         [Fact]
         public async Task Contabilidad_centro_de_costos()
         {
