@@ -347,7 +347,7 @@ namespace Entidades.Client
                     case JsonValueKind.String:
                         var s = je.GetString();
                         // Intentar parsear fecha desde cadena
-                        if (DateTime.TryParse(s, out DateTime dt)) return dt;
+                        if (je.TryGetDateTime(out DateTime dt)) return dt;
                         return s;
                     case JsonValueKind.Number:
                         if (je.TryGetInt64(out long l)) return l;
