@@ -124,7 +124,7 @@ namespace Entidades.Client
         public async Task<AvisoPeriodoConciliadoDto> ObtenerAvisoPeriodoConciliadoAsync(string codcuenta, DateTime fecha, int codempresa)
         {
             var url = "api/movimiento-banco/aviso-periodo-conciliado?codcuenta=" + Uri.EscapeDataString(codcuenta ?? "")
-                + $"&fecha={Uri.EscapeDataString(fecha.ToString("yyyy-MM-dd"))}&codempresa={codempresa}";
+                + $"&fecha={Uri.EscapeDataString(fecha.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture))}&codempresa={codempresa}";
             using var resp = await _http.GetAsync(url).ConfigureAwait(false);
             resp.EnsureSuccessStatusCode();
             return await resp.Content.ReadFromJsonAsync<AvisoPeriodoConciliadoDto>().ConfigureAwait(false) ?? new AvisoPeriodoConciliadoDto();
