@@ -460,7 +460,7 @@ namespace Entidades.Client
                             TipoOperacion = input.EsModificacion ? "MODIFICACION" : "ALTA",
                             IdempotencyKey = operation.OperationId,
                             Success = result != null && result.Success,
-                            Error = result?.Error ?? send.ReasonPhrase,
+                            Error = result != null && result.Success ? result.Error : (result?.Error ?? send.ReasonPhrase),
                             Codmovimiento = result?.Codmovimiento ?? 0
                         });
                         continue;
