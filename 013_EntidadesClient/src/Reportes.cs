@@ -204,7 +204,7 @@ namespace Entidades.Client
 
         public async Task<DataTable> VentasX_Cliente2Async(int codempresa, DateTime fechaini, DateTime fechafin, string codalmacen, bool incSalidas, bool incEntradas, bool incAjustes)
             => ToDt(await ServiceLocator.Reportes.VentasX_Cliente2(codempresa,
-                fechaini.ToString("yyyyMMdd"), fechafin.ToString("yyyyMMdd"),
+                fechaini.ToString("yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture), fechafin.ToString("yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture),
                 codalmacen, incSalidas ? 1 : 0, incEntradas ? 1 : 0, incAjustes ? 1 : 0).ConfigureAwait(false));
 
         public async Task<DataTable> ListadoFacturasConRetencionAsync(int codempresa, string fechaini, string fechafin, string serie, int autorizado)
@@ -839,7 +839,7 @@ namespace Entidades.Client
 
         public DataTable VentasX_Cliente2(int codempresa, DateTime fechaini, DateTime fechafin, string codalmacen, bool incSalidas, bool incEntradas, bool incAjustes)
             => ToDt(ServiceLocator.Reportes.VentasX_Cliente2(codempresa,
-                fechaini.ToString("yyyyMMdd"), fechafin.ToString("yyyyMMdd"),
+                fechaini.ToString("yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture), fechafin.ToString("yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture),
                 codalmacen, incSalidas ? 1 : 0, incEntradas ? 1 : 0, incAjustes ? 1 : 0).GetAwaiter().GetResult());
 
         public DataTable ListadoFacturasConRetencion(int codempresa, string fechaini, string fechafin, string serie, int autorizado)
