@@ -116,7 +116,7 @@ namespace Entidades.Client
                 {
                     case System.Text.Json.JsonValueKind.String:
                         var s = je.GetString();
-                        // Reconstruye DateTime si el string parsea.
+                        // Reconstruye DateTime si el string es una fecha ISO 8601.
                         if (je.TryGetDateTime(out var dt)) return dt;
                         return s;
                     case System.Text.Json.JsonValueKind.Number:
