@@ -231,7 +231,7 @@ namespace Entidades.Client
 
         /// <summary>
         /// Desempaqueta JsonElement (desde System.Text.Json) al tipo CLR más cercano.
-        /// String → DateTime si el texto parsea como fecha; long; double; bool; null para null.
+        /// String → DateTime si el texto es una fecha ISO 8601; long; double; bool; null para null.
         /// </summary>
         private static object? Unwrap(object? v)
         {
