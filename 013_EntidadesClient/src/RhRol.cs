@@ -630,7 +630,7 @@ namespace Entidades.Client
 
         /// <summary>
         /// Convierte un <see cref="System.Text.Json.JsonElement"/> a su valor CLR natural:
-        /// <c>String</c> (como fecha si es parseable como <see cref="System.DateTime"/>),
+        /// <c>String</c> (como <see cref="System.DateTime"/> si es una fecha ISO 8601),
         /// <c>Number</c> (long o double), <c>True</c>/<c>False</c> y <c>Null</c>;
         /// cualquier otro token se devuelve como texto crudo. Otros valores pasan sin cambios.
         /// </summary>
