@@ -37,7 +37,7 @@ namespace Entidades.Client
                 codempresa = pcodempresa,
                 codempleado = pcodempleado ?? "",
                 tipo = string.IsNullOrEmpty(ptipo) ? "R" : ptipo,
-                fecha = pfecha.ToString("yyyyMMdd"),
+                fecha = pfecha.ToString("yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture),
                 descripcion = pdescripcion ?? "",
                 sucursal = string.IsNullOrEmpty(psucursal) ? "001" : psucursal,
                 usuarioRegistra = usuarioRegistra ?? ""
@@ -55,7 +55,7 @@ namespace Entidades.Client
                 codempresa = pcodempresa,
                 codempleado = codempleado ?? "",
                 tipo = string.IsNullOrEmpty(tipo) ? "R" : tipo,
-                fecha = fecha.ToString("yyyyMMdd"),
+                fecha = fecha.ToString("yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture),
                 descripcion = descripcion ?? ""
             }).ConfigureAwait(false);
         }
@@ -211,7 +211,7 @@ namespace Entidades.Client
         {
             return GalvefenToDt(await ServiceLocator.Reembolso.BuscarPersonalizado(
                     codempresa, codempleado ?? "", tipo ?? "", estado ?? "",
-                    desde.ToString("yyyyMMdd"), hasta.ToString("yyyyMMdd"))
+                    desde.ToString("yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture), hasta.ToString("yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture))
                 .ConfigureAwait(false));
         }
 
@@ -378,7 +378,7 @@ namespace Entidades.Client
                 codempresa = pcodempresa,
                 codempleado = pcodempleado ?? "",
                 tipo = string.IsNullOrEmpty(ptipo) ? "R" : ptipo,
-                fecha = pfecha.ToString("yyyyMMdd"),
+                fecha = pfecha.ToString("yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture),
                 descripcion = pdescripcion ?? "",
                 sucursal = string.IsNullOrEmpty(psucursal) ? "001" : psucursal,
                 usuarioRegistra = usuarioRegistra ?? ""
@@ -396,7 +396,7 @@ namespace Entidades.Client
                 codempresa = pcodempresa,
                 codempleado = codempleado ?? "",
                 tipo = string.IsNullOrEmpty(tipo) ? "R" : tipo,
-                fecha = fecha.ToString("yyyyMMdd"),
+                fecha = fecha.ToString("yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture),
                 descripcion = descripcion ?? ""
             }).GetAwaiter().GetResult();
         }
@@ -618,7 +618,7 @@ namespace Entidades.Client
             DateTime desde, DateTime hasta)
         {
             return GalvefenToDt(ServiceLocator.Reembolso.BuscarPersonalizado(codempresa, codempleado ?? "",
-                    tipo ?? "", estado ?? "", desde.ToString("yyyyMMdd"), hasta.ToString("yyyyMMdd"))
+                    tipo ?? "", estado ?? "", desde.ToString("yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture), hasta.ToString("yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture))
                 .GetAwaiter().GetResult());
         }
 
