@@ -43,7 +43,7 @@ namespace Entidades.Client
         }
 
         // Formatea la fecha al formato que espera el API: "yyyy-MM-dd".
-        private static string D(System.DateTime d) => d.ToString("yyyy-MM-dd");
+        private static string D(System.DateTime d) => d.ToString("yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture);
         private static string E(string s) => System.Uri.EscapeDataString(s ?? "");
 
         public System.Threading.Tasks.Task<GalvefenTablaDto> SustentoEgresos(int codempresa, string codcaja, System.DateTime desde, System.DateTime hasta, string codsucursal) =>
