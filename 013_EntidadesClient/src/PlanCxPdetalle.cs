@@ -91,7 +91,7 @@ namespace Entidades.Client
                 codcompra = codcompra,
                 nCuota = nCuota,
                 cuota = cuota,
-                fecha = fecha.ToString("yyyyMMdd"),
+                fecha = fecha.ToString("yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture),
                 saldo = saldo,
                 codempresa = codempresa,
                 comentario = comentario
@@ -106,7 +106,7 @@ namespace Entidades.Client
                 codcompra = codcompra,
                 nCuota = nCuota,
                 cuota = cuota,
-                fecha = fecha.ToString("yyyyMMdd"),
+                fecha = fecha.ToString("yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture),
                 saldo = saldo,
                 codempresa = codempresa,
                 comentario = comentario
