@@ -322,7 +322,7 @@ namespace Entidades.Client
                 totalsec = totalsec,
                 costoiva = costoiva,
                 totaliva = totaliva,
-                caducidad = caducidad.ToString("yyyyMMdd"),
+                caducidad = caducidad.ToString("yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture),
                 lote = lote ?? "",
                 bonificacion = bonificacion,
                 centro = centro ?? "",
