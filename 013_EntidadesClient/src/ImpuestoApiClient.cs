@@ -34,7 +34,7 @@ namespace Entidades.Client
         public async Task<List<ImpuestoVigenteDto>> ObtenerTodosPorFecha(DateTime fecha)
         {
             using var resp = await _http
-                .GetAsync($"api/impuesto/obtener-todos-por-fecha?fecha={Uri.EscapeDataString(fecha.ToString("yyyy-MM-dd"))}")
+                .GetAsync($"api/impuesto/obtener-todos-por-fecha?fecha={Uri.EscapeDataString(fecha.ToString("yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture))}")
                 .ConfigureAwait(false);
             resp.EnsureSuccessStatusCode();
             return await resp.Content.ReadFromJsonAsync<List<ImpuestoVigenteDto>>().ConfigureAwait(false)
@@ -56,7 +56,7 @@ namespace Entidades.Client
         public async Task<double> ObtenerTasa(DateTime fecha, string codimp)
         {
             using var resp = await _http
-                .GetAsync($"api/impuesto/obtener-tasa?fecha={Uri.EscapeDataString(fecha.ToString("yyyy-MM-dd"))}&codimp={Uri.EscapeDataString(codimp ?? "")}")
+                .GetAsync($"api/impuesto/obtener-tasa?fecha={Uri.EscapeDataString(fecha.ToString("yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture))}&codimp={Uri.EscapeDataString(codimp ?? "")}")
                 .ConfigureAwait(false);
             resp.EnsureSuccessStatusCode();
             return await resp.Content.ReadFromJsonAsync<double>().ConfigureAwait(false);
@@ -66,7 +66,7 @@ namespace Entidades.Client
         public async Task<int> Existe(DateTime fecha, string codimp)
         {
             using var resp = await _http
-                .GetAsync($"api/impuesto/existe?fecha={Uri.EscapeDataString(fecha.ToString("yyyy-MM-dd"))}&codimp={Uri.EscapeDataString(codimp ?? "")}")
+                .GetAsync($"api/impuesto/existe?fecha={Uri.EscapeDataString(fecha.ToString("yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture))}&codimp={Uri.EscapeDataString(codimp ?? "")}")
                 .ConfigureAwait(false);
             resp.EnsureSuccessStatusCode();
             return await resp.Content.ReadFromJsonAsync<int>().ConfigureAwait(false);
@@ -83,7 +83,7 @@ namespace Entidades.Client
         public async Task Eliminar(string codimp, DateTime fecha)
         {
             using var resp = await _http
-                .PostAsync($"api/impuesto/eliminar?codimp={Uri.EscapeDataString(codimp ?? "")}&fecha={Uri.EscapeDataString(fecha.ToString("yyyy-MM-dd"))}", null)
+                .PostAsync($"api/impuesto/eliminar?codimp={Uri.EscapeDataString(codimp ?? "")}&fecha={Uri.EscapeDataString(fecha.ToString("yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture))}", null)
                 .ConfigureAwait(false);
             resp.EnsureSuccessStatusCode();
         }
