@@ -169,8 +169,8 @@ namespace Entidades.Client
                     ["codempleado"] = codempleado ?? "",
                     ["codArea"]     = codArea     ?? "",
                     ["codTurno"]    = codTurno    ?? "",
-                    ["fechaDesde"]  = fechaDesde.ToString("yyyy-MM-dd"),
-                    ["fechaHasta"]  = fechaHasta.HasValue ? fechaHasta.Value.ToString("yyyy-MM-dd") : (object)null,
+                    ["fechaDesde"]  = fechaDesde.ToString("yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture),
+                    ["fechaHasta"]  = fechaHasta.HasValue ? fechaHasta.Value.ToString("yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture) : (object)null,
                     ["activo"]      = activo
                 }
             };
