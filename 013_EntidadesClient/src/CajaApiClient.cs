@@ -85,13 +85,13 @@ namespace Entidades.Client
         public Task<CajaTablaDto> DatosDeposito(int codarqueo, int codempresa)
             => GetCajaTabla($"api/caja/datos-deposito?codarqueo={codarqueo}&codempresa={codempresa}");
         public Task<CajaTablaDto> DatosDepositoPendientes(DateTime hoy, string sucursal, int codarqueo, int codempresa)
-            => GetCajaTabla($"api/caja/datos-deposito-pendientes?hoy={Uri.EscapeDataString(hoy.ToString("yyyyMMdd"))}&sucursal={Uri.EscapeDataString(sucursal ?? "")}&codarqueo={codarqueo}&codempresa={codempresa}");
+            => GetCajaTabla($"api/caja/datos-deposito-pendientes?hoy={Uri.EscapeDataString(hoy.ToString("yyyyMMdd", CultureInfo.InvariantCulture))}&sucursal={Uri.EscapeDataString(sucursal ?? "")}&codarqueo={codarqueo}&codempresa={codempresa}");
         public Task<CajaTablaDto> ReporteSaldosCajaVsMayor(int codempresa, string codcaja, decimal tolerancia, DateTime? desde, DateTime? hasta)
         {
             var cultura = System.Globalization.CultureInfo.InvariantCulture;
             string url = $"api/caja/reporte-saldos-vs-mayor?codempresa={codempresa}&codcaja={Uri.EscapeDataString(codcaja ?? "")}&tolerancia={tolerancia.ToString(cultura)}";
-            if (desde.HasValue) url += "&desde=" + Uri.EscapeDataString(desde.Value.ToString("yyyyMMdd"));
-            if (hasta.HasValue) url += "&hasta=" + Uri.EscapeDataString(hasta.Value.ToString("yyyyMMdd"));
+            if (desde.HasValue) url += "&desde=" + Uri.EscapeDataString(desde.Value.ToString("yyyyMMdd", CultureInfo.InvariantCulture));
+            if (hasta.HasValue) url += "&hasta=" + Uri.EscapeDataString(hasta.Value.ToString("yyyyMMdd", CultureInfo.InvariantCulture));
             return GetCajaTabla(url);
         }
         private async Task<CajaTablaDto> GetCajaTabla(string url)
