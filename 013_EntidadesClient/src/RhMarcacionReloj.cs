@@ -88,7 +88,7 @@ namespace Entidades.Client
             var ini = new DateTime(anio, mes, 1);
             var fin = ini.AddMonths(1).AddDays(-1);
             var relative = $"api/marcaciones/export?codempresa={codempresa}" +
-                           $"&fechaIni={ini:yyyy-MM-dd}&fechaFin={fin:yyyy-MM-dd}";
+                           FormattableString.Invariant($"&fechaIni={ini:yyyy-MM-dd}&fechaFin={fin:yyyy-MM-dd}");
 
             List<RhMarcacionImportItemDto> items;
             using (var resp = await HttpFactoryReloj.Instance.GetAsync(relative).ConfigureAwait(false))
@@ -139,7 +139,7 @@ namespace Entidades.Client
 
             // 1) Export de marcaciones crudas del mes.
             var feedUrl = $"api/marcaciones/export?codempresa={codempresaImporta}" +
-                          $"&fechaIni={ini:yyyy-MM-dd}&fechaFin={fin:yyyy-MM-dd}";
+                          FormattableString.Invariant($"&fechaIni={ini:yyyy-MM-dd}&fechaFin={fin:yyyy-MM-dd}");
 
             List<RhMarcacionImportItemDto> items;
             using (var resp = await HttpFactoryReloj.Instance.GetAsync(feedUrl).ConfigureAwait(false))
@@ -263,7 +263,7 @@ namespace Entidades.Client
                     "No hay sesion vigente con el reloj (token ausente o expirado). " +
                     "Reabra la sesion para reconectar.");
 
-            var relative = $"api/marcaciones/pines-periodo?fechaIni={fechaIni:yyyy-MM-dd}&fechaFin={fechaFin:yyyy-MM-dd}";
+            var relative = FormattableString.Invariant($"api/marcaciones/pines-periodo?fechaIni={fechaIni:yyyy-MM-dd}&fechaFin={fechaFin:yyyy-MM-dd}");
 
             using (var resp = await HttpFactoryReloj.Instance.GetAsync(relative).ConfigureAwait(false))
             {
