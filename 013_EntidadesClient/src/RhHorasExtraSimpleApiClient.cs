@@ -61,7 +61,7 @@ namespace Entidades.Client
         public async Task<RhHorasExtraRolPendienteDto> ObtenerPendienteRolAsync(int codempresa, DateTime fechaCorte)
         {
             var url = $"api/rh-horas-extra-simple/pendiente-rol" +
-                      $"?codempresa={codempresa}&fechaCorte={fechaCorte:yyyy-MM-dd}";
+                      FormattableString.Invariant($"?codempresa={codempresa}&fechaCorte={fechaCorte:yyyy-MM-dd}");
             using (var response = await _http.GetAsync(url).ConfigureAwait(false))
             {
                 response.EnsureSuccessStatusCode();
@@ -73,7 +73,7 @@ namespace Entidades.Client
         public async Task<GalvefenTablaDto> ObtenerRegistradasAsync(int codempresa, DateTime desde, DateTime hasta)
         {
             var url = $"api/rh-horas-extra-simple/registradas" +
-                      $"?codempresa={codempresa}&desde={desde:yyyy-MM-dd}&hasta={hasta:yyyy-MM-dd}";
+                      FormattableString.Invariant($"?codempresa={codempresa}&desde={desde:yyyy-MM-dd}&hasta={hasta:yyyy-MM-dd}");
             return await _http.GetFromJsonAsync<GalvefenTablaDto>(url).ConfigureAwait(false)
                    ?? new GalvefenTablaDto();
         }
