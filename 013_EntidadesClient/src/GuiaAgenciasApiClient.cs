@@ -121,7 +121,7 @@ namespace Entidades.Client
 
         public async Task<GalvefenTablaDto> ObtenerGuiasAgenteFechaAsync(int agente, int codempresa, System.DateTime fecha1, System.DateTime fecha2)
         {
-            return await _http.GetFromJsonAsync<GalvefenTablaDto>($"api/guia-agencias/obtener-guias-agente-fecha?agente={agente}&codempresa={codempresa}&fecha1={fecha1:yyyy-MM-dd}&fecha2={fecha2:yyyy-MM-dd}").ConfigureAwait(false);
+            return await _http.GetFromJsonAsync<GalvefenTablaDto>(FormattableString.Invariant($"api/guia-agencias/obtener-guias-agente-fecha?agente={agente}&codempresa={codempresa}&fecha1={fecha1:yyyy-MM-dd}&fecha2={fecha2:yyyy-MM-dd}")).ConfigureAwait(false);
         }
 
         public async Task<GalvefenTablaDto> UltimaMasterAsync()
