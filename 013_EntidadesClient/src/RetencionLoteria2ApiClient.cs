@@ -40,7 +40,7 @@ namespace Entidades.Client
         {
             var s = Uri.EscapeDataString(sucursal ?? "");
             using var resp = await _http.GetAsync(
-                    $"api/retencion-loteria2/facturas-dia?codempresa={codempresa}&fecha={fecha:yyyy-MM-dd}&sucursal={s}")
+                    FormattableString.Invariant($"api/retencion-loteria2/facturas-dia?codempresa={codempresa}&fecha={fecha:yyyy-MM-dd}&sucursal={s}"))
                 .ConfigureAwait(false);
             resp.EnsureSuccessStatusCode();
             return await resp.Content.ReadFromJsonAsync<GalvefenTablaDto>().ConfigureAwait(false) ?? new GalvefenTablaDto();
