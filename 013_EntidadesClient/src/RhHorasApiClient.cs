@@ -23,7 +23,7 @@ public class RhHorasApiClient : IRhHorasService
 
     public async Task<RhHorasDto?> Top1(string codempleado, string tipo, DateTime fecha, int codempresa)
     {
-        var url = $"api/rh-horas/top1?codempleado={Uri.EscapeDataString(codempleado ?? "")}&tipo={Uri.EscapeDataString(tipo ?? "")}&fecha={fecha:yyyy-MM-dd}&codempresa={codempresa}";
+        var url = FormattableString.Invariant($"api/rh-horas/top1?codempleado={Uri.EscapeDataString(codempleado ?? "")}&tipo={Uri.EscapeDataString(tipo ?? "")}&fecha={fecha:yyyy-MM-dd}&codempresa={codempresa}");
 
         using var resp = await _http.GetAsync(url).ConfigureAwait(false);
         if (resp.StatusCode == System.Net.HttpStatusCode.NotFound || resp.StatusCode == System.Net.HttpStatusCode.BadRequest)
@@ -64,7 +64,7 @@ public class RhHorasApiClient : IRhHorasService
 
     public async Task<List<RhHorasDto>> ObtenerPorEmpleado(int codempresa, string codempleado, DateTime fIni, DateTime fFin)
     {
-        var url = $"api/rh-horas/obtener-por-empleado?codempresa={codempresa}&codempleado={Uri.EscapeDataString(codempleado ?? "")}&fIni={fIni:yyyy-MM-dd}&fFin={fFin:yyyy-MM-dd}";
+        var url = FormattableString.Invariant($"api/rh-horas/obtener-por-empleado?codempresa={codempresa}&codempleado={Uri.EscapeDataString(codempleado ?? "")}&fIni={fIni:yyyy-MM-dd}&fFin={fFin:yyyy-MM-dd}");
         using var resp = await _http.GetAsync(url).ConfigureAwait(false);
         resp.EnsureSuccessStatusCode();
         return await resp.Content.ReadFromJsonAsync<List<RhHorasDto>>().ConfigureAwait(false) ?? new List<RhHorasDto>();
@@ -72,7 +72,7 @@ public class RhHorasApiClient : IRhHorasService
 
     public async Task<decimal> SumarHorasEmpleado(int codempresa, string codempleado, DateTime fIni, DateTime fFin)
     {
-        var url = $"api/rh-horas/sumar?codempresa={codempresa}&codempleado={Uri.EscapeDataString(codempleado ?? "")}&fIni={fIni:yyyy-MM-dd}&fFin={fFin:yyyy-MM-dd}";
+        var url = FormattableString.Invariant($"api/rh-horas/sumar?codempresa={codempresa}&codempleado={Uri.EscapeDataString(codempleado ?? "")}&fIni={fIni:yyyy-MM-dd}&fFin={fFin:yyyy-MM-dd}");
         using var resp = await _http.GetAsync(url).ConfigureAwait(false);
         resp.EnsureSuccessStatusCode();
         return await resp.Content.ReadFromJsonAsync<decimal>().ConfigureAwait(false);
