@@ -33,7 +33,7 @@ namespace Entidades.Client
         public async Task ExcluirDia(int codempresa, int mes, int anio, string pin, DateTime fecha, bool excluir)
         {
             var url = $"api/rhmarcacion/excluir-dia?codempresa={codempresa}&mes={mes}&anio={anio}" +
-                      $"&pin={Uri.EscapeDataString(pin ?? "")}&fecha={fecha:yyyy-MM-dd}&excluir={(excluir ? "true" : "false")}";
+                      FormattableString.Invariant($"&pin={Uri.EscapeDataString(pin ?? "")}&fecha={fecha:yyyy-MM-dd}&excluir={(excluir ? "true" : "false")}");
             using var request = NuevaEscritura(url, null);
             using var resp = await _http.SendAsync(request).ConfigureAwait(false);
             resp.EnsureSuccessStatusCode();
