@@ -94,14 +94,14 @@ namespace Entidades.Client
         {
             return await _http.GetFromJsonAsync<GalvefenTablaDto>(
                 $"api/rh-empleado/genera-rol-con-corte?codempresa={codempresa}&mes={mes}&anio={anio}" +
-                $"&fechaDesdeHoras={fechaDesdeHoras:yyyy-MM-dd}&fechaCorteHoras={fechaCorteHoras:yyyy-MM-dd}").ConfigureAwait(false);
+                FormattableString.Invariant($"&fechaDesdeHoras={fechaDesdeHoras:yyyy-MM-dd}&fechaCorteHoras={fechaCorteHoras:yyyy-MM-dd}")).ConfigureAwait(false);
         }
 
         public async Task<RhRolPropuestaDto?> GeneraRolPropuestaAsync(int codempresa, int mes, int anio, DateTime fechaDesdeHoras, DateTime fechaCorteHoras)
         {
             using var resp = await _http.GetAsync(
                 $"api/rh-empleado/genera-rol-propuesta?codempresa={codempresa}&mes={mes}&anio={anio}" +
-                $"&fechaDesdeHoras={fechaDesdeHoras:yyyy-MM-dd}&fechaCorteHoras={fechaCorteHoras:yyyy-MM-dd}").ConfigureAwait(false);
+                FormattableString.Invariant($"&fechaDesdeHoras={fechaDesdeHoras:yyyy-MM-dd}&fechaCorteHoras={fechaCorteHoras:yyyy-MM-dd}")).ConfigureAwait(false);
             if (resp.StatusCode == HttpStatusCode.NotFound) return null;
             if (!resp.IsSuccessStatusCode)
             {
