@@ -249,7 +249,7 @@ namespace Entidades.Client
 
         public async Task<List<CciDistribucionCandidatoDto>> ObtenerCandidatosDistribucion(int codempresa, DateTime desde, DateTime hasta)
         {
-            var url = $"api/cci/distribuciones/candidatos?codempresa={codempresa}&desde={desde:yyyy-MM-dd}&hasta={hasta:yyyy-MM-dd}";
+            var url = FormattableString.Invariant($"api/cci/distribuciones/candidatos?codempresa={codempresa}&desde={desde:yyyy-MM-dd}&hasta={hasta:yyyy-MM-dd}");
             using (var response = await _http.GetAsync(url).ConfigureAwait(false))
             {
                 response.EnsureSuccessStatusCode();
