@@ -121,6 +121,6 @@ namespace Entidades.Client
             Post<PoliticaResultadoDto>("api/politica-venta-admin/supervisor", input);
 
         public Task<List<PoliticaExcepcionReporteDto>> ExcepcionReporte(int codempresa, DateTime desde, DateTime hasta, string codvendedor) =>
-            Get<List<PoliticaExcepcionReporteDto>>($"api/politica-venta-admin/bitacora?codempresa={codempresa}&desde={desde:yyyy-MM-dd}&hasta={hasta:yyyy-MM-dd}&codvendedor={E(codvendedor)}");
+            Get<List<PoliticaExcepcionReporteDto>>(FormattableString.Invariant($"api/politica-venta-admin/bitacora?codempresa={codempresa}&desde={desde:yyyy-MM-dd}&hasta={hasta:yyyy-MM-dd}&codvendedor={E(codvendedor)}"));
     }
 }
