@@ -68,7 +68,7 @@ namespace Entidades.Client
         }
 
         public async Task<DetalleCompraTablaDto> ObtenerCaducados(int codempresa, DateTime caducidad)
-            => await GetTabla($"api/detalle-compra/obtener-caducados?codempresa={codempresa}&caducidad={caducidad:yyyy-MM-dd}").ConfigureAwait(false);
+            => await GetTabla(FormattableString.Invariant($"api/detalle-compra/obtener-caducados?codempresa={codempresa}&caducidad={caducidad:yyyy-MM-dd}")).ConfigureAwait(false);
 
         private async Task<DetalleCompraTablaDto> GetTabla(string url)
         {
