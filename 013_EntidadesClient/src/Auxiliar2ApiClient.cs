@@ -96,7 +96,7 @@ namespace Entidades.Client
         public async Task<bool> FechaDentroDeRango(string codigo, string tipo, int codempresa, DateTime fecha)
         {
             using (var resp = await _http.GetAsync(
-                $"api/auxiliar2/fecha-rango?codigo={Uri.EscapeDataString(codigo ?? string.Empty)}&tipo={Uri.EscapeDataString(tipo ?? string.Empty)}&codempresa={codempresa}&fecha={fecha:yyyy-MM-dd}").ConfigureAwait(false))
+                FormattableString.Invariant($"api/auxiliar2/fecha-rango?codigo={Uri.EscapeDataString(codigo ?? string.Empty)}&tipo={Uri.EscapeDataString(tipo ?? string.Empty)}&codempresa={codempresa}&fecha={fecha:yyyy-MM-dd}")).ConfigureAwait(false))
             {
                 resp.EnsureSuccessStatusCode();
                 return await resp.Content.ReadFromJsonAsync<bool>().ConfigureAwait(false);
