@@ -190,12 +190,12 @@ namespace Entidades.Client
 
         public async Task<ArticuloProv3TablaDto> ObtenerProv_Compras_PorRangoFechas(int codempresa, string comprobante, DateTime fechaDesde, DateTime fechaHasta)
         {
-            return await GetTablaAsync($"api/articulo-prov3/obtener-prov-compras-rango?codempresa={codempresa}&comprobante={Uri.EscapeDataString(comprobante ?? "")}&fechaDesde={fechaDesde:yyyy-MM-dd}&fechaHasta={fechaHasta:yyyy-MM-dd}").ConfigureAwait(false);
+            return await GetTablaAsync(FormattableString.Invariant($"api/articulo-prov3/obtener-prov-compras-rango?codempresa={codempresa}&comprobante={Uri.EscapeDataString(comprobante ?? "")}&fechaDesde={fechaDesde:yyyy-MM-dd}&fechaHasta={fechaHasta:yyyy-MM-dd}")).ConfigureAwait(false);
         }
 
         public async Task<ArticuloProv3TablaDto> ObtenerProv4_PorRangoFechas(int codempresa, string comprobante, DateTime fechaDesde, DateTime fechaHasta)
         {
-            return await GetTablaAsync($"api/articulo-prov3/obtener-prov4-rango?codempresa={codempresa}&comprobante={Uri.EscapeDataString(comprobante ?? "")}&fechaDesde={fechaDesde:yyyy-MM-dd}&fechaHasta={fechaHasta:yyyy-MM-dd}").ConfigureAwait(false);
+            return await GetTablaAsync(FormattableString.Invariant($"api/articulo-prov3/obtener-prov4-rango?codempresa={codempresa}&comprobante={Uri.EscapeDataString(comprobante ?? "")}&fechaDesde={fechaDesde:yyyy-MM-dd}&fechaHasta={fechaHasta:yyyy-MM-dd}")).ConfigureAwait(false);
         }
 
         public async Task<string> ObtenerNombre(string ruc)
