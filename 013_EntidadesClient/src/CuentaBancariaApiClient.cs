@@ -110,14 +110,14 @@ namespace Entidades.Client
         public async Task<string> ObtenerSdoCuentaBetween(string cuenta, DateTime fini, DateTime ffin, int codempresa)
         {
             var url = $"api/cuenta-bancaria/sdo-cuenta-between?cuenta={Uri.EscapeDataString(cuenta ?? "")}" +
-                      $"&fini={fini:yyyy-MM-dd}&ffin={ffin:yyyy-MM-dd}&codempresa={codempresa}";
+                      FormattableString.Invariant($"&fini={fini:yyyy-MM-dd}&ffin={ffin:yyyy-MM-dd}&codempresa={codempresa}");
             return await ScalarString(url, "0").ConfigureAwait(false);
         }
 
         public async Task<string> ObtenerSdoCuentaBancoBetween(string cuenta, DateTime fini, DateTime ffin, int codempresa)
         {
             var url = $"api/cuenta-bancaria/sdo-cuenta-banco-between?cuenta={Uri.EscapeDataString(cuenta ?? "")}" +
-                      $"&fini={fini:yyyy-MM-dd}&ffin={ffin:yyyy-MM-dd}&codempresa={codempresa}";
+                      FormattableString.Invariant($"&fini={fini:yyyy-MM-dd}&ffin={ffin:yyyy-MM-dd}&codempresa={codempresa}");
             return await ScalarString(url, "0").ConfigureAwait(false);
         }
 
