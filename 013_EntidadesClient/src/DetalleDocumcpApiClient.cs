@@ -69,7 +69,7 @@ namespace Entidades.Client
         }
         public async Task<double> TotalImpuesto(string numero, string tipodoc, DateTime fecha, int codempresa)
         {
-            using var resp = await _http.GetAsync($"api/detalle-documcp/total-impuesto?numero={Uri.EscapeDataString(numero ?? "")}&tipodoc={Uri.EscapeDataString(tipodoc ?? "")}&fecha={fecha:yyyy-MM-dd}&codempresa={codempresa}").ConfigureAwait(false);
+            using var resp = await _http.GetAsync(FormattableString.Invariant($"api/detalle-documcp/total-impuesto?numero={Uri.EscapeDataString(numero ?? "")}&tipodoc={Uri.EscapeDataString(tipodoc ?? "")}&fecha={fecha:yyyy-MM-dd}&codempresa={codempresa}")).ConfigureAwait(false);
             resp.EnsureSuccessStatusCode();
             return await resp.Content.ReadFromJsonAsync<double>().ConfigureAwait(false);
         }
