@@ -26,7 +26,7 @@ namespace Entidades.Client
         public async Task<MovimientoBancoHistorialDto?> Top1(int codempresa, string codcuenta, DateTime fecha, string comprobante)
         {
             using var resp = await _http.GetAsync(
-                $"api/movimiento-banco-historial/top1?codempresa={codempresa}&codcuenta={Uri.EscapeDataString(codcuenta ?? "")}&fecha={fecha:yyyy-MM-dd}&comprobante={Uri.EscapeDataString(comprobante ?? "")}")
+                FormattableString.Invariant($"api/movimiento-banco-historial/top1?codempresa={codempresa}&codcuenta={Uri.EscapeDataString(codcuenta ?? "")}&fecha={fecha:yyyy-MM-dd}&comprobante={Uri.EscapeDataString(comprobante ?? "")}"))
                 .ConfigureAwait(false);
             if (resp.StatusCode == HttpStatusCode.NotFound || resp.StatusCode == HttpStatusCode.BadRequest) return null;
             resp.EnsureSuccessStatusCode();
@@ -55,7 +55,7 @@ namespace Entidades.Client
         public async Task<List<MovimientoBancoHistorialDto>> ObtenerPorRangoFechas(int codempresa, string codcuenta, DateTime desde, DateTime hasta)
         {
             using var resp = await _http.GetAsync(
-                $"api/movimiento-banco-historial/rango-fechas?codempresa={codempresa}&codcuenta={Uri.EscapeDataString(codcuenta ?? "")}&desde={desde:yyyy-MM-dd}&hasta={hasta:yyyy-MM-dd}")
+                FormattableString.Invariant($"api/movimiento-banco-historial/rango-fechas?codempresa={codempresa}&codcuenta={Uri.EscapeDataString(codcuenta ?? "")}&desde={desde:yyyy-MM-dd}&hasta={hasta:yyyy-MM-dd}"))
                 .ConfigureAwait(false);
             resp.EnsureSuccessStatusCode();
             return await resp.Content.ReadFromJsonAsync<List<MovimientoBancoHistorialDto>>().ConfigureAwait(false)
