@@ -119,7 +119,7 @@ namespace Entidades.Client
             var reloj = await DashboardAsistenciaRelojAsync(codempresa, fecha1, fecha2).ConfigureAwait(false);
             if (reloj != null) return reloj;
             var url = $"api/dashboard/asistencia?codempresa={codempresa}" +
-                      $"&fecha1={fecha1:yyyy-MM-dd}&fecha2={fecha2:yyyy-MM-dd}";
+                      FormattableString.Invariant($"&fecha1={fecha1:yyyy-MM-dd}&fecha2={fecha2:yyyy-MM-dd}");
             using (var resp = await HttpFactoryReloj.Instance.GetAsync(url).ConfigureAwait(false))
             {
                 resp.EnsureSuccessStatusCode();
@@ -133,7 +133,7 @@ namespace Entidades.Client
             var reloj = await DashboardHorariosRelojAsync(codempresa, fecha1, fecha2).ConfigureAwait(false);
             if (reloj != null) return reloj;
             var url = $"api/marcaciones/conhorario?codempresa={codempresa}" +
-                      $"&fecha1={fecha1:yyyy-MM-dd}&fecha2={fecha2:yyyy-MM-dd}";
+                      FormattableString.Invariant($"&fecha1={fecha1:yyyy-MM-dd}&fecha2={fecha2:yyyy-MM-dd}");
             using (var resp = await HttpFactoryReloj.Instance.GetAsync(url).ConfigureAwait(false))
             {
                 resp.EnsureSuccessStatusCode();
@@ -188,7 +188,7 @@ namespace Entidades.Client
             var reloj = TablaRelojAsync("reportes/listado", codempresa, fechaIni, fechaFin).GetAwaiter().GetResult();
             if (reloj != null) return reloj;
             return GetDataTableFromReloj($"{urlLegado}?codempresa={codempresa}" +
-                $"&fechaIni={fechaIni:yyyy-MM-dd}&fechaFin={fechaFin:yyyy-MM-dd}");
+                FormattableString.Invariant($"&fechaIni={fechaIni:yyyy-MM-dd}&fechaFin={fechaFin:yyyy-MM-dd}"));
         }
 
         /// <summary>Horas extras del Reloj: nativo si migrado, si no el reporte legado con la misma firma.</summary>
@@ -198,7 +198,7 @@ namespace Entidades.Client
             var reloj = TablaRelojAsync("reportes/horas-extras", codempresa, fechaIni, fechaFin).GetAwaiter().GetResult();
             if (reloj != null) return reloj;
             return GetDataTableFromReloj($"{urlLegado}?codempresa={codempresa}" +
-                $"&fechaIni={fechaIni:yyyy-MM-dd}&fechaFin={fechaFin:yyyy-MM-dd}");
+                FormattableString.Invariant($"&fechaIni={fechaIni:yyyy-MM-dd}&fechaFin={fechaFin:yyyy-MM-dd}"));
         }
 
         /// <summary>Entradas y salidas del Reloj: nativo si migrado, si no el reporte legado con la misma firma.</summary>
@@ -208,7 +208,7 @@ namespace Entidades.Client
             var reloj = TablaRelojAsync("reportes/entradas-salidas", codempresa, fechaIni, fechaFin).GetAwaiter().GetResult();
             if (reloj != null) return reloj;
             return GetDataTableFromReloj($"{urlLegado}?codempresa={codempresa}" +
-                $"&fechaIni={fechaIni:yyyy-MM-dd}&fechaFin={fechaFin:yyyy-MM-dd}");
+                FormattableString.Invariant($"&fechaIni={fechaIni:yyyy-MM-dd}&fechaFin={fechaFin:yyyy-MM-dd}"));
         }
 
         /// <summary>
@@ -220,7 +220,7 @@ namespace Entidades.Client
             var reloj = DashboardAsistenciaRelojAsync(codempresa, fecha1, fecha2).GetAwaiter().GetResult();
             if (reloj != null) return reloj;
             var url = $"api/dashboard/asistencia?codempresa={codempresa}" +
-                      $"&fecha1={fecha1:yyyy-MM-dd}&fecha2={fecha2:yyyy-MM-dd}";
+                      FormattableString.Invariant($"&fecha1={fecha1:yyyy-MM-dd}&fecha2={fecha2:yyyy-MM-dd}");
             using (var resp = HttpFactoryReloj.Instance.GetAsync(url).GetAwaiter().GetResult())
             {
                 resp.EnsureSuccessStatusCode();
@@ -237,7 +237,7 @@ namespace Entidades.Client
             var reloj = DashboardHorariosRelojAsync(codempresa, fecha1, fecha2).GetAwaiter().GetResult();
             if (reloj != null) return reloj;
             var url = $"api/marcaciones/conhorario?codempresa={codempresa}" +
-                      $"&fecha1={fecha1:yyyy-MM-dd}&fecha2={fecha2:yyyy-MM-dd}";
+                      FormattableString.Invariant($"&fecha1={fecha1:yyyy-MM-dd}&fecha2={fecha2:yyyy-MM-dd}");
             using (var resp = HttpFactoryReloj.Instance.GetAsync(url).GetAwaiter().GetResult())
             {
                 resp.EnsureSuccessStatusCode();
