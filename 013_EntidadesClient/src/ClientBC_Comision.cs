@@ -121,12 +121,12 @@ namespace Entidades.Client
         public async Task<GalvefenTablaDto> ObtenerTodosAsync(string codvendedor, int codempresa)
             => await _http.GetFromJsonAsync<GalvefenTablaDto>($"api/comision/obtener-todos?codvendedor={Uri.EscapeDataString(codvendedor ?? "")}&codempresa={codempresa}").ConfigureAwait(false);
         public async Task<double> ObtenerTasaAsync(DateTime fecha, string codvendedor, int codempresa)
-            => await _http.GetFromJsonAsync<double>($"api/comision/obtener-tasa?fecha={fecha:yyyy-MM-dd}&codvendedor={Uri.EscapeDataString(codvendedor ?? "")}&codempresa={codempresa}").ConfigureAwait(false);
+            => await _http.GetFromJsonAsync<double>(FormattableString.Invariant($"api/comision/obtener-tasa?fecha={fecha:yyyy-MM-dd}&codvendedor={Uri.EscapeDataString(codvendedor ?? "")}&codempresa={codempresa}")).ConfigureAwait(false);
         public async Task<int> ExisteAsync(DateTime fecha, string codvendedor, int codempresa)
-            => await _http.GetFromJsonAsync<int>($"api/comision/existe?fecha={fecha:yyyy-MM-dd}&codvendedor={Uri.EscapeDataString(codvendedor ?? "")}&codempresa={codempresa}").ConfigureAwait(false);
+            => await _http.GetFromJsonAsync<int>(FormattableString.Invariant($"api/comision/existe?fecha={fecha:yyyy-MM-dd}&codvendedor={Uri.EscapeDataString(codvendedor ?? "")}&codempresa={codempresa}")).ConfigureAwait(false);
         public async Task AgregarAsync(ComisionDto input)
             => (await _http.PostAsJsonAsync("api/comision/agregar", input).ConfigureAwait(false)).EnsureSuccessStatusCode();
         public async Task EliminarAsync(string codvendedor, DateTime fecha, int codempresa)
-            => (await _http.PostAsync($"api/comision/eliminar?codvendedor={Uri.EscapeDataString(codvendedor ?? "")}&fecha={fecha:yyyy-MM-dd}&codempresa={codempresa}", null).ConfigureAwait(false)).EnsureSuccessStatusCode();
+            => (await _http.PostAsync(FormattableString.Invariant($"api/comision/eliminar?codvendedor={Uri.EscapeDataString(codvendedor ?? "")}&fecha={fecha:yyyy-MM-dd}&codempresa={codempresa}"), null).ConfigureAwait(false)).EnsureSuccessStatusCode();
     }
 }
