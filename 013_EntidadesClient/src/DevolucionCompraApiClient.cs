@@ -301,7 +301,7 @@ namespace Entidades.Client
                             TipoOperacion = input.EsModificacion ? "MODIFICACION" : "ALTA",
                             IdempotencyKey = operation.OperationId,
                             Success = result is { Success: true },
-                            Error = result?.Error ?? ErrorRespuestaDurable(send),
+                            Error = result is { Success: true } ? result.Error : (result?.Error ?? ErrorRespuestaDurable(send)),
                             Coddevolucioncompra = result?.Coddevolucioncompra ?? 0,
                             Codnotacredito = result?.CodnotacreditoAsignado ?? 0,
                             Codpago = result?.CodpagoAsignado ?? 0,
@@ -341,7 +341,7 @@ namespace Entidades.Client
                             TipoOperacion = "ELIMINACION",
                             IdempotencyKey = operation.OperationId,
                             Success = result is { Success: true },
-                            Error = result?.Error ?? ErrorRespuestaDurable(send),
+                            Error = result is { Success: true } ? result.Error : (result?.Error ?? ErrorRespuestaDurable(send)),
                             Coddevolucioncompra = input.Coddevolucioncompra,
                             Codnotacredito = input.Codnotacredito,
                             Codpago = input.Codpago
@@ -378,7 +378,7 @@ namespace Entidades.Client
                             TipoOperacion = "ANULACION",
                             IdempotencyKey = operation.OperationId,
                             Success = result is { Success: true },
-                            Error = result?.Error ?? ErrorRespuestaDurable(send),
+                            Error = result is { Success: true } ? result.Error : (result?.Error ?? ErrorRespuestaDurable(send)),
                             Coddevolucioncompra = input.Coddevolucioncompra,
                             Codpago = input.Codpago
                         });
