@@ -827,7 +827,8 @@ namespace Entidades.Client
             return EnviarOperacionDurableAsync(
                 _atomicHttp,
                 operation,
-                value => value != null,
+                value => value != null && (value.Fallidos == 0 || value.Resultados == null ||
+                                           value.Resultados.Any(r => r?.Success == true)),
                 failure => new CobroGlobalAtomicoResultDto
                 {
                     IdempotencyKey = failure.Key,
