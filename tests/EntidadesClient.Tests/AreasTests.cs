@@ -160,6 +160,19 @@ namespace EntidadesClient.Tests
             Assert.Equal((a.nombre, a.ventas), (leido.nombre, leido.ventas));
         }
 
+        // Una marca cargada con su empresa y modificada cambia la guardada de esa empresa.
+        [Fact]
+        public async Task Inventario_marca_modificada_en_su_empresa()
+        {
+            await Sesion.IniciarAsync();
+            var m = new Marca { codmarca = Sesion.Codigo(), nombre = "Pinturas Sol", codempresa = E };
+            await m.AgregarAsync();
+            var cargada = await Marca.CreateAsync(m.codmarca, E);
+            cargada.nombre = "Pinturas Sol y Mar";
+            await cargada.ModificarAsync();
+            Assert.Equal(cargada.nombre, (await Marca.CreateAsync(m.codmarca, E)).nombre);
+        }
+
         [Fact]
         public async Task Rrhh_empleado()
         {
@@ -212,6 +225,20 @@ namespace EntidadesClient.Tests
             var filas = (await new DetalleFormula().ObtenerTodosAsync(d.codFormula, E)).Rows.Cast<DataRow>().ToList();
             var fila = Assert.Single(filas, f => (string)f["codarticulo"] == d.codarticulo);
             Assert.Equal((d.cantidad, d.total), ((double)fila["cantidad"], (double)fila["total"]));
+        }
+
+        // Una liquidación cargada por su clave y modificada conserva el aguaje guardado.
+        [Fact]
+        public async Task Produccion_liquidacion_modificada_conserva_su_aguaje()
+        {
+            await Sesion.IniciarAsync();
+            int cod = 6000 + System.Environment.TickCount % 1000;
+            new LiquidacionMP { codliquidacion = cod, codproveedor = "P001", descripcion = "Camarón", aguaje = "Quiebre", codempresa = E }.Agregar();
+            var cargada = new LiquidacionMP(cod, E);
+            cargada.descripcion = "Camarón entero";
+            cargada.Modificar();
+            var fila = new LiquidacionMP().Top1(cod, E).Rows[0];
+            Assert.Equal((cargada.descripcion, "Quiebre"), ((string)fila["descripcion"], (string)fila["aguaje"]));
         }
 
         [Fact]
