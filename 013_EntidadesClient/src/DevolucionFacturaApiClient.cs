@@ -629,7 +629,7 @@ namespace Entidades.Client
                                 ? "MODIFICACION" : "ALTA",
                             IdempotencyKey = operation.OperationId,
                             Success = result != null && result.Success,
-                            Error = result?.Error ?? ErrorRespuesta(send),
+                            Error = result != null && result.Success ? result.Error : (result?.Error ?? ErrorRespuesta(send)),
                             coddevolucionfactura = result?.coddevolucionfactura ?? 0,
                             codnotacredito = result?.codnotacredito ?? 0,
                             codcobro = result?.codcobro ?? 0,
@@ -658,7 +658,7 @@ namespace Entidades.Client
                             TipoOperacion = "EGRESO",
                             IdempotencyKey = operation.OperationId,
                             Success = result != null && result.Success,
-                            Error = result?.Error ?? ErrorRespuesta(send),
+                            Error = result != null && result.Success ? result.Error : (result?.Error ?? ErrorRespuesta(send)),
                             coddevolucionfactura =
                                 result?.coddevolucionfactura ?? input.coddevolucionfactura,
                             codmovimiento = result?.codmovimiento ?? 0
@@ -684,7 +684,7 @@ namespace Entidades.Client
                             TipoOperacion = "ANULACION",
                             IdempotencyKey = operation.OperationId,
                             Success = result != null && result.Success,
-                            Error = result?.Error ?? ErrorRespuesta(send),
+                            Error = result != null && result.Success ? result.Error : (result?.Error ?? ErrorRespuesta(send)),
                             coddevolucionfactura =
                                 result?.coddevolucionfactura ?? input.coddevolucionfactura,
                             codnotacredito = result?.codnotacredito ?? 0,
@@ -712,7 +712,7 @@ namespace Entidades.Client
                             TipoOperacion = "CRUCE",
                             IdempotencyKey = operation.OperationId,
                             Success = result != null && result.Success,
-                            Error = result?.Error ?? ErrorRespuesta(send),
+                            Error = result != null && result.Success ? result.Error : (result?.Error ?? ErrorRespuesta(send)),
                             coddevolucionfactura = input.coddevolucionfactura,
                             codnotacredito = input.codnotacredito,
                             codcobro = result?.Codcobro ?? 0,
@@ -739,7 +739,7 @@ namespace Entidades.Client
                             TipoOperacion = "DISTRIBUCION_REEMBOLSO",
                             IdempotencyKey = operation.OperationId,
                             Success = result != null && result.Success,
-                            Error = result?.Error ?? ErrorRespuesta(send),
+                            Error = result != null && result.Success ? result.Error : (result?.Error ?? ErrorRespuesta(send)),
                             coddevolucionfactura =
                                 result?.coddevolucionfactura ?? input.coddevolucionfactura
                         });
@@ -764,7 +764,7 @@ namespace Entidades.Client
                             TipoOperacion = "TRANSFERENCIA_PENDIENTE",
                             IdempotencyKey = operation.OperationId,
                             Success = result != null && result.Success,
-                            Error = result?.Error ?? ErrorRespuesta(send),
+                            Error = result != null && result.Success ? result.Error : (result?.Error ?? ErrorRespuesta(send)),
                             coddevolucionfactura = input.coddevolucionfactura,
                             codmovimiento = result?.CodMovimientoBanco ?? 0
                         });
@@ -789,7 +789,7 @@ namespace Entidades.Client
                             TipoOperacion = "ANULACION_DISTRIBUCION",
                             IdempotencyKey = operation.OperationId,
                             Success = result != null && result.Success,
-                            Error = result?.Error ?? ErrorRespuesta(send),
+                            Error = result != null && result.Success ? result.Error : (result?.Error ?? ErrorRespuesta(send)),
                             coddevolucionfactura = input.coddevolucionfactura
                         });
                         continue;
@@ -812,7 +812,7 @@ namespace Entidades.Client
                             TipoOperacion = "REPROCESO",
                             IdempotencyKey = operation.OperationId,
                             Success = result != null && result.Success,
-                            Error = result?.Error ?? ErrorRespuesta(send),
+                            Error = result != null && result.Success ? result.Error : (result?.Error ?? ErrorRespuesta(send)),
                             coddevolucionfactura =
                                 result?.coddevolucionfactura ?? input.coddevolucionfactura,
                             DocumentoAsignado = result?.DocumentoAsignado,
