@@ -33,8 +33,7 @@ namespace Entidades
         }
 
         /// <summary>
-        /// A missing City or codempresa is read as "" or 0; codcliente is only read by this
-        /// constructor.
+        /// A missing City or codempresa is read as "" or 0.
         /// </summary>
         public GuiaAgencias(int id, int codEmpresa)
         {
@@ -85,6 +84,7 @@ namespace Entidades
                 pName = r["name"].ToString();
                 pCity = (r["City"] == DBNull.Value) ? "" : r["City"].ToString();
                 pStatus = r["Status"].ToString();
+                pcodcliente = codcliente;
                 pcodempresa = (r["codempresa"] == DBNull.Value) ? 0 : Convert.ToInt32(r["codempresa"]);
             }
             else
