@@ -151,8 +151,8 @@ namespace Entidades
         /// <summary>
         /// Expects an object with "Columnas" (array of names) and "Filas" (array of arrays). All
         /// columns are typed object. Values past the last column are dropped, and short rows leave
-        /// DBNull in the rest. Any string that DateTime.TryParse accepts under the current culture
-        /// becomes a DateTime, including values that were meant as text. A repeated column name
+        /// DBNull in the rest. A string that is an ISO 8601 date becomes a DateTime; any other
+        /// string stays text. A repeated column name
         /// makes Columns.Add throw.
         /// </summary>
         private static DataTable GalvefenJsonToDataTable(string json)
@@ -184,7 +184,7 @@ namespace Entidades
                             object v = fila[i];
                             string s = v as string;
                             DateTime dtv;
-                            if (s != null && DateTime.TryParse(s, out dtv))
+                            if (s != null && DateTime.TryParseExact(s, new[] { "yyyy-MM-dd", "yyyy-MM-ddTHH:mm:ss.FFFFFFFK" }, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out dtv))
                                 v = dtv;
                             dr[i] = v ?? DBNull.Value;
                         }
@@ -323,6 +323,7 @@ namespace Entidades
                     {
                         Token = "";
                         TokenExpiresAtUtc = DateTime.MinValue;
+                        Instance.DefaultRequestHeaders.Authorization = null;
                         return false;
                     }
                     string body = resp.Content.ReadAsStringAsync().GetAwaiter().GetResult();
@@ -371,6 +372,7 @@ namespace Entidades
                     {
                         Token = "";
                         TokenExpiresAtUtc = DateTime.MinValue;
+                        Instance.DefaultRequestHeaders.Authorization = null;
                         return false;
                     }
                     string body = resp.Content.ReadAsStringAsync().GetAwaiter().GetResult();
