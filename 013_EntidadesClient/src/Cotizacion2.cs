@@ -112,7 +112,12 @@ namespace Entidades.Client
 
         private async System.Threading.Tasks.Task InitializeFromApiAsync1(int codcotizacion, int codempresa)
         {
-            var dto = await ServiceLocator.Cotizacion2.Top1(codcotizacion, codempresa).ConfigureAwait(false);
+            Cargar(await ServiceLocator.Cotizacion2.Top1(codcotizacion, codempresa).ConfigureAwait(false));
+        }
+
+        /// <summary>Copia a la cotización la fila leída de la API, si la hay.</summary>
+        private void Cargar(Entidades.Contracts.Dtos.Cotizacion2Dto dto)
+        {
             if (dto != null)
             {
                 this.ruccliente = dto.ruccliente ?? "";
@@ -220,47 +225,7 @@ namespace Entidades.Client
 
         public Cotizacion2(int codcotizacion, int codempresa) : this()
         {
-            var dto = ServiceLocator.Cotizacion2.Top1(codcotizacion, codempresa).GetAwaiter().GetResult();
-            if (dto != null)
-            {
-                this.ruccliente = dto.ruccliente ?? "";
-                this.exento = (double)dto.exento;
-                this.tarifaiva = (double)dto.tarifaiva;
-                this.ice = (double)dto.ice;
-                this.irbp = (double)dto.irbp;
-                this.codcorrelativo = dto.codcorrelativo ?? "";
-                this.SubtotalSinDesc = (double)dto.SubtotalSinDesc;
-                this.Efectivo = (double)dto.Efectivo;
-                this.Cambio = (double)dto.Cambio;
-                this.codcotizacion = dto.codcotizacion;
-                this.codcliente = dto.codcliente ?? "";
-                this.codvendedor = dto.codvendedor ?? "";
-                this.fecemis = dto.fecemis;
-                this.fecvenc = dto.fecvenc;
-                this.condpago = dto.condpago;
-                this.nrocontrol = dto.nrocontrol ?? "";
-                this.descripcion = dto.descripcion ?? "";
-                this.porcdescuento = (double)dto.porcdescuento;
-                this.descuento = (double)dto.descuento;
-                this.descuentoAj = (double)dto.descuentoAj;
-                this.subtotal = (double)dto.subtotal;
-                this.impuesto = (double)dto.impuesto;
-                this.otro = (double)dto.otro;
-                this.total = (double)dto.total;
-                this.saldo = (double)dto.saldo;
-                this.impuestostring = dto.impuestostring ?? "";
-                this.ordencompra = dto.ordencompra ?? "";
-                this.codempresa = dto.codempresa;
-                this.status = dto.status ?? "";
-                this.numeroplanillaexp = dto.numeroplanillaexp ?? "";
-                this.codlista = dto.codlista ?? "";
-                this.autorizado = dto.autorizado ?? "";
-                this.montocredito = (double)dto.montocredito;
-                this.nroautorizacion = dto.nroautorizacion ?? "";
-                this.formadepago = dto.formadepago ?? "";
-                this.costo = (double)dto.costo;
-                this.codarqueo = dto.codarqueo;
-            }
+            Cargar(ServiceLocator.Cotizacion2.Top1(codcotizacion, codempresa).GetAwaiter().GetResult());
         }
 
         public DataTable Top1(int codcotizacion, int codempresa) =>
