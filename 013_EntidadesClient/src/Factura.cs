@@ -1450,15 +1450,7 @@ namespace Entidades.Client
                 codigoAuxiliarTransporte = codauxiliarTransporte == 1 ? (codigoAuxiliarTransporte ?? "").Trim() : ""
             };
 
-            var res = await ServiceLocator.Factura
-                .GuardarInfoAdicionalFactura(input)
-                .ConfigureAwait(false);
-
-            if (res == null || !res.Success)
-                throw new InvalidOperationException(
-                    res != null
-                        ? (res.Error ?? res.PasoQueFallo ?? "La operación no fue confirmada.")
-                        : "La API no devolvió un resultado.");
+            ConfirmarInfoAdicional(await ServiceLocator.Factura.GuardarInfoAdicionalFactura(input).ConfigureAwait(false));
         }
 
 
