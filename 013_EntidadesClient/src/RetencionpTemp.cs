@@ -82,7 +82,9 @@ public class RetencionpTemp
               total = dto.total;
               status = dto.status ?? "";
               nroautorizacion = dto.nroautorizacion ?? "";
+              codcorrelativo = dto.codcorrelativo ?? "";
               nrodoc = dto.nrodoc ?? "";
+              claveacc = dto.claveacc ?? "";
               provision = dto.provision;
           }
       }
@@ -103,7 +105,9 @@ public class RetencionpTemp
               total = dto.total;
               status = dto.status ?? "";
               nroautorizacion = dto.nroautorizacion ?? "";
+              codcorrelativo = dto.codcorrelativo ?? "";
               nrodoc = dto.nrodoc ?? "";
+              claveacc = dto.claveacc ?? "";
               provision = dto.provision;
           }
       }
