@@ -88,14 +88,14 @@ namespace Entidades.Client
         public async Task<GalvefenTablaDto> FaltasMultasAsync(int codempresa, DateTime desde, DateTime hasta, string codempleado)
         {
             return await _http.GetFromJsonAsync<GalvefenTablaDto>(
-                $"api/rh-reportes/faltas-multas?codempresa={codempresa}&desde={desde.ToString("o", CultureInfo.InvariantCulture)}&hasta={hasta.ToString("o", CultureInfo.InvariantCulture)}&codempleado={Uri.EscapeDataString(codempleado ?? "")}"
+                $"api/rh-reportes/faltas-multas?codempresa={codempresa}&desde={Uri.EscapeDataString(desde.ToString("o", CultureInfo.InvariantCulture))}&hasta={Uri.EscapeDataString(hasta.ToString("o", CultureInfo.InvariantCulture))}&codempleado={Uri.EscapeDataString(codempleado ?? "")}"
             ).ConfigureAwait(false);
         }
 
         public async Task<GalvefenTablaDto> ConsultaAdelantosAsync(int codempresa, DateTime fechaini, DateTime fechafin, string estado)
         {
             return await _http.GetFromJsonAsync<GalvefenTablaDto>(
-                $"api/rh-reportes/consulta-adelantos?codempresa={codempresa}&fechaini={fechaini.ToString("o", CultureInfo.InvariantCulture)}&fechafin={fechafin.ToString("o", CultureInfo.InvariantCulture)}&estado={Uri.EscapeDataString(estado ?? "")}"
+                $"api/rh-reportes/consulta-adelantos?codempresa={codempresa}&fechaini={Uri.EscapeDataString(fechaini.ToString("o", CultureInfo.InvariantCulture))}&fechafin={Uri.EscapeDataString(fechafin.ToString("o", CultureInfo.InvariantCulture))}&estado={Uri.EscapeDataString(estado ?? "")}"
             ).ConfigureAwait(false);
         }
     }
