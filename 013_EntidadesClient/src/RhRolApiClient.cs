@@ -47,14 +47,16 @@ namespace Entidades.Client
             var resp = await _http.GetAsync(
                 $"api/rh-rol/top1-by-mes-anio?mes={mes}&anio={anio}&codempresa={codempresa}")
                 .ConfigureAwait(false);
+            using (resp)
+            {
+                if (resp.StatusCode == HttpStatusCode.NotFound ||
+                    resp.StatusCode == HttpStatusCode.BadRequest)
+                    return null;
 
-            if (resp.StatusCode == HttpStatusCode.NotFound ||
-                resp.StatusCode == HttpStatusCode.BadRequest)
-                return null;
-
-            resp.EnsureSuccessStatusCode();
-            return await resp.Content.ReadFromJsonAsync<RhRolDto>()
-                .ConfigureAwait(false);
+                resp.EnsureSuccessStatusCode();
+                return await resp.Content.ReadFromJsonAsync<RhRolDto>()
+                    .ConfigureAwait(false);
+            }
         }
 
         public async Task<RhRolDto> Top1ByCodRolAsync(int codRol, int codempresa)
@@ -62,14 +64,16 @@ namespace Entidades.Client
             var resp = await _http.GetAsync(
                 $"api/rh-rol/top1-by-cod-rol?codRol={codRol}&codempresa={codempresa}")
                 .ConfigureAwait(false);
+            using (resp)
+            {
+                if (resp.StatusCode == HttpStatusCode.NotFound ||
+                    resp.StatusCode == HttpStatusCode.BadRequest)
+                    return null;
 
-            if (resp.StatusCode == HttpStatusCode.NotFound ||
-                resp.StatusCode == HttpStatusCode.BadRequest)
-                return null;
-
-            resp.EnsureSuccessStatusCode();
-            return await resp.Content.ReadFromJsonAsync<RhRolDto>()
-                .ConfigureAwait(false);
+                resp.EnsureSuccessStatusCode();
+                return await resp.Content.ReadFromJsonAsync<RhRolDto>()
+                    .ConfigureAwait(false);
+            }
         }
 
         public async Task<int> CantRegAsync(int codempresa)
