@@ -255,7 +255,7 @@ namespace Entidades.Client
 
         public async System.Threading.Tasks.Task<RhGastosPersonalesDto> Top1Async(string codempleado, int anio, int codempresa)
         {
-            var resp = await _http.GetAsync($"api/rh-gastos-personales/top1?codempleado={Uri.EscapeDataString(codempleado ?? "")}&anio={anio}&codempresa={codempresa}").ConfigureAwait(false);
+            using var resp = await _http.GetAsync($"api/rh-gastos-personales/top1?codempleado={Uri.EscapeDataString(codempleado ?? "")}&anio={anio}&codempresa={codempresa}").ConfigureAwait(false);
             if (resp.StatusCode == System.Net.HttpStatusCode.NotFound
              || resp.StatusCode == System.Net.HttpStatusCode.BadRequest)
                 return null;
@@ -275,19 +275,19 @@ namespace Entidades.Client
 
         public async System.Threading.Tasks.Task AgregarAsync(RhGastosPersonalesDto input)
         {
-            var resp = await _http.PostAsJsonAsync("api/rh-gastos-personales/agregar", input).ConfigureAwait(false);
+            using var resp = await _http.PostAsJsonAsync("api/rh-gastos-personales/agregar", input).ConfigureAwait(false);
             resp.EnsureSuccessStatusCode();
         }
 
         public async System.Threading.Tasks.Task ModificarAsync(RhGastosPersonalesDto input)
         {
-            var resp = await _http.PostAsJsonAsync("api/rh-gastos-personales/modificar", input).ConfigureAwait(false);
+            using var resp = await _http.PostAsJsonAsync("api/rh-gastos-personales/modificar", input).ConfigureAwait(false);
             resp.EnsureSuccessStatusCode();
         }
 
         public async System.Threading.Tasks.Task EliminarAsync(string codempleado, int anio, int codempresa)
         {
-            var resp = await _http.PostAsync($"api/rh-gastos-personales/eliminar?codempleado={Uri.EscapeDataString(codempleado ?? "")}&anio={anio}&codempresa={codempresa}", null).ConfigureAwait(false);
+            using var resp = await _http.PostAsync($"api/rh-gastos-personales/eliminar?codempleado={Uri.EscapeDataString(codempleado ?? "")}&anio={anio}&codempresa={codempresa}", null).ConfigureAwait(false);
             resp.EnsureSuccessStatusCode();
         }
     }
@@ -369,8 +369,7 @@ namespace Entidades.Client
             if (cicloTotal <= 0) return turnoInicial;
             int diasDesdeAncla = (int)(fecha.Date - fechaAncla.Date).TotalDays;
             int posCiclo = ((diasDesdeAncla % cicloTotal) + cicloTotal) % cicloTotal;
-            bool esDia = posCiclo < diasDiurno;
-            if (turnoInicial == "N") esDia = !esDia;
+            bool esDia = turnoInicial == "N" ? posCiclo >= diasNocturno : posCiclo < diasDiurno;
             return esDia ? "D" : "N";
         }
 
@@ -498,9 +497,9 @@ namespace Entidades.Client
 
         public async System.Threading.Tasks.Task AgregarAsync()
         {
-            if (!EmpleadoEsElegible(codempresa, codempleado))
+            if (!await EmpleadoEsElegibleAsync(codempresa, codempleado).ConfigureAwait(false))
                 throw new Exception("El empleado pertenece a un area que permite ausencia de marcacion. No puede asignarse a un grupo de rotacion D/N.");
-            if (TieneSolapamiento(codempresa, codempleado, fechaDesde, fechaHasta, codGrupo))
+            if (await TieneSolapamientoAsync(codempresa, codempleado, fechaDesde, fechaHasta, codGrupo).ConfigureAwait(false))
                 throw new Exception("El empleado ya esta activo en otro grupo de rotacion con fechas solapadas.");
 
             await ServiceLocator.RhGrupoRotacionEmpleado.Agregar(new RhGrupoRotacionEmpleadoDto
