@@ -92,7 +92,8 @@ namespace Entidades.Client
             // Sin cuerpo = Success=false.
             using var resp = await HttpFactory.GuardadoPara(_http).PostAsJsonAsync("api/sucursal/guardar-atomico", input).ConfigureAwait(false);
             resp.EnsureSuccessStatusCode();
-            return await resp.Content.ReadFromJsonAsync<SucursalGuardarAtomicoResultDto>().ConfigureAwait(false)
+            var body = await resp.Content.ReadAsStringAsync().ConfigureAwait(false);
+            return (string.IsNullOrWhiteSpace(body) ? null : System.Text.Json.JsonSerializer.Deserialize<SucursalGuardarAtomicoResultDto>(body, new System.Text.Json.JsonSerializerOptions(System.Text.Json.JsonSerializerDefaults.Web)))
                    ?? new SucursalGuardarAtomicoResultDto { Success = false, Error = "Respuesta vacia del servidor.", PasoQueFallo = "respuesta" };
         }
 
@@ -123,7 +124,8 @@ namespace Entidades.Client
         {
             using var resp = await HttpFactory.GuardadoPara(_http).PostAsJsonAsync("api/sucursal/guardar-permiso-plataforma-atomico", input).ConfigureAwait(false);
             resp.EnsureSuccessStatusCode();
-            return await resp.Content.ReadFromJsonAsync<SucursalGuardarAtomicoResultDto>().ConfigureAwait(false)
+            var body = await resp.Content.ReadAsStringAsync().ConfigureAwait(false);
+            return (string.IsNullOrWhiteSpace(body) ? null : System.Text.Json.JsonSerializer.Deserialize<SucursalGuardarAtomicoResultDto>(body, new System.Text.Json.JsonSerializerOptions(System.Text.Json.JsonSerializerDefaults.Web)))
                    ?? new SucursalGuardarAtomicoResultDto { Success = false, Error = "Respuesta vacia del servidor.", PasoQueFallo = "respuesta" };
         }
 
