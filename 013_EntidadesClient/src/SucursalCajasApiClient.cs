@@ -42,7 +42,8 @@ namespace Entidades.Client
 
         public async Task Eliminar(SucursalCajaWriteDto input)
         {
-            (await _http.PostAsJsonAsync("api/sucursal-cajas/eliminar", input ?? new SucursalCajaWriteDto()).ConfigureAwait(false)).EnsureSuccessStatusCode();
+            using var resp = await _http.PostAsJsonAsync("api/sucursal-cajas/eliminar", input ?? new SucursalCajaWriteDto()).ConfigureAwait(false);
+            resp.EnsureSuccessStatusCode();
         }
     }
 }
