@@ -140,7 +140,7 @@ namespace Entidades.Client
         }
         public void ObtenerPosicion(int codtralado, int codempresa, int registrospagina, out int pagina, out int fila)
         {
-            var p = ServiceLocator.Transferencia.ObtenerPosicionAsync(this.codtransferencia, codempresa, registrospagina).GetAwaiter().GetResult();
+            var p = ServiceLocator.Transferencia.ObtenerPosicionAsync(codtralado, codempresa, registrospagina).GetAwaiter().GetResult();
             pagina = p?.Pagina ?? 0;
             fila = p?.Fila ?? 0;
         }
