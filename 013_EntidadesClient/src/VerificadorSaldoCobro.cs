@@ -154,6 +154,13 @@ namespace Entidades.Client
                 else
                     limpio = limpio.Replace(",", "");
             }
+            else if (ultimoPunto >= 0)
+            {
+                // Punto decimal (US) o miles ES/CO/AR
+                int decimales = limpio.Length - ultimoPunto - 1;
+                if (limpio.IndexOf('.') != ultimoPunto || decimales < 1 || decimales > 2)
+                    limpio = limpio.Replace(".", "");
+            }
 
             return decimal.TryParse(limpio,
                 System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands,
