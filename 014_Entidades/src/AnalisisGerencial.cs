@@ -35,14 +35,14 @@ namespace Entidades
         public string ObtenerValorInvCero(int codempresa)
         {
             DBDatos datD = new DBDatos();
-            DataRow dra = datD.RegistroTabla("select sum(stockactual*costo1) as cost from Articulo where codimp='0' and codempresa="+codempresa.ToString());
+            DataRow dra = datD.RegistroTabla("select isnull(sum(stockactual*costo1),0) as cost from Articulo where codimp='0' and codempresa="+codempresa.ToString());
             if (dra == null) { return "0"; } else { return Convert.ToString(dra[0].ToString()); }
         }
 
         public string ObtenerValorInvIVA(int codempresa)
         {
             DBDatos datD = new DBDatos();
-            DataRow dra = datD.RegistroTabla("select sum(stockactual*(costo1*1.15)) as cost from Articulo where codimp<>'0' and codempresa=" + codempresa.ToString());
+            DataRow dra = datD.RegistroTabla("select isnull(sum(stockactual*(costo1*1.15)),0) as cost from Articulo where codimp<>'0' and codempresa=" + codempresa.ToString());
             if (dra == null) { return "0"; } else { return Convert.ToString(dra[0].ToString()); }
         }
 
