@@ -378,7 +378,7 @@ namespace Entidades
             // otherwise split into two SQL values and shift every following column. Each text is
             // quote-doubled so it stays inside its SQL string literal.
             sql = "insert into Arqueo(codarqueo,fecha,sucursal,usuario,codcaja,montotarjeta,montocheque,turno,montocaja,montorecuento,diferencia,fechaini,fechafin,codempresa,observacion,vendedor,equipo) " +
-                  "values (" + pcodarqueo + ",'" + pfecha.ToString("yyyyMMdd") + "','" + psucursal.Replace("'", "''") + "','" + pusuario.Replace("'", "''") + "','" + pcodcaja.Replace("'", "''") + "'," + pmontotarjeta.ToString().Replace(",", ".") + "," + pmontocheque.ToString().Replace(",", ".") + "," + pturno.ToString().Replace(",", ".") + "," + pmontocaja.ToString().Replace(",", ".") + "," + pmontorecuento.ToString().Replace(",", ".") + "," + pdiferencia.ToString().Replace(",", ".") + ",'" + pfechaini.ToString("yyyyMMdd HH:mm:ss.fff") + "','" + pfechafin.ToString("yyyyMMdd HH:mm:ss.fff") + "' ," + pcodempresa + ",'" + pobservacion.Replace("'", "''") + "','" + pvendedor.Replace("'", "''") + "','" + pequipo.Replace("'", "''") + "')";
+                  "values (" + pcodarqueo + ",'" + pfecha.ToString("yyyyMMdd") + "','" + Texto(psucursal) + "','" + Texto(pusuario) + "','" + Texto(pcodcaja) + "'," + pmontotarjeta.ToString().Replace(",", ".") + "," + pmontocheque.ToString().Replace(",", ".") + "," + pturno.ToString().Replace(",", ".") + "," + pmontocaja.ToString().Replace(",", ".") + "," + pmontorecuento.ToString().Replace(",", ".") + "," + pdiferencia.ToString().Replace(",", ".") + ",'" + pfechaini.ToString("yyyyMMdd HH:mm:ss.fff") + "','" + pfechafin.ToString("yyyyMMdd HH:mm:ss.fff") + "' ," + pcodempresa + ",'" + Texto(pobservacion) + "','" + Texto(pvendedor) + "','" + Texto(pequipo) + "')";
 
             baseDatos.ActualizarTabla(sql);
         }
@@ -474,9 +474,9 @@ namespace Entidades
         public void ActualizaTransferencia(double montoTransferencia, int parcodarqueo, int parcodempresa)
         {
             DBDatos baseDatos = new DBDatos();
-            // The amount goes into the exec text through the current culture. The procedure
-            // receives whatever separator that culture prints.
-            baseDatos.RegistroTabla("exec spActualizaTransferenciaArqueo " + montoTransferencia + ", " + parcodarqueo + ", " + parcodempresa);
+            // The amount goes into the exec text through the invariant culture, so the procedure
+            // always receives a dot as the decimal separator.
+            baseDatos.RegistroTabla("exec spActualizaTransferenciaArqueo " + montoTransferencia.ToString(CultureInfo.InvariantCulture) + ", " + parcodarqueo + ", " + parcodempresa);
         }
         /// <summary>
         /// Note that the efectivo argument is written to the Apertura column, not to montocaja.
@@ -530,7 +530,7 @@ namespace Entidades
             DBDatos baseDatos = new DBDatos();
             String sql;
             sql = " select saldoBase from ArqueoAux where codempresa=" + codempresa +
-                  " and codarqueo= (select codarqueo from Arqueo where sucursal='" + Texto(sucursal) + "' and fecha='" + fecha.ToString("yyyyMMdd") + "' and codempresa=" + codempresa + ")";
+                  " and codarqueo= (select max(codarqueo) from Arqueo where sucursal='" + Texto(sucursal) + "' and fecha='" + fecha.ToString("yyyyMMdd") + "' and codempresa=" + codempresa + ")";
             return baseDatos.DatosTabla(sql);
 
         }
@@ -644,7 +644,7 @@ namespace Entidades
             DBDatos baseDatos = new DBDatos();
             String sql;
             sql = "insert into ArqueoReportado(codrevision,codarqueo,codempresa,fecha,codsucursal,monto,supervidor,corregido,provisionIVA,provisionArriendo,provisionPrestamo,depositoBase) " +
-                  " values (" + codrevision + "," + codarqueo + "," + codempresa + ",'" + fecha.ToString("yyyyMMdd") + "','" + Texto(codsucursal) + "'," + monto + ",'" + Texto(supervidor) + "'," + corregido + "," + provisionIVA + "," + provisionArriendo + "," + provisionPrestamo + "," + depositoBase + ")";
+                  " values (" + codrevision + "," + codarqueo + "," + codempresa + ",'" + fecha.ToString("yyyyMMdd") + "','" + Texto(codsucursal) + "'," + monto.ToString(CultureInfo.InvariantCulture) + ",'" + Texto(supervidor) + "'," + corregido + "," + provisionIVA.ToString(CultureInfo.InvariantCulture) + "," + provisionArriendo.ToString(CultureInfo.InvariantCulture) + "," + provisionPrestamo.ToString(CultureInfo.InvariantCulture) + "," + depositoBase.ToString(CultureInfo.InvariantCulture) + ")";
 
             baseDatos.ActualizarTabla(sql);
         }
@@ -708,14 +708,14 @@ namespace Entidades
         {
             DBDatos baseDatos = new DBDatos();
             DataRow fila;
-            fila = baseDatos.RegistroTabla("exec spCrearMovimientoCaja_Deposito_Prestamo " + arqueo + "," + codempresa + "," + prestamo + "," + casino_negativo);
+            fila = baseDatos.RegistroTabla("exec spCrearMovimientoCaja_Deposito_Prestamo " + arqueo + "," + codempresa + "," + prestamo.ToString(CultureInfo.InvariantCulture) + "," + casino_negativo.ToString(CultureInfo.InvariantCulture));
         }
 
         public void AgregarReferenciaDeposito(int arqueo, int codempresa, string cuenta, string referencia, Double valor, string tipo, int codmov)
         {
             DBDatos baseDatos = new DBDatos();
             DataRow fila;
-            fila = baseDatos.RegistroTabla("exec spCrearMovimientoCaja_DetalleDeposito " + arqueo + "," + codempresa + ",'" + Texto(cuenta) + "','" + Texto(referencia) + "'," + valor + ",'" + Texto(tipo) + "'," + codmov);
+            fila = baseDatos.RegistroTabla("exec spCrearMovimientoCaja_DetalleDeposito " + arqueo + "," + codempresa + ",'" + Texto(cuenta) + "','" + Texto(referencia) + "'," + valor.ToString(CultureInfo.InvariantCulture) + ",'" + Texto(tipo) + "'," + codmov);
         }
 
         /// <summary>
@@ -753,14 +753,14 @@ namespace Entidades
             DBDatos baseDatos = new DBDatos();
             DataRow fila;
             fila = baseDatos.RegistroTabla("exec spCrearMovimientoCaja_Deposito_a_Base_desdeVentaAdmin " + transaccion + ", " + codempresa + ",'" +
-                Texto(sucursalOrigen) + "'," + valor);
+                Texto(sucursalOrigen) + "'," + valor.ToString(CultureInfo.InvariantCulture));
         }
         public void MovimientoCaja_DepositoVEnta_A_Administracion(int transaccion, int codempresa, string sucursalOrigen, double valor)
         {
             DBDatos baseDatos = new DBDatos();
             DataRow fila;
             fila = baseDatos.RegistroTabla("exec spCrearMovimientoCaja_DepositoVenta_a_Administracion " + transaccion + ", " + codempresa + ",'" +
-                Texto(sucursalOrigen) + "'," + valor);
+                Texto(sucursalOrigen) + "'," + valor.ToString(CultureInfo.InvariantCulture));
 
         }
         public DataTable CalcularBaseMultiTurno(DateTime fecha, int codempresa, string sucursal)
@@ -803,7 +803,7 @@ namespace Entidades
             // tipo2 marks whether the row belongs to the start or the end of the closing. The
             // lookups below read each tipo/tipo2 pair on its own.
             sql = "insert into ArqueoAux2(codarqueo,codigo,tipo,sucursal,valor,recarga,saldoAnterior,total,codempresa,tipo2) " +
-                  " values (" + codarqueo + ",'" + Texto(codigo) + "','" + Texto(tipo) + "','" + Texto(sucursal) + "'," + valor + "," + recarga + "," + saldoAnterior + "," + total + "," + codempresa + ",'" + Texto(tipo2) + "')";
+                  " values (" + codarqueo + ",'" + Texto(codigo) + "','" + Texto(tipo) + "','" + Texto(sucursal) + "'," + valor.ToString(CultureInfo.InvariantCulture) + "," + recarga.ToString(CultureInfo.InvariantCulture) + "," + saldoAnterior.ToString(CultureInfo.InvariantCulture) + "," + total.ToString(CultureInfo.InvariantCulture) + "," + codempresa + ",'" + Texto(tipo2) + "')";
             baseDatos.ActualizarTabla(sql);
         }
         public void ModificarDeducible(int codarqueo, int codempresa, string codigo, string tipo2_inicio_o_final, Double saldo)
@@ -812,7 +812,7 @@ namespace Entidades
             String sql;
             // Only rows with tipo 'sp' are changed. Rows of any other tipo keep their
             // saldoAnterior.
-            sql = "update ArqueoAux2 set saldoAnterior=" + saldo + " where codempresa=" + codempresa + " and codarqueo=" + codarqueo + " and tipo='sp' and codigo='" + Texto(codigo) + "' and tipo2='" + Texto(tipo2_inicio_o_final) + "'";
+            sql = "update ArqueoAux2 set saldoAnterior=" + saldo.ToString(CultureInfo.InvariantCulture) + " where codempresa=" + codempresa + " and codarqueo=" + codarqueo + " and tipo='sp' and codigo='" + Texto(codigo) + "' and tipo2='" + Texto(tipo2_inicio_o_final) + "'";
             baseDatos.ActualizarTabla(sql);
         }
         //devulve la tabla con los datos pedidos segun la condicion en la cadena sql
@@ -947,7 +947,7 @@ namespace Entidades
             DBDatos baseDatos = new DBDatos();
             String sql;
             sql = "insert into ArqueoPrestamo (codtransaccion,codsucursalOrigen,codsucursalDestino,codempresa,codarqueo,efectivo,valor,saldo,supervisor,fecha) " +
-                  "values (" + codtransaccion + ",'" + Texto(codsucursalOrigen) + "','" + Texto(codsucursalDestino) + "'," + codempresa + "," + codarqueo + "," + efectivo + "," + valor + "," + saldo + ",'" + Texto(supervisor) + "','" + fecha.ToString("yyyyMMdd") + "')";
+                  "values (" + codtransaccion + ",'" + Texto(codsucursalOrigen) + "','" + Texto(codsucursalDestino) + "'," + codempresa + "," + codarqueo + "," + efectivo + "," + valor.ToString(CultureInfo.InvariantCulture) + "," + saldo.ToString(CultureInfo.InvariantCulture) + ",'" + Texto(supervisor) + "','" + fecha.ToString("yyyyMMdd") + "')";
 
             baseDatos.ActualizarTabla(sql);
         }
