@@ -330,12 +330,16 @@ namespace Entidades
         public Articulo(string codarticulo, int codempresa)
         {
             DBAccess.DBDatos dts = new DBAccess.DBDatos();
-            DataRow drow = dts.RegistroTabla("SELECT codarticulo,nombre,modelo,codgrupo,codmedida,tipoarticulo,fechaingreso,stockactual,precio1,precio2,costo1,costo2,costoFOB,observacion,codempresa,codigobarra,stockmin,stockmax,codimp,nropieza,stockreposicion,codsubgrupo,codproveedor1,codproveedor2,codmarca,estado,categoria1,packstandard,media,codalmacen,catalogo1,catalogo2,codICE,stockcero,duc,duv,codauxiliar1,codauxiliar2 " +
+            DataRow drow = dts.RegistroTabla("SELECT codarticulo,nombre,modelo,codgrupo,codmedida,tipoarticulo,fechaingreso,stockactual,precio1,precio2,costo1,costo2,costoFOB,observacion,codempresa,codigobarra,stockmin,stockmax,codimp,nropieza,stockreposicion,codsubgrupo,codproveedor1,codproveedor2,codmarca,estado,categoria1,packstandard,media,codalmacen,catalogo1,catalogo2,codICE,stockcero,duc,duv,codauxiliar1,codauxiliar2,costopro1,costopro2,rentabilidad1,rentabilidad2 " +
                 " FROM Articulo where codarticulo='" + SqlTexto(codarticulo) + "' " +
                 " and codempresa=" + codempresa.ToString());
             if (drow != null)
             {
                 this.codarticulo = drow["codarticulo"].ToString();
+                this.costopro1 = double.Parse(drow["costopro1"].ToString());
+                this.costopro2 = double.Parse(drow["costopro2"].ToString());
+                this.rentabilidad1 = double.Parse(drow["rentabilidad1"].ToString());
+                this.rentabilidad2 = double.Parse(drow["rentabilidad2"].ToString());
                 this.nombre = drow["nombre"].ToString();
                 this.codauxiliar1 = drow["codauxiliar1"].ToString();
                 this.codauxiliar2 = drow["codauxiliar2"].ToString();
@@ -435,7 +439,8 @@ namespace Entidades
             DBAccess.DBDatos dts = new DBAccess.DBDatos();
             DataRow drow = dts.RegistroTabla("SELECT top 1 codarticulo,nombre,modelo,codgrupo,codmedida,tipoarticulo,fechaingreso,stockactual,precio1,precio2,costo1,costo2,costoFOB,observacion,codempresa,codigobarra,stockmin,stockmax,codimp,nropieza,stockreposicion,codsubgrupo,codproveedor1,codproveedor2,codmarca,estado,categoria1,packstandard,media,codalmacen,catalogo1,catalogo2,codICE,stockcero,duc,duv,codauxiliar1,codauxiliar2 " +
                 " FROM Articulo where (codigobarra='" + SqlTexto(codbarra) + "' or codigobarra like '%" + SqlTexto(codbarra) + "%;%') " +
-                " and codempresa=" + codempresa.ToString());
+                " and codempresa=" + codempresa.ToString() +
+                " order by case when codigobarra='" + SqlTexto(codbarra) + "' then 0 else 1 end");
             if (drow != null)
             {
                 this.codarticulo = drow["codarticulo"].ToString();
@@ -1167,8 +1172,9 @@ SELECT CASE WHEN EXISTS (
 
         public static byte[] Image2Bytes(System.Drawing.Image img)
         {
-            System.IO.FileStream tempFileStream = new System.IO.FileStream(System.IO.Path.GetTempFileName(), 
-                System.IO.FileMode.OpenOrCreate, System.IO.FileAccess.ReadWrite);
+            using (System.IO.FileStream tempFileStream = new System.IO.FileStream(System.IO.Path.GetTempFileName(), 
+                System.IO.FileMode.OpenOrCreate, System.IO.FileAccess.ReadWrite, System.IO.FileShare.None, 4096, System.IO.FileOptions.DeleteOnClose))
+            {
             img.Save(tempFileStream,System.Drawing.Imaging.ImageFormat.Png);
             tempFileStream.Position = 0;
             int dataLength = Convert.ToInt32(tempFileStream.Length);
@@ -1178,6 +1184,7 @@ SELECT CASE WHEN EXISTS (
             tempFileStream.Close();
 
             return imgBytes;
+            }
         }
         public static System.Drawing.Image Bytes2Image(byte[] bytes)
         {
