@@ -111,10 +111,14 @@ namespace Entidades
         public Articulo2(string codarticulo, int codempresa)
         {
             DBDatos db = new DBDatos();
-            DataRow dr = db.RegistroTabla("SELECT codarticulo,nombre,modelo,codgrupo,codmedida,tipoarticulo,fechaingreso,stockactual,precio1,precio2,costo1,costo2,costoFOB,observacion,codempresa,codigobarra,stockmin,stockmax,codimp,nropieza,stockreposicion,codsubgrupo,codproveedor1,codproveedor2,codmarca,estado,categoria1,packstandard,media,codalmacen,catalogo1,catalogo2,codICE,stockcero,duc,duv,codauxiliar1,codauxiliar2 FROM Articulo2 where codarticulo='" + codarticulo + "' and codempresa=" + codempresa.ToString());
+            DataRow dr = db.RegistroTabla("SELECT codarticulo,nombre,modelo,codgrupo,codmedida,tipoarticulo,fechaingreso,stockactual,precio1,precio2,costo1,costo2,costoFOB,observacion,codempresa,codigobarra,stockmin,stockmax,codimp,nropieza,stockreposicion,codsubgrupo,codproveedor1,codproveedor2,codmarca,estado,categoria1,packstandard,media,codalmacen,catalogo1,catalogo2,codICE,stockcero,duc,duv,codauxiliar1,codauxiliar2,costopro1,costopro2,rentabilidad1,rentabilidad2 FROM Articulo2 where codarticulo='" + codarticulo.Replace("'", "''") + "' and codempresa=" + codempresa.ToString());
             if (dr != null)
             {
                 pcodarticulo = dr["codarticulo"].ToString();
+                pcostopro1 = double.Parse(dr["costopro1"].ToString());
+                pcostopro2 = double.Parse(dr["costopro2"].ToString());
+                prentabilidad1 = double.Parse(dr["rentabilidad1"].ToString());
+                prentabilidad2 = double.Parse(dr["rentabilidad2"].ToString());
                 pnombre = dr["nombre"].ToString();
                 pcodauxiliar1 = dr["codauxiliar1"].ToString();
                 pcodauxiliar2 = dr["codauxiliar2"].ToString();
@@ -227,7 +231,7 @@ namespace Entidades
         public Articulo2(string NoAsignarNada, string codbarra, int codempresa)
         {
             DBDatos db = new DBDatos();
-            DataRow dr = db.RegistroTabla("SELECT top 1 codarticulo,nombre,modelo,codgrupo,codmedida,tipoarticulo,fechaingreso,stockactual,precio1,precio2,costo1,costo2,costoFOB,observacion,codempresa,codigobarra,stockmin,stockmax,codimp,nropieza,stockreposicion,codsubgrupo,codproveedor1,codproveedor2,codmarca,estado,categoria1,packstandard,media,codalmacen,catalogo1,catalogo2,codICE,stockcero,duc,duv,codauxiliar1,codauxiliar2 FROM Articulo2 where (codigobarra='" + codbarra + "' or codigobarra like '%" + codbarra + "%;%') and codempresa=" + codempresa.ToString());
+            DataRow dr = db.RegistroTabla("SELECT top 1 codarticulo,nombre,modelo,codgrupo,codmedida,tipoarticulo,fechaingreso,stockactual,precio1,precio2,costo1,costo2,costoFOB,observacion,codempresa,codigobarra,stockmin,stockmax,codimp,nropieza,stockreposicion,codsubgrupo,codproveedor1,codproveedor2,codmarca,estado,categoria1,packstandard,media,codalmacen,catalogo1,catalogo2,codICE,stockcero,duc,duv,codauxiliar1,codauxiliar2 FROM Articulo2 where (codigobarra='" + codbarra.Replace("'", "''") + "' or codigobarra like '%" + codbarra.Replace("'", "''") + "%;%') and codempresa=" + codempresa.ToString() + " order by case when codigobarra='" + codbarra.Replace("'", "''") + "' then 0 else 1 end");
             if (dr != null)
             {
                 pcodarticulo = dr["codarticulo"].ToString();
@@ -652,8 +656,8 @@ namespace Entidades
         {
             DBDatos db = new DBDatos();
             DataTable lista;
-            lista = db.DatosTabla("SELECT (select nombre from almacen where codempresa=" + codempresa.ToString() + " and codalmacen=stalma.codalmacen) as codalmacen,  stockactual FROM stAlma where codarticulo='" + codarticulo + "' " +
-            "and codempresa=" + codempresa.ToString()+" and stAlma.codalmacen in (select almacen from PermisosAlmacen where codempresa ="+ codempresaPermiso.ToString() + " and usuario ='" + usuario + "'  and codarticulo <> '_' and permisoReportes=1) order by codalmacen ");
+            lista = db.DatosTabla("SELECT (select nombre from almacen where codempresa=" + codempresa.ToString() + " and codalmacen=stalma.codalmacen) as codalmacen,  stockactual FROM stAlma where codarticulo='" + codarticulo.Replace("'", "''") + "' " +
+            "and codempresa=" + codempresa.ToString()+" and stAlma.codalmacen in (select almacen from PermisosAlmacen where codempresa ="+ codempresaPermiso.ToString() + " and usuario ='" + usuario.Replace("'", "''") + "'  and codarticulo <> '_' and permisoReportes=1) order by codalmacen ");
             return lista;
         }
 
@@ -1179,7 +1183,7 @@ namespace Entidades
         {
             DBDatos db = new DBDatos();
             string consulta;
-            consulta = "Delete Articulo2 where codarticulo='" + codarticulo + "' and codempresa=" + codempresa.ToString();
+            consulta = "Delete Articulo2 where codarticulo='" + codarticulo.Replace("'", "''") + "' and codempresa=" + codempresa.ToString();
             db.ActualizarTabla(consulta);
         }
 
@@ -1187,7 +1191,7 @@ namespace Entidades
         {
             DBDatos db = new DBDatos();
             string consulta;
-            consulta = "Delete ArticuloH where codarticulo='" + codarticulo + "' and codempresa=" + codempresa.ToString();
+            consulta = "Delete ArticuloH where codarticulo='" + codarticulo.Replace("'", "''") + "' and codempresa=" + codempresa.ToString();
             db.ActualizarTabla(consulta);
         }
 
@@ -1195,20 +1199,22 @@ namespace Entidades
         {
             DBDatos db = new DBDatos();
             string consulta;
-            consulta = "Delete ArticuloCostoHistorico where codarticulo='" + codarticulo + "' and codempresa=" + codempresa.ToString();
+            consulta = "Delete ArticuloCostoHistorico where codarticulo='" + codarticulo.Replace("'", "''") + "' and codempresa=" + codempresa.ToString();
             db.ActualizarTabla(consulta);
         }
 
         public static byte[] Image2Bytes(System.Drawing.Image img)
         {
-            FileStream fs = new FileStream(Path.GetTempFileName(), FileMode.OpenOrCreate, FileAccess.ReadWrite);
-            img.Save(fs, System.Drawing.Imaging.ImageFormat.Png);
-            fs.Position = 0;
-            int ByteLength = Convert.ToInt32(fs.Length);
-            byte[] img_bytes = new byte[ByteLength];
-            fs.Read(img_bytes, 0, ByteLength);
-            fs.Close();
-            return img_bytes;
+            using (FileStream fs = new FileStream(Path.GetTempFileName(), FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.None, 4096, FileOptions.DeleteOnClose))
+            {
+                img.Save(fs, System.Drawing.Imaging.ImageFormat.Png);
+                fs.Position = 0;
+                int ByteLength = Convert.ToInt32(fs.Length);
+                byte[] img_bytes = new byte[ByteLength];
+                fs.Read(img_bytes, 0, ByteLength);
+                fs.Close();
+                return img_bytes;
+            }
         }
 
         public static System.Drawing.Image Bytes2Image(byte[] bytes)
@@ -1323,7 +1329,7 @@ namespace Entidades
         {
             DBDatos db = new DBDatos();
             string consulta;
-            consulta = "update  ArticuloCostoHistorico set m1=" + m1.ToString() + ",m2=" + m2.ToString() + ",m3=" + m3.ToString() + " where codarticulo='" + codarticulo + "' and codempresa=" + codempresa.ToString();
+            consulta = "update  ArticuloCostoHistorico set m1=" + m1.ToString().Replace(",", ".") + ",m2=" + m2.ToString().Replace(",", ".") + ",m3=" + m3.ToString().Replace(",", ".") + " where codarticulo='" + codarticulo + "' and codempresa=" + codempresa.ToString();
             db.ActualizarTabla(consulta);
         }
 
@@ -1360,7 +1366,7 @@ namespace Entidades
             DBDatos db = new DBDatos();
             string consulta;
 
-            consulta = "update ArticuloMedida set precio=" + precio.ToString() + ",porcrentebilidad =" + rentabilidad.ToString() + " where codarticulo= '" + codarticulo + "' and codmedida= '" + codmedida + "' and codempresa= " + codempresa.ToString();
+            consulta = "update ArticuloMedida set precio=" + precio.ToString().Replace(",", ".") + ",porcrentebilidad =" + rentabilidad.ToString().Replace(",", ".") + " where codarticulo= '" + codarticulo + "' and codmedida= '" + codmedida + "' and codempresa= " + codempresa.ToString();
             db.ActualizarTabla(consulta);
         }
 
@@ -1369,7 +1375,7 @@ namespace Entidades
             DBDatos db = new DBDatos();
             string consulta;
 
-            consulta = "update Articulo2 set costo1=" + costo.ToString() + " where codarticulo= '" + codarticulo + "' and codempresa= " + codempresa.ToString();
+            consulta = "update Articulo2 set costo1=" + costo.ToString().Replace(",", ".") + " where codarticulo= '" + codarticulo + "' and codempresa= " + codempresa.ToString();
             db.ActualizarTabla(consulta);
         }
 
@@ -1455,7 +1461,7 @@ namespace Entidades
         {
             DBDatos db = new DBDatos();
             string consulta;
-            consulta = "insert into Articulo_Soluciona_error_pvp(codarticulo,precio1,Rent) values ('" + codarticul + "'," + precio.ToString() + "," + Rent.ToString() + ")";
+            consulta = "insert into Articulo_Soluciona_error_pvp(codarticulo,precio1,Rent) values ('" + codarticul + "'," + precio.ToString().Replace(",", ".") + "," + Rent.ToString().Replace(",", ".") + ")";
             db.ActualizarTabla(consulta);
         }
 
