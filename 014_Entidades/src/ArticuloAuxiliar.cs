@@ -76,6 +76,7 @@ namespace Entidades
 				pvalor1 = double.Parse(dr["valor1"].ToString());
 				pvalor2 = double.Parse(dr["valor2"].ToString());
 				ptipo1 = int.Parse(dr["tipo1"].ToString());
+				pcodempresa = codempresa;
 				ptipo2 = dr["tipo2"].ToString();
 			}
 			else
@@ -102,6 +103,7 @@ namespace Entidades
 				pvalor1 = double.Parse(dr["valor1"].ToString());
 				pvalor2 = double.Parse(dr["valor2"].ToString());
 				ptipo2 = dr["tipo2"].ToString();
+				pcodempresa = codempresa;
 			}
 			else
 			{
