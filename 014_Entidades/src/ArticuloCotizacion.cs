@@ -151,7 +151,7 @@ namespace Entidades
         public DataTable ObtenerMenor(string codarticulo, int codempresa)
         {
             DBDatos BD = new DBDatos();
-            return BD.DatosTabla("select top 1 codarticulo,codproveedor,comentario,costo,variacion,fecha from ArticuloCotizacion where codarticulo='" + TextoSql(codarticulo) + "' and codempresa=" + codempresa.ToString() + "order by costo desc");
+            return BD.DatosTabla("select top 1 codarticulo,codproveedor,comentario,costo,variacion,fecha from ArticuloCotizacion where codarticulo='" + TextoSql(codarticulo) + "' and codempresa=" + codempresa.ToString() + " order by costo asc");
         }
 
         public bool ExisteReg(string codarticulo , int codempresa)
@@ -183,7 +183,7 @@ namespace Entidades
         {
             DBDatos BD = new DBDatos();
             string SqlQuery = "insert into ArticuloCotizacion(codarticulo,codproveedor,comentario,codempresa,costo,variacion,fecha) " +
-                "values('" + TextoSql(pcodarticulo) + "','" + TextoSql(pcodproveedor) + "','" + pcomentario.Replace("'", "''") + "'," + pcodempresa.ToString() + ", '" + pcosto.ToString().Replace(",", ".") + "','" + pvariacion.ToString().Replace(",", ".") + "','" + pfecha.ToString("yyyyMMdd") + "')";
+                "values('" + TextoSql(pcodarticulo) + "','" + TextoSql(pcodproveedor) + "','" + TextoSql(pcomentario) + "'," + pcodempresa.ToString() + ", '" + pcosto.ToString().Replace(",", ".") + "','" + pvariacion.ToString().Replace(",", ".") + "','" + pfecha.ToString("yyyyMMdd") + "')";
             BD.ActualizarTabla(SqlQuery);
         }
 
@@ -194,7 +194,7 @@ namespace Entidades
             string SqlQuery;
 
             SqlQuery = "update ArticuloCotizacion " +
-            "set codarticulo='" + TextoSql(pcodarticulo) + "',codproveedor='" + TextoSql(pcodproveedor) + "',comentario='" + pcomentario.Replace("'", "''") + "',codempresa=" + pcodempresa.ToString() + ",costo =" + pcosto.ToString().Replace(",", ".") + ",variacion=" + pvariacion.ToString().Replace(",", ".") + ",fecha='" + pfecha.ToString("yyyyMMdd") + "' where codarticulo='" + TextoSql(pcodarticulo) + "' and codempresa=" + pcodempresa.ToString();
+            "set codarticulo='" + TextoSql(pcodarticulo) + "',codproveedor='" + TextoSql(pcodproveedor) + "',comentario='" + TextoSql(pcomentario) + "',codempresa=" + pcodempresa.ToString() + ",costo =" + pcosto.ToString().Replace(",", ".") + ",variacion=" + pvariacion.ToString().Replace(",", ".") + ",fecha='" + pfecha.ToString("yyyyMMdd") + "' where codarticulo='" + TextoSql(pcodarticulo) + "' and codempresa=" + pcodempresa.ToString() + " and codproveedor='" + TextoSql(pcodproveedor) + "'";
             BD.ActualizarTabla(SqlQuery);
         }
 
