@@ -141,11 +141,9 @@ namespace Entidades
         public void Agregar()
         {
             DBDatos db = new DBDatos();
-            // codcualidad1 calls Replace directly instead of Texto, so it throws if it is null.
-            // After the empty constructor it is "" and works. The Replace of "," on the integers
-            // has no effect on whole numbers.
+            // The Replace of "," on the integers has no effect on whole numbers.
             string sql = "insert into ArticuloCualidades(codarticulo,codcualidad1,codcualidad2,codcualidad3,codcualidad4,codcualidad5,codcualidad6,codcualidad7,codcualidad8,codcualidad9,codcualidad10,codempresa) " +
-                    "values('" + Texto(pcodarticulo) + "','" + pcodcualidad1.Replace("'", "''") + "','" + Texto(pcodcualidad2) + "','" + Texto(pcodcualidad3) + "','" + Texto(pcodcualidad4) + "','" + Texto(pcodcualidad5) + "','" + Texto(pcodcualidad6) + "'," +
+                    "values('" + Texto(pcodarticulo) + "','" + Texto(pcodcualidad1) + "','" + Texto(pcodcualidad2) + "','" + Texto(pcodcualidad3) + "','" + Texto(pcodcualidad4) + "','" + Texto(pcodcualidad5) + "','" + Texto(pcodcualidad6) + "'," +
                     "" + pcodcualidad7.ToString().Replace(",", ".") + "," + pcodcualidad8.ToString().Replace(",", ".") + "," + pcodcualidad9.ToString().Replace(",", ".") + "," + pcodcualidad10.ToString().Replace(",", ".") + "," + pcodempresa.ToString() + ")";
 
             db.ActualizarTabla(sql);
