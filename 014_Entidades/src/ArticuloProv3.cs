@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 
 using DBAccess;
@@ -131,12 +132,11 @@ namespace Entidades
         {
             //Definir un objeto para acceso al a capa de datos
             DBDatos db = new DBDatos();
-            // Numbers are written with ToString() under the current culture, so where the decimal
-            // separator is a comma (for example 12,5) the value list breaks into extra columns;
-            // ArticuloRelacionado.Agregar swaps the comma for a dot, this method does not.
+            // Numbers are written with the invariant culture, so the decimal separator is always a
+            // dot and the value list keeps one column per value.
             string sql = "insert into ArticuloProv3(codarticulo,codarticulo2,nombre,cantidad,costo,descuento,tarifa,costoSinImpuesto,codempresa,usuario,pc) " +
-            "values('" + Texto(pcodarticulo) + "','" + Texto(pcodarticulo2) + "','" + Texto(pnombre) + "'," + pcantidad.ToString() + "," + pcosto.ToString() + "," + pdescuento.ToString() + ",'" +
-            Texto(ptarifa) + "'," + pcostoSinImpuesto.ToString() + "," + pcodempresa.ToString() + ",'" + Texto(usuario) + "','" + Texto(pc) + "')";
+            "values('" + Texto(pcodarticulo) + "','" + Texto(pcodarticulo2) + "','" + Texto(pnombre) + "'," + pcantidad.ToString(CultureInfo.InvariantCulture) + "," + pcosto.ToString(CultureInfo.InvariantCulture) + "," + pdescuento.ToString(CultureInfo.InvariantCulture) + ",'" +
+            Texto(ptarifa) + "'," + pcostoSinImpuesto.ToString(CultureInfo.InvariantCulture) + "," + pcodempresa.ToString() + ",'" + Texto(usuario) + "','" + Texto(pc) + "')";
             db.ActualizarTabla(sql);
         }
 
