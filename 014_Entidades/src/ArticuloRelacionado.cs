@@ -127,15 +127,15 @@ namespace Entidades
  " codmedida=(select top 1 codmedida from articulo where codempresa=ArticuloRelacionado.codempresa and codarticulo=codarticuloR) ,cantidad FROM ArticuloRelacionado where codarticulo='" + Texto(codarticulo) +
                                           "' and codempresa=" + codempresa.ToString() + " " +
  " UNION " +
- " SELECT codarticulo, nombre=(select top 1 nombre from articulo where codempresa=ArticuloRelacionado.codempresa and codarticulo=codarticulo), " +
- " codimp=(select top 1 codimp from articulo where codempresa=ArticuloRelacionado.codempresa and codarticulo=codarticulo), " +
+ " SELECT codarticulo, nombre=(select top 1 nombre from articulo where codempresa=ArticuloRelacionado.codempresa and articulo.codarticulo=ArticuloRelacionado.codarticulo), " +
+ " codimp=(select top 1 codimp from articulo where codempresa=ArticuloRelacionado.codempresa and articulo.codarticulo=ArticuloRelacionado.codarticulo), " +
  " codmedida=(select top 1 codmedida from articulo where codempresa=ArticuloRelacionado.codempresa and articulo.codarticulo=ArticuloRelacionado.codarticulo) , 1 as cantidad FROM ArticuloRelacionado where codarticuloR='" + Texto(codarticulo) +
                 "' and codempresa=" + codempresa.ToString() + " " +
  " UNION" +
  " SELECT codarticuloR, nombre=(select top 1 nombre from articulo where codempresa=ArticuloRelacionado.codempresa and codarticulo=codarticuloR), " +
  " codimp=(select top 1 codimp from articulo where codempresa=ArticuloRelacionado.codempresa and codarticulo=codarticuloR), " +
  " codmedida=(select top 1 codmedida from articulo where codempresa=ArticuloRelacionado.codempresa and articulo.codarticulo=ArticuloRelacionado.codarticuloR), " +
- " cantidad FROM ArticuloRelacionado where  codarticulo=(SELECT top 1 ss.codarticulo from ArticuloRelacionado ss where codempresa=ss.codempresa and ss.codarticuloR='" + Texto(codarticulo) + 
+ " cantidad FROM ArticuloRelacionado where  codarticulo=(SELECT top 1 ss.codarticulo from ArticuloRelacionado ss where ss.codempresa=" + codempresa.ToString() + " and ss.codarticuloR='" + Texto(codarticulo) + 
  "') " + 
  " and codarticuloR <> '" + Texto(codarticulo) +
                "'" +
