@@ -96,6 +96,7 @@ namespace Entidades
             DBDatos dbCls = new DBDatos();
             DataRow dsRegistro = dbCls.RegistroTabla("SELECT codgrupo,renta1,renta2,renta3,renta4,renta5,renta6,renta7,renta8,renta9,renta10 " +
                  "FROM ArticuloRent_Grupo where codempresa="+codempresa+" and codgrupo='"+(codgrupo ?? "").Replace("'", "''")+"'");
+            pcodempresa = codempresa;
             if (dsRegistro != null)
             {
                 pcodgrupo = dsRegistro["codgrupo"].ToString();
@@ -112,7 +113,7 @@ namespace Entidades
             }
             else
             {
-                pcodgrupo = "";
+                pcodgrupo = codgrupo;
                 prenta1 = 0;
                 prenta2 = 0;
                 prenta3 = 0;
