@@ -298,7 +298,7 @@ namespace Entidades
   
  
    from Articulo art
-   where    art.codempresa    =" + codempresa.ToString() + "   and art.costomodificado=     ");
+   where    art.codempresa    =" + codempresa.ToString() + "   and art.codarticulo='" + EscaparTexto(codarticulo) + "'");
             return dt;
 
         }
