@@ -144,6 +144,7 @@ namespace Entidades
            
             DBDatos conectar = new DBDatos();
             DataRow datos = conectar.RegistroTabla("SELECT codigo,nombre,descripcion,valor1,valor2,valor3,tipo1,tipo2,codempresa FROM Auxiliar where codigo='" + Escapar(codigo) + "' and tipo1='" + Escapar(tipo1) + "' and codempresa=" + codempresa.ToString());
+            this.pcodempresa = codempresa;
 
             if (datos != null)
             {
@@ -177,6 +178,7 @@ namespace Entidades
            
             DBDatos conectar = new DBDatos();
             DataRow datos = conectar.RegistroTabla("SELECT codigo,nombre,descripcion,valor1,valor2,valor3,tipo1,tipo2,codempresa FROM Auxiliar where codigo='" + Escapar(codigo) + "' and tipo1='" + Escapar(tipo1) + "' and tipo2='"+ Escapar(tipo2) + "' and codempresa=" + codempresa.ToString());
+            this.pcodempresa = codempresa;
 
             if (datos != null)
             {
@@ -209,6 +211,7 @@ namespace Entidades
         {
             DBDatos conectar = new DBDatos();
             DataRow datos = conectar.RegistroTabla("SELECT codigo,nombre,descripcion,valor1,valor2,valor3,tipo1,tipo2,codempresa FROM Auxiliar where codigo='" + Escapar(codigo) + "' and tipo1='" + Escapar(tipo1) + "' and tipo2='" + Escapar(tipo2) + "' and descripcion='" + Escapar(descripcion) + "' and codempresa=" + codempresa.ToString());
+            this.pcodempresa = codempresa;
 
             if (datos != null)
             {
@@ -361,7 +364,7 @@ namespace Entidades
             DataTable datos;
 
             DBDatos conectar = new DBDatos();
-            datos = conectar.DatosTabla("declare @tipo_2 varchar(90) ='" + Escapar(tipo2) + "' SELECT Codigo,Nombre FROM Auxiliar where tipo1='" + Escapar(tipo1) + "' and (@tipo_2='' or tipo2=@tipo_2) and codempresa=1");
+            datos = conectar.DatosTabla("declare @tipo_2 varchar(90) ='" + Escapar(tipo2) + "' SELECT Codigo,Nombre FROM Auxiliar where tipo1='" + Escapar(tipo1) + "' and (@tipo_2='' or tipo2=@tipo_2) and codempresa=" + codempresa.ToString());
             return datos;
         }//fin Cbo2
 
