@@ -128,14 +128,14 @@ namespace Entidades
         public void Agregar()
         {
             DBAccess.DBDatos aux = new DBAccess.DBDatos();
-            string SqlQuery = "insert into beneficiario(codbeneficiario,nombre,direccion,tlf,ruc,aux,codempresa) values('" + Esc(pcodbeneficiario) + "','" + pnombre.Replace("'", "''") + "','" + pdireccion.Replace("'", "''") + "','" + ptlf.Replace("'", "''") + "','" + pruc.Replace("'", "''") + "','" + paux.Replace("'", "''") + "'," + pcodempresa + ")";
+            string SqlQuery = "insert into beneficiario(codbeneficiario,nombre,direccion,tlf,ruc,aux,codempresa) values('" + Esc(pcodbeneficiario) + "','" + Esc(pnombre) + "','" + Esc(pdireccion) + "','" + Esc(ptlf) + "','" + Esc(pruc) + "','" + Esc(paux) + "'," + pcodempresa + ")";
             aux.ActualizarTabla(SqlQuery);
 
         }
         public void Modificar()
         {
             DBAccess.DBDatos aux = new DBAccess.DBDatos();
-            string SqlQuery = "update beneficiario set codbeneficiario='" + Esc(pcodbeneficiario) + "', nombre='" + pnombre.Replace("'", "''") + "',direccion='" + pdireccion.Replace("'", "''") + "',tlf='" + ptlf.Replace("'", "''") + "',ruc='" + pruc.Replace("'", "''") + "',aux='" + paux.Replace("'", "''") + "',codempresa=" + pcodempresa + " where codbeneficiario='" + Esc(pcodbeneficiario) + "' and codempresa=" + pcodempresa;
+            string SqlQuery = "update beneficiario set codbeneficiario='" + Esc(pcodbeneficiario) + "', nombre='" + Esc(pnombre) + "',direccion='" + Esc(pdireccion) + "',tlf='" + Esc(ptlf) + "',ruc='" + Esc(pruc) + "',aux='" + Esc(paux) + "',codempresa=" + pcodempresa + " where codbeneficiario='" + Esc(pcodbeneficiario) + "' and codempresa=" + pcodempresa;
             aux.ActualizarTabla(SqlQuery);
 
         }
