@@ -263,7 +263,7 @@ namespace Entidades
         public DataTable CboCaja( int codempresa)
         {
             DBAccess.DBDatos aux = new DBAccess.DBDatos();
-            return aux.DatosTabla("SELECT codcaja as Codigo,Nombre saldo FROM caja where  codempresa=" + codempresa + "  union select 'N/A', 'No Aplica', 'N/A - 00000000000000000000',0 order by codcaja");
+            return aux.DatosTabla("SELECT codcaja as Codigo,Nombre, codcaja + ' ' +Nombre as descripcioncaja, saldo FROM caja where  codempresa=" + codempresa + "  union select 'N/A', 'No Aplica', 'N/A - 00000000000000000000',0 order by Codigo");
 
 
         }
@@ -480,7 +480,7 @@ namespace Entidades
         public int ObtenerUltnum(int codempresa)
         {
             DBAccess.DBDatos aux = new DBAccess.DBDatos();
-            DataRow dr = aux.RegistroTabla("select codcaja From caja  where TRY_CAST(codcaja AS INT) IS NOT NULL and codempresa= " + codempresa + " order by codcaja desc");
+            DataRow dr = aux.RegistroTabla("select codcaja From caja  where TRY_CAST(codcaja AS INT) IS NOT NULL and codempresa= " + codempresa + " order by TRY_CAST(codcaja AS INT) desc");
             if (dr == null)
             {
 
