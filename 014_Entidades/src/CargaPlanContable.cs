@@ -802,9 +802,15 @@ namespace Entidades
                 }
 
                 // -- naturaleza
-                string natExcel = Col(row, "naturaleza");
-                // A naturaleza from the file is copied without being checked against D/A, unlike
-                // in UpsertCuenta.
+                string natExcel = Col(row, "naturaleza").ToUpper();
+                // A naturaleza from the file is uppercased and must be D or A. Any other value is
+                // replaced by inference and produces a warning.
+                if (natExcel != "" && natExcel != "D" && natExcel != "A")
+                {
+                    res.Advertencias.Add("[" + cod + "] naturaleza '" + natExcel +
+                                         "' del archivo no esta en {D, A}; se uso inferencia");
+                    natExcel = "";
+                }
                 string naturaleza = natExcel != "" ? natExcel : inf.InferirNaturaleza(cod);
                 string fuenteNat = natExcel != "" ? "archivo" : "inferido";
 
