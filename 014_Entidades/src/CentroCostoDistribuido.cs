@@ -100,8 +100,8 @@ namespace Entidades
         public void Modificar()
         {
             DBDatos dat = new DBDatos();
-            string strsql = "update CentroCostoDistribuido set codcentro'" +
-            EscaparTexto(pcodcentro) + "'," + pconteo.ToString().Replace(",", ".") + "," + pvalor.ToString().Replace(",", ".") + ",'" + EscaparTexto(porigen) + "'," + pnroorigen.ToString().Replace(",", ".") + "," + pregistro.ToString() + "," + pcodempresa.ToString() + "," + pnumerocomprobante.ToString() + ")";
+            string strsql = "update CentroCostoDistribuido set conteo=" + pconteo.ToString().Replace(",", ".") + ",valor=" + pvalor.ToString().Replace(",", ".") + ",numerocomprobante=" + pnumerocomprobante.ToString() +
+            " where codempresa=" + pcodempresa.ToString() + " and origen='" + EscaparTexto(porigen) + "' and nroorigen=" + pnroorigen.ToString() + " and registro=" + pregistro.ToString() + " and codcentro='" + EscaparTexto(pcodcentro) + "'";
             dat.ActualizarTabla(strsql);
         }
 
