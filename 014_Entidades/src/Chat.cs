@@ -29,7 +29,7 @@ namespace Entidades
         }
         /// <summary>
         /// Combines three sets: individual messages sent by emisor, individual messages sent to
-        /// emisor, and profile messages, but only when emisor's profile in Usuarios equals perfil.
+        /// emisor, and profile messages addressed to perfil, but only when emisor's profile in Usuarios equals perfil.
         /// UNION removes duplicate rows across the three sets.
         /// </summary>
         public DataTable ObtenerTodos2(string emisor, string perfil, string tipo, int codempresa)
@@ -43,7 +43,7 @@ namespace Entidades
 
             DataTable tb = db.DatosTabla("SELECT emisor, mensaje, convert(varchar, fecha, 21) as fecha,tipo FROM Chat WHERE emisor = '" + Texto(emisor) + "' and tipo = 'individual' and codempresa = " + codempresa.ToString() + " " +
                                          " UNION SELECT emisor, mensaje, convert(varchar, fecha, 21) as fecha,tipo FROM Chat WHERE destinatario = '" + Texto(emisor) + "' and tipo = 'individual' and codempresa = " + codempresa.ToString() + " " +
-                                         " UNION SELECT emisor, mensaje, convert(varchar, fecha, 21) as fecha,tipo FROM Chat WHERE (select top 1 PERFIL from Usuarios where usuario='" + Texto(emisor) + "')='" + Texto(perfil) + "' and tipo = 'perfil'  and codempresa = " + codempresa.ToString() + " ORDER BY FECHA");
+                                         " UNION SELECT emisor, mensaje, convert(varchar, fecha, 21) as fecha,tipo FROM Chat WHERE (select top 1 PERFIL from Usuarios where usuario='" + Texto(emisor) + "')='" + Texto(perfil) + "' and destinatario = '" + Texto(perfil) + "' and tipo = 'perfil'  and codempresa = " + codempresa.ToString() + " ORDER BY FECHA");
 
             return tb;
         }
