@@ -230,14 +230,14 @@ namespace Entidades
         public void Agregar()
         {
             DBDatos cn = new DBDatos();
-            string strsql = "insert into Cobro(codcobro,codcliente,fecha,descripcion,montototal,codempresa,anulado,codvendedor,recaudacion,sucursal) values (" + pcodcobro.ToString() + ",'" + (pcodcliente ?? "").Replace("'", "''") + "','" + pfecha.ToString("yyyyMMdd") + "','" + pdescripcion.Replace("'", "''") + "'," + pmontototal.ToString().Replace(",", ".") + ", " + pcodempresa.ToString() + ", " + panulado.ToString() + ",'" + (pcodvendedor ?? "").Replace("'", "''") + "'," + precaudacion.ToString() + ",'" + (sucursal ?? "").Replace("'", "''") + "')";
+            string strsql = "insert into Cobro(codcobro,codcliente,fecha,descripcion,montototal,codempresa,anulado,codvendedor,recaudacion,sucursal) values (" + pcodcobro.ToString() + ",'" + (pcodcliente ?? "").Replace("'", "''") + "','" + pfecha.ToString("yyyyMMdd") + "','" + (pdescripcion ?? "").Replace("'", "''") + "'," + pmontototal.ToString().Replace(",", ".") + ", " + pcodempresa.ToString() + ", " + panulado.ToString() + ",'" + (pcodvendedor ?? "").Replace("'", "''") + "'," + precaudacion.ToString() + ",'" + (sucursal ?? "").Replace("'", "''") + "')";
             cn.ActualizarTabla(strsql);
         }
 
         public void AgregarConTransaccion()
         {
             DBDatos cn = new DBDatos();
-            string strsql = "insert into Cobro(codcobro,codcliente,fecha,descripcion,montototal,codempresa,anulado,codvendedor,recaudacion,sucursal) values (" + pcodcobro.ToString() + ",'" + (pcodcliente ?? "").Replace("'", "''") + "','" + pfecha.ToString("yyyyMMdd") + "','" + pdescripcion.Replace("'", "''") + "'," + pmontototal.ToString().Replace(",", ".") + ", " + pcodempresa.ToString() + ", " + panulado.ToString() + ",'" + (pcodvendedor ?? "").Replace("'", "''") + "'," + precaudacion.ToString() + ",'" + (sucursal ?? "").Replace("'", "''") + "')";
+            string strsql = "insert into Cobro(codcobro,codcliente,fecha,descripcion,montototal,codempresa,anulado,codvendedor,recaudacion,sucursal) values (" + pcodcobro.ToString() + ",'" + (pcodcliente ?? "").Replace("'", "''") + "','" + pfecha.ToString("yyyyMMdd") + "','" + (pdescripcion ?? "").Replace("'", "''") + "'," + pmontototal.ToString().Replace(",", ".") + ", " + pcodempresa.ToString() + ", " + panulado.ToString() + ",'" + (pcodvendedor ?? "").Replace("'", "''") + "'," + precaudacion.ToString() + ",'" + (sucursal ?? "").Replace("'", "''") + "')";
             cn.ActualizarTablaTransaccion(strsql);
         }
         public Int32 ObtenerNumero(int codempresa)
@@ -269,7 +269,7 @@ namespace Entidades
         {
             DBDatos cn = new DBDatos();
             string strsql;
-            strsql = "update Cobro set codcobro=" + pcodcobro.ToString() + ",codvendedor='" + (pcodvendedor ?? "").Replace("'", "''") + "',codcliente='" + (pcodcliente ?? "").Replace("'", "''") + "',fecha='" + pfecha.ToString("yyyyMMdd") + "', descripcion='" + pdescripcion.Replace("'", "''") + "', sucursal='" + (psucursal == null ? "" : psucursal.Replace("'", "''")) + "', montototal=" + pmontototal.ToString().Replace(",", ".") + ", codempresa=  " + pcodempresa.ToString() + " where codcobro=" + pcodcobro.ToString() + " and codempresa=" + pcodempresa.ToString();
+            strsql = "update Cobro set codcobro=" + pcodcobro.ToString() + ",codvendedor='" + (pcodvendedor ?? "").Replace("'", "''") + "',codcliente='" + (pcodcliente ?? "").Replace("'", "''") + "',fecha='" + pfecha.ToString("yyyyMMdd") + "', descripcion='" + (pdescripcion ?? "").Replace("'", "''") + "', sucursal='" + (psucursal == null ? "" : psucursal.Replace("'", "''")) + "', montototal=" + pmontototal.ToString().Replace(",", ".") + ", codempresa=  " + pcodempresa.ToString() + " where codcobro=" + pcodcobro.ToString() + " and codempresa=" + pcodempresa.ToString();
             cn.ActualizarTabla(strsql);
         }
 
@@ -277,7 +277,7 @@ namespace Entidades
         {
             DBDatos cn = new DBDatos();
             string strsql;
-            strsql = "update Cobro set codcobro=" + pcodcobro.ToString() + ",codvendedor='" + (pcodvendedor ?? "").Replace("'", "''") + "',codcliente='" + (pcodcliente ?? "").Replace("'", "''") + "',fecha='" + pfecha.ToString("yyyyMMdd") + "', descripcion='" + pdescripcion.Replace("'", "''") + "', sucursal='" + (psucursal == null ? "" : psucursal.Replace("'", "''")) + "', montototal=" + pmontototal.ToString().Replace(",", ".") + ", codempresa=  " + pcodempresa.ToString() + " where codcobro=" + pcodcobro.ToString() + " and codempresa=" + pcodempresa.ToString();
+            strsql = "update Cobro set codcobro=" + pcodcobro.ToString() + ",codvendedor='" + (pcodvendedor ?? "").Replace("'", "''") + "',codcliente='" + (pcodcliente ?? "").Replace("'", "''") + "',fecha='" + pfecha.ToString("yyyyMMdd") + "', descripcion='" + (pdescripcion ?? "").Replace("'", "''") + "', sucursal='" + (psucursal == null ? "" : psucursal.Replace("'", "''")) + "', montototal=" + pmontototal.ToString().Replace(",", ".") + ", codempresa=  " + pcodempresa.ToString() + " where codcobro=" + pcodcobro.ToString() + " and codempresa=" + pcodempresa.ToString();
             cn.ActualizarTablaTransaccion(strsql);
         }
 
@@ -287,7 +287,7 @@ namespace Entidades
         {
             DBDatos cn = new DBDatos();
             string strsql;
-            strsql = "update Cobro set fecha='" + pfecha.ToString("yyyyMMdd") + "', descripcion='" + pdescripcion.Replace("'", "''") + "', sucursal='" + (psucursal == null ? "" : psucursal.Replace("'", "''")) + "' where codcobro=" + pcodcobro.ToString() + " and codempresa=" + pcodempresa.ToString();
+            strsql = "update Cobro set fecha='" + pfecha.ToString("yyyyMMdd") + "', descripcion='" + (pdescripcion ?? "").Replace("'", "''") + "', sucursal='" + (psucursal == null ? "" : psucursal.Replace("'", "''")) + "' where codcobro=" + pcodcobro.ToString() + " and codempresa=" + pcodempresa.ToString();
             cn.ActualizarTabla(strsql);
         }
 
