@@ -238,7 +238,7 @@ namespace Entidades
         public Comanda(int codComanda, int codempresa)
         {
             DBDatos datos = new DBDatos();
-            DataRow reader = datos.RegistroTabla("SELECT codComanda,codcliente,codvendedor,fecemis,fecvenc,condpago,nrocontrol,descripcion,porcdescuento,descuento,descuentoaj,subtotal,impuesto,otro,total,saldo,impuestostring,codempresa,ordencompra,[status],numeroplanillaexp,codlista,montocredito,nroautorizacion,formadepago,costo,codarqueo,isnull(autorizado,'') autorizado from Comanda where codComanda=" + codComanda.ToString() + " and codempresa=" + codempresa.ToString() + "");
+            DataRow reader = datos.RegistroTabla("SELECT codComanda,codcliente,codvendedor,fecemis,fecvenc,condpago,nrocontrol,descripcion,porcdescuento,descuento,descuentoaj,subtotal,impuesto,otro,total,saldo,impuestostring,codempresa,ordencompra,[status],numeroplanillaexp,codlista,montocredito,nroautorizacion,formadepago,costo,codarqueo,isnull(autorizado,'') autorizado,isnull(ruccliente,'') ruccliente,isnull(exento,0) exento,isnull(tarifaiva,0) tarifaiva,isnull(SubtotalSinDesc,0) SubtotalSinDesc,isnull(Efectivo,0) Efectivo,isnull(Cambio,0) Cambio from Comanda where codComanda=" + codComanda.ToString() + " and codempresa=" + codempresa.ToString() + "");
             if (reader != null)
             {
                 this.pcodComanda = int.Parse(reader["codComanda"].ToString());
@@ -269,6 +269,12 @@ namespace Entidades
                 this.pformadepago = reader["formadepago"].ToString();
                 this.pcosto = double.Parse(reader["costo"].ToString());
                 this.pcodarqueo = int.Parse(reader["codarqueo"].ToString());
+                this.pruccliente = reader["ruccliente"].ToString();
+                this.pexento = double.Parse(reader["exento"].ToString());
+                this.ptarifaiva = double.Parse(reader["tarifaiva"].ToString());
+                this.pSubtotalSinDesc = double.Parse(reader["SubtotalSinDesc"].ToString());
+                this.pEfectivo = double.Parse(reader["Efectivo"].ToString());
+                this.pCambio = double.Parse(reader["Cambio"].ToString());
             }
             else
             {
@@ -675,7 +681,7 @@ namespace Entidades
         public int ObtenerNumero(int codempresa)
         {
             DBDatos datos = new DBDatos();
-            return int.Parse(datos.RegistroTabla(" declare @correfact int =0,@Comanda int =0, @numero int=0 set @correfact =  isnull((select correcxcIMUN from empresa where codempresa=1),0)" +
+            return int.Parse(datos.RegistroTabla(" declare @correfact int =0,@Comanda int =0, @numero int=0 set @correfact =  isnull((select correcxcIMUN from empresa where codempresa=" + codempresa.ToString() + "),0)" +
             " set @Comanda = isnull((select top 1 codComanda from Comanda where codempresa=" + codempresa.ToString() + " order by codComanda desc),0) if (@Comanda > @correfact) " +
             " set @numero = @Comanda+1 else if (@correfact > @Comanda)  set @numero = @correfact+1 else if (@correfact = @Comanda) set @numero = @correfact+1 " +
             " update empresa set correcxcIMUN=@numero where codempresa=" + codempresa.ToString() + " select @numero ")[0].ToString());
