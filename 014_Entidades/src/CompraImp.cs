@@ -129,7 +129,7 @@ namespace Entidades
 		{
 			DBDatos conexion=new DBDatos();
 
-			DataRow registro=conexion.RegistroTabla("SELECT codcompra,codproveedor,fecemis,fecvenc,condpago,nrocontrol,descripcion,porcdescuento,descuento,subtotal,impuesto,otro,total,saldo,impuestostring,codempresa,nrodoc,[status],numeroplanillaimp,codmoneda,tasadecambio,flete,seguro,baseNoGraIva,baseImponible,baseImpGrav,baseImpExe,montoIce,codSustentoGalvefen,tipoComprobanteGalvefen,fechaRegistroGalvefen,tpIdProvGalvefen,tipoProvGalvefen,parteRelGalvefen,establecimientoGalvefen,puntoEmisionGalvefen,secuencialGalvefen,autorizacionGalvefen,formaPagoGalvefen,pagoLocExtGalvefen,paisEfecPagoGalvefen,aplicConvDobTribGalvefen,pagExtSujRetNorLegGalvefen,pagoRegFisGalvefen,incluirGalvefen,galvefenCalculoManual,galvefenObservacion from compraimp where codcompra="+codcompra.ToString()+" and codempresa="+codempresa.ToString());
+			DataRow registro=conexion.RegistroTabla("SELECT codcompra,codproveedor,fecemis,fecvenc,condpago,nrocontrol,descripcion,porcdescuento,descuento,subtotal,impuesto,otro,total,saldo,impuestostring,codempresa,nrodoc,[status],numeroplanillaimp,codmoneda,tasadecambio,flete,seguro,exento,baseNoGraIva,baseImponible,baseImpGrav,baseImpExe,montoIce,codSustentoGalvefen,tipoComprobanteGalvefen,fechaRegistroGalvefen,tpIdProvGalvefen,tipoProvGalvefen,parteRelGalvefen,establecimientoGalvefen,puntoEmisionGalvefen,secuencialGalvefen,autorizacionGalvefen,formaPagoGalvefen,pagoLocExtGalvefen,paisEfecPagoGalvefen,aplicConvDobTribGalvefen,pagExtSujRetNorLegGalvefen,pagoRegFisGalvefen,incluirGalvefen,galvefenCalculoManual,galvefenObservacion from compraimp where codcompra="+codcompra.ToString()+" and codempresa="+codempresa.ToString());
 			
 			if(registro!=null)
 			{
@@ -162,6 +162,7 @@ namespace Entidades
 				pcodmoneda=registro["codmoneda"].ToString().Trim();
 				pflete=double.Parse(registro["flete"].ToString());
 				pseguro=double.Parse(registro["seguro"].ToString());
+				pexento=double.Parse(registro["exento"].ToString());
                 pbaseNoGraIva = double.Parse(registro["baseNoGraIva"].ToString());
                 pbaseImponible = double.Parse(registro["baseImponible"].ToString());
                 pbaseImpGrav = double.Parse(registro["baseImpGrav"].ToString());
@@ -381,7 +382,8 @@ namespace Entidades
         public int ObtenerAjuste(string dui, int codempresa)
         {
             DBDatos conexion = new DBDatos();
-            return int.Parse(conexion.RegistroTabla("select isnull((codajuste),0) as codajuste from Compraimp where codempresa=" + codempresa.ToString() + " and numeroplanillaimp='" + (dui ?? "").Replace("'","''") + "' and codajuste<>0")["codajuste"].ToString());
+            DataRow registro = conexion.RegistroTabla("select isnull((codajuste),0) as codajuste from Compraimp where codempresa=" + codempresa.ToString() + " and numeroplanillaimp='" + (dui ?? "").Replace("'","''") + "' and codajuste<>0");
+            return registro == null ? 0 : int.Parse(registro["codajuste"].ToString());
         }
 
         public DataTable CboImportaciones(int codempresa, string codproveedor, string dui)
