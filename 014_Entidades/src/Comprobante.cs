@@ -117,9 +117,9 @@ namespace Entidades
             if (registro != null)
             {
                 pnumerocomprobante = numerocomprobante;
-                pmes = mes;
-                paño = año;
-                pejercicio = ejercicio;
+                pmes = int.Parse(registro["mes"].ToString());
+                paño = int.Parse(registro["año"].ToString());
+                pejercicio = int.Parse(registro["ejercicio"].ToString());
                 pcodempresa = codempresa;
 
                 if (registro["fecha"].ToString() == "")
