@@ -209,7 +209,7 @@ namespace Entidades
         public string ObtenerCuentaActivo(string codconcepto, int codempresa)
         {
             DBDatos Datos = new DBDatos();
-            return Datos.RegistroTabla("select isnull (codcuenta3,0) as codcuenta1 FROM ConceptoCuenta where codconcepto='" + codconcepto?.Replace("'", "''") + "' and codempresa= " + codempresa.ToString())["codcuenta1"].ToString();
+            return Datos.RegistroTabla("select isnull (codcuenta3,0) as codcuenta1 FROM ConceptoCuenta where codconcepto='" + codconcepto?.Replace("'", "''") + "' and codempresa= " + codempresa.ToString())?["codcuenta1"].ToString() ?? "0";
         }
 
         public DataTable ConceptoCuentasRetencion(string concepto, int codempresa)
