@@ -136,13 +136,13 @@ namespace Entidades
         public void Agregar()
         {
             DBAccess.DBDatos accesoDatos = new DBAccess.DBDatos();
-            string sql = "insert into correoformulariodetalle(asunto,cc,detalle,firma,reportepredet,rutaguardararchivo,codformulario,codempresa,html) values('" + this.pasunto.Replace("'", "''") + "','" + this.pcc.Replace("'", "''") + "','" + this.pdetalle.Replace("'", "''") + "','" + this.pfirma.Replace("'", "''") + "','" + this.preportepredet.Replace("'", "''") + "','" + this.prutaguardararchivo.Replace("'", "''") + "','" + pcodformulario.Replace("'", "''") + "'," + pcodempresa.ToString() + "," + phtml.ToString() + ")";
+            string sql = "insert into correoformulariodetalle(asunto,cc,detalle,firma,reportepredet,rutaguardararchivo,codformulario,codempresa,html) values('" + (this.pasunto ?? "").Replace("'", "''") + "','" + (this.pcc ?? "").Replace("'", "''") + "','" + (this.pdetalle ?? "").Replace("'", "''") + "','" + (this.pfirma ?? "").Replace("'", "''") + "','" + (this.preportepredet ?? "").Replace("'", "''") + "','" + (this.prutaguardararchivo ?? "").Replace("'", "''") + "','" + (pcodformulario ?? "").Replace("'", "''") + "'," + pcodempresa.ToString() + "," + phtml.ToString() + ")";
             accesoDatos.ActualizarTabla(sql);
         }
         public void Modificar()
         {
             DBAccess.DBDatos accesoDatos = new DBAccess.DBDatos();
-            string sql = "update correoformulariodetalle set asunto='" + this.pasunto.Replace("'", "''") + "',cc='" + this.pcc.Replace("'", "''") + "',detalle='" + this.pdetalle.Replace("'", "''") + "',firma='" + this.pfirma.Replace("'", "''") + "',reportepredet='" + this.preportepredet.Replace("'", "''") + "',rutaguardararchivo='" + this.prutaguardararchivo.Replace("'", "''") + "',codformulario='" + this.pcodformulario.Replace("'", "''") + "',codempresa=" + this.pcodempresa.ToString() + ",html=" + this.phtml.ToString() + " where codformulario='" + this.pcodformulario.Replace("'", "''") + "' and codempresa=" + this.pcodempresa.ToString();
+            string sql = "update correoformulariodetalle set asunto='" + (this.pasunto ?? "").Replace("'", "''") + "',cc='" + (this.pcc ?? "").Replace("'", "''") + "',detalle='" + (this.pdetalle ?? "").Replace("'", "''") + "',firma='" + (this.pfirma ?? "").Replace("'", "''") + "',reportepredet='" + (this.preportepredet ?? "").Replace("'", "''") + "',rutaguardararchivo='" + (this.prutaguardararchivo ?? "").Replace("'", "''") + "',codformulario='" + (this.pcodformulario ?? "").Replace("'", "''") + "',codempresa=" + this.pcodempresa.ToString() + ",html=" + this.phtml.ToString() + " where codformulario='" + (this.pcodformulario ?? "").Replace("'", "''") + "' and codempresa=" + this.pcodempresa.ToString();
             accesoDatos.ActualizarTabla(sql);
         }
 
