@@ -583,6 +583,10 @@ namespace Entidades
             totalpaginas = 0;
             DBDatos bd = new DBDatos();
 
+            DataRow dr = bd.RegistroTabla("select  (isnull(count(*),0)-1)/" + registrospagina.ToString() + " + 1 as totalpaginas "
+                                + " FROM Cotizacion2 where " + strsql + " codempresa=" + codempresa.ToString());
+            totalpaginas = int.Parse(dr["totalpaginas"].ToString());
+
             return bd.DatosTabla("exec spCotizacion2paginadobusqueda '" + EscaparSql(strsql2) + "', " + codempresa.ToString() + "," + paginasolicitada.ToString() + "," + registrospagina.ToString());
         }
 
