@@ -199,15 +199,14 @@ namespace Entidades
         public DataTable CuentasExportacionImportacion(int codempresa)
         {
             DBDatos objdatos = new DBDatos();
-            // The account codes are read from cuentadestino without a company filter, while the
-            // names use the company filter, so with several companies a code and its name can come
-            // from different rows.
+            // The account codes and their names are both read from cuentadestino with the company
+            // filter, so a code and its name come from the same company's row.
             DataTable dt = objdatos.DatosTabla(
                 "Select DISTINCT destino as CodPais," +
                 "(select nombre from rhpais where codpais=destino) as Pais," +
-                "'boton1'='...', isnull((select cuentadestino from cuentadestino where codpais = destino), '') as destino," +
+                "'boton1'='...', isnull((select cuentadestino from cuentadestino where codpais = destino and codempresa=GuiaAerea.codempresa), '') as destino," +
                 "isnull((select dbo.FNombrecuenta(cuentadestino,GuiaAerea.codempresa) from cuentadestino where codpais=destino and codempresa=GuiaAerea.codempresa),'') as cuentadestino," +
-                "'boton2'='...', isnull((select cuentaorigen  from cuentadestino where codpais = destino),'') as origen," +
+                "'boton2'='...', isnull((select cuentaorigen  from cuentadestino where codpais = destino and codempresa=GuiaAerea.codempresa),'') as origen," +
                 "isnull((select dbo.FNombrecuenta(cuentaorigen,GuiaAerea.codempresa) from cuentadestino where codpais=destino and codempresa=GuiaAerea.codempresa),'') as cuentaorigen " +
                 " from GuiaAerea where codempresa =" + codempresa.ToString());
             return dt;
