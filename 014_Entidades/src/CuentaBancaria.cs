@@ -235,7 +235,7 @@ namespace Entidades
         {
             DBAccess.DBDatos Datos = new DBDatos();
             string sSql;
-            sSql = "SELECT codcuenta,cuenta + ' - ' +(select top 1 nombre from banco bc where bc.codbanco=CuentaBancaria.codbanco and codempresa=" + codempresa + ") + case when ciudad <>'' then '  Emisión desde ' + ciudad else ' No cuenta con ciudad de emisión' end as cuenta,'NombreBanco'= cuenta +' - '+ (select top 1 b.nombre from banco b where b.codbanco=CuentaBancaria.codbanco) FROM CuentaBancaria where codempresa=" + codempresa + " and tipocuenta ='COR' and 'A'=(select [status] from Chequera where Chequera.codcuentabancaria=CuentaBancaria.codcuenta and Chequera.codempresa=CuentaBancaria.codempresa) union all select 'N/A','No aplica','N/A'";
+            sSql = "SELECT codcuenta,cuenta + ' - ' +(select top 1 nombre from banco bc where bc.codbanco=CuentaBancaria.codbanco and codempresa=" + codempresa + ") + case when ciudad <>'' then '  Emisión desde ' + ciudad else ' No cuenta con ciudad de emisión' end as cuenta,'NombreBanco'= cuenta +' - '+ (select top 1 b.nombre from banco b where b.codbanco=CuentaBancaria.codbanco) FROM CuentaBancaria where codempresa=" + codempresa + " and tipocuenta ='COR' and 'A' in (select [status] from Chequera where Chequera.codcuentabancaria=CuentaBancaria.codcuenta and Chequera.codempresa=CuentaBancaria.codempresa) union all select 'N/A','No aplica','N/A'";
             DataTable dt = Datos.DatosTabla(sSql);
             return dt;
         }
@@ -354,11 +354,11 @@ namespace Entidades
             {
                 Anulado = 0;
                 Reemitido = 0;
-                if (DR["Anulado"].ToString() == "1")
+                if (Convert.ToInt32(DR["Anulado"]) > 0)
                 {
                     Anulado = 1;
                 }
-                if (DR["Reemitido"].ToString() == "1")
+                if (Convert.ToInt32(DR["Reemitido"]) > 0)
                 {
                     Reemitido = 1;
                 }
@@ -432,7 +432,7 @@ namespace Entidades
             string sSql;
             sSql = "select isnull(count(*),0) as cantreg"
                     + " from CuentaBancaria"
-                    + " where codcuenta= '" + cuenta.Replace("'", "''") + "' and 'A'=(select [status] from Chequera where Chequera.codcuentabancaria=CuentaBancaria.codcuenta and Chequera.codempresa=CuentaBancaria.codempresa) " + " and codempresa=" + codempresa;
+                    + " where codcuenta= '" + cuenta.Replace("'", "''") + "' and 'A' in (select [status] from Chequera where Chequera.codcuentabancaria=CuentaBancaria.codcuenta and Chequera.codempresa=CuentaBancaria.codempresa) " + " and codempresa=" + codempresa;
             DataRow DR = Datos.RegistroTabla(sSql);
             double final = double.Parse(DR["cantreg"].ToString());
             if (int.Parse(final.ToString()) > 0)
@@ -1007,7 +1007,7 @@ SELECT ISNULL(@base, 0) AS SaldoBase;";
             DBDatos Datos = new DBDatos();
             int final;
             string sSql;
-            sSql = "declare @dsda int =  isnull((select codconciliacion from ConciliacionBancaria where month(fecha)=" + mes + " and year(fecha)=" + año + " and codempresa=" + codempresa + "),-1) " +
+            sSql = "declare @dsda int =  isnull((select top 1 codconciliacion from ConciliacionBancaria where month(fecha)=" + mes + " and year(fecha)=" + año + " and codempresa=" + codempresa + "),-1) " +
                   " select @dsda as cantreg";
             DataRow DR = Datos.RegistroTabla(sSql);
             final = int.Parse(DR["cantreg"].ToString());
