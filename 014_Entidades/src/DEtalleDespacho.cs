@@ -240,7 +240,7 @@ namespace Entidades
 		public DetalleDespacho(int registro,int coddespacho,int codempresa)
 		{
 			DBDatos consultasBD			= new DBDatos();
-			DataRow oRegistro			= consultasBD.RegistroTabla("SELECT codarticulo,cantidad,precio,total,registro,coddespacho,codempresa,codalmacen,codmedida,codimp,porcdescuento,tipoorigen,nroorigen,renglonorigen,pendiente FROM DetalleDespacho where registro=" + registro.ToString() + "  and coddespacho=" + coddespacho.ToString() + " and codempresa=" + codempresa.ToString() + "");
+			DataRow oRegistro			= consultasBD.RegistroTabla("SELECT codarticulo,cantidad,precio,total,registro,coddespacho,codempresa,codalmacen,codmedida,codimp,porcdescuento,descuento,totalsindesc,tipoorigen,nroorigen,renglonorigen,pendiente FROM DetalleDespacho where registro=" + registro.ToString() + "  and coddespacho=" + coddespacho.ToString() + " and codempresa=" + codempresa.ToString() + "");
 			if (oRegistro==null)
 			{
 				this.pcodarticulo		= "";
@@ -269,6 +269,8 @@ namespace Entidades
 				this.pprecio		= Double.Parse(oRegistro["precio"].ToString());
 				this.ptotal		= Double.Parse(oRegistro["total"].ToString());
 				this.pporcdescuento		= Double.Parse(oRegistro["porcdescuento"].ToString());
+				this.pdescuento		= Double.Parse(oRegistro["descuento"].ToString());
+				this.ptotalsindesc		= Double.Parse(oRegistro["totalsindesc"].ToString());
 				this.pregistro		= registro;
 				this.pcodempresa		= codempresa;
 				this.pcoddespacho		= coddespacho;
