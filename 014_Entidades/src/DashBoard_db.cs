@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Data.SqlClient;
+using System.Globalization;
 using System.Threading.Tasks;
 
 using DBAccess;
@@ -33,9 +34,9 @@ public    class DashBoard_db
         {
            
 
-            // Dates go in as literals from DateTime.ToString(), which uses the current culture, so
-            // the server's parse depends on the client locale and the session date format.
-            var sql = "exec SP_KPI_ContabilidadDashboard " + codempresa.ToString() + ",'" + fecha1.ToString() + "','" + fecha2.ToString() + "'";
+            // Dates go in as ISO 8601 literals, which the server reads the same way whatever the
+            // client locale or the session date format.
+            var sql = "exec SP_KPI_ContabilidadDashboard " + codempresa.ToString() + ",'" + fecha1.ToString("s", CultureInfo.InvariantCulture) + "','" + fecha2.ToString("s", CultureInfo.InvariantCulture) + "'";
 
             var db = new DBDatos();
             var dt = await db.DatosTablaAsync(sql);
@@ -46,7 +47,7 @@ public    class DashBoard_db
         {
 
 
-            var sql = "exec SP_KPI_DashboardCartera " + codempresa.ToString() + ",'" + fecha1.ToString() + "','" + fecha2.ToString() + "'";
+            var sql = "exec SP_KPI_DashboardCartera " + codempresa.ToString() + ",'" + fecha1.ToString("s", CultureInfo.InvariantCulture) + "','" + fecha2.ToString("s", CultureInfo.InvariantCulture) + "'";
 
             var db = new DBDatos();
             var dt = await db.DatosTablaAsync(sql);
@@ -105,7 +106,7 @@ public    class DashBoard_db
         {
 
 
-            var sql = "exec SP_Dashboard_CxP_Grid " + codempresa.ToString() + ",'" + fecha1.ToString() + "','" + fecha2.ToString() + "'";
+            var sql = "exec SP_Dashboard_CxP_Grid " + codempresa.ToString() + ",'" + fecha1.ToString("s", CultureInfo.InvariantCulture) + "','" + fecha2.ToString("s", CultureInfo.InvariantCulture) + "'";
 
             var db = new DBDatos();
             var dt = await db.DatosTablaAsync(sql);
@@ -115,7 +116,7 @@ public    class DashBoard_db
         {
 
 
-            var sql = "exec SP_BANCOS_MOV " + codempresa.ToString() + ",'" + fecha1.ToString() + "','" + fecha2.ToString() + "'";
+            var sql = "exec SP_BANCOS_MOV " + codempresa.ToString() + ",'" + fecha1.ToString("s", CultureInfo.InvariantCulture) + "','" + fecha2.ToString("s", CultureInfo.InvariantCulture) + "'";
 
             var db = new DBDatos();
             var dt = await db.DatosTablaAsync(sql);
@@ -137,7 +138,7 @@ public    class DashBoard_db
         {
 
 
-            var sql = "exec SP_CAJA_MOV " + codempresa.ToString() + ",'" + fecha1.ToString() + "','" + fecha2.ToString() + "'";
+            var sql = "exec SP_CAJA_MOV " + codempresa.ToString() + ",'" + fecha1.ToString("s", CultureInfo.InvariantCulture) + "','" + fecha2.ToString("s", CultureInfo.InvariantCulture) + "'";
 
             var db = new DBDatos();
             var dt = await db.DatosTablaAsync(sql);
@@ -149,7 +150,7 @@ public    class DashBoard_db
 
 
             // Only fecha1 is sent to the procedure.
-            var sql = "exec SP_CAJA_ARQUEO " + codempresa.ToString() + ",'" + fecha1.ToString() + "'";
+            var sql = "exec SP_CAJA_ARQUEO " + codempresa.ToString() + ",'" + fecha1.ToString("s", CultureInfo.InvariantCulture) + "'";
 
             var db = new DBDatos();
             var dt = await db.DatosTablaAsync(sql);
@@ -160,7 +161,7 @@ public    class DashBoard_db
         {
 
 
-            var sql = "exec RhDashboardAsistencia_Resumen " + codempresa.ToString() + ",'" + fecha1.ToString() + "','" + fecha2.ToString() + "'";
+            var sql = "exec RhDashboardAsistencia_Resumen " + codempresa.ToString() + ",'" + fecha1.ToString("s", CultureInfo.InvariantCulture) + "','" + fecha2.ToString("s", CultureInfo.InvariantCulture) + "'";
 
             var db = new DBDatos();
             var dt = await db.DatosTablaAsync(sql);
@@ -172,7 +173,7 @@ public    class DashBoard_db
 
 
             // Only fecha1 is sent to the procedure.
-            var sql = "exec RhDashboardAsistencia_Menos8Horas " + codempresa.ToString() + ",'" + fecha1.ToString() + "'";
+            var sql = "exec RhDashboardAsistencia_Menos8Horas " + codempresa.ToString() + ",'" + fecha1.ToString("s", CultureInfo.InvariantCulture) + "'";
 
             var db = new DBDatos();
             var dt = await db.DatosTablaAsync(sql);
