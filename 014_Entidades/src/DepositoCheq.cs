@@ -97,7 +97,7 @@ namespace Entidades
         public void Agregar()
         {
             DBDatos dt = new DBDatos();
-            string strsql = "insert into depositocheq(coddepositocheq,tipodoc,tipo,fecha,descripcion,montototal,codempresa,anulado) values (" + pcoddepositocheq + ",'" + (ptipodoc ?? "").Replace("'", "''") + "','" + (ptipo ?? "").Replace("'", "''") + "','" + pfecha.ToString("yyyyMMdd") + "','" + pdescripcion.Replace("'", "''") + "'," + pmontototal.ToString().Replace(",", ".") + ", " + pcodempresa + ", " + panulado + ")";
+            string strsql = "insert into depositocheq(coddepositocheq,tipodoc,tipo,fecha,descripcion,montototal,codempresa,anulado) values (" + pcoddepositocheq + ",'" + (ptipodoc ?? "").Replace("'", "''") + "','" + (ptipo ?? "").Replace("'", "''") + "','" + pfecha.ToString("yyyyMMdd") + "','" + (pdescripcion ?? "").Replace("'", "''") + "'," + pmontototal.ToString().Replace(",", ".") + ", " + pcodempresa + ", " + panulado + ")";
             dt.ActualizarTabla(strsql);
         }
 
@@ -118,7 +118,7 @@ namespace Entidades
         public void Modificar()
         {
             DBDatos dt = new DBDatos();
-            string strsql = "update depositocheq set coddepositocheq=" + pcoddepositocheq + ",tipo='" + (ptipo ?? "").Replace("'", "''") + "',fecha='" + pfecha.ToString("yyyyMMdd") + "',descripcion='" + pdescripcion.Replace("'", "''") + "', montototal=" + pmontototal.ToString().Replace(",", ".") + ", codempresa=  " + pcodempresa + " where coddepositocheq=" + pcoddepositocheq + " and codempresa=" + pcodempresa;
+            string strsql = "update depositocheq set coddepositocheq=" + pcoddepositocheq + ",tipo='" + (ptipo ?? "").Replace("'", "''") + "',fecha='" + pfecha.ToString("yyyyMMdd") + "',descripcion='" + (pdescripcion ?? "").Replace("'", "''") + "', montototal=" + pmontototal.ToString().Replace(",", ".") + ", codempresa=  " + pcodempresa + " where coddepositocheq=" + pcoddepositocheq + " and codempresa=" + pcodempresa;
             dt.ActualizarTabla(strsql);
         }
 
@@ -306,7 +306,7 @@ namespace Entidades
         public void Agregar()
         {
             DBDatos dt = new DBDatos();
-            string strsql = "insert into depositotarj(coddepositotarj,tipodoc,tipo,fecha,descripcion,montototal,codempresa,anulado) values (" + pcoddepositotarj + ",'" + (ptipodoc ?? "").Replace("'", "''") + "','" + (ptipo ?? "").Replace("'", "''") + "','" + pfecha.ToString("yyyyMMdd") + "','" + pdescripcion.Replace("'", "''") + "'," + pmontototal.ToString().Replace(",", ".") + ", " + pcodempresa + ", " + panulado + ")";
+            string strsql = "insert into depositotarj(coddepositotarj,tipodoc,tipo,fecha,descripcion,montototal,codempresa,anulado) values (" + pcoddepositotarj + ",'" + (ptipodoc ?? "").Replace("'", "''") + "','" + (ptipo ?? "").Replace("'", "''") + "','" + pfecha.ToString("yyyyMMdd") + "','" + (pdescripcion ?? "").Replace("'", "''") + "'," + pmontototal.ToString().Replace(",", ".") + ", " + pcodempresa + ", " + panulado + ")";
             dt.ActualizarTabla(strsql);
         }
 
@@ -327,7 +327,7 @@ namespace Entidades
         public void Modificar()
         {
             DBDatos dt = new DBDatos();
-            string strsql = "update depositotarj set coddepositotarj=" + pcoddepositotarj + ",tipo='" + (ptipo ?? "").Replace("'", "''") + "',fecha='" + pfecha.ToString("yyyyMMdd") + "',descripcion='" + pdescripcion.Replace("'", "''") + "', montototal=" + pmontototal.ToString().Replace(",", ".") + ", codempresa=  " + pcodempresa + " where coddepositotarj=" + pcoddepositotarj + " and codempresa=" + pcodempresa;
+            string strsql = "update depositotarj set coddepositotarj=" + pcoddepositotarj + ",tipo='" + (ptipo ?? "").Replace("'", "''") + "',fecha='" + pfecha.ToString("yyyyMMdd") + "',descripcion='" + (pdescripcion ?? "").Replace("'", "''") + "', montototal=" + pmontototal.ToString().Replace(",", ".") + ", codempresa=  " + pcodempresa + " where coddepositotarj=" + pcoddepositotarj + " and codempresa=" + pcodempresa;
             dt.ActualizarTabla(strsql);
         }
 
