@@ -200,15 +200,15 @@ namespace Entidades
         /// <summary>
         /// The seleccion column is returned as decimal zero, and porcdescuento and pendiente are
         /// returned as zero literals. The caller fills these in; they are not stored in
-        /// detalleajuste. The codimp column has no alias after ISNULL, so it reaches the DataTable
-        /// under a generated name.
+        /// detalleajuste. The codimp column is aliased after ISNULL, so it reaches the DataTable
+        /// under its own name.
         /// </summary>
         public DataTable ObtenerTodosParaBuscar(int codcompra, int codempresa)
         {
             DBDatos Herramientas = new DBDatos();
             // The nombrearticulo subquery takes the first matching article for the same company.
             // If no article matches, the name is NULL while the line is still listed.
-            return Herramientas.DatosTabla("SELECT registro, convert(decimal(18,4),0) as seleccion, codarticulo, 'nombrearticulo' = (select top 1 p.nombre from articulo p where p.codarticulo = detalleajuste.codarticulo and p.codempresa = detalleajuste.codempresa),  codalmacen,ISNULL(codimp, ''), 0 as porcdescuento,codmedida,cantidad,costo,total,'pendiente' = 0  FROM detalleajuste where codajuste =" + codcompra.ToString() + " and codempresa=" + codempresa.ToString());
+            return Herramientas.DatosTabla("SELECT registro, convert(decimal(18,4),0) as seleccion, codarticulo, 'nombrearticulo' = (select top 1 p.nombre from articulo p where p.codarticulo = detalleajuste.codarticulo and p.codempresa = detalleajuste.codempresa),  codalmacen,ISNULL(codimp, '') as codimp, 0 as porcdescuento,codmedida,cantidad,costo,total,'pendiente' = 0  FROM detalleajuste where codajuste =" + codcompra.ToString() + " and codempresa=" + codempresa.ToString());
         }
         public DataTable ObtenerTodos(int codajuste, int codempresa)
         {
@@ -216,14 +216,13 @@ namespace Entidades
             return Herramientas.DatosTabla("SELECT codtipoajuste,codarticulo,'nombrearticulo'=(select top 1 p.nombre from articulo p where p.codarticulo=detalleajuste.codarticulo and p.codempresa=detalleajuste.codempresa),codalmacen,codmedida,cantidad,costo,total,registro FROM detalleajuste where  codajuste= " + codajuste.ToString() + "  and codempresa=" + codempresa.ToString() + " order by registro");
         }
         /// <summary>
-        /// The almacen argument does not appear in the query. The filter uses this instance's
-        /// codajuste property, so the result depends on which adjustment the object holds, not on
-        /// the warehouse.
+        /// The filter uses this instance's codajuste property and the almacen argument, so the
+        /// result is the lines of the adjustment the object holds in that warehouse.
         /// </summary>
         public DataTable ObtenerExistencias(string almacen, int codempresa)
         {
             DBDatos Herramientas = new DBDatos();
-            return Herramientas.DatosTabla("SELECT codtipoajuste,codarticulo,'nombrearticulo'=(select top 1 p.nombre from articulo p where p.codarticulo=detalleajuste.codarticulo and p.codempresa=detalleajuste.codempresa),codalmacen,codmedida,cantidad,costo,total,registro FROM detalleajuste where  codajuste= " + codajuste.ToString() + "  and codempresa=" + codempresa.ToString() + " order by registro");
+            return Herramientas.DatosTabla("SELECT codtipoajuste,codarticulo,'nombrearticulo'=(select top 1 p.nombre from articulo p where p.codarticulo=detalleajuste.codarticulo and p.codempresa=detalleajuste.codempresa),codalmacen,codmedida,cantidad,costo,total,registro FROM detalleajuste where  codajuste= " + codajuste.ToString() + " and codalmacen='" + (almacen ?? "").Replace("'", "''") + "'  and codempresa=" + codempresa.ToString() + " order by registro");
         }
         /// <summary>
         /// Here codajuste is a string and is quoted with doubled apostrophes, while every other
