@@ -229,15 +229,6 @@ namespace Entidades
                 "@aux=" + paux.ToString() + "," +
                 "@nc=" + nc_str + ";";
 
-            // Console y portapapeles para pruebas
-            try
-            {
-                // Imprimir la SQL completa en la consola
-                Console.WriteLine(strSQL);
-                System.Windows.Forms.Clipboard.SetText(strSQL ?? "");
-            }
-            catch (Exception) { }
-
             accesoDatos.ActualizarTabla(strSQL);
         }
 
