@@ -461,7 +461,7 @@ namespace Entidades
                                                         "values('"+SqlTexto(this.pcodarticulo)+"',"+this.pcantidad.ToString().Replace (",",".")+","+this.pprecio.ToString().Replace (",",".")+","+this.ptotal.ToString().Replace(",",".")+","+
                                                         this.pregistro.ToString()+","+this.pcodComanda.ToString()+","+this.pcodempresa.ToString()+",'"+SqlTexto(this.pcodalmacen)+"','"+SqlTexto(this.pcodmedida)+"','"+SqlTexto(this.pcodimp)+"',"+this.pporcdescuento.ToString().Replace(",",".")+","+this.pdescuento.ToString().Replace(",", ".")+","+
                                                         this.ptotalsindesc.ToString().Replace (",",".")+" ,'"+SqlTexto(this.ptipoorigen) +"',"+this.pnroorigen .ToString ()+","+this.prenglonorigen .ToString ()+
-                                                        ","+this.ppendiente .ToString().Replace (",",".") +",'"+SqlTexto(this.pdescripciondetalle)+"','"+SqlTexto(this.pcodvendedordetalle)+"',"+this.pporcrentabilidad.ToString().Replace(",",".") +" ,'"+this.pcodlista.Replace ("'","''")+"')";
+                                                        ","+this.ppendiente .ToString().Replace (",",".") +",'"+SqlTexto(this.pdescripciondetalle)+"','"+SqlTexto(this.pcodvendedordetalle)+"',"+this.pporcrentabilidad.ToString().Replace(",",".") +" ,'"+SqlTexto(this.pcodlista)+"')";
             cnn.ActualizarTabla(strquery);
         }
         /// <summary>
@@ -480,7 +480,7 @@ namespace Entidades
                                                         this.pregistro.ToString() + "," + this.pcodComanda.ToString() + "," + this.pcodempresa.ToString() + ",'" + SqlTexto(this.pcodalmacen) + "','" + SqlTexto(this.pcodmedida) + "','" + SqlTexto(this.pcodimp) + "'," + this.pporcdescuento.ToString().Replace(",",".") + "," + this.pdescuento.ToString().Replace(",", ".") + "," +
                                                         this.ptotalsindesc.ToString().Replace(",",".") + " ,'" + SqlTexto(this.ptipoorigen) + "'," + this.pnroorigen.ToString() + "," + this.prenglonorigen.ToString() +
                                                         "," + this.ppendiente.ToString().Replace(",", ".") + "," + this.pcosto.ToString().Replace(",", ".") + "," + this.pvalorsec.ToString().Replace(",", ".") + "," + this.pcontenidosec.ToString().Replace(",", ".") + ",'" + SqlTexto(this.pcodmedidasec) + "'," + this.pcantidadsec.ToString().Replace(",", ".") + "," + this.ppreciosec.ToString().Replace(",", ".") + "," + this.ptotalsec.ToString().Replace(",", ".") +
-                                                        ",'" + SqlTexto(this.pdescripciondetalle) + "','" + SqlTexto(this.pcodvendedordetalle) + "'," + this.pporcrentabilidad.ToString().Replace(",", ".") + " ,'" + this.pcodlista.Replace("'", "''") + "'," + 
+                                                        ",'" + SqlTexto(this.pdescripciondetalle) + "','" + SqlTexto(this.pcodvendedordetalle) + "'," + this.pporcrentabilidad.ToString().Replace(",", ".") + " ,'" + SqlTexto(this.pcodlista) + "'," + 
                                                         this.pprecioreal.ToString().Replace(",", ".") + "," + this.ppreciouni.ToString().Replace(",", ".") + "," + this.pice.ToString().Replace(",", ".") + " )";
             cnn.ActualizarTabla(strquery);
         }
@@ -496,7 +496,7 @@ namespace Entidades
                                                         this.pregistro.ToString() + "," + this.pcodComanda.ToString() + "," + this.pcodempresa.ToString() + ",'" + SqlTexto(this.pcodalmacen) + "','" + SqlTexto(this.pcodmedida) + "','" + SqlTexto(this.pcodimp) + "'," + this.pporcdescuento.ToString().Replace(",", ".") + "," + this.pdescuento.ToString().Replace(",", ".") + "," +
                                                         this.ptotalsindesc.ToString().Replace(",", ".") + " ,'" + SqlTexto(this.ptipoorigen) + "'," + this.pnroorigen.ToString() + "," + this.prenglonorigen.ToString() +
                                                         "," + this.ppendiente.ToString().Replace(",", ".") + "," + this.pvalorsec.ToString().Replace(",", ".") + "," + this.pcontenidosec.ToString().Replace(",", ".") + ",'" + SqlTexto(this.pcodmedidasec) + "'," + this.pcantidadsec.ToString().Replace(",", ".") + "," + this.ppreciosec.ToString().Replace(",", ".") + "," + this.ptotalsec.ToString().Replace(",", ".") +
-                                                        ",'" + SqlTexto(this.pdescripciondetalle) + "','" + SqlTexto(this.pcodvendedordetalle) + "'," + this.pporcrentabilidad.ToString().Replace(",", ".") + " ,'" + this.pcodlista.Replace("'", "''") + "'," +
+                                                        ",'" + SqlTexto(this.pdescripciondetalle) + "','" + SqlTexto(this.pcodvendedordetalle) + "'," + this.pporcrentabilidad.ToString().Replace(",", ".") + " ,'" + SqlTexto(this.pcodlista) + "'," +
                                                         this.pprecioreal.ToString().Replace(",", ".") + "," + this.ppreciouni.ToString().Replace(",", ".") + " )";
             cnn.ActualizarTabla(strquery);
         }
