@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using DBAccess;
 using System.Data;
+using System.Globalization;
 
 namespace Entidades
 {
@@ -452,13 +453,12 @@ namespace Entidades
         public void AgregarM(DateTime fecemis2, string estado, string usuario, string codcliente2)
         {
             DBDatos dbmanager = new DBDatos();
-            // pcodmedidasec.ToString() throws if codmedidasec was never set. Every other string
-            // field goes through Escapar, which handles null.
+            // Every string field goes through Escapar, which handles null.
             string comando = "insert into detallecompra(codarticulo,cantidad,costo,total,registro,codcompra,codempresa,codalmacen,codmedida,codimp,porcdescuento,tipoorigen,nroorigen,renglonorigen,pendiente,valorsec,contenidosec,codmedidasec,cantidadsec,costosec,totalsec,costoiva,totaliva,caducidad,lote,codigoprov,fecemis2,fechainc2,estado,usuario,codproveedor2,centro,aux1,aux2,aux3) " +
                              " values('" + Escapar(pcodarticulo) + "'," + pcantidad.ToString().Replace(',', '.') + "," + pcosto.ToString().Replace(',', '.') + "," + ptotal.ToString().Replace(',', '.') + "," + pregistro +
                              "," + pcodcompra + "," + pcodempresa + ",'" + Escapar(pcodalmacen) + "','" + Escapar(pcodmedida) + "','" + Escapar(pcodimp) + "'," + pporcdescuento.ToString().Replace(',', '.') +
                              ",'" + Escapar(ptipoorigen) + "'," + pnroorigen + "," + prenglonorigen + "," + ppendiente.ToString().Replace(',', '.') + 
-                             "," + pvalorsec.ToString().Replace(',', '.') + "," + pcontenidosec.ToString().Replace(',', '.') + ",'" + Escapar(pcodmedidasec.ToString()) + "'," + pcantidadsec.ToString().Replace(',', '.') + "," + pcostosec.ToString().Replace(',', '.') + "," + ptotalsec.ToString().Replace(',', '.') +
+                             "," + pvalorsec.ToString().Replace(',', '.') + "," + pcontenidosec.ToString().Replace(',', '.') + ",'" + Escapar(pcodmedidasec) + "'," + pcantidadsec.ToString().Replace(',', '.') + "," + pcostosec.ToString().Replace(',', '.') + "," + ptotalsec.ToString().Replace(',', '.') +
                              "," + pcostoiva.ToString().Replace(',','.') + "," + ptotaliva.ToString().Replace(',','.') + ",'" + pcaducidad.ToString("yyyyMMdd") + "','" + Escapar(plote) + "','" + Escapar(pcodigoprov) + "','" + fecemis2.ToString("yyyyMMdd") + "'," +
                              "isnull((select fechainc from compra where codempresa=" + pcodempresa + " and codcompra =" + pcodcompra + "),getdate()),'" + Escapar(estado) + "','" + Escapar(usuario) + "','" + Escapar(codcliente2) + "','" + Escapar(pcentro) + "','" + Escapar(paux1) + "','" + Escapar(paux2) + "','" + Escapar(paux3) + "')";
             dbmanager.ActualizarTabla(comando);
@@ -524,7 +524,7 @@ namespace Entidades
                              "codproveedor4=codproveedor3,costo4=costo3,fecha4=fecha3,tipodoc4=tipodoc3,nrodoc4=nrodoc3, " +
                              "codproveedor3=codproveedor2,costo3=costo2,fecha3=fecha2,tipodoc3=tipodoc2,nrodoc3=nrodoc2, " +
                              "codproveedor2=codproveedor1,costo2=costo1,fecha2=fecha1,tipodoc2=tipodoc1,nrodoc2=nrodoc1, " +
-                             "codproveedor1='" + pcodproveedor.Replace("'","''") + "',costo1=" + pcosto.ToString().Replace(',', '.') + ",fecha1='" + pfecha.ToString() + "',tipodoc1='" + ptipodoc.Replace("'","''") + "',nrodoc1=" + pnrodoc + " " +
+                             "codproveedor1='" + pcodproveedor.Replace("'","''") + "',costo1=" + pcosto.ToString().Replace(',', '.') + ",fecha1='" + pfecha.ToString("yyyyMMdd HH:mm:ss", CultureInfo.InvariantCulture) + "',tipodoc1='" + ptipodoc.Replace("'","''") + "',nrodoc1=" + pnrodoc + " " +
                              " where codempresa=" + pcodempresa + " and codarticulo='" + Escapar(pcodarticulo) + "'" ;
             dbmanager.ActualizarTabla(comando);
         }
@@ -537,19 +537,19 @@ namespace Entidades
         {
             DBDatos dbmanager = new DBDatos();
             string comando = "update ArticuloCostoHistorico set " +
-                             "codproveedor1='" + pcodproveedor.Replace("'", "''") + "',costo1=" + pcosto.ToString().Replace(',', '.') + ",fecha1='" + pfecha.ToString() + "',tipodoc1='" + ptipodoc.Replace("'","''") + "',nrodoc1=" + pnrodoc + " " +
+                             "codproveedor1='" + Escapar(pcodproveedor) + "',costo1=" + pcosto.ToString().Replace(',', '.') + ",fecha1='" + pfecha.ToString("yyyyMMdd HH:mm:ss", CultureInfo.InvariantCulture) + "',tipodoc1='" + Escapar(ptipodoc) + "',nrodoc1=" + pnrodoc + " " +
                              " where codempresa=" + pcodempresa + " and codarticulo='" + Escapar(pcodarticulo) + "'";
             dbmanager.ActualizarTabla(comando);
         }
 
         /// <summary>
-        /// Calls the RptCaducidad procedure. The date is passed as culture-formatted text, so the
-        /// server must read it in the same day and month order.
+        /// Calls the RptCaducidad procedure. The date is passed as yyyyMMdd text, which the
+        /// server reads the same way under any date order.
         /// </summary>
         public DataTable ObtenerCaducados(int codempresa, DateTime caducidad)
         {
             DBDatos dbmanager = new DBDatos();
-            return dbmanager.DatosTabla("exec RptCaducidad  " + codempresa + ",'" + caducidad.ToString() + "'");
+            return dbmanager.DatosTabla("exec RptCaducidad  " + codempresa + ",'" + caducidad.ToString("yyyyMMdd HH:mm:ss", CultureInfo.InvariantCulture) + "'");
         }
 
         /// <summary>
