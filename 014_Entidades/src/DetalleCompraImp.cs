@@ -130,14 +130,13 @@ namespace Entidades
         }
 
         /// <summary>
-        /// Loads one import line. costo2 is not in this SELECT, so it stays 0 after loading even
-        /// when the row has a value. Modificar then writes that 0 back unless the caller sets
-        /// costo2.
+        /// Loads one import line, including costo2, so Modificar writes back the stored value
+        /// unless the caller changes costo2.
         /// </summary>
         public DetalleCompraImp(int registro, int codcompra, int codempresa) 
         {
             DBDatos dbmanager = new DBDatos();
-            DataRow fila = dbmanager.RegistroTabla("SELECT codarticulo,cantidad,costo,total,registro,codcompra,codempresa,codalmacen,codmedida,codimp,porcdescuento,tipoorigen,nroorigen,renglonorigen,pendiente,tipoBaseGalvefen,montoIceGalvefen " +
+            DataRow fila = dbmanager.RegistroTabla("SELECT codarticulo,cantidad,costo,costo2,total,registro,codcompra,codempresa,codalmacen,codmedida,codimp,porcdescuento,tipoorigen,nroorigen,renglonorigen,pendiente,tipoBaseGalvefen,montoIceGalvefen " +
                                                     " FROM DetalleCompraImp where registro=" + registro + "  and codcompra=" + codcompra + " and codempresa=" + codempresa);
 
             if (fila != null)
@@ -147,6 +146,7 @@ namespace Entidades
                 // string.
                 pcantidad = double.Parse(fila["cantidad"].ToString());
                 pcosto = double.Parse(fila["costo"].ToString());
+                pcosto2 = fila["costo2"] is DBNull ? 0.00 : double.Parse(fila["costo2"].ToString());
                 ptotal = double.Parse(fila["total"].ToString());
                 pporcdescuento = double.Parse(fila["porcdescuento"].ToString());
                 pregistro = registro;
