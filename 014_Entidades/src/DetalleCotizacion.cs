@@ -251,7 +251,7 @@ namespace Entidades
 			DBDatos consultasBD			= new DBDatos();
 			// The column list names porcdescuento twice. The row is read by column name, so the
 			// repeat has no effect on the values loaded here.
-			DataRow oRegistro			= consultasBD.RegistroTabla("SELECT codarticulo,cantidad,precio,total,registro,codcotizacion,codempresa,codalmacen,codmedida,codimp,porcdescuento,tipoorigen,nroorigen,renglonorigen,pendiente,valorsec,contenidosec,codmedidasec,cantidadsec,preciosec,totalsec,porcdescuento,descripciondetalle,codvendedordetalle,porcrentabilidad,codlista,precioreal FROM DetalleCotizacion where registro=" + registro.ToString() + "  and codcotizacion=" + codcotizacion.ToString() + " and codempresa=" + codempresa.ToString() + "");
+			DataRow oRegistro			= consultasBD.RegistroTabla("SELECT codarticulo,cantidad,precio,total,registro,codcotizacion,codempresa,codalmacen,codmedida,codimp,porcdescuento,descuento,totalsindesc,tipoorigen,nroorigen,renglonorigen,pendiente,valorsec,contenidosec,codmedidasec,cantidadsec,preciosec,totalsec,porcdescuento,descripciondetalle,codvendedordetalle,porcrentabilidad,codlista,precioreal FROM DetalleCotizacion where registro=" + registro.ToString() + "  and codcotizacion=" + codcotizacion.ToString() + " and codempresa=" + codempresa.ToString() + "");
 			if (oRegistro==null)
 			{
 				this.pcodarticulo		= "";
@@ -292,6 +292,8 @@ namespace Entidades
 				this.pprecio		= Double.Parse(oRegistro["precio"].ToString());
 				this.ptotal		= Double.Parse(oRegistro["total"].ToString());
 				this.pporcdescuento		= Double.Parse(oRegistro["porcdescuento"].ToString());
+				this.pdescuento		= Double.Parse(oRegistro["descuento"].ToString());
+				this.ptotalsindesc		= Double.Parse(oRegistro["totalsindesc"].ToString());
 				// The key fields are taken from the arguments rather than from the row. They
 				// always match the row, because the row was selected by exactly these values.
 				this.pregistro		= registro;
