@@ -260,15 +260,15 @@ namespace Entidades
        }
 
        /// <summary>
-       /// Loads one line by its keys; descuento and totalsindesc are not in this SELECT and keep
-       /// their default 0. When no row matches, every field is reset to zero or empty, including
+       /// Loads one line by its keys, including descuento and totalsindesc. When no row matches,
+       /// every field is reset to zero or empty, including
        /// the keys passed in.
        /// </summary>
        public DetalleDevolucionFactura(int registro, int coddevolucionfactura, int codempresa)
        {
            DBDatos nconsulta = new DBDatos();
           
-            DataRow Renglon = nconsulta.RegistroTabla("SELECT codarticulo,cantidad,precio,total,registro,coddevolucionfactura,codempresa,codalmacen,codmedida,codimp,porcdescuento,tipoorigen,nroorigen,renglonorigen,pendiente,aux,aux2 FROM DetalleDevolucionFactura where registro=" + registro.ToString() + "  and coddevolucionfactura=" + coddevolucionfactura.ToString() + " and codempresa=" + codempresa.ToString());
+            DataRow Renglon = nconsulta.RegistroTabla("SELECT codarticulo,cantidad,precio,total,registro,coddevolucionfactura,codempresa,codalmacen,codmedida,codimp,porcdescuento,descuento,totalsindesc,tipoorigen,nroorigen,renglonorigen,pendiente,aux,aux2 FROM DetalleDevolucionFactura where registro=" + registro.ToString() + "  and coddevolucionfactura=" + coddevolucionfactura.ToString() + " and codempresa=" + codempresa.ToString());
             if (Renglon != null)
             {
                 pcodarticulo  = Renglon["codarticulo"].ToString();
@@ -278,6 +278,8 @@ namespace Entidades
                 pprecio  =Double.Parse( Renglon["precio"].ToString());
                 ptotal  = Double.Parse(Renglon["total"].ToString());
                 pporcdescuento = Double.Parse(Renglon["porcdescuento"].ToString());
+                pdescuento = Double.Parse(Renglon["descuento"].ToString());
+                ptotalsindesc = Double.Parse(Renglon["totalsindesc"].ToString());
                 pregistro  = registro;
                 pcodempresa  = codempresa;
                 pcoddevolucionfactura = coddevolucionfactura;
@@ -322,8 +324,8 @@ namespace Entidades
         }
         /// <summary>
         /// Lines in registro order, with the article name from the first articulo row of the same
-        /// company. totalsindesc, aux and aux2 are included here for the grid even though the
-        /// constructor reads only aux and aux2.
+        /// company. totalsindesc, aux and aux2 are included here for the grid, as the
+        /// constructor also reads them.
         /// </summary>
         public DataTable ObtenerTodos(int coddevolucionfactura, int codempresa)
        {
