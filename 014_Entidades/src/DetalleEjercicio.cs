@@ -106,9 +106,8 @@ namespace Entidades
         public DataTable ObtenerTodos(int ejercicio, int codempresa)
         {
             DBDatos cDatos = new DBDatos();
-            // The year is filtered by the ejercicio value too, so only periods whose year equals
-            // the fiscal-year number are listed.
-            return cDatos.DatosTabla("SELECT registro,mes,año,numerocomprobante,status,indicador FROM Detalleejercicio where ejercicio="+ejercicio.ToString()+" and año="+ejercicio.ToString()+"  and codempresa="+codempresa.ToString()+" order by registro ");
+            // Lists every period of the fiscal year for the company, whatever its calendar year.
+            return cDatos.DatosTabla("SELECT registro,mes,año,numerocomprobante,status,indicador FROM Detalleejercicio where ejercicio="+ejercicio.ToString()+"  and codempresa="+codempresa.ToString()+" order by registro ");
         }
 
         public DataTable ObtenerPeriodo(int codempresa)
