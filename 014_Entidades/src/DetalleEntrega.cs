@@ -58,7 +58,7 @@ namespace Entidades
             DBDatos cDatos = new DBDatos();
             // A delivery line is identified by registro, codentrega and codempresa; there is no
             // document type as in purchase lines.
-            DataRow dr = cDatos.RegistroTabla(@"SELECT codarticulo,cantidad,precio,total,registro,codentrega,codempresa,codalmacen,codmedida,codimp,porcdescuento,descuento,tipoorigen,nroorigen,renglonorigen,pendiente FROM DetalleEntrega where registro=" + registro.ToString() + @"  and codentrega=" + codentrega.ToString() + @" and codempresa=" + codempresa.ToString());
+            DataRow dr = cDatos.RegistroTabla(@"SELECT codarticulo,cantidad,precio,total,registro,codentrega,codempresa,codalmacen,codmedida,codimp,porcdescuento,descuento,totalsindesc,tipoorigen,nroorigen,renglonorigen,pendiente FROM DetalleEntrega where registro=" + registro.ToString() + @"  and codentrega=" + codentrega.ToString() + @" and codempresa=" + codempresa.ToString());
             if (dr != null)
             {
                 // carga los datos en el objeto
@@ -81,8 +81,8 @@ namespace Entidades
                 // these columns make int.Parse throw.
                 pnroorigen = int.Parse(dr["nroorigen"].ToString());
                 prenglonorigen = int.Parse(dr["renglonorigen"].ToString());
-                // The amount still pending is loaded; totalsindesc is not selected, so it stays at
-                // its default here.
+                // The amount still pending and the total before discount are loaded.
+                ptotalsindesc = double.Parse(dr["totalsindesc"].ToString());
                 ppendiente = double.Parse(dr["pendiente"].ToString());
             }
             else
