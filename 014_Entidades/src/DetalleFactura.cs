@@ -243,7 +243,7 @@ namespace Entidades
                 " ,(select nombre from TransportistaPlaca where codempresa=detallefactura.codempresa and codplaca=aux) as Placa,aux2,totalsec ,descripciondetalle,codfactura" +
                 " FROM DetalleFactura where codempresa=" + codempresa.ToString() + " " +
                 " and codfactura not in (select codfactura from TransporteRelacion where codempresa=" + codempresa.ToString() + " and detallefactura.registro=TransporteRelacion.registro) " +
-                " and aux <>'' order by fecha,aux");
+                " and aux <>'' order by (select CONVERT(date,fecemis,103) from factura where codempresa=detallefactura.codempresa and codfactura=detallefactura.codfactura),aux");
         }
         /// <summary>
         /// Distinct free-text descriptions of the company. It takes only lines with code '_' whose
@@ -275,7 +275,7 @@ namespace Entidades
                 " and codfactura not in (select codfactura from TransporteRelacion where codempresa=" + codempresa.ToString() + " and detallefactura.registro=TransporteRelacion.registro) " +
                 " and (aux =@codplaca or @codplaca='') " +
                 " and fecemis2 between '" + Esc(fecha1) + "' and '" + Esc(fecha2) + "' " +
-                " and estado<>'ANU' order by fecha,aux");
+                " and estado<>'ANU' order by (select CONVERT(date,fecemis,103) from factura where codempresa=detallefactura.codempresa and codfactura=detallefactura.codfactura),aux");
         }
 
         /// <summary>
