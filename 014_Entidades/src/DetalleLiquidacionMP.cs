@@ -74,9 +74,8 @@ namespace Entidades
             this.pestado = "";
         }
         /// <summary>
-        /// When the row is found, fecemis2 and fechainc2 are not read from it, so they stay at
-        /// DateTime.MinValue. If Agregar is called afterwards, it writes 0001-01-01, which SQL
-        /// datetime rejects. When no row is found, strings stay null. SqlTexto turns those null
+        /// When the row is found, fecemis2 and fechainc2 are read from it, so Agregar writes the
+        /// stored dates. When no row is found, strings stay null. SqlTexto turns those null
         /// strings into empty strings when the object is saved.
         /// </summary>
         public DetalleLiquidacionMP(int registro, int codliquidacion, int codempresa)
@@ -102,6 +101,8 @@ namespace Entidades
                 this.plb_entero = Convert.ToDouble(consulta["lb_entero"]);
                 this.plb_cola = Convert.ToDouble(consulta["lb_cola"]);
                 this.pclase = consulta["clase"].ToString();
+                this.pfecemis2 = Convert.ToDateTime(consulta["fecemis2"]);
+                this.pfechainc2 = Convert.ToDateTime(consulta["fechainc2"]);
                 this.pusuario = consulta["usuario"].ToString();
                 this.pestado = consulta["estado"].ToString();
             }
