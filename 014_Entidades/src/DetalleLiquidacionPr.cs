@@ -155,9 +155,8 @@ namespace Entidades
             DBAccess.DBDatos d = new DBDatos();
             DataRow dr;
             string sql;
-            // The query also selects fecemis2, fechainc2 and cantidad's siblings, but the two
-            // dates are not copied into fields below. A loaded object therefore carries
-            // DateTime.MinValue for both.
+            // The query also selects fecemis2, fechainc2 and cantidad's siblings, and the two
+            // dates are copied into fields below.
             sql = "SELECT codliquidacion, registro, codempresa, codarticulo, cantidad, codmedida, codalmacen,  talla, precio, total, lb_entero, lb_cola, kilos, clase, fecemis2, fechainc2, estado, usuario" + string.Format(" FROM DetalleLiquidacionPr WHERE registro={0} AND codliquidacion={1} AND codempresa={2}",registro,codliquidacion,  codempresa);
 
                 dr = d.RegistroTabla(sql);
@@ -179,6 +178,8 @@ namespace Entidades
                 pclase = dr["clase"].ToString();
                 pusuario = dr["usuario"].ToString();
                 pestado = dr["estado"].ToString();
+                pfecemis2 = Convert.ToDateTime(dr["fecemis2"]);
+                pfechainc2 = Convert.ToDateTime(dr["fechainc2"]);
             }
         }
 
