@@ -68,12 +68,13 @@ namespace Entidades
         public DetalleNotadeCredito(int registro, int codnotadecredito, int codempresa)
         {
             DBDatos dbdatos = new DBDatos();
-            DataRow fila = dbdatos.RegistroTabla("SELECT codarticulo,cantidad,precio,total,registro,codnotadecredito,codempresa,codalmacen,codmedida,codimp,porcdescuento,tipoorigen,nroorigen,renglonorigen,pendiente FROM detallenotadecredito where registro=" + registro.ToString() + "  and codnotadecredito=" + codnotadecredito.ToString() + " and codempresa=" + codempresa.ToString() + "");
+            DataRow fila = dbdatos.RegistroTabla("SELECT codarticulo,cantidad,precio,total,registro,codnotadecredito,codempresa,codalmacen,codmedida,codimp,porcdescuento,descuento,totalsindesc,tipoorigen,nroorigen,renglonorigen,pendiente FROM detallenotadecredito where registro=" + registro.ToString() + "  and codnotadecredito=" + codnotadecredito.ToString() + " and codempresa=" + codempresa.ToString() + "");
             if (fila != null)
             {
                 // Parsing follows the current culture; NULL in a numeric column gives an empty
                 // string and throws.
                 pcodarticulo = fila["codarticulo"].ToString(); pcantidad = double.Parse(fila["cantidad"].ToString()); pprecio = double.Parse(fila["precio"].ToString()); ptotal = double.Parse(fila["total"].ToString()); pporcdescuento = double.Parse(fila["porcdescuento"].ToString()); pregistro = registro; pcodempresa = codempresa; pcodnotadecredito = codnotadecredito; pcodmedida = fila["codmedida"].ToString();
+                pdescuento = double.Parse(fila["descuento"].ToString()); ptotalsindesc = double.Parse(fila["totalsindesc"].ToString());
                 pcodalmacen = fila["codalmacen"].ToString(); pcodimp = fila["codimp"].ToString(); ptipoorigen = fila["tipoorigen"].ToString(); pnroorigen = int.Parse(fila["nroorigen"].ToString()); prenglonorigen = int.Parse(fila["renglonorigen"].ToString()); ppendiente = double.Parse(fila["pendiente"].ToString());
             }
             else
