@@ -48,12 +48,13 @@ namespace Entidades { public class DetalleNotadeDebito {
         public DetalleNotadeDebito(int registro, int codnotadedebito, int codempresa)
         {
             DBDatos dbdatos = new DBDatos();
-            DataRow fila = dbdatos.RegistroTabla("SELECT codarticulo,cantidad,precio,total,registro,codnotadedebito,codempresa,codalmacen,codmedida,codimp,porcdescuento,tipoorigen,nroorigen,renglonorigen,pendiente FROM detallenotadedebito where registro=" + registro.ToString() + "  and codnotadedebito=" + codnotadedebito.ToString() + " and codempresa=" + codempresa.ToString() + "");
+            DataRow fila = dbdatos.RegistroTabla("SELECT codarticulo,cantidad,precio,total,registro,codnotadedebito,codempresa,codalmacen,codmedida,codimp,porcdescuento,descuento,totalsindesc,tipoorigen,nroorigen,renglonorigen,pendiente FROM detallenotadedebito where registro=" + registro.ToString() + "  and codnotadedebito=" + codnotadedebito.ToString() + " and codempresa=" + codempresa.ToString() + "");
             if (fila != null)
             {
                 // Numeric columns are parsed with the current culture; a NULL column yields an
                 // empty string and makes double.Parse or int.Parse throw.
                 pcodarticulo = fila["codarticulo"].ToString(); pcantidad = double.Parse(fila["cantidad"].ToString()); pprecio = double.Parse(fila["precio"].ToString()); ptotal = double.Parse(fila["total"].ToString()); pporcdescuento = double.Parse(fila["porcdescuento"].ToString()); pregistro = registro;
+                pdescuento = double.Parse(fila["descuento"].ToString()); ptotalsindesc = double.Parse(fila["totalsindesc"].ToString());
                 pcodempresa = codempresa; pcodnotadedebito = codnotadedebito; pcodmedida = fila["codmedida"].ToString(); pcodalmacen = fila["codalmacen"].ToString(); pcodimp = fila["codimp"].ToString(); ptipoorigen = fila["tipoorigen"].ToString(); pnroorigen = int.Parse(fila["nroorigen"].ToString()); prenglonorigen = int.Parse(fila["renglonorigen"].ToString()); ppendiente = double.Parse(fila["pendiente"].ToString());
             }
             else
@@ -93,7 +94,8 @@ namespace Entidades { public class DetalleNotadeDebito {
             cantReg = int.Parse(fila["cantreg"].ToString()); if (cantReg > 0) { return true; } else { return false; }
         }
         /// <summary>
-        /// Writes only these six columns: note, article, tax code, total, registro and company.
+        /// Writes note, article, tax code, total, registro and company, plus the line's remaining
+        /// columns.
         /// </summary>
         public void Agregar()
         {
@@ -101,7 +103,7 @@ namespace Entidades { public class DetalleNotadeDebito {
             DBDatos dbdatos = new DBDatos();
             // The total goes through ToString with the comma swapped for a dot, so 7,25 in a
             // comma-decimal culture is sent as 7.25.
-            strSQL = "insert into detallenotadedebito(codnotadedebito,codarticulo,codimp,total,registro,codempresa) values(" + pcodnotadedebito.ToString() + ",'" + Texto(pcodarticulo) + "','" + Texto(pcodimp) + "'," + ptotal.ToString().Replace(",", ".") + "," + pregistro.ToString() + "," + pcodempresa.ToString() + ")";
+            strSQL = "insert into detallenotadedebito(codnotadedebito,codarticulo,codimp,total,registro,codempresa,cantidad,precio,codalmacen,codmedida,porcdescuento,descuento,totalsindesc,tipoorigen,nroorigen,renglonorigen,pendiente) values(" + pcodnotadedebito.ToString() + ",'" + Texto(pcodarticulo) + "','" + Texto(pcodimp) + "'," + ptotal.ToString().Replace(",", ".") + "," + pregistro.ToString() + "," + pcodempresa.ToString() + "," + pcantidad.ToString().Replace(",", ".") + "," + pprecio.ToString().Replace(",", ".") + ",'" + Texto(pcodalmacen) + "','" + Texto(pcodmedida) + "'," + pporcdescuento.ToString().Replace(",", ".") + "," + pdescuento.ToString().Replace(",", ".") + "," + ptotalsindesc.ToString().Replace(",", ".") + ",'" + Texto(ptipoorigen) + "'," + pnroorigen.ToString() + "," + prenglonorigen.ToString() + "," + ppendiente.ToString().Replace(",", ".") + ")";
             dbdatos.ActualizarTabla(strSQL);
         }
         /// <summary>
