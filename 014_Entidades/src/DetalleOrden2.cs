@@ -245,6 +245,8 @@ namespace Entidades
                 pcantidadsec =  double.Parse(dr["cantidadsec"].ToString());
                 pcostosec =  double.Parse(dr["costosec"].ToString());
                 ptotalsec =  double.Parse(dr["totalsec"].ToString());
+                pcostoiva = double.Parse(dr["costoiva"].ToString());
+                ptotaliva = double.Parse(dr["totaliva"].ToString());
 
                 // A NULL expiry becomes an empty string. It is mapped to 01/01/1901 and used as
                 // the "no date" marker. That literal is parsed with the current culture, but the
@@ -310,23 +312,22 @@ namespace Entidades
 
         /// <summary>
         /// Same as ObtenerTodos, plus the extra attributes from detalleordenAux2. The join matches
-        /// on order and company only, not registro. With several aux rows per order, each line
-        /// repeats once per aux row. A line with no aux row gets empty strings for those attributes
+        /// on order, company and registro. A line with no aux row gets empty strings for those attributes
         /// through isnull. caducidad is returned as dd/MM/yyyy text, not as a date.
         /// </summary>
         public DataTable ObtenerTodos_Aux(int codcompra, int codempresa)
         {
             DBAccess.DBDatos d = new DBDatos();
             DataTable dt;
-            dt = d.DatosTabla(@"SELECT codarticulo,'nombrearticulo'=(select top 1 p.nombre from articulo p where p.codarticulo=DetalleOrden2.codarticulo and p.codempresa=DetalleOrden2.codempresa),codalmacen,codimp, porcdescuento,codmedida,cantidad,costo,total,tipoorigen,nroorigen,renglonorigen,pendiente,DetalleOrden2.registro,costoiva,totaliva,valorsec,contenidosec,codmedidasec,cantidadsec,costosec,totalsec,codigoprov,centro,lote,FORMAT(caducidad, 'dd/MM/yyyy') AS caducidad, isnull(gramo,'') as gramo,isnull(talla,'') as talla,isnull(certificacion,'') as certificacion,isnull(piscina,'') as piscina  FROM DetalleOrden2  left join detalleordenAux2 on DetalleOrden2.codorden2=detalleordenAux2.codorden and DetalleOrden2.codempresa=detalleordenAux2.codempresa   where DetalleOrden2.codorden2= " + codcompra.ToString() + "  and DetalleOrden2.codempresa=" + codempresa.ToString() + " order by DetalleOrden2.registro");
+            dt = d.DatosTabla(@"SELECT codarticulo,'nombrearticulo'=(select top 1 p.nombre from articulo p where p.codarticulo=DetalleOrden2.codarticulo and p.codempresa=DetalleOrden2.codempresa),codalmacen,codimp, porcdescuento,codmedida,cantidad,costo,total,tipoorigen,nroorigen,renglonorigen,pendiente,DetalleOrden2.registro,costoiva,totaliva,valorsec,contenidosec,codmedidasec,cantidadsec,costosec,totalsec,codigoprov,centro,lote,FORMAT(caducidad, 'dd/MM/yyyy') AS caducidad, isnull(gramo,'') as gramo,isnull(talla,'') as talla,isnull(certificacion,'') as certificacion,isnull(piscina,'') as piscina  FROM DetalleOrden2  left join detalleordenAux2 on DetalleOrden2.codorden2=detalleordenAux2.codorden and DetalleOrden2.codempresa=detalleordenAux2.codempresa and DetalleOrden2.registro=detalleordenAux2.registro   where DetalleOrden2.codorden2= " + codcompra.ToString() + "  and DetalleOrden2.codempresa=" + codempresa.ToString() + " order by DetalleOrden2.registro");
             return dt;
         }
         public DataTable ObtenerTodosM(int codorden, int codempresa)
         {
             DBAccess.DBDatos d = new DBDatos();
             DataTable dt;
-            // This filters on the column codorden, while the other readers filter on codorden2.
-            dt = d.DatosTabla("SELECT codarticulo,'nombrearticulo'=(select top 1 p.nombre from articulo p where p.codarticulo=DetalleOrden2.codarticulo and p.codempresa=DetalleOrden2.codempresa),codalmacen,codimp, porcdescuento,codmedida,cantidad,costo,total,tipoorigen,nroorigen,renglonorigen,pendiente,registro,valorsec,contenidosec,codmedidasec,cantidadsec,costosec,totalsec,caducidad,lote,bonificacion FROM DetalleOrden2 where  codorden= " + codorden.ToString() + "  and codempresa=" + codempresa.ToString() + " order by registro");
+            // This filters on codorden2, like the other readers.
+            dt = d.DatosTabla("SELECT codarticulo,'nombrearticulo'=(select top 1 p.nombre from articulo p where p.codarticulo=DetalleOrden2.codarticulo and p.codempresa=DetalleOrden2.codempresa),codalmacen,codimp, porcdescuento,codmedida,cantidad,costo,total,tipoorigen,nroorigen,renglonorigen,pendiente,registro,valorsec,contenidosec,codmedidasec,cantidadsec,costosec,totalsec,caducidad,lote,bonificacion FROM DetalleOrden2 where  codorden2= " + codorden.ToString() + "  and codempresa=" + codempresa.ToString() + " order by registro");
             return dt;
         }
 
@@ -370,7 +371,7 @@ namespace Entidades
 
         /// <summary>
         /// Stores the extra attributes for one line. ObtenerTodos_Aux reads them back, joining on
-        /// order and company.
+        /// order, company and registro.
         /// </summary>
         public void AgregarAux(int codorden, int codempresa, int registro, string gramo, string talla, string certificacion, string piscina)
         {
