@@ -150,7 +150,7 @@ namespace Entidades
             return (baseDatos.DatosTabla("SELECT codpago,registro,tipodoc,numero,"+
                 "case when tipodoc ='FACT' then (select serie +'-'+nrodoc from compra where codempresa=d.codempresa and codcompra=numero) " +
                 "  when tipodoc ='PROVI' then (select serie +'-'+nrodoc from Provision where codempresa=d.codempresa and codprovision=numero) " +
-                " when tipodoc ='ADEL' then (select top 1 numerodocprov from documcp2 where codempresa=d.codempresa and documcp2.numero=d.numero) " +
+                " when tipodoc ='ADEL' then (select top 1 numerodocprov from documcp2 where codempresa=d.codempresa and documcp2.tipodoc=d.tipodoc and documcp2.numero=d.numero) " +
                 " else '' end " +
                 " AS numerodocprov,montoabono,'operacion'=(select top 1 tipodoccc.operacion from tipodoccc where tipodoccc.coddoc=d.tipodoc), " +
                 "'saldo'=isnull((select top 1 saldo from documcp2 do where d.tipodoc=do.tipodoc and d.numero=do.numero and d.codempresa=do.codempresa),0), " +
@@ -170,7 +170,7 @@ namespace Entidades
             return (baseDatos.DatosTabla("SELECT codpago,registro,tipodoc,numero," +
                 "case when tipodoc ='FACT' then (select serie +'-'+nrodoc from compra where codempresa=d.codempresa and codcompra=numero) " +
                 "  when tipodoc ='PROVI' then (select serie +'-'+nrodoc from Provision where codempresa=d.codempresa and codprovision=numero) " +
-                " when tipodoc ='ADEL' then (select top 1 numerodocprov from documcp2 where codempresa=d.codempresa and documcp2.numero=d.numero) " +
+                " when tipodoc ='ADEL' then (select top 1 numerodocprov from documcp2 where codempresa=d.codempresa and documcp2.tipodoc=d.tipodoc and documcp2.numero=d.numero) " +
                 " else '' end " +
                 " AS numerodocprov,montoabono,'operacion'=(select top 1 tipodoccc.operacion from tipodoccc where tipodoccc.coddoc=d.tipodoc), " +
                 "'saldo'=isnull((select top 1 saldo from documcp2 do where d.tipodoc=do.tipodoc and d.numero=do.numero and d.codempresa=do.codempresa),0), " +
