@@ -386,11 +386,11 @@ namespace Entidades
         public bool ChequeUsado(int registro, int codpago, int nrocheque,string codcuentabancaria, int codempresa)
         {
             DBAccess.DBDatos clsdatos = new DBAccess.DBDatos();
-            // The condition reduces to registro differing from the current line, whatever the
-            // payment, so a cheque number already used on another line of the same bank account in
-            // any non-voided payment counts as used.
+            // The condition excludes only the current line of the current payment, so a cheque
+            // number already used on any other line of the same bank account in any non-voided
+            // payment counts as used.
             if (int.Parse(clsdatos.RegistroTabla("select isnull(count(*),0) as cantreg FROM pago p, detallepagoforma d where p.codpago=d.codpago and p.codempresa=d.codempresa and " +
-                 " nrodocumento='" + nrocheque + "' and ((registro <> " + registro + " and p.codpago<> " + codpago + ") or (registro <> " + registro + " and p.codpago= " + codpago +" )) and " +
+                 " nrodocumento='" + nrocheque + "' and ((p.codpago<> " + codpago + ") or (registro <> " + registro + " and p.codpago= " + codpago +" )) and " +
                  " codcuenta='" + (codcuentabancaria ?? "").Replace("'", "''") + "' and anulado=0 and p.codempresa=" + codempresa)["cantreg"].ToString()) > 0)
             {
                 return true;
