@@ -267,7 +267,7 @@ namespace Entidades
 		public bool ChequeUsado(int registro,int codpago,int nrocheque,string codcuentabancaria,int codempresa)
 		{
 			DBDatos conexion= new DBDatos();
-			if(int.Parse(conexion.RegistroTabla("select isnull(count(*),0) as cantreg FROM pago2 p, DetallePagoForma2 d where p.codpago=d.codpago and p.codempresa=d.codempresa and  nrodocumento='" +  nrocheque.ToString() + "' and ((registro <> " + registro.ToString() + " and p.codpago<> " + codpago.ToString() + ") or (registro <> " + registro.ToString() + " and p.codpago= " + codpago.ToString() + " )) and  codcuenta='" + (codcuentabancaria ?? "").Replace("'","''") + "' and anulado=0 and p.codempresa=" + codempresa.ToString())["cantreg"].ToString()) >0)
+			if(int.Parse(conexion.RegistroTabla("select isnull(count(*),0) as cantreg FROM pago2 p, DetallePagoForma2 d where p.codpago=d.codpago and p.codempresa=d.codempresa and  nrodocumento='" +  nrocheque.ToString() + "' and ((p.codpago<> " + codpago.ToString() + ") or (registro <> " + registro.ToString() + " and p.codpago= " + codpago.ToString() + " )) and  codcuenta='" + (codcuentabancaria ?? "").Replace("'","''") + "' and anulado=0 and p.codempresa=" + codempresa.ToString())["cantreg"].ToString()) >0)
 				return true;
 			else
 				return false;
