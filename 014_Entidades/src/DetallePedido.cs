@@ -149,7 +149,7 @@ namespace Entidades
         public DetallePedido(int registro, int codpedido, int codempresa) {
 
             DBAccess.DBDatos micon = new DBAccess.DBDatos();
-            DataRow dr = micon.RegistroTabla("SELECT codarticulo,cantidad,precio,total,registro,codpedido,codempresa,codalmacen,codmedida,codimp,porcdescuento,tipoorigen,nroorigen,renglonorigen,pendiente FROM DetallePedido where registro="+registro.ToString()+"  and codpedido="+codpedido.ToString()+" and codempresa="+codempresa.ToString()+"");
+            DataRow dr = micon.RegistroTabla("SELECT codarticulo,cantidad,precio,total,registro,codpedido,codempresa,codalmacen,codmedida,codimp,porcdescuento,descuento,totalsindesc,tipoorigen,nroorigen,renglonorigen,pendiente FROM DetallePedido where registro="+registro.ToString()+"  and codpedido="+codpedido.ToString()+" and codempresa="+codempresa.ToString()+"");
 
             if (dr!=null)
             {
@@ -160,6 +160,8 @@ namespace Entidades
                 precio = double.Parse(dr["precio"].ToString());
                 total = double.Parse(dr["total"].ToString());
                 porcdescuento = double.Parse(dr["porcdescuento"].ToString());
+                descuento = double.Parse(dr["descuento"].ToString());
+                totalsindesc = double.Parse(dr["totalsindesc"].ToString());
                 // The key fields come from the arguments, not from the row, so they match what the
                 // caller asked for.
                 this.registro = registro;
