@@ -138,17 +138,16 @@ namespace Entidades
         public void Agregar()
         {
             DBAccess.DBDatos micon = new DBAccess.DBDatos();
-            // Only the first five columns are inserted. Unlike Escapar, Replace throws
-            // NullReferenceException when any of these strings is null.
-            string SQL = "insert into DetalleReporte(codreporte,registro,parametro,titulo,codlista) Values('"+codreporte.Replace("'","''")+"',"+registro.ToString()+",'"+parametro.Replace("'","''")+"','"+titulo.Replace("'","''")+"','"+codlista.Replace("'","''")+"')";
+            // All columns are inserted; null strings are stored as empty text.
+            string SQL = "insert into DetalleReporte(codreporte,registro,parametro,titulo,codlista,codtabla,deshabilitar,valordefecto) Values('"+Escapar(codreporte)+"',"+registro.ToString()+",'"+Escapar(parametro)+"','"+Escapar(titulo)+"','"+Escapar(codlista)+"','"+Escapar(codtabla)+"','"+Escapar(deshabilitar)+"','"+Escapar(valordefecto)+"')";
             micon.ActualizarTabla(SQL);
         }
         public void Modificar()
         {
             DBAccess.DBDatos micon = new DBAccess.DBDatos();
-            // Keyed on codreporte alone, so all parameter rows of the report get the same
-            // registro, parametro, titulo and codlista.
-            string SQL = "update DetalleReporte set codreporte='"+codreporte.Replace("'","''")+"', registro = "+registro.ToString()+",parametro='"+parametro.Replace("'","''")+"',titulo='"+titulo.Replace("'","''")+"',codlista='"+codlista.Replace("'","''")+"' where codreporte = '" + Escapar(codreporte) + "' ";
+            // Keyed on codreporte and registro, so only that parameter row of the report
+            // gets the new parametro, titulo and codlista.
+            string SQL = "update DetalleReporte set codreporte='"+codreporte.Replace("'","''")+"', registro = "+registro.ToString()+",parametro='"+parametro.Replace("'","''")+"',titulo='"+titulo.Replace("'","''")+"',codlista='"+codlista.Replace("'","''")+"' where codreporte = '" + Escapar(codreporte) + "' and registro = " + registro.ToString() + " ";
             micon.ActualizarTabla(SQL);
         }
         public void Eliminar(string codreporte)
