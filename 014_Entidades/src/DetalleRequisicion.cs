@@ -149,9 +149,11 @@ namespace Entidades
                 ptipoorigen = fila["tipoorigen"].ToString();
                 pnroorigen = int.Parse(fila["nroorigen"].ToString());
                 prenglonorigen = int.Parse(fila["renglonorigen"].ToString());
-                // costoiva and totaliva are not read from the row even though the SELECT returns
-                // them, so they keep their default of 0 after loading.
+                // costoiva and totaliva are read from the row as well; a NULL in either of them
+                // leaves its default of 0 after loading.
                 ppendiente = double.Parse(fila["pendiente"].ToString());
+                pcostoiva = fila["costoiva"] == DBNull.Value ? 0 : double.Parse(fila["costoiva"].ToString());
+                ptotaliva = fila["totaliva"] == DBNull.Value ? 0 : double.Parse(fila["totaliva"].ToString());
             }
             else
             {
