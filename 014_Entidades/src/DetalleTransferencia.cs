@@ -60,7 +60,7 @@ namespace Entidades
             DBDatos datos;
             datos = new DBDatos();
             DataRow row;
-            row = datos.RegistroTabla("SELECT codarticulo,cantidad,costo,total,registro,codtransferencia,codempresa,codalmacen,codalmacenD,codmedida FROM DetalleTransferencia where registro=" + registro.ToString() + "  and codtransferencia=" + codtransferencia.ToString()+ " and codempresa=" + codempresa.ToString());
+            row = datos.RegistroTabla("SELECT codarticulo,cantidad,costo,total,registro,codtransferencia,codempresa,codalmacen,codalmacenD,codmedida,aux FROM DetalleTransferencia where registro=" + registro.ToString() + "  and codtransferencia=" + codtransferencia.ToString()+ " and codempresa=" + codempresa.ToString());
             if (row != null)
             {
                 this.pcodarticulo = row["codarticulo"].ToString();
@@ -73,6 +73,7 @@ namespace Entidades
                 this.pcodmedida = row["codmedida"].ToString();
                 this.pcodalmacen = row["codalmacen"].ToString();
                 this.pcodalmacenD = row["codalmacenD"].ToString();
+                this.paux = row["aux"].ToString();
             }
             else
             {
