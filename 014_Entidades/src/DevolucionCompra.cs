@@ -219,7 +219,7 @@ namespace Entidades
         {
             // Este constructor inicializa las variables con los datos del registro solicitado.
             DBDatos dbd = new DBDatos();
-            DataRow regdevolucioncompra = dbd.RegistroTabla("SELECT coddevolucioncompra,codproveedor,fecemis,fecvenc,condpago,nrocontrol,descripcion,porcdescuento,descuento,subtotal,impuesto,impuesto5,otro,total,saldo,impuestostring,codempresa,nrodoc,[status],numeroplanillaimp,codnotacredito,codpago,docmodific,factura,autmodific,serie,codsustento,formadepago1,tarifaiva5 from devolucioncompra where coddevolucioncompra=" + coddevolucioncompra + " and codempresa=" + codempresa);
+            DataRow regdevolucioncompra = dbd.RegistroTabla("SELECT coddevolucioncompra,codproveedor,fecemis,fecvenc,condpago,nrocontrol,descripcion,porcdescuento,descuento,subtotal,impuesto,impuesto5,otro,total,saldo,impuestostring,codempresa,nrodoc,[status],numeroplanillaimp,codnotacredito,codpago,docmodific,factura,autmodific,serie,codsustento,formadepago1,tarifaiva5,exento,tarifaiva from devolucioncompra where coddevolucioncompra=" + coddevolucioncompra + " and codempresa=" + codempresa);
             if (regdevolucioncompra!= null)
             {
                 pcoddevolucioncompra = Int32.Parse(regdevolucioncompra["coddevolucioncompra"].ToString());
@@ -241,6 +241,8 @@ namespace Entidades
                 pimpuesto = Double.Parse(regdevolucioncompra["impuesto"].ToString());
                 pimpuesto5 = Double.Parse(regdevolucioncompra["impuesto5"].ToString());
                 ptarifaiva5 = Double.Parse(regdevolucioncompra["tarifaiva5"].ToString());
+                pexento = Double.Parse(regdevolucioncompra["exento"].ToString());
+                ptarifaiva = Double.Parse(regdevolucioncompra["tarifaiva"].ToString());
                 potro = Double.Parse(regdevolucioncompra["otro"].ToString());
                 ptotal = Double.Parse(regdevolucioncompra["total"].ToString());
                 psaldo = Double.Parse(regdevolucioncompra["saldo"].ToString());
