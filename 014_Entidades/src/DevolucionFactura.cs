@@ -432,10 +432,12 @@ namespace Entidades
         public DevolucionFactura(int coddevolucionfactura, int codempresa)
         {
             DBAccess.DBDatos OBJDBN = new DBAccess.DBDatos();
-            System.Data.DataRow PRW = OBJDBN.RegistroTabla("SELECT coddevolucionfactura,codcliente,ruccliente,codvendedor,fecemis,fecvenc,factura,condpago,nrocontrol,descripcion,porcdescuento,descuento,subtotal,impuesto,otro,total,saldo,impuestostring,codempresa,ordencompra,[status],numeroplanillaexp,codnotacredito,codcobro,nroautorizacion,impuesto5,tarifaiva,impuesto,tarifaiva5,tipo  from devolucionfactura where coddevolucionfactura=" + coddevolucionfactura.ToString() + " and codempresa=" + codempresa.ToString() + " ");
+            System.Data.DataRow PRW = OBJDBN.RegistroTabla("SELECT coddevolucionfactura,codcliente,ruccliente,codvendedor,fecemis,fecvenc,factura,condpago,nrocontrol,descripcion,porcdescuento,descuento,subtotal,impuesto,otro,total,saldo,impuestostring,codempresa,ordencompra,[status],numeroplanillaexp,codnotacredito,codcobro,nroautorizacion,impuesto5,tarifaiva,exento,tarifaiva5,tipo  from devolucionfactura where coddevolucionfactura=" + coddevolucionfactura.ToString() + " and codempresa=" + codempresa.ToString() + " ");
             if (PRW != null)
             {
                 pcoddevolucionfactura = Convert.ToInt32(PRW["coddevolucionfactura"]);
+                pexento = Convert.ToDouble(PRW["exento"]);
+                ptarifaiva = Convert.ToDouble(PRW["tarifaiva"]);
                 pcodcliente = PRW["codcliente"].ToString();
                 pruccliente = PRW["ruccliente"].ToString();
                 pcodvendedor = PRW["codvendedor"].ToString();
@@ -514,10 +516,12 @@ namespace Entidades
         public DevolucionFactura(string nroautorizacion, int codempresa)
         {
             DBAccess.DBDatos OBJDBN = new DBAccess.DBDatos();
-            System.Data.DataRow PRW = OBJDBN.RegistroTabla("SELECT coddevolucionfactura,codcliente,ruccliente,codvendedor,fecemis,fecvenc,factura,condpago,nrocontrol,descripcion,porcdescuento,descuento,subtotal,impuesto,otro,total,saldo,impuestostring,codempresa,ordencompra,[status],numeroplanillaexp,codnotacredito,codcobro,nroautorizacion,impuesto5,tarifaiva5,tipo  from devolucionfactura where nroautorizacion='" + (nroautorizacion ?? "").Replace("'", "''") + "' and codempresa=" + codempresa.ToString() + " ");
+            System.Data.DataRow PRW = OBJDBN.RegistroTabla("SELECT coddevolucionfactura,codcliente,ruccliente,codvendedor,fecemis,fecvenc,factura,condpago,nrocontrol,descripcion,porcdescuento,descuento,subtotal,impuesto,otro,total,saldo,impuestostring,codempresa,ordencompra,[status],numeroplanillaexp,codnotacredito,codcobro,nroautorizacion,impuesto5,tarifaiva,exento,tarifaiva5,tipo  from devolucionfactura where nroautorizacion='" + (nroautorizacion ?? "").Replace("'", "''") + "' and codempresa=" + codempresa.ToString() + " ");
             if (PRW != null)
             {
                 pcoddevolucionfactura = Convert.ToInt32(PRW["coddevolucionfactura"]);
+                pexento = Convert.ToDouble(PRW["exento"]);
+                ptarifaiva = Convert.ToDouble(PRW["tarifaiva"]);
                 pcodcliente = PRW["codcliente"].ToString();
                 pruccliente = PRW["ruccliente"].ToString();
                 pcodvendedor = PRW["codvendedor"].ToString();
