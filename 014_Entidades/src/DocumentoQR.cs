@@ -78,7 +78,10 @@ namespace Entidades
         
        
        public static System.Byte[] Image2Bytes(System.Drawing.Image img) {
-            FileStream ms = new FileStream(Path.GetTempFileName(),FileMode.OpenOrCreate,FileAccess.ReadWrite);
+            string tmp = Path.GetTempFileName();
+            FileStream ms = new FileStream(tmp,FileMode.OpenOrCreate,FileAccess.ReadWrite);
+            try
+            {
             img.Save(ms, ImageFormat.Png);
             ms.Position=0;
             int size=Convert.ToInt32(ms.Length);
@@ -86,6 +89,12 @@ namespace Entidades
             ms.Read(buffer, 0, size);
             ms.Close();
             return buffer;
+            }
+            finally
+            {
+                ms.Close();
+                File.Delete(tmp);
+            }
         }
         public static Image Bytes2Image(System.Byte[] bytes)
         {
