@@ -203,7 +203,7 @@ namespace Entidades
           public int PeridoCerrado(int año, int codempresa)
           {
               DBDatos theDatos = new DBDatos();
-              DataRow dr = theDatos.RegistroTabla("select top 1 ejercicio FROM detalleEjercicio where codempresa=" + codempresa + " and año=" + año);
+              DataRow dr = theDatos.RegistroTabla("select top 1 ejercicio FROM detalleEjercicio where codempresa=" + codempresa + " and año=" + año + " and status='C'");
 
                 if (dr == null)
                 {
