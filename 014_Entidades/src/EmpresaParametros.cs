@@ -403,8 +403,8 @@ namespace Entidades
         public void ActualizarLogo233(Image valor, int codempresa)
         {
             DBDatos d = new DBDatos();
-            string sql = "update EmpresaParametros set logo2=" + valor + " where codempresa=" + codempresa.ToString();
-            d.ActualizarTabla(sql);
+            string sql = "update EmpresaParametros set logo2= @logo where codempresa=" + codempresa.ToString();
+            d.ActualizarTabla(sql, Image2Bytes(valor), "logo");
 
         }
         public void ActualizarLogo2()
@@ -423,6 +423,7 @@ namespace Entidades
                 string validLogo = "update empresaParametros set logo2= @logo where codempresa=" + pcodempresa.ToString();
                 d.ActualizarTabla(validLogo, Image2Bytes(img), "logo");
             }
+            img.Dispose();
 
         }
         /// <summary>
@@ -466,14 +467,23 @@ namespace Entidades
         {
             // GetTempFileName creates an empty file, so OpenOrCreate always opens an existing
             // zero-length file.
-            FileStream fs = new FileStream(System.IO.Path.GetTempFileName(), FileMode.OpenOrCreate, FileAccess.ReadWrite);
-            img.Save(fs, System.Drawing.Imaging.ImageFormat.Png);
-            // Rewinds after Save so that Read starts at the first PNG byte.
-            fs.Position = 0;
-            int imgLength = Convert.ToInt32(fs.Length);                    // return the length of the image.                    
-            byte[] bytes = new byte[imgLength];
-            fs.Read(bytes, 0, imgLength);
-            fs.Close();
+            string tmp = System.IO.Path.GetTempFileName();
+            FileStream fs = new FileStream(tmp, FileMode.OpenOrCreate, FileAccess.ReadWrite);
+            byte[] bytes;
+            try
+            {
+                img.Save(fs, System.Drawing.Imaging.ImageFormat.Png);
+                // Rewinds after Save so that Read starts at the first PNG byte.
+                fs.Position = 0;
+                int imgLength = Convert.ToInt32(fs.Length);                    // return the length of the image.                    
+                bytes = new byte[imgLength];
+                fs.Read(bytes, 0, imgLength);
+            }
+            finally
+            {
+                fs.Close();
+                File.Delete(tmp);
+            }
 
             return bytes;
 
