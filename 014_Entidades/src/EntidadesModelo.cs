@@ -182,7 +182,7 @@ namespace Entidades
                 "valor={0}, tipo='{1}', cuentaComision='{2}', cuentaBcoCaja='{3}', comision={4}, " +
                 "cuentaDirecta='{5}', cuentaDirecta2='{6}', cuentaDirecta3='{7}', cuentaDirecta4='{8}', cuentaDirecta5='{9}', " +
                 "cajabco='{10}', valorD1={11}, valorD2={12}, valorD3={13}, valorD4={14}, valorD5={15}, " +
-                "registro={16}, movC={17}, movSG={18}, invertido={19}, directa={20} " +
+                "registro={16}, movC={17}, movSG={18}, invertido={19}, directa={20}, beneficiario='{23}' " +
                 "WHERE codmovimiento={21} AND codempresa={22}",
                 pvalor.ToString(System.Globalization.CultureInfo.InvariantCulture),
                 S(ptipo), S(pcuentaComision), S(pcuentaBcoCaja),
@@ -195,7 +195,7 @@ namespace Entidades
                 pvalorD4.ToString(System.Globalization.CultureInfo.InvariantCulture),
                 pvalorD5.ToString(System.Globalization.CultureInfo.InvariantCulture),
                 pregistro, pmovC, pmovSG, pinvertido, pdirecta,
-                pcodmovimiento, pcodempresa);
+                pcodmovimiento, pcodempresa, S(pbeneficiario));
             db.ActualizarTabla(sql);
         }
 
