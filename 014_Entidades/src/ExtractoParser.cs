@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
+using System.Text.RegularExpressions;
 using ClosedXML.Excel;
 using Microsoft.VisualBasic.FileIO;
 
@@ -431,9 +432,10 @@ namespace Entidades
                     return false;
 
                 string tipoDeb = (plantilla.valordebito ?? "D").Trim().ToUpperInvariant();
-                // Contains matches against a configurable marker, which defaults to "D". Any type
-                // text that includes that marker, such as "CREDITO", also counts as a debit.
-                bool esDebito = txtTipo.Contains(tipoDeb) || txtTipo == "DEBITO" || txtTipo == "DÉBITO" || txtTipo == "D";
+                // The configurable marker, which defaults to "D", or the word DEBITO must appear as a
+                // whole word of the type text: "NOTA DE DEBITO" is a debit, but "CREDITO" does not
+                // match "D". An empty marker matches nothing.
+                bool esDebito = Regex.IsMatch(txtTipo, @"(?<![\p{L}\p{N}])(" + (tipoDeb.Length > 0 ? Regex.Escape(tipoDeb) + "|" : "") + @"DEBITO|DÉBITO)(?![\p{L}\p{N}])") || txtTipo == "D";
                 monto = esDebito ? -Math.Abs(m) : Math.Abs(m);
                 operacion = esDebito ? '-' : '+';
                 return true;
