@@ -113,7 +113,7 @@ namespace Entidades
                 "    WHERE f.IdDoc = v.IdDoc " +
                 "      AND f.TipoOp = v.TipoOp " +
                 "      AND f.codempresa = v.empresa " +
-                "    ORDER BY f.IdDoc DESC " +
+                "    ORDER BY CASE WHEN f.d_EstadoComprobante = 'AUTORIZADO' THEN 0 ELSE 1 END, f.b_emailenviado DESC, f.d_claveAcceso DESC " +
                 ") fe " +
                 "WHERE v.empresa = " + codempresa + " " +
                 "  AND v.TipoOp IN (1, 3, 4, 6) " +
@@ -150,7 +150,7 @@ namespace Entidades
                 "    WHERE f.IdDoc = v.IdDoc " +
                 "      AND f.TipoOp = v.TipoOp " +
                 "      AND f.codempresa = v.empresa " +
-                "    ORDER BY f.IdDoc DESC " +
+                "    ORDER BY CASE WHEN f.d_EstadoComprobante = 'AUTORIZADO' THEN 0 ELSE 1 END, f.b_emailenviado DESC, f.d_claveAcceso DESC " +
                 ") fe " +
                 "WHERE v.empresa = " + codempresa + " " +
                 "  AND v.TipoOp IN (1, 3, 4, 6) " +
@@ -319,7 +319,7 @@ namespace Entidades
             "          ,[codempresa]) " +
             "          select ruc, titulotributario1, nombre, direccion ," + "'','','',0,isnull((select nroContribuyente from EmpresaTrib where codempresa=" + codempresa + "),''), " +
             "          (case when (select ObligadoContabilidad from EmpresaTrib where codempresa= " + codempresa + ")='SI' then 1 else 0 end) ,'" + Escapar(logo) + "',5, " +
-            "		   '" + Escapar(firma) + "','" + Escapar(clave) + "', getdate(),2," + codempresa + " from empresa";
+            "		   '" + Escapar(firma) + "','" + Escapar(clave) + "', getdate(),2," + codempresa + " from empresa where codempresa=" + codempresa;
 
             objdatos.ActualizarTabla(sqlstring);
         }
