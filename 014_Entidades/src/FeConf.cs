@@ -42,7 +42,8 @@ namespace Entidades
             string psSQL = " INSERT INTO t_facturacionconfigcarpetas(d_rutacompgenerados,d_rutacompfirmados, "
             + " d_rutacompAutorizados,d_rutacompNoAutorizados,d_rutacompEnviados"
             + ") "
-            + " VALUES('" + RutaComGen + "','" + RutaComFirm + "','" + RutaComAut + "','" + RutaComNoAut + "','" + RutaComEnv + "')";
+            + " VALUES('" + SqlTexto(RutaComGen) + "','" + SqlTexto(RutaComFirm) + "','" + SqlTexto(RutaComAut) + "','" + SqlTexto(RutaComNoAut) + "','" + SqlTexto(RutaComEnv) + "')";
+            MyBD.ActualizarTabla(psSQL);
         }
 
         public void AgregarCorreo(string Servidor, string Puerto, string Espera, string Remitente, string EmailRemitente, string Pwd,
