@@ -32,7 +32,7 @@ namespace Entidades
 
         public FiltroArticuloPaginado Clonar()
         {
-            // FiltroGlobal is not copied, so a clone starts without the global search text.
+            // FiltroGlobal is copied too, so a clone keeps the global search text.
             return new FiltroArticuloPaginado
             {
                 Pagina = this.Pagina,
@@ -50,6 +50,7 @@ namespace Entidades
                 FiltroMedida = this.FiltroMedida,
                 FiltroFechaDesde = this.FiltroFechaDesde,
                 FiltroFechaHasta = this.FiltroFechaHasta,
+                FiltroGlobal = this.FiltroGlobal,
                 TipoVista = this.TipoVista
             };
         }
