@@ -161,6 +161,11 @@ namespace Entidades
 				pcodempresa=int.Parse(dr["codempresa"].ToString());
 				pcodtipoajusteentrada=dr["codtipoajusteentrada"].ToString();
 				pcodtipoajustesalida=dr["codtipoajustesalida"].ToString();
+				pcodajuste = dr["codajuste"] == DBNull.Value ? 0 : System.Convert.ToInt32(dr["codajuste"]);
+				pcodarticulo = dr["codarticulo"].ToString();
+				pcantidadprod = dr["cantidadprod"] == DBNull.Value ? 0 : System.Convert.ToDouble(dr["cantidadprod"]);
+				pcostouni = dr["costouni"] == DBNull.Value ? 0 : System.Convert.ToDouble(dr["costouni"]);
+				pcostototal = dr["costototal"] == DBNull.Value ? 0 : System.Convert.ToDouble(dr["costototal"]);
 				pcodcliente = dr["codcliente"].ToString();
             }
             else
