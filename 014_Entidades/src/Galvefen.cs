@@ -517,7 +517,7 @@ namespace Entidades
         public DataTable CargaFormaPagoSemestral(int codempresa, int mes1, int mes2, string codcliente)
         {
             DBDatos con = new DBDatos();
-            DataTable dt = con.DatosTabla("select Distinct CASE WHEN dt.tipo = 'EFEC' Then '01' When dt.tipo= 'TARJ' Then '16'  end as Forma from DetallecobroForma dt where dt.codempresa=" + codempresa + " and  dt.codcobro in (select codcobro from DetalleCobroDocumcc Where codempresa=" + codempresa + " and tipodoc='FACT'  and numero in (select codfactura from Factura where codempresa=" + codempresa + " and codcliente ='" + codcliente + "' and  Month(fecemis)>= " + mes1 + " and month(fecemis)<= " + mes2 + ") UNION all  Select Distinct Case When Saldo>0 Then '20' else '' end AS Forma From Documcc dt where dt.codempresa= " + codempresa + " and dt.codcliente='" + codcliente + "'  and dt.tipodoc='FACT' and  month(fecemis)>=" + mes1 + " and month(fecemis)<=" + mes2 + ")");
+            DataTable dt = con.DatosTabla("select Distinct CASE WHEN dt.tipo = 'EFEC' Then '01' When dt.tipo= 'TARJ' Then '16'  end as Forma from DetallecobroForma dt where dt.codempresa=" + codempresa + " and  dt.codcobro in (select codcobro from DetalleCobroDocumcc Where codempresa=" + codempresa + " and tipodoc='FACT'  and numero in (select codfactura from Factura where codempresa=" + codempresa + " and codcliente ='" + codcliente + "' and  Month(fecemis)>= " + mes1 + " and month(fecemis)<= " + mes2 + ")) UNION all  Select Distinct Case When Saldo>0 Then '20' else '' end AS Forma From Documcc dt where dt.codempresa= " + codempresa + " and dt.codcliente='" + codcliente + "'  and dt.tipodoc='FACT' and  month(fecemis)>=" + mes1 + " and month(fecemis)<=" + mes2);
 
             return dt;
         }
@@ -533,7 +533,7 @@ namespace Entidades
         {
             DBDatos con = new DBDatos();
             DataRow drR = con.RegistroTabla(
-"select 'ventasEstab'=sum(baseImpGrav) from GalvefenVentasGalvefen where codempresa= " + codempresa + " and mes ='" + mes + "' and anio ='" + ano + "' and tipoComprobante <> '04' ");
+"select 'ventasEstab'=isnull(sum(baseImpGrav),0) from GalvefenVentasGalvefen where codempresa= " + codempresa + " and mes ='" + mes + "' and anio ='" + ano + "' and tipoComprobante <> '04' ");
 
             if (drR == null)
             {
@@ -546,7 +546,7 @@ namespace Entidades
         public string ObtenerTotalDevoluciones(int codempresa, string mes, string ano)
         {
             DBDatos con = new DBDatos();
-            DataRow drR = con.RegistroTabla("select 'ventasEstabDevolucion'=sum(baseImpGrav) from GalvefenVentasGalvefen where codempresa= " + codempresa + " and mes ='" + mes + "' and anio ='" + ano + "' and tipoComprobante='04' ");
+            DataRow drR = con.RegistroTabla("select 'ventasEstabDevolucion'=isnull(sum(baseImpGrav),0) from GalvefenVentasGalvefen where codempresa= " + codempresa + " and mes ='" + mes + "' and anio ='" + ano + "' and tipoComprobante='04' ");
             if (drR == null)
             {
                 return "0";
@@ -629,19 +629,19 @@ namespace Entidades
         {
             DBDatos con = new DBDatos();
 
-            return con.DatosTabla("Delete docum insert into docum "+
+            return con.DatosTabla("if object_id('tempdb..#docum') is not null drop table #docum select * into #docum from docum where 1=0 insert into #docum "+
                 " SELECT " +
                     "'docu'      = (select descripcion from Tipodoccp a where a.coddoc=compra.tipodoc ), 'numero'    = count(compra.tipodoc), 'documento' = compra.tipodoc , 'noobjeto'  = " + 0 + " , 'tarifacero'= SUM(compra.exento) , 'tarifaiva' = SUM(compra.tarifaiva + compra.tarifaiva5) , 'montoIva'  = SUM(compra.impuesto + compra.impuesto5) " +
                 " From COMPRA where codempresa=" + codempresa + " and MONTH(compra.fecemis)= '" + mes + "' and YEAR(compra.fecemis) = '" + año + "' and status <>'ANU' and GALVEFEN=0 " +
                 " Group by compra.tipodoc " +
-                " insert into docum " +
+                " insert into #docum " +
                 " SELECT " +
                     "'docu' = (select descripcion from Tipodoccp a where a.coddoc = provision.tipodoc ), 'numero' = count(provision.tipodoc), 'documento' = provision.tipodoc , 'noobjeto' = 0 , 'tarifacero' = SUM(provision.exento) , 'tarifaiva' = SUM(provision.tarifaiva) , 'montoIva'  = SUM(provision.impuesto) " +
                 " From PROVISION where codempresa = " + codempresa + " and MONTH(provision.fecemis)= '" + mes + "' and YEAR(provision.fecemis) = '" + año + "' and status<>'ANU' and GALVEFEN=0 " +
                 " Group by provision.tipodoc " +
                 " select docu,sum(numero) as numero,documento,SUM(noobjeto) as noobjeto,SUM(tarifacero) as tarifacero,SUM(tarifaiva) as tarifaiva,SUM(montoIva) as montoIva " +
-                " From Docum Group by docu,documento " +
-                "  delete docum"
+                " From #docum Group by docu,documento " +
+                "  drop table #docum"
                 );
 
         }
@@ -650,20 +650,20 @@ namespace Entidades
         {
             DBDatos con = new DBDatos();
 
-            return con.DatosTabla("Delete docum insert into docum " +
+            return con.DatosTabla("if object_id('tempdb..#docum') is not null drop table #docum select * into #docum from docum where 1=0 insert into #docum " +
                 " SELECT " +
                     "'docu'      = (select descripcion from Tipodoccp a where a.coddoc=compra.tipodoc ), 'numero'    = count(compra.tipodoc), 'documento' = compra.tipodoc , 'noobjeto'  = " + 0 + " , 'tarifacero'= SUM(compra.exento) , 'tarifaiva' = SUM(compra.tarifaiva + compra.tarifaiva5) , 'montoIva'  = SUM(compra.impuesto + compra.impuesto5) " +
                 " from compra where codempresa=" + codempresa + " " +
                 " and MONTH(compra.fecemis) >= " + mes1 + " and MONTH(compra.fecemis) <= " + mes2 + " and YEAR(compra.fecemis) = '" + año + "' and status <>'ANU' " +
                 " and GALVEFEN=0 group by compra.tipodoc " +
-                " insert into docum " +
+                " insert into #docum " +
                 " SELECT " +
                     "'docu' = (select descripcion from Tipodoccp a where a.coddoc = provision.tipodoc ), 'numero' = count(provision.tipodoc), 'documento' = provision.tipodoc , 'noobjeto' = 0 , 'tarifacero' = SUM(provision.exento) , 'tarifaiva' = SUM(provision.tarifaiva) , 'montoIva'  = SUM(provision.impuesto) " +
                 " From provision where codempresa = " + codempresa + " and MONTH(provision.fecemis) >= " + mes1 + " and MONTH(provision.fecemis) <= " + mes2 + " and YEAR(provision.fecemis) = '" + año + "' and status<>'ANU'  and GALVEFEN=0 " +
                 " Group by provision.tipodoc " +
                 " select docu,sum(numero) as numero,documento,SUM(noobjeto) as noobjeto,SUM(tarifacero) as tarifacero,SUM(tarifaiva) as tarifaiva,SUM(montoIva) as montoIva " +
-                " From docum group by docu,documento " +
-                "  delete docum"
+                " From #docum group by docu,documento " +
+                "  drop table #docum"
                 );
         }
 
@@ -767,7 +767,7 @@ namespace Entidades
         {
 
             DBDatos con = new DBDatos();
-            return con.DatosTabla(" DELETE ResumenSustento insert into ResumenSustento " +   // esto es para que se ubique en 1 tabla local y filtrar datos
+            return con.DatosTabla(" if object_id('tempdb..#ResumenSustento') is not null drop table #ResumenSustento select * into #ResumenSustento from ResumenSustento where 1=0 insert into #ResumenSustento " +   // esto es para que se ubique en 1 tabla local y filtrar datos
                                 " SELECT " +
                                 " 'codSustento' = compra.codsustento, " +
                                 " 'baseNoGraIva' = 0, " +
@@ -778,7 +778,7 @@ namespace Entidades
                                 " 'montoIva' = SUM(compra.impuesto + compra.impuesto5) " +
                                 " from compra where compra.codempresa = " + codempresa + " " +
                                 " and  MONTH(compra.fecemis) = '" + mes + "' and status <> 'ANU' " +
-                                " and  YEAR(compra.fecemis) = '" + año + "' and tipodoc <> '99'" +   // no debe incluir los POS
+                                " and  YEAR(compra.fecemis) = '" + año + "' and tipodoc <> '99' and GALVEFEN=0" +   // no debe incluir los POS
                                 "           group by compra.codsustento " +
                                 "union SELECT " +
                                 " 'codSustento' = Provision.codsustento, " +
@@ -824,14 +824,14 @@ namespace Entidades
                                 " status <> 'ANU' and  YEAR(DevolucionCompra.fecemis) = '" + año + "' " +
                 "                       group by DevolucionCompra.codsustento " +
                                 " SELECT codSustento, sum(baseNoGraIva) as baseNoGraIva, sum(baseImponible) as baseImponible, sum(baseImpGrav) as baseImpGrav, " +
-                                " sum(baseImpExe) as baseImpExe, sum(montoIce) as montoIce, sum(montoIva) as montoIva FROM ResumenSustento group by codSustento " +
+                                " sum(baseImpExe) as baseImpExe, sum(montoIce) as montoIce, sum(montoIva) as montoIva FROM #ResumenSustento group by codSustento drop table #ResumenSustento " +
                                 "");
         }
 
         public DataTable ObtenerSustentoSemestral(int codempresa, int mes1, int mes2, string año)
         {
             DBDatos con = new DBDatos();
-            return con.DatosTabla(" DELETE ResumenSustento insert into ResumenSustento " +   // esto es para que se ubique en 1 tabla local y filtrar datos
+            return con.DatosTabla(" if object_id('tempdb..#ResumenSustento') is not null drop table #ResumenSustento select * into #ResumenSustento from ResumenSustento where 1=0 insert into #ResumenSustento " +   // esto es para que se ubique en 1 tabla local y filtrar datos
                                 " SELECT " +
                                 " 'codSustento' = compra.codsustento, " +
                                 " 'baseNoGraIva' = 0, " +
@@ -842,7 +842,7 @@ namespace Entidades
                                 " 'montoIva' = SUM(compra.impuesto + compra.impuesto5) " +
                                 " from compra where compra.codempresa = " + codempresa + " " +
                                 " and  MONTH(compra.fecemis) >= " + mes1 + " and MONTH(compra.fecemis) <= " + mes2 + " and status <> 'ANU' " +
-                                " and  YEAR(compra.fecemis) = '" + año + "' and tipodoc <> '99'" +   // no debe incluir los POS
+                                " and  YEAR(compra.fecemis) = '" + año + "' and tipodoc <> '99' and GALVEFEN=0" +   // no debe incluir los POS
                                 "           group by compra.codsustento " +
                                 "union SELECT " +
                                 " 'codSustento' = Provision.codsustento, " +
@@ -887,7 +887,7 @@ namespace Entidades
                                 " status <> 'ANU' and  YEAR(DevolucionCompra.fecemis) = '" + año + "' " +
                 "                      group by DevolucionCompra.codsustento " +
                                 " SELECT codSustento, sum(baseNoGraIva) as baseNoGraIva, sum(baseImponible) as baseImponible, sum(baseImpGrav) as baseImpGrav, " +
-                                " sum(baseImpExe) as baseImpExe, sum(montoIce) as montoIce, sum(montoIva) as montoIva FROM ResumenSustento group by codSustento " +
+                                " sum(baseImpExe) as baseImpExe, sum(montoIce) as montoIce, sum(montoIva) as montoIva FROM #ResumenSustento group by codSustento drop table #ResumenSustento " +
                                 "");
         }
         #endregion
