@@ -65,12 +65,12 @@ namespace Entidades
         public DataTable ObtenerPorPeriodo(int anio, int mes, int codempresa)
         {
             DBDatos dbCls = new DBDatos();
-            // Rows are limited to headers of the given company only. The anio and mes arguments do
-            // not appear in the query.
+            // Rows are limited to headers of the given company, year and month.
             return dbCls.DatosTabla(
                 "SELECT d.IdDet, d.IdCab, d.codigo, d.codigoRetencion, d.baseImponible, d.porcentajeRetener, d.valorRetenido " +
                 "FROM dbo.GalvefenComprasRetencionDet d " +
-                "WHERE d.IdCab IN (SELECT c.IdCab FROM dbo.GalvefenComprasRetencionCab c WHERE c.codempresa=" + codempresa + ") " +
+                "WHERE d.IdCab IN (SELECT c.IdCab FROM dbo.GalvefenComprasRetencionCab c WHERE c.codempresa=" + codempresa +
+                " AND c.anio=" + anio + " AND c.mes=" + mes + ") " +
                 "ORDER BY d.IdDet");
         }
 
