@@ -211,7 +211,7 @@ namespace Entidades
         public DataTable ObtenerUltimoNumero(int codempresa)
         {
             DBDatos datos = new DBDatos();
-            return datos.DatosTabla($"select isnull((max(codguia)),1) from GuiaRecepcion where codempresa={codempresa} ");
+            return datos.DatosTabla($"select isnull((max(codguia)),0) from GuiaRecepcion where codempresa={codempresa} ");
         }
 
         public DataTable Top1(int codliquidacion, int codempresa)
