@@ -164,7 +164,7 @@ namespace Entidades
             DBDatos dm = new DBDatos();
             DataTable tb = dm.DatosTabla(
                 "SELECT codigo,codaerolinea+'-'+codguiaM AS Guia, lbtotal, lbpendientes, totalVenta, estado, emision, final, invoice, fechainvoice, codaerolinea, codguiaM " +
-                "FROM Guia_sub WHERE codempresa=" + _codempresa + " ORDER BY emision DESC, codigo DESC");
+                "FROM Guia_sub WHERE codempresa=" + _codempresa + " AND ruccliente='" + S(ruc) + "' ORDER BY emision DESC, codigo DESC");
             return tb;
         }
         /// <summary>
@@ -174,7 +174,7 @@ namespace Entidades
         public DataTable ObtenerTodosSeleccion(int codcotizacion, int codempresa)
         {
             DBDatos dm = new DBDatos();
-            DataTable tb = dm.DatosTabla("select codigo as registro,codigo as codfactura,codigo+ruccliente as codarticulo,CAST(codaerolinea AS VARCHAR(10))+'-'+CAST(codguiam AS VARCHAR(10))+'-'+ ruccliente  as Nombre,"+
+            DataTable tb = dm.DatosTabla("select codigo as registro,codigo as codfactura,CAST(codigo AS VARCHAR(10))+ruccliente as codarticulo,CAST(codaerolinea AS VARCHAR(10))+'-'+CAST(codguiam AS VARCHAR(10))+'-'+ ruccliente  as Nombre,"+
             "'' as codalmacen,'UNID' as codmedida,1 as cantidad,'' as codimp,0 as preciosec,0 as descuento,"+
             "totalVenta as totalsec,'' as codvendedordetalle,'' as descripciondetalle,0 as porcdescuento,"+
             "'' as codlista from Guia_sub where  codigo="+codcotizacion+"  and codempresa= " + codempresa + " order by registro");
