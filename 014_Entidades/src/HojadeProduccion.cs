@@ -357,7 +357,7 @@ namespace Entidades
             DBDatos conn = new DBDatos();
             DataTable dt;
 
-            strSQL = "SELECT codajuste,fecemis,descripcion,codtipoajusteentrada,codtipoajustesalida,codajuste,status,pedido,lote,elaboracion,vencimiento,codalmacen,codcliente,precio,rentabilidad,codarticulo,cantidadprod,costouni,costototal,sinformula FROM HojadeProduccion where  codempresa=" + codempresa.ToString() + " order by codajuste";
+            strSQL = "SELECT codHojadeProduccion,fecemis,descripcion,codtipoajusteentrada,codtipoajustesalida,codajuste,status,pedido,lote,elaboracion,vencimiento,codalmacen,codcliente,precio,rentabilidad,codarticulo,cantidadprod,costouni,costototal,sinformula FROM HojadeProduccion where  codempresa=" + codempresa.ToString() + " order by codHojadeProduccion";
 
             dt= conn.DatosTabla(strSQL);
 
