@@ -209,7 +209,7 @@ namespace Entidades
         {
             DBAccess.DBDatos datos = new DBAccess.DBDatos();
             string query;
-            query = "insert into ICE(codICE,nombre,porcentaje,tasa,codempresa) values('" + SqlTexto(pcodICE) + "','" + SqlTexto(pnombre) + "'," + pporcentaje.ToString().Replace("'", "''") + "," + ptasa.ToString().Replace("'", "''") + "," + pcodempresa + ")";
+            query = "insert into ICE(codICE,nombre,porcentaje,tasa,codempresa) values('" + SqlTexto(pcodICE) + "','" + SqlTexto(pnombre) + "'," + pporcentaje.ToString(System.Globalization.CultureInfo.InvariantCulture).Replace("'", "''") + "," + ptasa.ToString(System.Globalization.CultureInfo.InvariantCulture).Replace("'", "''") + "," + pcodempresa + ")";
             datos.ActualizarTabla(query);
         }
 
@@ -217,7 +217,7 @@ namespace Entidades
         {
             DBAccess.DBDatos datos = new DBAccess.DBDatos();
             string query;
-                query = "update ICE set codICE='" + SqlTexto(pcodICE) + "',nombre='" + SqlTexto(pnombre) + "', porcentaje=" + pporcentaje.ToString().Replace("'", "''") + ", tasa=" + ptasa.ToString().Replace("'", "''") + ",codempresa=" + pcodempresa + " where codICE='" + SqlTexto(pcodICE) + "' and codempresa=" + pcodempresa + "";
+                query = "update ICE set codICE='" + SqlTexto(pcodICE) + "',nombre='" + SqlTexto(pnombre) + "', porcentaje=" + pporcentaje.ToString(System.Globalization.CultureInfo.InvariantCulture).Replace("'", "''") + ", tasa=" + ptasa.ToString(System.Globalization.CultureInfo.InvariantCulture).Replace("'", "''") + ",codempresa=" + pcodempresa + " where codICE='" + SqlTexto(pcodICE) + "' and codempresa=" + pcodempresa + "";
             datos.ActualizarTabla(query);
         }
 
