@@ -44,9 +44,9 @@ namespace Entidades
         public LiquidacionMP(int codliquidacion, int codempresa)
         {
             DBDatos dp = new DBDatos();
-            // This SELECT does not read aguaje, so an object loaded here and then saved with
-            // Modificar writes aguaje back as null unless the caller sets it first.
-            DataRow drw = dp.RegistroTabla("SELECT codliquidacion, codproveedor, codempresa, fecemis, descripcion, lote_real, tipo, status," +
+            // This SELECT reads every stored column, so an object loaded here can be saved with
+            // Modificar without losing values.
+            DataRow drw = dp.RegistroTabla("SELECT codliquidacion, codproveedor, codempresa, fecemis, descripcion, lote_real, aguaje, tipo, status," +
                 $"descabezar, remitidas, recibidas, basura, diferencia, neto, cola, rendimiento, listaprecio FROM LiquidacionMP WHERE codliquidacion={codliquidacion} AND codempresa={codempresa}");
 
             if (drw != null)
@@ -57,6 +57,7 @@ namespace Entidades
                 pfecemis = Convert.ToDateTime(drw["fecemis"]);
                 pdescripcion = drw["descripcion"].ToString();
                 plote_real = drw["lote_real"].ToString();
+                paguaje = drw["aguaje"].ToString();
                 ptipo = drw["tipo"].ToString();
                 pstatus = drw["status"].ToString();
                 pdescabezar = Convert.ToDouble(drw["descabezar"]);
@@ -89,10 +90,10 @@ namespace Entidades
         public DataTable Top1(int codliquidacion, int codempresa)
         {
             DBDatos dp = new DBDatos();
-            // This filter is on codcompra, not codliquidacion, so the argument is compared against
-            // that column.
+            // This filter is on codliquidacion, so the argument is compared against the settlement
+            // number.
             return dp.DatosTabla("SELECT codliquidacion, codproveedor as Proveedor, fecemis, descripcion, lote_real, tipo, status,descabezar, remitidas, recibidas, basura, diferencia, neto, cola, rendimiento, listaprecio" +
-                $" FROM LiquidacionMP WHERE codempresa={codempresa} and codcompra={codliquidacion} ORDER BY codliquidacion DESC");
+                $" FROM LiquidacionMP WHERE codempresa={codempresa} and codliquidacion={codliquidacion} ORDER BY codliquidacion DESC");
         }
 
         public DataTable IniciaLiquidacion(int codempresa)
@@ -155,9 +156,9 @@ namespace Entidades
         public DataTable ObtenerUltimoNumero(int codempresa)
         {
             DBDatos dp = new DBDatos();
-            // With no rows for the company, MAX is null and ISNULL returns 1. So the result is 1
-            // both for an empty company and for one whose highest number is 1.
-            return dp.DatosTabla($"select isnull((max(codliquidacion)),1) from LiquidacionMP where codempresa={codempresa} ");
+            // With no rows for the company, MAX is null and ISNULL returns 0, so an empty company
+            // is told apart from one whose highest number is 1.
+            return dp.DatosTabla($"select isnull((max(codliquidacion)),0) from LiquidacionMP where codempresa={codempresa} ");
         }
 
         public int ObtenerNumero(int codempresa)
