@@ -42,9 +42,9 @@ namespace Entidades
         public LiquidacionPr(int codliquidacion, int codempresa)
         {
             DBDatos dp = new DBDatos();
-            // aguaje is not selected here, so a later Modificar on this object clears it unless
-            // the caller sets it.
-            DataRow drw = dp.RegistroTabla("SELECT codliquidacion, codproveedor, codempresa, fecemis, descripcion, lote_real, tipo, status," +
+            // aguaje is selected here too, so a later Modificar on this object keeps it unless
+            // the caller changes it.
+            DataRow drw = dp.RegistroTabla("SELECT codliquidacion, codproveedor, codempresa, fecemis, descripcion, lote_real, aguaje, tipo, status," +
                 $"descabezar, remitidas, recibidas, basura, diferencia, neto, cola, rendimiento, listaprecio FROM LiquidacionPr WHERE codliquidacion={codliquidacion} AND codempresa={codempresa}");
 
             if (drw != null)
@@ -55,6 +55,7 @@ namespace Entidades
                 pfecemis = Convert.ToDateTime(drw["fecemis"]);
                 pdescripcion = drw["descripcion"].ToString();
                 plote_real = drw["lote_real"].ToString();
+                paguaje = drw["aguaje"].ToString();
                 ptipo = drw["tipo"].ToString();
                 pstatus = drw["status"].ToString();
                 pdescabezar = Convert.ToDouble(drw["descabezar"]);
@@ -82,9 +83,9 @@ namespace Entidades
         public DataTable Top1(int codliquidacion, int codempresa)
         {
             DBDatos dp = new DBDatos();
-            // The filter uses codcompra rather than codliquidacion.
+            // The filter uses codliquidacion and codempresa.
             return dp.DatosTabla("SELECT codliquidacion, codproveedor as Proveedor, fecemis, descripcion, lote_real, tipo, status,descabezar, remitidas, recibidas, basura, diferencia, neto, cola, rendimiento, listaprecio" +
-                $" FROM LiquidacionPr WHERE codempresa={codempresa} and codcompra={codliquidacion} ORDER BY codliquidacion DESC");
+                $" FROM LiquidacionPr WHERE codempresa={codempresa} and codliquidacion={codliquidacion} ORDER BY codliquidacion DESC");
         }
 
         public DataTable IniciaLiquidacion(int codempresa)
@@ -143,9 +144,9 @@ namespace Entidades
         public DataTable ObtenerUltimoNumero(int codempresa)
         {
             DBDatos dp = new DBDatos();
-            // Returns 1 when the company has no settlements, because MAX gives null and ISNULL
+            // Returns 0 when the company has no settlements, because MAX gives null and ISNULL
             // replaces it.
-            return dp.DatosTabla($"select isnull((max(codliquidacion)),1) from liquidacionPr where codempresa={codempresa} ");
+            return dp.DatosTabla($"select isnull((max(codliquidacion)),0) from liquidacionPr where codempresa={codempresa} ");
         }
         #endregion
     }
