@@ -56,9 +56,10 @@ namespace Entidades
         {
             DBDatos dp = new DBDatos();
             string strSQL =
-            "INSERT INTO LlegadaPesca(codllegada,fecha,codempresa,codproveedor) " +
+            "INSERT INTO LlegadaPesca(codllegada,fecha,fechainc,codempresa,codproveedor) " +
             "VALUES (isnull((SELECT max(codllegada)+1 FROM LlegadaPesca WHERE codempresa=" + codempresa.ToString() + "),1),'" +
-            pfecha.ToString("yyyyMMdd HH:mm:ss") + "'," +
+            pfecha.ToString("yyyyMMdd HH:mm:ss") + "','" +
+            pfechainc.ToString("yyyyMMdd HH:mm:ss") + "'," +
             pcodempresa.ToString() + ",'" + pcodproveedor.Replace("'", "''") + "')";
             dp.ActualizarTabla(strSQL);
         }
