@@ -5,6 +5,7 @@ using DBAccess;
 
 using System.Data.SqlClient;
 using System.Data.Sql;
+using System.Globalization;
 
 namespace Entidades
 {
@@ -365,7 +366,7 @@ namespace Entidades
         public bool ExisteRegLibre(string codarticulo, int codempresa)
         {
             DBDatos bd = new DBDatos();
-            DataRow dr = bd.RegistroTabla("select isnull(count(*),0) as cantreg FROM CompraSerie where codarticulo='"+S(codarticulo)+"' and codempresa=" + codempresa );
+            DataRow dr = bd.RegistroTabla("select isnull(count(*),0) as cantreg FROM CompraSerie where codarticulo='"+S(codarticulo)+"' and codempresa=" + codempresa + " and codfactura = 0");
             if (int.Parse(dr["cantreg"].ToString()) > 0)
             { return true; }
             else
@@ -381,7 +382,7 @@ namespace Entidades
         {
             DBDatos bd = new DBDatos();
             string sql = "insert into CompraSerie(codarticulo,codcompra,stock,serie,caducidad,modelo,registro,codfactura,codempresa) values" +
-               "('" + pcodarticulo.Replace("'", "''") + "'," + pcodcompra + "," + pstock + ",'" + S(pserie) + "','" + pcaducidad.ToString("yyyyMMdd") + "','" + S(pmodelo) + "'," + registro + "," + pcodfactura + "," + codempresa + ")";
+               "('" + pcodarticulo.Replace("'", "''") + "'," + pcodcompra + "," + pstock.ToString(CultureInfo.InvariantCulture) + ",'" + S(pserie) + "','" + pcaducidad.ToString("yyyyMMdd") + "','" + S(pmodelo) + "'," + registro + "," + pcodfactura + "," + codempresa + ")";
             bd.ActualizarTabla(sql);
         }
 
@@ -390,7 +391,7 @@ namespace Entidades
             DBDatos bd = new DBDatos();
             // There is no space before "and", so the SQL reads like "registro=5and". The row is
             // identified by article, registro and company.
-            string sql = "update CompraSerie set codcompra="+pcodcompra+",stock="+pstock+",serie='"+S(pserie)+"',caducidad='"+pcaducidad.ToString("yyyyMMdd")+"',modelo='"+ S(pmodelo)+"',codfactura="+pcodfactura+" where codarticulo='"+S(pcodarticulo)+"' and registro="+pregistro+ "and codempresa=" + pcodempresa;
+            string sql = "update CompraSerie set codcompra="+pcodcompra+",stock="+pstock.ToString(CultureInfo.InvariantCulture)+",serie='"+S(pserie)+"',caducidad='"+pcaducidad.ToString("yyyyMMdd")+"',modelo='"+ S(pmodelo)+"',codfactura="+pcodfactura+" where codarticulo='"+S(pcodarticulo)+"' and registro="+pregistro+ "and codempresa=" + pcodempresa;
             bd.ActualizarTabla(sql);
         }
         public void ModificarFactura()
