@@ -84,7 +84,7 @@ namespace Entidades
         public int ObtenerUltnum(int codempresa)
         {
             DBDatos dbDatos = new DBDatos();
-            string SqlQuery = "select codmesas from Mesas order by codmesas desc";
+            string SqlQuery = "select isnull(max(try_convert(int,codmesas)),0) from Mesas where codempresa=" + codempresa;
             DataRow dr = dbDatos.RegistroTabla(SqlQuery);
             return dr == null ? 0 : int.Parse(dr[0].ToString());
         }
@@ -92,7 +92,8 @@ namespace Entidades
         {
             DBDatos dbDatos = new DBDatos();
             string SqlQuery = "select top 1 codmesas from mesas where codempresa=" + codempresa + " order by codmesas desc ";
-            return dbDatos.RegistroTabla(SqlQuery)["codmesas"].ToString();
+            DataRow dr = dbDatos.RegistroTabla(SqlQuery);
+            return dr == null ? "" : dr["codmesas"].ToString();
         }
         public bool ExisteReg(string codmesas)
         {
@@ -123,7 +124,7 @@ namespace Entidades
         public void Eliminar(string codmesas)
         {
             DBDatos dbDatos = new DBDatos();
-            string SqlQuery = "Delete Mesas where codmesas='" + S(codmesas) + "'";
+            string SqlQuery = "Delete Mesas where codmesas='" + S(codmesas) + "' and codempresa=" + pcodempresa;
             dbDatos.ActualizarTabla(SqlQuery);
         }
     }
