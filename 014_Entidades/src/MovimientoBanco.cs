@@ -198,6 +198,7 @@ namespace Entidades
                 this.pgasto = row["gasto"].ToString();
                 this.pcentro = row["centro"].ToString();
                 this.pcodsucursal = row["codsucursal"].ToString();
+                this.paux = row["aux"].ToString();
             }
             else
             {
@@ -632,7 +633,10 @@ namespace Entidades
         public double ObtenerSaldo(string codcuenta, Int32 codempresa)
         {
             DBAccess.DBDatos datos = new DBAccess.DBDatos();
-            return Convert.ToDouble(datos.RegistroTabla("select saldo from SaldoMovimientoBanco where codtipo= '" + EscaparSql(codcuenta) + "' and codempresa=" + codempresa.ToString() + " ")[0].ToString());
+            System.Data.DataRow row = datos.RegistroTabla("select saldo from SaldoMovimientoBanco where codtipo= '" + EscaparSql(codcuenta) + "' and codempresa=" + codempresa.ToString() + " ");
+            if (row == null)
+                return 0;
+            return Convert.ToDouble(row[0].ToString());
         }
 
         public System.Data.DataTable ObtenerDatosProveedor(string codmovimiento, Int32 codempresa)
