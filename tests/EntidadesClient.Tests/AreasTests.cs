@@ -109,6 +109,32 @@ namespace EntidadesClient.Tests
             Assert.Equal((15d, 2d, 0.5d, "20"), (leida.exento, leida.ice, leida.irbp, leida.formadepago2));
         }
 
+        // Una retención cargada trae su serie y su clave de acceso, que su Modificar devuelve al servidor.
+        [Fact]
+        public async Task Compras_retencion_cargada_trae_serie_y_clave()
+        {
+            await Sesion.IniciarAsync();
+            int cod = 8000 + System.Environment.TickCount % 1000;
+            await new RetencionpTemp { codRetencion = cod, codproveedor = "P001", codcorrelativo = "001-002", claveacc = "1712202607179000000000110010020000000011234567812", codempresa = E }.AgregarAsync();
+            var cargada = await RetencionpTemp.CreateAsync(cod, E);
+            Assert.Equal(("001-002", "1712202607179000000000110010020000000011234567812"), (cargada.codcorrelativo, cargada.claveacc));
+        }
+
+        // Un abono mostrado con puntos de miles se lee entero.
+        [Fact]
+        public void Cobros_abono_con_puntos_de_miles()
+        {
+            using (var grid = new System.Windows.Forms.DataGridView { AllowUserToAddRows = false })
+            {
+                foreach (var col in new[] { "gstxttipodoc", "gstxtnumero", "gstxtnumerodoc", "gstxtmontoabono", "gschkelimin" })
+                    grid.Columns.Add(col, col);
+                grid.Rows.Add("FAC", "1", "001-002-000000001", "1.000.000", "False");
+                grid.Rows.Add("FAC", "2", "001-002-000000002", "2.500", "False");
+                var filas = VerificadorSaldoCobro.LeerGridDocumentos(grid);
+                Assert.Equal(new[] { 1000000m, 2500m }, filas.Select(f => f.MontoAbono));
+            }
+        }
+
         // Un código de cuenta con puntos se lee como texto, no como fecha.
         [Fact]
         public async Task Contabilidad_codigo_de_cuenta_no_es_fecha()
@@ -194,6 +220,14 @@ namespace EntidadesClient.Tests
             Assert.True(idA > 0 && idB > idA, idA + " " + idB);
             var filas = (await new RhGrupoRotacion().ObtenerTodosAsync(E)).Rows.Cast<DataRow>();
             Assert.Equal(b.nombre, (string)Assert.Single(filas, f => System.Convert.ToInt32(f["id"]) == idB)["nombre"]);
+        }
+
+        // Un grupo de 5 días y 2 noches que empieza de noche trabaja 2 noches y luego 5 días.
+        [Fact]
+        public void Rrhh_turno_de_grupo_que_empieza_de_noche()
+        {
+            var g = new RhGrupoRotacion { diasDiurno = 5, diasNocturno = 2, turnoInicial = "N", fechaAncla = new System.DateTime(2026, 1, 1) };
+            Assert.Equal("NNDDDDDN", string.Concat(new[] { 0, 1, 2, 3, 4, 5, 6, 7 }.Select(d => g.TurnoDelDia(g.fechaAncla.AddDays(d)))));
         }
 
         [Fact]
