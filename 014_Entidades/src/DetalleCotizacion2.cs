@@ -245,7 +245,7 @@ namespace Entidades
         public DetalleCotizacion2(int registro, int codcotizacion, int codempresa) 
         {
             DBDatos db = new DBDatos();
-            DataRow RegTabla = db.RegistroTabla("SELECT codarticulo,cantidad,precio,total,registro,codcotizacion,codempresa,codalmacen,codmedida,codimp,tipoorigen,nroorigen,renglonorigen,pendiente,valorsec,contenidosec,codmedidasec,cantidadsec,preciosec,totalsec,porcdescuento,descripciondetalle,codvendedordetalle,porcrentabilidad,codlista,precioreal,ice     FROM DetalleCotizacion2 where registro=" + registro.ToString() + "  and codcotizacion=" + codcotizacion.ToString() + " and codempresa=" + codempresa.ToString());
+            DataRow RegTabla = db.RegistroTabla("SELECT codarticulo,cantidad,precio,total,registro,codcotizacion,codempresa,codalmacen,codmedida,codimp,tipoorigen,nroorigen,renglonorigen,pendiente,valorsec,contenidosec,codmedidasec,cantidadsec,preciosec,totalsec,porcdescuento,descuento,totalsindesc,descripciondetalle,codvendedordetalle,porcrentabilidad,codlista,precioreal,ice     FROM DetalleCotizacion2 where registro=" + registro.ToString() + "  and codcotizacion=" + codcotizacion.ToString() + " and codempresa=" + codempresa.ToString());
 			
 			if (RegTabla!=null)
 			{
@@ -254,6 +254,8 @@ namespace Entidades
                 pprecio = Double.Parse(RegTabla["precio"].ToString());
                 ptotal = Double.Parse(RegTabla["total"].ToString());
                 pporcdescuento = Double.Parse(RegTabla["porcdescuento"].ToString());
+                pdescuento = Double.Parse(RegTabla["descuento"].ToString());
+                ptotalsindesc = Double.Parse(RegTabla["totalsindesc"].ToString());
 				pregistro=registro;
 				pcodempresa=codempresa;
 				pcodcotizacion=codcotizacion;
