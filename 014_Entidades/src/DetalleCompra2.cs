@@ -3,6 +3,7 @@ using System.Linq;
 
 using DBAccess;
 using System.Data;
+using System.Globalization;
 
 namespace Entidades
 {
@@ -444,10 +445,9 @@ namespace Entidades
         {
             DBDatos dbdatos = new DBDatos();
 
-            // fecha1 is written with DateTime.ToString() in the current culture, so the server
-            // must read the same date format. pcodproveedor and ptipodoc must not be null here, or
-            // Replace throws.
-            string consulta = "update ArticuloCostoHistorico set codproveedor5=codproveedor4,costo5=costo4,fecha5=fecha4,tipodoc5=tipodoc4,nrodoc5=nrodoc4, codproveedor4=codproveedor3,costo4=costo3,fecha4=fecha3,tipodoc4=tipodoc3,nrodoc4=nrodoc3,codproveedor3=codproveedor2,costo3=costo2,fecha3=fecha2,tipodoc3=tipodoc2,nrodoc3=nrodoc2,codproveedor2=codproveedor1,costo2=costo1,fecha2=fecha1,tipodoc2=tipodoc1,nrodoc2=nrodoc1,codproveedor1='" + this.pcodproveedor.Replace("'", "''") + "',costo1=" + this.pcosto.ToString().Replace(",", ".") + ",fecha1='" + this.pfecha.ToString() + "',tipodoc1='" + this.ptipodoc.Replace("'", "''") + "',nrodoc1=" + this.pnrodoc + " where codempresa=" + this.pcodempresa + " and codarticulo='" + SqlTexto(this.pcodarticulo) + "'";
+            // fecha1 is written as yyyyMMdd HH:mm:ss, which the server reads the same way under any
+            // date order. pcodproveedor and ptipodoc must not be null here, or Replace throws.
+            string consulta = "update ArticuloCostoHistorico set codproveedor5=codproveedor4,costo5=costo4,fecha5=fecha4,tipodoc5=tipodoc4,nrodoc5=nrodoc4, codproveedor4=codproveedor3,costo4=costo3,fecha4=fecha3,tipodoc4=tipodoc3,nrodoc4=nrodoc3,codproveedor3=codproveedor2,costo3=costo2,fecha3=fecha2,tipodoc3=tipodoc2,nrodoc3=nrodoc2,codproveedor2=codproveedor1,costo2=costo1,fecha2=fecha1,tipodoc2=tipodoc1,nrodoc2=nrodoc1,codproveedor1='" + this.pcodproveedor.Replace("'", "''") + "',costo1=" + this.pcosto.ToString().Replace(",", ".") + ",fecha1='" + this.pfecha.ToString("yyyyMMdd HH:mm:ss", CultureInfo.InvariantCulture) + "',tipodoc1='" + this.ptipodoc.Replace("'", "''") + "',nrodoc1=" + this.pnrodoc + " where codempresa=" + this.pcodempresa + " and codarticulo='" + SqlTexto(this.pcodarticulo) + "'";
             dbdatos.ActualizarTabla(consulta);
         }
 
@@ -458,15 +458,15 @@ namespace Entidades
         public void ActualizarHistorialUltima()
         {
             DBDatos dbdatos = new DBDatos();
-            string consulta = "update ArticuloCostoHistorico set codproveedor1='" + this.pcodproveedor.Replace("'", "''") + "',costo1=" + this.pcosto.ToString().Replace(",", ".") + ",fecha1='" + this.pfecha.ToString() + "',tipodoc1='" + this.ptipodoc.Replace("'", "''") + "',nrodoc1=" + this.pnrodoc + " where codempresa=" + this.pcodempresa + " and codarticulo='" + SqlTexto(this.pcodarticulo) + "'";
+            string consulta = "update ArticuloCostoHistorico set codproveedor1='" + SqlTexto(this.pcodproveedor) + "',costo1=" + this.pcosto.ToString().Replace(",", ".") + ",fecha1='" + this.pfecha.ToString("yyyyMMdd HH:mm:ss", CultureInfo.InvariantCulture) + "',tipodoc1='" + SqlTexto(this.ptipodoc) + "',nrodoc1=" + this.pnrodoc + " where codempresa=" + this.pcodempresa + " and codarticulo='" + SqlTexto(this.pcodarticulo) + "'";
             dbdatos.ActualizarTabla(consulta);
         }
         public DataTable ObtenerCaducados(int codempresa, DateTime caducidad)
   {
             DBDatos dbdatos = new DBDatos();
-            // The date is sent in the current culture's ToString format. The stored procedure's
-            // parameter must accept that text.
-            return dbdatos.DatosTabla("exec RptCaducidad  " + codempresa + ",'" + caducidad.ToString() + "'");
+            // The date is sent as yyyyMMdd HH:mm:ss, which the server reads the same way under any
+            // date order.
+            return dbdatos.DatosTabla("exec RptCaducidad  " + codempresa + ",'" + caducidad.ToString("yyyyMMdd HH:mm:ss", CultureInfo.InvariantCulture) + "'");
         }
 
         /// <summary>
