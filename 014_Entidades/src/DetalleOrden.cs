@@ -244,8 +244,8 @@ namespace Entidades
 			DataRow fila = datos.RegistroTabla("SELECT codarticulo,cantidad,costo,total,registro,codorden,codempresa,codalmacen,codmedida,codimp,porcdescuento,tipoorigen,nroorigen,renglonorigen,pendiente,valorsec,contenidosec,codmedidasec,cantidadsec,costosec,totalsec,costoiva,totaliva,caducidad,lote,bonificacion,codigoprov,centro  FROM detalleorden where registro=" + registro + "  and codorden=" + codorden + " and codempresa=" + codempresa + "");
             if (fila != null)
             {
-					// costoiva, totaliva, codproveedor, fecha, tipodoc, nrodoc,
-					// descripciondetalle, espp and codvendedordetalle are not loaded here.
+					// codproveedor, fecha, tipodoc, nrodoc, descripciondetalle, espp and
+					// codvendedordetalle are not loaded here.
 					pcodarticulo = fila["codarticulo"].ToString();
 					pcodigoprov = fila["codigoprov"].ToString();
 					pcantidad = double.Parse(fila["cantidad"].ToString());
@@ -269,6 +269,8 @@ namespace Entidades
                     pcantidadsec = double.Parse(fila["cantidadsec"].ToString());
                     pcostosec = double.Parse(fila["costosec"].ToString());
                     ptotalsec = double.Parse(fila["totalsec"].ToString());
+                    pcostoiva = double.Parse(fila["costoiva"].ToString());
+                    ptotaliva = double.Parse(fila["totaliva"].ToString());
                     // A NULL caducidad turns into an empty string, which is stored as the
                     // 01/01/1901 placeholder. Convert.ToDateTime follows the current culture, so
                     // the day and month order depends on it.
@@ -339,10 +341,9 @@ namespace Entidades
         {
             DBDatos datos = new DBDatos();
             // Lines whose code is '_' or that have espp set show their own descripciondetalle in
-            // place of the article name. The left join to detalleordenAux matches only on order
-            // and company, not registro, so an order with several aux rows repeats each detail
-            // line once for every aux row.
-            return datos.DatosTabla("SELECT codarticulo,'nombrearticulo'=CASE WHEN detalleorden.codarticulo='_' OR ISNULL(detalleorden.espp,0)=1 THEN ISNULL(detalleorden.descripciondetalle,'')                        ELSE (select top 1 p.nombre from articulo p where p.codarticulo=detalleorden.codarticulo and p.codempresa=detalleorden.codempresa) END,codalmacen,codimp, porcdescuento,codmedida,cantidad,costo,total,tipoorigen,nroorigen,renglonorigen,pendiente,detalleorden.registro,costoiva,totaliva,valorsec,contenidosec,codmedidasec,cantidadsec,costosec,totalsec,codigoprov,centro,lote,FORMAT(caducidad, 'dd/MM/yyyy') AS caducidad, isnull(gramo,'') as gramo,isnull(talla,'') as talla,isnull(certificacion,'') as certificacion,isnull(piscina,'') as piscina, ISNULL(detalleorden.descripciondetalle,'') AS descripciondetalle, ISNULL(detalleorden.espp,0) AS espp, ISNULL(detalleorden.codvendedordetalle,'') AS codvendedordetalle  FROM detalleorden  left join detalleordenAux on detalleorden.codorden=detalleordenAux.codorden and detalleorden.codempresa=detalleordenAux.codempresa   where detalleorden.codorden= " + codcompra + "  and detalleorden.codempresa=" + codempresa + " order by detalleorden.registro");
+            // place of the article name. The left join to detalleordenAux matches on order,
+            // company and registro, so each line gets only its own aux row.
+            return datos.DatosTabla("SELECT codarticulo,'nombrearticulo'=CASE WHEN detalleorden.codarticulo='_' OR ISNULL(detalleorden.espp,0)=1 THEN ISNULL(detalleorden.descripciondetalle,'')                        ELSE (select top 1 p.nombre from articulo p where p.codarticulo=detalleorden.codarticulo and p.codempresa=detalleorden.codempresa) END,codalmacen,codimp, porcdescuento,codmedida,cantidad,costo,total,tipoorigen,nroorigen,renglonorigen,pendiente,detalleorden.registro,costoiva,totaliva,valorsec,contenidosec,codmedidasec,cantidadsec,costosec,totalsec,codigoprov,centro,lote,FORMAT(caducidad, 'dd/MM/yyyy') AS caducidad, isnull(gramo,'') as gramo,isnull(talla,'') as talla,isnull(certificacion,'') as certificacion,isnull(piscina,'') as piscina, ISNULL(detalleorden.descripciondetalle,'') AS descripciondetalle, ISNULL(detalleorden.espp,0) AS espp, ISNULL(detalleorden.codvendedordetalle,'') AS codvendedordetalle  FROM detalleorden  left join detalleordenAux on detalleorden.codorden=detalleordenAux.codorden and detalleorden.codempresa=detalleordenAux.codempresa and detalleorden.registro=detalleordenAux.registro   where detalleorden.codorden= " + codcompra + "  and detalleorden.codempresa=" + codempresa + " order by detalleorden.registro");
         }
         public DataTable ObtenerTodosM(int codorden, int codempresa)
         {
@@ -381,7 +382,7 @@ namespace Entidades
         }
 
         /// <summary>
-        /// The aux row is keyed by registro, but ObtenerTodos_Aux joins without it.
+        /// The aux row is keyed by registro, and ObtenerTodos_Aux joins on it.
         /// </summary>
         public void AgregarAux(int codorden, int codempresa, int registro, string gramo, string talla, string certificacion, string piscina)
         {
