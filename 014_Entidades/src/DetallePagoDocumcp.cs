@@ -144,7 +144,7 @@ namespace Entidades
                                        "case when tipodoc ='FACT' then "+
                                        "(select serie +'-'+nrodoc from compra where codempresa=d.codempresa and codcompra=numero) "+
                                        "  when tipodoc ='PROVI' or tipodoc ='N/CR_P' then (select serie +'-'+nrodoc from Provision where codempresa=d.codempresa and codprovision=numero) "+
-                                       " when tipodoc ='ADEL' then (select top 1 numerodocprov from documcp where codempresa=d.codempresa and documcp.numero=d.numero) "+
+                                       " when tipodoc ='ADEL' then (select top 1 numerodocprov from documcp where codempresa=d.codempresa and documcp.tipodoc=d.tipodoc and documcp.numero=d.numero) "+
                                        " else '' end AS numerodocprov,montoabono,"+
                                        "'operacion'=(select top 1 tipodoccc.operacion from tipodoccc where tipodoccc.coddoc=d.tipodoc), "+
                                        "'saldo'=isnull((select top 1 saldo from documcp do where d.tipodoc=do.tipodoc and d.numero=do.numero and d.codempresa=do.codempresa),0), "+
@@ -164,7 +164,7 @@ namespace Entidades
                                        "when tipodoc ='FACT' then " +
                                        "(select serie +'-'+nrodoc from compra where codempresa=d.codempresa and codcompra=numero) " +
                                        "  when tipodoc ='PROVI' then (select serie +'-'+nrodoc from Provision where codempresa=d.codempresa and codprovision=numero) " +
-                                       " when tipodoc ='ADEL' then (select top 1 numerodocprov from documcp where codempresa=d.codempresa and documcp.numero=d.numero) " +
+                                       " when tipodoc ='ADEL' then (select top 1 numerodocprov from documcp where codempresa=d.codempresa and documcp.tipodoc=d.tipodoc and documcp.numero=d.numero) " +
                                        " else '' end AS numerodocprov,montoabono,"+
                                        "'operacion'=(select top 1 tipodoccc.operacion from tipodoccc where tipodoccc.coddoc=d.tipodoc), "+
                                        "'saldo'=isnull((select top 1 saldo from documcp do where d.tipodoc=do.tipodoc and d.numero=do.numero and d.codempresa=do.codempresa),0), " +
