@@ -61,6 +61,7 @@ namespace Entidades
             {
                 objDatos.ActualizarTabla(strsql, Image2Bytes(objimagen), "qrcodigo");
             }
+            objimagen.Dispose();
         }
         public void Agregar2()
         {
