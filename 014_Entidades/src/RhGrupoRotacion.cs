@@ -117,9 +117,8 @@ namespace Entidades
             // cycle-1. With 3 day plus 2 night days, one day before the anchor gives (-1%5+5)%5 =
             // 4, which is night.
             int lnPos = ((lnDif % lnCiclo) + lnCiclo) % lnCiclo;
-            bool esDiurnaOriginal = lnPos < diasDiurno;
-            // Si la secuencia guardada inicia en nocturno, invertimos.
-            bool mostrarD = (turnoInicial == "N") ? !esDiurnaOriginal : esDiurnaOriginal;
+            // Si la secuencia guardada inicia en nocturno, primero van los dias nocturnos.
+            bool mostrarD = (turnoInicial == "N") ? lnPos >= diasNocturno : lnPos < diasDiurno;
             return mostrarD ? "D" : "N";
         }
     }
