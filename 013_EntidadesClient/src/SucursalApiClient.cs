@@ -92,9 +92,7 @@ namespace Entidades.Client
             // Sin cuerpo = Success=false.
             using var resp = await HttpFactory.GuardadoPara(_http).PostAsJsonAsync("api/sucursal/guardar-atomico", input).ConfigureAwait(false);
             resp.EnsureSuccessStatusCode();
-            var body = await resp.Content.ReadAsStringAsync().ConfigureAwait(false);
-            return (string.IsNullOrWhiteSpace(body) ? null : System.Text.Json.JsonSerializer.Deserialize<SucursalGuardarAtomicoResultDto>(body, new System.Text.Json.JsonSerializerOptions(System.Text.Json.JsonSerializerDefaults.Web)))
-                   ?? new SucursalGuardarAtomicoResultDto { Success = false, Error = "Respuesta vacia del servidor.", PasoQueFallo = "respuesta" };
+            return await LeerResultadoAtomico(resp).ConfigureAwait(false);
         }
 
         /// <summary>Creacion atomica v2 via POST confirmado del cliente durable.</summary>
@@ -124,12 +122,18 @@ namespace Entidades.Client
         {
             using var resp = await HttpFactory.GuardadoPara(_http).PostAsJsonAsync("api/sucursal/guardar-permiso-plataforma-atomico", input).ConfigureAwait(false);
             resp.EnsureSuccessStatusCode();
+            return await LeerResultadoAtomico(resp).ConfigureAwait(false);
+        }
+
+        // ---- helpers ----
+        // Sin cuerpo = Success=false.
+        private static async Task<SucursalGuardarAtomicoResultDto> LeerResultadoAtomico(HttpResponseMessage resp)
+        {
             var body = await resp.Content.ReadAsStringAsync().ConfigureAwait(false);
             return (string.IsNullOrWhiteSpace(body) ? null : System.Text.Json.JsonSerializer.Deserialize<SucursalGuardarAtomicoResultDto>(body, new System.Text.Json.JsonSerializerOptions(System.Text.Json.JsonSerializerDefaults.Web)))
                    ?? new SucursalGuardarAtomicoResultDto { Success = false, Error = "Respuesta vacia del servidor.", PasoQueFallo = "respuesta" };
         }
 
-        // ---- helpers ----
         private async Task<SucursalDto> GetSingle(string url)
         {
             using var resp = await _http.GetAsync(url).ConfigureAwait(false);
