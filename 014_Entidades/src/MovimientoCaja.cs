@@ -156,7 +156,7 @@ namespace Entidades
             // The row is matched on both codmovimiento and codempresa. When no row matches, every
             // field falls back to an empty or zero default, so codmovimiento equal to 0 tells the
             // caller that nothing was loaded.
-            DataRow Datos = Conexion.RegistroTabla("SELECT codmovimiento,codcaja,codtipo,fecha,fechainc,descripcion,documento,monto,origen,nroorigen,codempresa,codcuentaingresoegreso,anulado,DUI,gasto,centro,billete,cambio,codsucursal FROM MovimientoCaja where codmovimiento='" + codmovimiento.ToString() + "' and codempresa=" + codempresa.ToString() + "");
+            DataRow Datos = Conexion.RegistroTabla("SELECT codmovimiento,codcaja,codtipo,fecha,fechainc,descripcion,documento,monto,origen,nroorigen,codempresa,codcuentaingresoegreso,anulado,DUI,gasto,centro,billete,cambio,codsucursal,cliente,NCI FROM MovimientoCaja where codmovimiento='" + codmovimiento.ToString() + "' and codempresa=" + codempresa.ToString() + "");
             if (Datos != null)
             {
                 pcodmovimiento = int.Parse(Datos["codmovimiento"].ToString());
@@ -194,6 +194,8 @@ namespace Entidades
                 // throws here.
                 pbillete = double.Parse(Datos["billete"].ToString());
                 pcambio = double.Parse(Datos["cambio"].ToString());
+                pcliente = Datos["cliente"].ToString();
+                pNC = Datos["NCI"].ToString() == "" ? 0 : int.Parse(Datos["NCI"].ToString());
             }
             else
             {
@@ -218,6 +220,8 @@ namespace Entidades
                 pcodsucursal = "";
                 pbillete = 0;
                 pcambio = 0;
+                pcliente = "";
+                pNC = 0;
             }
         }
         // Funcion para determinar cuantos registros figuran en la tabla MovimientoCaja
@@ -395,7 +399,7 @@ namespace Entidades
                 "(codmovimiento,codcaja,codtipo,fecha,descripcion,documento,monto,origen,nroorigen,codempresa,codcuentaingresoegreso,anulado,DUi,gasto,centro,billete,cambio,codsucursal,aux) " +
                 "Values(" + codmovimiento.ToString() + ",'" + pcodcaja.Replace("'", "''") + "','" + pcodtipo.Replace("'", "''") + "'" +
                 ",'" + pfecha.ToString("yyyyMMdd") + "','" + pdescripcion.Replace("'", "''") + "','" + pdocumento.Replace("'", "''") + "'," + pmonto.ToString().Replace(",", ".") + ",'" + porigen.Replace("'", "''") + "'," + nroorigen.ToString() + "" +
-                ", " + pcodempresa.ToString() + ",'" + pcodcuentaingresoegreso.Replace("'", "''") + "'," + anulado.ToString() + ",'" + EscaparSql(pdui) + "','" + EscaparSql(pgasto) + "','" + EscaparSql(pcentro) + "'," + pbillete.ToString() + "," + pcambio.ToString() + ",'" + EscaparSql(pcodsucursal) + "','" + EscaparSql(paux) + "')";
+                ", " + pcodempresa.ToString() + ",'" + pcodcuentaingresoegreso.Replace("'", "''") + "'," + anulado.ToString() + ",'" + EscaparSql(pdui) + "','" + EscaparSql(pgasto) + "','" + EscaparSql(pcentro) + "'," + pbillete.ToString(CultureInfo.InvariantCulture) + "," + pcambio.ToString(CultureInfo.InvariantCulture) + ",'" + EscaparSql(pcodsucursal) + "','" + EscaparSql(paux) + "')";
 
             Conexion.ActualizarTabla(insertarCaja);
         }
@@ -408,7 +412,7 @@ namespace Entidades
                 "(codmovimiento,codcaja,codtipo,fecha,descripcion,documento,monto,origen,nroorigen,codempresa,codcuentaingresoegreso,anulado,DUi,gasto,centro,billete,cambio,codsucursal,aux) " +
                 "Values(" + codmovimiento.ToString() + ",'" + pcodcaja.Replace("'", "''") + "','" + pcodtipo.Replace("'", "''") + "'" +
                 ",'" + pfecha.ToString("yyyyMMdd") + "','" + pdescripcion.Replace("'", "''") + "','" + pdocumento.Replace("'", "''") + "'," + pmonto.ToString().Replace(",", ".") + ",'" + porigen.Replace("'", "''") + "'," + nroorigen.ToString() + "" +
-                ", " + pcodempresa.ToString() + ",'" + pcodcuentaingresoegreso.Replace("'", "''") + "'," + anulado.ToString() + ",'" + EscaparSql(pdui) + "','" + EscaparSql(pgasto) + "','" + EscaparSql(pcentro) + "'," + pbillete.ToString() + "," + pcambio.ToString() + ",'" + EscaparSql(pcodsucursal) + "','" + EscaparSql(paux) + "')";
+                ", " + pcodempresa.ToString() + ",'" + pcodcuentaingresoegreso.Replace("'", "''") + "'," + anulado.ToString() + ",'" + EscaparSql(pdui) + "','" + EscaparSql(pgasto) + "','" + EscaparSql(pcentro) + "'," + pbillete.ToString(CultureInfo.InvariantCulture) + "," + pcambio.ToString(CultureInfo.InvariantCulture) + ",'" + EscaparSql(pcodsucursal) + "','" + EscaparSql(paux) + "')";
 
             // Same insert as Agregar, run through ActualizarTablaTransaccion. Keep both statements
             // identical.
@@ -424,7 +428,7 @@ namespace Entidades
             string insertarCaja = "exec spMovimientoCajaInsert " + pcodempresa.ToString() + "," + codmovimiento.ToString() + ",'" + pcodcaja.Replace("'", "''") + "','" + pcodtipo.Replace("'", "''") + "'" +
                 ",'" + pfecha.ToString("yyyyMMdd") + "','" + pdescripcion.Replace("'", "''") + "','" + pdocumento.Replace("'", "''") + "'," + pmonto.ToString().Replace(",", ".") + ",'" + porigen.Replace("'", "''") + "'," + nroorigen.ToString() + "" +
                 ",'" + pcodcuentaingresoegreso.Replace("'", "''") + "'," + anulado.ToString() + ",0,'" + EscaparSql(pdui) + "','" + EscaparSql(pgasto) + "'" +
-                ",'" + EscaparSql(pcentro) + "'," + pbillete.ToString() + "," + pcambio.ToString() + ",'" + EscaparSql(pcodsucursal) + "','" + EscaparSql(paux) + "'" +
+                ",'" + EscaparSql(pcentro) + "'," + pbillete.ToString(CultureInfo.InvariantCulture) + "," + pcambio.ToString(CultureInfo.InvariantCulture) + ",'" + EscaparSql(pcodsucursal) + "','" + EscaparSql(paux) + "'" +
                 ",'" + EscaparSql(pcliente) + "', " + pNC.ToString() + ",'" + EscaparSql(factura) + "'," + codfactura.ToString();
 
 
@@ -439,7 +443,7 @@ namespace Entidades
             string insertarCaja = "exec spMovimientoCajaUpdate " + pcodempresa.ToString() + "," + codmovimiento.ToString() + ",'" + pcodcaja.Replace("'", "''") + "','" + pcodtipo.Replace("'", "''") + "'" +
                 ",'" + pfecha.ToString("yyyyMMdd") + "','" + pdescripcion.Replace("'", "''") + "','" + pdocumento.Replace("'", "''") + "'," + pmonto.ToString().Replace(",", ".") + ",'" + porigen.Replace("'", "''") + "'," + nroorigen.ToString() + "" +
                 ",'" + pcodcuentaingresoegreso.Replace("'", "''") + "'," + anulado.ToString() + ",0,'" + EscaparSql(pdui) + "','" + EscaparSql(pgasto) + "'" +
-                ",'" + EscaparSql(pcentro) + "'," + pbillete.ToString() + "," + pcambio.ToString() + ",'" + EscaparSql(pcodsucursal) + "','" + EscaparSql(paux) + "'" +
+                ",'" + EscaparSql(pcentro) + "'," + pbillete.ToString(CultureInfo.InvariantCulture) + "," + pcambio.ToString(CultureInfo.InvariantCulture) + ",'" + EscaparSql(pcodsucursal) + "','" + EscaparSql(paux) + "'" +
                 ",'" + EscaparSql(pcliente) + "', " + pNC.ToString() + ",'" + EscaparSql(factura) + "'," + codfactura.ToString();
             Conexion.ActualizarTabla(insertarCaja);
         }
@@ -452,7 +456,7 @@ namespace Entidades
             string insertarCaja = "exec spMovimientoCajaInsert " + pcodempresa.ToString() + "," + codmovimiento.ToString() + ",'" + pcodcaja.Replace("'", "''") + "','" + pcodtipo.Replace("'", "''") + "'" +
                 ",'" + pfecha.ToString("yyyyMMdd") + "','" + pdescripcion.Replace("'", "''") + "','" + pdocumento.Replace("'", "''") + "'," + pmonto.ToString().Replace(",", ".") + ",'" + porigen.Replace("'", "''") + "'," + nroorigen.ToString() + "" +
                 ",'" + pcodcuentaingresoegreso.Replace("'", "''") + "'," + anulado.ToString() + ",0,'" + EscaparSql(pdui) + "','" + EscaparSql(pgasto) + "'" +
-                ",'" + EscaparSql(pcentro) + "'," + pbillete.ToString() + "," + pcambio.ToString() + ",'" + EscaparSql(pcodsucursal) + "','" + EscaparSql(paux) + "'" +
+                ",'" + EscaparSql(pcentro) + "'," + pbillete.ToString(CultureInfo.InvariantCulture) + "," + pcambio.ToString(CultureInfo.InvariantCulture) + ",'" + EscaparSql(pcodsucursal) + "','" + EscaparSql(paux) + "'" +
                 ",'" + EscaparSql(pcliente) + "', " + pNC.ToString() + ",'" + EscaparSql(factura) + "'," + codfactura.ToString();
 
             Conexion.ActualizarTablaTransaccion(insertarCaja);
@@ -528,7 +532,7 @@ namespace Entidades
                 ",documento='" + pdocumento.Replace("'", "''") + "',monto=" + pmonto.ToString().Replace(",", ".") + ",origen='" + porigen.Replace("'", "''") + "'" +
                 ", nroorigen = " + pnroorigen.ToString() + ", codempresa = " + pcodempresa.ToString() + "" +
                 ",codcuentaingresoegreso='" + pcodcuentaingresoegreso.Replace("'", "''") + "',DUI='" + EscaparSql(pdui) + "',gasto='" + EscaparSql(pgasto) + "'" +
-                ",billete=" + pbillete.ToString() + ",cambio=" + pcambio.ToString() + "" +
+                ",billete=" + pbillete.ToString(CultureInfo.InvariantCulture) + ",cambio=" + pcambio.ToString(CultureInfo.InvariantCulture) + "" +
                 ",codsucursal='" + EscaparSql(codsucursal) + "'  " +
                 ",cliente='" + EscaparSql(pcliente) + "', NCI=" + pNC.ToString() +
                 "where codmovimiento = '" + codmovimiento.ToString() + "' and codempresa=" + pcodempresa.ToString() + "";
@@ -548,7 +552,7 @@ namespace Entidades
                 ",documento='" + pdocumento.Replace("'", "''") + "',monto=" + pmonto.ToString().Replace(",", ".") + ",origen='" + porigen.Replace("'", "''") + "'" +
                 ", nroorigen = " + pnroorigen.ToString() + ", codempresa = " + pcodempresa.ToString() + "" +
                 ",codcuentaingresoegreso='" + pcodcuentaingresoegreso.Replace("'", "''") + "',DUI='" + EscaparSql(pdui) + "',gasto='" + EscaparSql(pgasto) + "'" +
-                ",billete=" + pbillete.ToString() + ",cambio=" + pcambio.ToString() + "" +
+                ",billete=" + pbillete.ToString(CultureInfo.InvariantCulture) + ",cambio=" + pcambio.ToString(CultureInfo.InvariantCulture) + "" +
                 ",codsucursal='" + EscaparSql(codsucursal) + "'  " +
                 ",cliente='" + EscaparSql(pcliente) + "', NCI=" + pNC.ToString() +
                 "where codmovimiento = '" + codmovimiento.ToString() + "' and codempresa=" + pcodempresa.ToString() + "";
