@@ -310,6 +310,7 @@ namespace Entidades
                 pdescripcion = laconsulta["descripcion"].ToString();
                 pporcdescuento =double.Parse(laconsulta["porcdescuento"].ToString());
                 pdescuento = double.Parse(laconsulta["descuento"].ToString());
+                pexento = double.Parse(laconsulta["exento"].ToString());
                 psubtotal =double.Parse(laconsulta["subtotal"].ToString());
                 pimpuesto = double.Parse(laconsulta["impuesto"].ToString());
                 pimpuesto5 = double.Parse(laconsulta["impuesto5"].ToString());
@@ -497,12 +498,12 @@ namespace Entidades
             string textosql;
 
             textosql = "insert into Orden(codorden,codproveedor,fecemis,fecharegistro,fecvenc,condpago,nrocontrol,descripcion,porcdescuento,descuento,subtotal,impuesto,tarifaiva,otro," +
-            "total,saldo,impuestostring,codempresa,nrodoc,[status], exento,numeroplanillaimp,tipodoc) values (" +
+            "total,saldo,impuestostring,codempresa,nrodoc,[status], exento,numeroplanillaimp,tipodoc,impuesto5,tarifaiva5,retencion) values (" +
                 pcodorden.ToString() + ",'" + (pcodproveedor ?? "").Replace("'", "''") + "','" + pfecemis.ToString("yyyyMMdd") + "','" + pfecharegistro.ToString("yyyyMMdd") + "','" + pfecvenc.ToString("yyyyMMdd") + "'," + pcondpago.ToString() + ",'" + pnrocontrol.Replace("'", "''") + "','" +
                 pdescripcion.Replace("'", "''") + "'," + pporcdescuento.ToString().Replace(",", ".") + "," + pdescuento.ToString().Replace(",", ".") + "," +
                 psubtotal.ToString().Replace(",", ".") + "," + pimpuesto.ToString().Replace(",", ".") + "," + ptarifaiva.ToString().Replace(",", ".") + "," + potro.ToString().Replace(",", ".") + "," + ptotal.ToString().Replace(",", ".") + "," +
                 psaldo.ToString().Replace(",", ".") + ",'" + pimpuestostring.Replace("'", "''") + "', " + pcodempresa.ToString() + ",'" + pnrodoc.Replace("'", "''") + "','" + (pstatus ?? "").Replace("'", "''") + "'," + pexento.ToString().Replace(",", ".") +
-                ",'" + pnumeroplanillaimp.Replace("'", "''") + "','" + (ptipodoc ?? "").Replace("'", "''") + "')";
+                ",'" + pnumeroplanillaimp.Replace("'", "''") + "','" + (ptipodoc ?? "").Replace("'", "''") + "'," + pimpuesto5.ToString().Replace(",", ".") + "," + ptarifaiva5.ToString().Replace(",", ".") + "," + pretencion.ToString() + ")";
 
             laconexion.ActualizarTabla(textosql);
         }
@@ -523,6 +524,10 @@ namespace Entidades
                        ",nrodoc='" + pnrodoc.Replace("'", "''") + "'" +
                        ", exento=" + pexento.ToString().Replace(",", ".") +
                        " , numeroplanillaimp='" + pnumeroplanillaimp.Replace("'", "''") + "'" +
+                       ", tarifaiva=" + ptarifaiva.ToString().Replace(",", ".") +
+                       ", impuesto5=" + pimpuesto5.ToString().Replace(",", ".") +
+                       ", tarifaiva5=" + ptarifaiva5.ToString().Replace(",", ".") +
+                       ", tipodoc='" + (ptipodoc ?? "").Replace("'", "''") + "'" +
                        " where codorden=" + pcodorden.ToString() + " and codempresa=" + pcodempresa.ToString(); 
 
            
