@@ -155,7 +155,7 @@ namespace Entidades
 
         public DataTable ObtenerTodos(int codempresa)
         {
-            string raizSQL = "SELECT codajuste,fecemis,descripcion,codtipoajusteentrada,codtipoajustesalida,codajuste,status,pedido,lote,elaboracion,vencimiento,codalmacen,codcliente,precio,rentabilidad,codarticulo,cantidadprod,costouni,costototal,sinformula FROM OrdenProduccion where  codempresa=" + codempresa.ToString() + " order by codajuste";
+            string raizSQL = "SELECT codOrdenProduccion,fecemis,descripcion,codtipoajusteentrada,codtipoajustesalida,codajuste,status,pedido,lote,elaboracion,vencimiento,codalmacen,codcliente,precio,rentabilidad,codarticulo,cantidadprod,costouni,costototal,sinformula FROM OrdenProduccion where  codempresa=" + codempresa.ToString() + " order by codOrdenProduccion";
 
             DBAccess.DBDatos dBDatos = new DBAccess.DBDatos();
             DataTable dataTable = dBDatos.DatosTabla(raizSQL);
@@ -322,7 +322,7 @@ namespace Entidades
         {
             DBDatos dBDatos = new DBDatos();
             string raizSql;
-            raizSql = "update  OrdenProduccion set procesada =" +0.ToString()+ " where procesada=0 and codarticulo='" + Escapar(codarticulo) + "' and codcliente='" + Escapar(codcliente) + "' and codempresa=" + codempresa.ToString();
+            raizSql = "update  OrdenProduccion set procesada =" +1.ToString()+ " where procesada=0 and codarticulo='" + Escapar(codarticulo) + "' and codcliente='" + Escapar(codcliente) + "' and codempresa=" + codempresa.ToString();
             dBDatos.ActualizarTabla(raizSql);
 
         }
