@@ -320,7 +320,7 @@ namespace Entidades
         public void ActualizaExcedente(double excedente, int codPago, int codempresa)
         {
             DBDatos objacceso = new DBDatos();
-            string sql = " update pago2 set excedente=" + excedente + " where codPago=" + codPago + " and codempresa=" + codempresa;
+            string sql = " update pago2 set excedente=" + excedente.ToString().Replace(",", ".") + " where codPago=" + codPago + " and codempresa=" + codempresa;
             objacceso.ActualizarTabla(sql);
         }
 
