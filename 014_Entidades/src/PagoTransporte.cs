@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Globalization;
 using DBAccess;
 
 namespace Entidades
@@ -187,7 +188,7 @@ namespace Entidades
         {
             DBDatos objacceso = new DBDatos();
             string sql = "insert into PagoTransporte(codigo,codempresa,codpago,factura,total,total1,total2,total3,total8,numContainer,totalContainer,combustible,otroDescuento,mensualidad,descuentoTotal,mes,semana,observacion) " +
-               " values (" + codigo + "," + codempresa + "," + codpago + ",'" + (factura ?? "").Replace("'", "''") + "'," + total + "," + total1 + "," + total2 + "," + total3 + "," + total8 + "," + numContainer + "," + totalContainer + "," + combustible + "," + otroDescuento + "," + mensualidad + "," + descuentoTotal + ",'" + (pmes ?? "").Replace("'", "''") + "','" + (psemana ?? "").Replace("'", "''") + "','" + (pobservacion ?? "").Replace("'", "''") + "')";
+               " values (" + codigo + "," + codempresa + "," + codpago + ",'" + (factura ?? "").Replace("'", "''") + "'," + total.ToString(CultureInfo.InvariantCulture) + "," + total1.ToString(CultureInfo.InvariantCulture) + "," + total2.ToString(CultureInfo.InvariantCulture) + "," + total3.ToString(CultureInfo.InvariantCulture) + "," + total8.ToString(CultureInfo.InvariantCulture) + "," + numContainer + "," + totalContainer.ToString(CultureInfo.InvariantCulture) + "," + combustible.ToString(CultureInfo.InvariantCulture) + "," + otroDescuento.ToString(CultureInfo.InvariantCulture) + "," + mensualidad.ToString(CultureInfo.InvariantCulture) + "," + descuentoTotal.ToString(CultureInfo.InvariantCulture) + ",'" + (pmes ?? "").Replace("'", "''") + "','" + (psemana ?? "").Replace("'", "''") + "','" + (pobservacion ?? "").Replace("'", "''") + "')";
             objacceso.ActualizarTabla(sql);
         }
 
