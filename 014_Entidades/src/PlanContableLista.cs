@@ -84,7 +84,7 @@ namespace Entidades
             DBDatos datos = new DBDatos();
             string sql = string.Format(
                 "INSERT INTO PlanContableListas (codempresa, codcuenta, codlista, lista) VALUES ({0}, '{1}', '{2}', '{3}')",
-                this.pcodempresa, this.pcodcuenta?.Replace("'", "''"), this.pcodlista?.Replace("'", "''"), this.plista.Replace("'", "''"));
+                this.pcodempresa, this.pcodcuenta?.Replace("'", "''"), this.pcodlista?.Replace("'", "''"), this.plista?.Replace("'", "''"));
             datos.ActualizarTabla(sql);
         }
 
@@ -96,7 +96,7 @@ namespace Entidades
             // rewritten.
             string sql = string.Format(
                 "UPDATE PlanContableListas SET lista = '{0}' WHERE codempresa = {1} AND codcuenta = '{2}' AND codlista = '{3}'",
-                this.plista.Replace("'", "''"), this.pcodempresa, this.pcodcuenta?.Replace("'", "''"), this.pcodlista?.Replace("'", "''"));
+                this.plista?.Replace("'", "''"), this.pcodempresa, this.pcodcuenta?.Replace("'", "''"), this.pcodlista?.Replace("'", "''"));
             datos.ActualizarTabla(sql);
         }
 
