@@ -91,7 +91,7 @@ namespace Entidades
                         " Select 'P' as Tipo,codprovision as codcompra,codproveedor,(select top 1 nombre from proveedor where codempresa=Provision.codempresa and codproveedor=Provision.codproveedor) as Proveedor , " +
                         " Provision.serie + '-' + Provision.nrodoc as Factura, " +
                         " convert(varchar, CONVERT(char(10), fecemis, 103)) as fechaCompra, condpago as Plazo " +
-                        ",isnull((select top 1 total from RetencionP where codempresa = Provision.codempresa and codRetencion = codretencion and[status] <> 'ANU'), 0) as Retencion " +
+                        ",isnull((select top 1 total from RetencionP where codempresa = Provision.codempresa and codRetencion = Provision.codretencion and[status] <> 'ANU'), 0) as Retencion " +
                         ",isnull((select sum(Total) from DevolucionCompra where codempresa = Provision.codempresa and DevolucionCompra.factura = Provision.serie + '-' + Provision.nrodoc and DevolucionCompra.[status] <> 'ANU'),0) as Ncredito " +
                         ",total,saldo ,0 as nCuotas ,0 as calculado,'' as comentario " +
                         " from Provision where codempresa = " + codempresa.ToString() +
@@ -108,7 +108,7 @@ namespace Entidades
         public void PagoPlanificado(String tipodoc, double cuota, int codpago, int codcompra, int codpagoDet, int codempresa)
         {
             DBDatos MiData = new DBDatos();
-            string sqry = "exec dbo.spPagoPlanificado " + codempresa.ToString() + ",'" + Texto(tipodoc) + "'," + codcompra.ToString() + "," + cuota.ToString() + "," + codpago.ToString() + "," + codpagoDet.ToString();
+            string sqry = "exec dbo.spPagoPlanificado " + codempresa.ToString() + ",'" + Texto(tipodoc) + "'," + codcompra.ToString() + "," + cuota.ToString().Replace(",", ".") + "," + codpago.ToString() + "," + codpagoDet.ToString();
             MiData.RegistroTabla(sqry);
         }
 
@@ -116,7 +116,7 @@ namespace Entidades
         public void PagoPlanificadoConTrans(String tipodoc, double cuota, int codpago, int codcompra, int codpagoDet, int codempresa)
         {
             DBDatos MiData = new DBDatos();
-            string sqry = "exec dbo.spPagoPlanificado " + codempresa.ToString() + ",'" + Texto(tipodoc) + "'," + codcompra.ToString() + "," + cuota.ToString() + "," + codpago.ToString() + "," + codpagoDet.ToString();
+            string sqry = "exec dbo.spPagoPlanificado " + codempresa.ToString() + ",'" + Texto(tipodoc) + "'," + codcompra.ToString() + "," + cuota.ToString().Replace(",", ".") + "," + codpago.ToString() + "," + codpagoDet.ToString();
             MiData.ActualizarTablaTransaccion(sqry);
         }
 
