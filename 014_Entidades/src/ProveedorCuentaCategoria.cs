@@ -85,8 +85,8 @@ namespace Entidades
                                         $"'nombrecuentacosto' = dbo.FNombrecuenta(pc.codcuentaCompra, pc.codempresa)," +
                                         $"'boton4' = '...', 'codcuenta' = pc.codcuenta," +
                                         $"'nombrecuenta' = dbo.FNombrecuenta(pc.codcuenta, pc.codempresa) from auxiliar ax "+
-                                        $" left join proveedorcuentacategoria pc on ax.codigo=pc.codcategoria and ax.codempresa=pc.codempresa " +
-                                        $"where ax.codempresa =" + codempresa + " and ax.tipo1='ctp' and pc.tipo='P' order by codigo");
+                                        $" left join proveedorcuentacategoria pc on ax.codigo=pc.codcategoria and ax.codempresa=pc.codempresa and pc.tipo='P' " +
+                                        $"where ax.codempresa =" + codempresa + " and ax.tipo1='ctp' order by codigo");
         }
         /// <summary>
         /// Customer counterpart of ObtenerTodosProv: tipo1 'ctc' in auxiliar and tipo 'C' in the
@@ -104,8 +104,8 @@ namespace Entidades
                                         $"'nombrecuentacosto' = dbo.FNombrecuenta(pc.codcuentaCompra, pc.codempresa)," +
                                         $"'boton4' = '...', 'codcuenta' = pc.codcuenta," +
                                         $"'nombrecuenta' = dbo.FNombrecuenta(pc.codcuenta, pc.codempresa) from auxiliar ax " +
-                                        $" left join proveedorcuentacategoria pc on ax.codigo=pc.codcategoria and ax.codempresa=pc.codempresa " +
-                                        $"where ax.codempresa =" + codempresa + " and ax.tipo1='ctc' and pc.tipo='C' order by codigo");
+                                        $" left join proveedorcuentacategoria pc on ax.codigo=pc.codcategoria and ax.codempresa=pc.codempresa and pc.tipo='C' " +
+                                        $"where ax.codempresa =" + codempresa + " and ax.tipo1='ctc' order by codigo");
         }
         //Agregar
         public void Agregar()
