@@ -259,7 +259,7 @@ namespace Entidades
 		public Provision(int codprovision, int codempresa)
 		{
 			DBDatos datos = new DBDatos();
-			DataRow fila = datos.RegistroTabla("SELECT codprovision,numerocomprobante,codretencion,codproveedor,fecemis,fecvenc,fecharegistro,condpago,nrocontrol,descripcion,porcdescuento,descuento,subtotal,impuesto,otro,total,saldo,impuestostring,codempresa,serie,nrodoc,[status],numeroplanillaimp,codsustento,tipodoc,  factura,autorizacionFact,codtipodoc,codprovisionFact,GALVEFEN,formadepago1,Aux,usuario from provision where codprovision=" + codprovision.ToString() + " and codempresa=" + codempresa.ToString());
+			DataRow fila = datos.RegistroTabla("SELECT codprovision,numerocomprobante,codretencion,codproveedor,fecemis,fecvenc,fecharegistro,condpago,nrocontrol,descripcion,porcdescuento,descuento,subtotal,impuesto,otro,total,saldo,impuestostring,codempresa,serie,nrodoc,[status],numeroplanillaimp,codsustento,tipodoc,  factura,autorizacionFact,codtipodoc,codprovisionFact,GALVEFEN,formadepago1,Aux,usuario,exento,tarifaiva,ice,irbp,formadepago2 from provision where codprovision=" + codprovision.ToString() + " and codempresa=" + codempresa.ToString());
 			if (fila != null)
 			{
 				pcodprovision = int.Parse(fila["codprovision"].ToString());
@@ -304,6 +304,11 @@ namespace Entidades
 				pcodprovisionFact = int.Parse(fila["codprovisionFact"].ToString());
 				pGALVEFEN = int.Parse(fila["GALVEFEN"].ToString());
 				pAux = int.Parse(fila["Aux"].ToString());
+				double.TryParse(fila["exento"].ToString(), out pexento);
+				double.TryParse(fila["tarifaiva"].ToString(), out ptarifaiva);
+				double.TryParse(fila["ice"].ToString(), out pice);
+				double.TryParse(fila["irbp"].ToString(), out pirbp);
+				pformadepago2 = fila["formadepago2"].ToString();
                 
 			}
 			else
@@ -355,7 +360,7 @@ namespace Entidades
         public DataTable Top1(int codempresa, int codprovision)
         {
             DBDatos datos = new DBDatos();
-            DataTable tabla = datos.DatosTabla("codprovision,numerocomprobante,codretencion,codproveedor,fecemis,fecvenc,fecharegistro,condpago,nrocontrol,descripcion,porcdescuento,subtotal,impuesto,otro,total,saldo,impuestostring,codempresa,serie,nrodoc,status,descuento,exento,tarifaiva,ice,irbp,numeroplanillaimp,fechainc,codsustento,tipodoc,formadepago1,formadepago2,factura,autorizacionFact,codtipodoc,codprovisionFact,GALVEFEN FROM provision where  codempresa=" + codempresa.ToString() + " and codprovision =" + codprovision.ToString());
+            DataTable tabla = datos.DatosTabla("SELECT codprovision,numerocomprobante,codretencion,codproveedor,fecemis,fecvenc,fecharegistro,condpago,nrocontrol,descripcion,porcdescuento,subtotal,impuesto,otro,total,saldo,impuestostring,codempresa,serie,nrodoc,status,descuento,exento,tarifaiva,ice,irbp,numeroplanillaimp,fechainc,codsustento,tipodoc,formadepago1,formadepago2,factura,autorizacionFact,codtipodoc,codprovisionFact,GALVEFEN FROM provision where  codempresa=" + codempresa.ToString() + " and codprovision =" + codprovision.ToString());
             return tabla;
         }
 
@@ -447,7 +452,7 @@ namespace Entidades
         public DataTable ObtenerTodosGrid_CTAS(int codempresa)
         {
             DBDatos datos = new DBDatos();
-            DataTable tabla = datos.DatosTabla("SELECT p.codprovision AS Codigo, td.descripcion AS [Tipo Documento], pr.nombre AS Proveedor, p.serie + '-' + p.nrodoc AS Documento, p.status AS Estado, p.fecemis AS Fecha, p.condpago AS Plazo, p.Impuesto, p.Total, p.Saldo, p.Descripcion, ISNULL(SUM(k.montoretenido), 0) AS Retenido, p.Usuario, " +
+            DataTable tabla = datos.DatosTabla("SELECT p.codprovision AS Codigo, td.descripcion AS [Tipo Documento], pr.nombre AS Proveedor, p.serie + '-' + p.nrodoc AS Documento, p.status AS Estado, p.fecemis AS Fecha, p.condpago AS Plazo, p.Impuesto, p.Total, p.Saldo, p.Descripcion, ISNULL(MAX(k.Retenido), 0) AS Retenido, p.Usuario, " +
                 " isnull(MAX(CASE WHEN d.registro = 1 THEN d.codcuenta + ' ' + dbo.FNombrecuenta(d.codcuenta, p.codempresa) + ' IVA ' + ISNULL(tg.descripcion, '') END),'') AS Cuenta1, " +
                 " isnull(MAX(CASE WHEN d.registro = 2 THEN d.codcuenta + ' ' + dbo.FNombrecuenta(d.codcuenta, p.codempresa) + ' IVA ' + ISNULL(tg.descripcion, '') END),'') AS Cuenta2, " +
                 " isnull(MAX(CASE WHEN d.registro = 3 THEN d.codcuenta + ' ' + dbo.FNombrecuenta(d.codcuenta, p.codempresa) + ' IVA ' + ISNULL(tg.descripcion, '') END),'') AS Cuenta3," +
@@ -456,7 +461,7 @@ namespace Entidades
                 "LEFT JOIN Tipodoccp td ON td.coddoc = p.tipodoc LEFT JOIN Proveedor pr ON pr.codempresa = p.codempresa AND pr.codproveedor = p.codproveedor " +
                 "LEFT JOIN detalleProvision  d ON d.codempresa = p.codempresa AND d.codprovision = p.codprovision " +
                 "LEFT JOIN Tarifa_IVA_Gastos tg ON tg.codigo = d.tar_iva " + 
-                "LEFT JOIN RetencionPDetalle k ON k.codempresa = p.codempresa AND k.tipodoc = 'PROVI' AND k.numero = p.codprovision " +
+                "LEFT JOIN (SELECT codempresa, numero, SUM(ISNULL(montoretenido, 0)) AS Retenido FROM RetencionPDetalle WHERE tipodoc = 'PROVI' GROUP BY codempresa, numero) k ON k.codempresa = p.codempresa AND k.numero = p.codprovision " +
                 "WHERE p.codempresa = " + codempresa.ToString() + " GROUP BY p.codprovision,td.descripcion, P.descripcion, pr.nombre, p.serie, p.nrodoc, p.status, p.fecemis, p.condpago, p.Impuesto, p.Total, p.Saldo, p.Usuario ORDER BY p.codprovision DESC;");
             return tabla;
         }
@@ -464,7 +469,7 @@ namespace Entidades
         public DataTable ObtenerTodosGrid_CTAS_usuario(string usuario, int codempresa)
         {
             DBDatos datos = new DBDatos();
-            DataTable tabla = datos.DatosTabla("SELECT p.codprovision AS Codigo, td.descripcion AS [Tipo Documento], pr.nombre AS Proveedor, p.serie + '-' + p.nrodoc AS Documento, p.status AS Estado, p.fecemis AS Fecha, p.condpago AS Plazo, p.Impuesto, p.Total, p.Saldo, p.Descripcion, ISNULL(SUM(k.montoretenido), 0) AS Retenido, p.Usuario, " +
+            DataTable tabla = datos.DatosTabla("SELECT p.codprovision AS Codigo, td.descripcion AS [Tipo Documento], pr.nombre AS Proveedor, p.serie + '-' + p.nrodoc AS Documento, p.status AS Estado, p.fecemis AS Fecha, p.condpago AS Plazo, p.Impuesto, p.Total, p.Saldo, p.Descripcion, ISNULL(MAX(k.Retenido), 0) AS Retenido, p.Usuario, " +
                 " isnull(MAX(CASE WHEN d.registro = 1 THEN d.codcuenta + ' ' + dbo.FNombrecuenta(d.codcuenta, p.codempresa) + ' IVA ' + ISNULL(tg.descripcion, '') END),'') AS Cuenta1, " +
                 " isnull(MAX(CASE WHEN d.registro = 2 THEN d.codcuenta + ' ' + dbo.FNombrecuenta(d.codcuenta, p.codempresa) + ' IVA ' + ISNULL(tg.descripcion, '') END),'') AS Cuenta2, " +
                 " isnull(MAX(CASE WHEN d.registro = 3 THEN d.codcuenta + ' ' + dbo.FNombrecuenta(d.codcuenta, p.codempresa) + ' IVA ' + ISNULL(tg.descripcion, '') END),'') AS Cuenta3," +
@@ -473,7 +478,7 @@ namespace Entidades
                 "LEFT JOIN Tipodoccp td ON td.coddoc = p.tipodoc LEFT JOIN Proveedor pr ON pr.codempresa = p.codempresa AND pr.codproveedor = p.codproveedor " +
                 "LEFT JOIN detalleProvision  d ON d.codempresa = p.codempresa AND d.codprovision = p.codprovision " +
                 "LEFT JOIN Tarifa_IVA_Gastos tg ON tg.codigo = d.tar_iva " +
-                "LEFT JOIN RetencionPDetalle k ON k.codempresa = p.codempresa AND k.tipodoc = 'PROVI' AND k.numero = p.codprovision " +
+                "LEFT JOIN (SELECT codempresa, numero, SUM(ISNULL(montoretenido, 0)) AS Retenido FROM RetencionPDetalle WHERE tipodoc = 'PROVI' GROUP BY codempresa, numero) k ON k.codempresa = p.codempresa AND k.numero = p.codprovision " +
                 "WHERE p.codempresa = " + codempresa.ToString() + " and p.usuario='" + (usuario ?? "").Replace("'", "''") + "' GROUP BY p.codprovision, td.descripcion, P.descripcion, " +
                 " pr.nombre, p.serie, p.nrodoc, p.status, p.fecemis, p.condpago, p.Impuesto, p.Total, p.Saldo, p.Usuario ORDER BY p.codprovision DESC;");
             return tabla;
@@ -526,6 +531,8 @@ namespace Entidades
         {
             DBDatos datos = new DBDatos();
             DataRow fila = datos.RegistroTabla("select top 1 codprovision from provision where codempresa=" + codempresa.ToString() + " order by codprovision desc ");
+            if (fila == null)
+                return 0;
             int valor = int.Parse(fila[0].ToString());
             return valor;
         }
