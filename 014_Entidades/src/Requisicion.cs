@@ -142,10 +142,12 @@ namespace Entidades
         {
             DBAccess.DBDatos dbdatos = new DBAccess.DBDatos();
             DataRow dr;
-            dr = dbdatos.RegistroTabla("SELECT codrequisicion,codproveedor,fecemis,fecvenc,condpago,nrocontrol,descripcion,porcdescuento,descuento,subtotal,impuesto,otro,total,saldo,impuestostring,codempresa,nrodoc,[status],numeroplanillaimp from Requisicion where codrequisicion=" + codrequisicion.ToString() + " and codempresa=" + codempresa.ToString() + "");
+            dr = dbdatos.RegistroTabla("SELECT codrequisicion,codproveedor,fecemis,fecvenc,condpago,nrocontrol,descripcion,porcdescuento,descuento,subtotal,impuesto,otro,total,saldo,impuestostring,codempresa,nrodoc,[status],numeroplanillaimp,exento,tarifaiva from Requisicion where codrequisicion=" + codrequisicion.ToString() + " and codempresa=" + codempresa.ToString() + "");
             if (dr != null)
             {
                 pcodrequisicion = int.Parse(dr["codrequisicion"].ToString());
+                pexento = double.Parse(dr["exento"].ToString());
+                ptarifaiva = double.Parse(dr["tarifaiva"].ToString());
                 pcodproveedor = dr["codproveedor"].ToString();
                 if (dr["fecemis"].ToString() == "")
                 {
@@ -206,10 +208,12 @@ namespace Entidades
         {
             DBAccess.DBDatos dbdatos = new DBAccess.DBDatos();
             DataRow dr;
-            dr = dbdatos.RegistroTabla("SELECT codrequisicion,codproveedor,fecemis,fecvenc,condpago,nrocontrol,descripcion,porcdescuento,descuento,subtotal,impuesto,otro,total,saldo,impuestostring,codempresa,nrodoc,[status],numeroplanillaimp from Requisicion where nrocontrol='" + (nrocontrol ?? "").Replace("'", "''") + "' and codempresa=" + codempresa.ToString() + "");
+            dr = dbdatos.RegistroTabla("SELECT codrequisicion,codproveedor,fecemis,fecvenc,condpago,nrocontrol,descripcion,porcdescuento,descuento,subtotal,impuesto,otro,total,saldo,impuestostring,codempresa,nrodoc,[status],numeroplanillaimp,exento,tarifaiva from Requisicion where nrocontrol='" + (nrocontrol ?? "").Replace("'", "''") + "' and codempresa=" + codempresa.ToString() + "");
             if (dr != null)
             {
                 pcodrequisicion = int.Parse(dr["codrequisicion"].ToString());
+                pexento = double.Parse(dr["exento"].ToString());
+                ptarifaiva = double.Parse(dr["tarifaiva"].ToString());
                 pcodproveedor = dr["codproveedor"].ToString();
                 if (dr["fecemis"].ToString() == "")
                 {
@@ -434,6 +438,10 @@ namespace Entidades
                 dbdatos.RegistroTabla("select top 1 codrequisicion from Requisicion where codempresa=" +
                                       codempresa.ToString() + "order by codrequisicion desc  ");
 
+            if (dr == null)
+            {
+                return 0;
+            }
             return int.Parse(dr[0].ToString());
         }
     }
