@@ -201,9 +201,9 @@ namespace Entidades
         public void Agregar()
         {
             DBDatos cnn = new DBDatos();
-            // codmedida is escaped directly rather than through SqlTexto, so a null codmedida
-            // throws here where the other fields would become empty.
-            string sinst = "insert into Requisicion_Calculo(codarticulo,codmedida,requerido,cob2,codfabricante,cotizacion,paquete,totalmasiva,stock,media,cob1,duv,codproveedor1,codproveedor2,total) values('" + SqlTexto(pcodarticulo) + "','" + pcodmedida.Replace("'", "''") + "','" + SqlTexto(prequerido) + "','" + SqlTexto(pcob2) + "','" + SqlTexto(pcodfabricante) + "','" + SqlTexto(pcotizacion) + "','" + SqlTexto(ppaquete) + "','" + SqlTexto(ptotalmasiva) + "','" + SqlTexto(pstock) + "','" + SqlTexto(pmedia) + "','" + SqlTexto(pcob1) + "','" + SqlTexto(pduv) + "','" + SqlTexto(pcodproveedor1) + "','" + SqlTexto(pcodproveedor2) + "','" + SqlTexto(ptotal) + "')";
+            // Every field, codmedida included, is escaped through SqlTexto, so an unset field
+            // becomes an empty literal.
+            string sinst = "insert into Requisicion_Calculo(codarticulo,codmedida,requerido,cob2,codfabricante,cotizacion,paquete,totalmasiva,stock,media,cob1,duv,codproveedor1,codproveedor2,total) values('" + SqlTexto(pcodarticulo) + "','" + SqlTexto(pcodmedida) + "','" + SqlTexto(prequerido) + "','" + SqlTexto(pcob2) + "','" + SqlTexto(pcodfabricante) + "','" + SqlTexto(pcotizacion) + "','" + SqlTexto(ppaquete) + "','" + SqlTexto(ptotalmasiva) + "','" + SqlTexto(pstock) + "','" + SqlTexto(pmedia) + "','" + SqlTexto(pcob1) + "','" + SqlTexto(pduv) + "','" + SqlTexto(pcodproveedor1) + "','" + SqlTexto(pcodproveedor2) + "','" + SqlTexto(ptotal) + "')";
             cnn.ActualizarTabla(sinst);
         }
 
