@@ -243,7 +243,7 @@ namespace Entidades
         public DataTable ObtenerTodosCriterio(string criterio, int codempresa)
         {
             DBAccess.DBDatos objDB = new DBAccess.DBDatos();
-            return objDB.DatosTabla("SELECT top 50 codRetencion,codproveedor,(select top 1 nombre from proveedor where proveedor.codproveedor=Retencionp.codproveedor and proveedor.codempresa=Retencionp.codempresa ) as descripcionproveedor,fecha,descripcion,tipodocaso,numerodocaso,codpago,total,[status],nroautorizacion,nrodoc FROM Retencionp p where (codRetencion like '%" + criterio.Replace("'", "''") + "%' or descripcion like '%" + criterio.Replace("'", "''") + "%' or codproveedor like '%" + criterio.Replace("'", "''") + "%' or  ( (select top 1 nombre from proveedor c where c.codempresa= p.codempresa and c.codproveedor= p.codproveedor ) like '%" + criterio.Replace("'", "''") + "%' ) or  convert(varchar, fecha, 103) like '%" + criterio.Replace("'", "''") + "%') and codempresa=" + codempresa.ToString()+ " order by codRetencion desc");
+            return objDB.DatosTabla("SELECT top 50 codRetencion,codproveedor,(select top 1 nombre from proveedor where proveedor.codproveedor=p.codproveedor and proveedor.codempresa=p.codempresa ) as descripcionproveedor,fecha,descripcion,tipodocaso,numerodocaso,codpago,total,[status],nroautorizacion,nrodoc FROM Retencionp p where (codRetencion like '%" + criterio.Replace("'", "''") + "%' or descripcion like '%" + criterio.Replace("'", "''") + "%' or codproveedor like '%" + criterio.Replace("'", "''") + "%' or  ( (select top 1 nombre from proveedor c where c.codempresa= p.codempresa and c.codproveedor= p.codproveedor ) like '%" + criterio.Replace("'", "''") + "%' ) or  convert(varchar, fecha, 103) like '%" + criterio.Replace("'", "''") + "%') and codempresa=" + codempresa.ToString()+ " order by codRetencion desc");
         }
 
         public DataTable ListadoRetenciones(int codempresa)
@@ -399,7 +399,7 @@ namespace Entidades
           public void ActualizarRetencion(int codretencion,int codempresa, string serie, string retencion,string nroautorizacion)
           {
               DBAccess.DBDatos objDB = new DBAccess.DBDatos();
-              string strsql = "update Retencionp set codcorrelativo='" + serie.Replace("'", "''") + "',[status]='',nroretencion='" + retencion.Replace("'", "''") + "',claveacc='" + retencion.Replace("'", "''") + "',nroautorizacion ='"+nroautorizacion.Replace("'", "''")+"' where codRetencion=" + codretencion.ToString() + " and codempresa=" + codempresa.ToString();
+              string strsql = "update Retencionp set codcorrelativo='" + serie.Replace("'", "''") + "',[status]='',nroretencion='" + retencion.Replace("'", "''") + "',claveacc='" + nroautorizacion.Replace("'", "''") + "',nroautorizacion ='"+nroautorizacion.Replace("'", "''")+"' where codRetencion=" + codretencion.ToString() + " and codempresa=" + codempresa.ToString();
               objDB.ActualizarTabla(strsql);
 
               if (codempresa >- 1)
@@ -450,7 +450,7 @@ namespace Entidades
         public void ActualizarRetencionConTransaccion(int codretencion, int codempresa, string serie, string retencion, string nroautorizacion)
         {
             DBAccess.DBDatos objDB = new DBAccess.DBDatos();
-            string strsql = "update Retencionp set codcorrelativo='" + serie.Replace("'", "''") + "',[status]='',nroretencion='" + retencion.Replace("'", "''") + "',claveacc='" + retencion.Replace("'", "''") + "',nroautorizacion ='" + nroautorizacion.Replace("'", "''") + "' where codRetencion=" + codretencion.ToString() + " and codempresa=" + codempresa.ToString();
+            string strsql = "update Retencionp set codcorrelativo='" + serie.Replace("'", "''") + "',[status]='',nroretencion='" + retencion.Replace("'", "''") + "',claveacc='" + nroautorizacion.Replace("'", "''") + "',nroautorizacion ='" + nroautorizacion.Replace("'", "''") + "' where codRetencion=" + codretencion.ToString() + " and codempresa=" + codempresa.ToString();
             objDB.ActualizarTablaTransaccion(strsql);
 
             if (codempresa > -1)
