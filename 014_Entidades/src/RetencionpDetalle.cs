@@ -79,7 +79,7 @@ namespace Entidades
             DBDatos datos;
             datos = new DBDatos();
             DataRow row;
-            row = datos.RegistroTabla("SELECT codRetencion,codempresa,nroretencion,tipodoc,numero,nrodoc,codconcepto,montoobjeto,montoretenido,porcretenido,porcimponible,montosustraendo,montototal,registro FROM RetencionpDetalle where registro=" + registro.ToString() + " and codRetencion=" + codRetencion.ToString()+ " and codempresa=" + codempresa.ToString());
+            row = datos.RegistroTabla("SELECT codRetencion,codempresa,nroretencion,tipodoc,numero,nrodoc,codconcepto,montoobjeto,montoretenido,porcretenido,porcimponible,montosustraendo,montototal,registro,valor,retencion FROM RetencionpDetalle where registro=" + registro.ToString() + " and codRetencion=" + codRetencion.ToString()+ " and codempresa=" + codempresa.ToString());
             if (row != null)
             {
 
@@ -102,6 +102,8 @@ namespace Entidades
                 this.pmontosustraendo =Double.Parse( row["montosustraendo"].ToString());
                 this.pmontototal =Double.Parse( row["montototal"].ToString());
                 this.pregistro =Int32.Parse( row["registro"].ToString());
+                this.pvalor =Double.Parse( row["valor"].ToString());
+                this.pretencion =row["retencion"].ToString();
 
             }
             else
@@ -120,6 +122,8 @@ namespace Entidades
                 this.pmontosustraendo = 0;
                 this.pmontototal = 0;
                 this.pregistro = 0;
+                this.pvalor = 0;
+                this.pretencion = "";
                 
 
             }
@@ -248,7 +252,7 @@ namespace Entidades
         }
         /// <summary>
         /// Inserts the line with the current field values. valor and retencion are written here
-        /// even though the loading constructor never reads them back. pnroretencion and pretencion
+        /// and the loading constructor reads them back. pnroretencion and pretencion
         /// call Replace directly, so a null value throws instead of being stored as an empty
         /// string.
         /// </summary>
