@@ -279,7 +279,7 @@ namespace Entidades
         public DataTable ObtenerTodosCriterio(string criterio, int codempresa)
         {
             DBDatos j = new DBDatos();
-            return j.DatosTabla("SELECT top 50 codRetencion,codproveedor,(select top 1 nombre from proveedor where proveedor.codproveedor=RetencionpTemp.codproveedor and proveedor.codempresa=RetencionpTemp.codempresa ) as descripcionproveedor,fecha,descripcion,tipodocaso,numerodocaso,codpago,total,[status],nroautorizacion,nrodoc FROM RetencionpTemp p where (codRetencion like '%" + criterio.Replace("'", "''") + "%' or descripcion like '%" + criterio.Replace("'", "''") + "%' or codproveedor like '%" + criterio.Replace("'", "''") + "%'  or ((select top 1 nombre from proveedor c where c.codempresa=p.codempresa and c.codproveedor=p.codproveedor ) like '%" + criterio.Replace("'", "''") + "%' ) or CONVERT(VARCHAR, fecha, 103) like '%" + criterio.Replace("'", "''") + "%' ) and codempresa=" + codempresa + " order by codRetencion desc");
+            return j.DatosTabla("SELECT top 50 codRetencion,codproveedor,(select top 1 nombre from proveedor where proveedor.codproveedor=p.codproveedor and proveedor.codempresa=p.codempresa ) as descripcionproveedor,fecha,descripcion,tipodocaso,numerodocaso,codpago,total,[status],nroautorizacion,nrodoc FROM RetencionpTemp p where (codRetencion like '%" + criterio.Replace("'", "''") + "%' or descripcion like '%" + criterio.Replace("'", "''") + "%' or codproveedor like '%" + criterio.Replace("'", "''") + "%'  or ((select top 1 nombre from proveedor c where c.codempresa=p.codempresa and c.codproveedor=p.codproveedor ) like '%" + criterio.Replace("'", "''") + "%' ) or CONVERT(VARCHAR, fecha, 103) like '%" + criterio.Replace("'", "''") + "%' ) and codempresa=" + codempresa + " order by codRetencion desc");
         }
         public DataTable ListadoRetenciones(int codempresa)
         {
@@ -452,7 +452,7 @@ namespace Entidades
         public void ActualizarRetencion(int codretencion, int codempresa, string serie, string retencion, string nroautorizacion)
         {
             DBDatos db = new DBDatos();
-            string sql = "update RetencionpTemp set codcorrelativo='" + Escapar(serie) + "',[status]='',nroretencion='" + Escapar(retencion) + "',claveacc='" + Escapar(retencion) + "',nroautorizacion ='" + Escapar(nroautorizacion) + "' where codRetencion=" + codretencion + " and codempresa=" + codempresa;
+            string sql = "update RetencionpTemp set codcorrelativo='" + Escapar(serie) + "',[status]='',nroretencion='" + Escapar(retencion) + "',claveacc='" + Escapar(nroautorizacion) + "',nroautorizacion ='" + Escapar(nroautorizacion) + "' where codRetencion=" + codretencion + " and codempresa=" + codempresa;
             db.ActualizarTabla(sql);
 
             if (codempresa > -1)
