@@ -65,6 +65,7 @@ namespace Entidades
                     "  + ISNULL(rg.HorasSuplementarias,0)+ISNULL(rg.Transporte,0) AS ult " +
                     "FROM RhRolGeneral rg INNER JOIN RhRol r ON r.codRol=rg.codigo AND r.codempresa=rg.codempresa " +
                     "WHERE rg.codempresa=" + codempresa.ToString() + " AND rg.codempleado='" + cod + "' " +
+                    "  AND (r.[año] * 100 + r.mes) BETWEEN " + key1.ToString() + " AND " + key2.ToString() + " " +
                     "ORDER BY r.[año] DESC, r.mes DESC");
                 double ultimo = lastRow == null ? 0 : Convert.ToDouble(lastRow["ult"]);
                 res.Agregar("Remuneración último mes", ultimo);
