@@ -60,7 +60,7 @@ namespace Entidades
             res.Agregar("Sueldo proporcional " + diasTrab.ToString() + " días", sueldoProp);
 
             // Décimo Tercer proporcional: 1/12 × suma del último año
-            int key1 = (fechaSalida.Year - 1) * 100 + 12;
+            int key1 = (fechaSalida.Month == 12 ? fechaSalida.Year : fechaSalida.Year - 1) * 100 + 12;
             int key2 = fechaSalida.Year * 100 + fechaSalida.Month;
             double sumaD3 = Convert.ToDouble(d.RegistroTabla(
                 "SELECT ISNULL(SUM(ISNULL(rg.Sueldo,0)+ISNULL(rg.Comisiones,0)+ISNULL(rg.Bonificaciones,0)+ISNULL(rg.HorasExtras,0)),0) AS total " +
@@ -76,8 +76,8 @@ namespace Entidades
             double sbu = sbuR == null ? 0 : Convert.ToDouble(sbuR["valor1"]);
             DateTime iniD4, finD4;
             // Any region other than "C" uses the Sierra period.
-            if (region == "C") { iniD4 = new DateTime(fechaSalida.Year - 1, 3, 1);  finD4 = new DateTime(fechaSalida.Year, 2, DateTime.DaysInMonth(fechaSalida.Year, 2)); }
-            else               { iniD4 = new DateTime(fechaSalida.Year - 1, 8, 1);  finD4 = new DateTime(fechaSalida.Year, 7, 31); }
+            if (region == "C") { int anioIniD4 = fechaSalida.Month >= 3 ? fechaSalida.Year : fechaSalida.Year - 1; iniD4 = new DateTime(anioIniD4, 3, 1);  finD4 = new DateTime(anioIniD4 + 1, 2, DateTime.DaysInMonth(anioIniD4 + 1, 2)); }
+            else               { int anioIniD4 = fechaSalida.Month >= 8 ? fechaSalida.Year : fechaSalida.Year - 1; iniD4 = new DateTime(anioIniD4, 8, 1);  finD4 = new DateTime(anioIniD4 + 1, 7, 31); }
             // An exit before the period start makes diasD4 negative, so it is clamped to 0 below.
             DateTime iniReal = entrada > iniD4 ? entrada : iniD4;
             DateTime finReal = fechaSalida < finD4 ? fechaSalida : finD4;
@@ -88,7 +88,7 @@ namespace Entidades
             res.Agregar("Décimo Cuarto proporcional (SBU=" + sbu.ToString("0.00") + ")", d4Prop);
 
             // Vacaciones proporcionales: 1/24 de las remuneraciones del último año
-            DateTime ultAnioIni = fechaSalida.AddYears(-1).AddDays(1);
+            DateTime ultAnioIni = fechaSalida.AddMonths(-11);
             int k1v = ultAnioIni.Year * 100 + ultAnioIni.Month;
             int k2v = fechaSalida.Year * 100 + fechaSalida.Month;
             double sumaUltAnio = Math.Round(Convert.ToDouble(d.RegistroTabla(
