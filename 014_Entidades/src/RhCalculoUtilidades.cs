@@ -39,6 +39,9 @@ namespace Entidades
             System.Data.DataRow rCargas = db.RegistroTabla(
                 "SELECT ISNULL(COUNT(*),0) AS n FROM RhCargasFamiliares " +
                 "WHERE codempresa=" + codempresa + " AND codempleado='" + cod + "' " +
+                " AND EXISTS (SELECT 1 FROM RhRolGeneral rg " +
+                "   INNER JOIN RhRol r ON r.codRol=rg.codigo AND r.codempresa=rg.codempresa " +
+                "   WHERE rg.codempleado='" + cod + "' AND rg.codempresa=" + codempresa + " AND r.[año]=" + anio + ") " +
                 " AND activo=1 AND (fechaIngreso<='" + anio + "1231' AND " +
                 "   (fechaBaja<'19500101' OR fechaBaja>'" + anio + "0101'))"
             );
