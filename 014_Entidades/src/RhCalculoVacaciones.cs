@@ -52,9 +52,9 @@ namespace Entidades
 
             // 3) Total remuneración del último año — sumando ingresos del rol (Sueldo + Comisiones +
             //    Bonificaciones + HorasExtras + HorasSuplementarias + Transporte) de los roles del año anterior.
-            DateTime inicio = fechaCorte.AddYears(-1).AddDays(1);
+            DateTime inicio = fechaCorte.AddMonths(-11);
             // Keys of the form year×100+month compare roles by period. Example: cut-off 2024-06-15
-            // gives start 2023-06-16, so keys 202306 to 202406, both months included: 13 periods.
+            // gives start 2023-07-15, so keys 202307 to 202406, both months included: 12 periods.
             int inicioClave = inicio.Year * 100 + inicio.Month;
             int finClave = fechaCorte.Year * 100 + fechaCorte.Month;
 
