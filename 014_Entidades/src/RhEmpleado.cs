@@ -713,7 +713,7 @@ namespace Entidades
             // The shared list does not include @codempleado, so each caller must add it before
             // running the command.
             List<SqlParameter> parametros = ParametrosRegistro();
-            parametros.Add(new SqlParameter("@codempleado", System.Data.SqlDbType.Int) { Value = pcodempleado });
+            parametros.Add(Texto("@codempleado", pcodempleado));
             EjecutarComando(strsql, parametros.ToArray());
 
         }
