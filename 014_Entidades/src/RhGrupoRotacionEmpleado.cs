@@ -356,7 +356,7 @@ namespace Entidades
             {
                 throw new Exception("La fecha de inicio del ciclo debe ser anterior o igual a la fecha de inicio de la asignacion.");
             }
-            if (TieneCicloActivoSolapado(codempresa, codempleado, fechaDesde, fechaHasta, fechaDesde))
+            if (TieneCicloActivoSolapado(codempresa, codempleado, fechaDesde, fechaHasta, fechaHasta.AddDays(1)))
             {
                 throw new Exception("El empleado ya tiene un ciclo largo activo con fechas solapadas.");
             }
