@@ -67,10 +67,8 @@ namespace Entidades
         public RhHoras(string empleado,string tipo,DateTime fecha, int pCodEmpresa)
         {
             DBDatos miData = new DBDatos();
-            // fecha.ToString() uses the current culture and includes the time, so the match
-            // depends on how the server parses that text. The other queries in this class use
-            // yyyyMMdd instead.
-            DataRow registro = miData.RegistroTabla("SELECT registro,codempresa,codempleado,tipo,horas,fecha,fechainc FROM RhHoras WHERE fecha='" + fecha.ToString()+ "' and codempleado='"+(empleado ?? "").Replace("'", "''")+ "' and tipo='"+(tipo ?? "").Replace("'", "''")+"' AND codempresa=" + pCodEmpresa);
+            // The date is passed as yyyyMMdd, like the other queries in this class.
+            DataRow registro = miData.RegistroTabla("SELECT registro,codempresa,codempleado,tipo,horas,fecha,fechainc FROM RhHoras WHERE fecha='" + fecha.ToString("yyyyMMdd")+ "' and codempleado='"+(empleado ?? "").Replace("'", "''")+ "' and tipo='"+(tipo ?? "").Replace("'", "''")+"' AND codempresa=" + pCodEmpresa);
             if (registro != null)
             {
                 pregistro = Convert.ToInt32(registro["registro"]);
