@@ -263,7 +263,7 @@ namespace Entidades
         {
             DBAccess.DBDatos datos = new DBAccess.DBDatos();
           string query;
-            query = "insert into RhMovimientos(codmovimiento,codigo,descripcion,codempleado,equipo,fecha,valor,usuario,anulado,descontado,codempresa,tipoMov,codcuenta,cajabco,coddescuento) values(" + pcodmovimiento + ",'" + pcodigo + "','" + pdescripcion.Replace("'", "''") + "','" + SqlTexto(pcodempleado) + "','" + SqlTexto(pequipo) + "','" + pfecha.ToString("yyyyMMdd") + "'," + pvalor.ToString().Replace(",", ".") + ",'" + SqlTexto(pusuario) + "'," + panulado + "," + pdescontado + "," + pcodempresa + ",'" + SqlTexto(ptipoMov) + "','" + SqlTexto(pcodcuenta) + "','" + SqlTexto(pcajabco) + "','" + SqlTexto(pcoddescuento) + "')";
+            query = "insert into RhMovimientos(codmovimiento,codigo,descripcion,codempleado,equipo,fecha,valor,usuario,anulado,descontado,codempresa,tipoMov,codcuenta,cajabco,coddescuento) values(" + pcodmovimiento + ",'" + pcodigo + "','" + SqlTexto(pdescripcion) + "','" + SqlTexto(pcodempleado) + "','" + SqlTexto(pequipo) + "','" + pfecha.ToString("yyyyMMdd") + "'," + pvalor.ToString().Replace(",", ".") + ",'" + SqlTexto(pusuario) + "'," + panulado + "," + pdescontado + "," + pcodempresa + ",'" + SqlTexto(ptipoMov) + "','" + SqlTexto(pcodcuenta) + "','" + SqlTexto(pcajabco) + "','" + SqlTexto(pcoddescuento) + "')";
                 
             datos.ActualizarTabla(query);  
         }
@@ -272,7 +272,7 @@ namespace Entidades
         {
             DBAccess.DBDatos datos = new DBAccess.DBDatos();
             string query;
-            query = "update RhMovimientos set codigo=" + pcodigo + ",descripcion='" + pdescripcion.Replace("'","''") + "',codempleado='" + SqlTexto(pcodempleado) + "',equipo='" + SqlTexto(pequipo) + "',fecha='" + pfecha.ToString("yyyyMMdd") + "',valor=" + pvalor.ToString().Replace(",", ".") + ",usuario='" + SqlTexto(pusuario) + "',anulado=" + panulado + ",descontado=" + pdescontado + ",codempresa=" + pcodempresa + ",tipoMov='" + SqlTexto(ptipoMov) + "',codcuenta='" + SqlTexto(pcodcuenta) + "',cajabco='" + SqlTexto(pcajabco) + "',coddescuento='" + SqlTexto(pcoddescuento) + "' where codmovimiento=" + codmovimiento + " and codempresa=" + pcodempresa + "";
+            query = "update RhMovimientos set codigo=" + pcodigo + ",descripcion='" + SqlTexto(pdescripcion) + "',codempleado='" + SqlTexto(pcodempleado) + "',equipo='" + SqlTexto(pequipo) + "',fecha='" + pfecha.ToString("yyyyMMdd") + "',valor=" + pvalor.ToString().Replace(",", ".") + ",usuario='" + SqlTexto(pusuario) + "',anulado=" + panulado + ",descontado=" + pdescontado + ",codempresa=" + pcodempresa + ",tipoMov='" + SqlTexto(ptipoMov) + "',codcuenta='" + SqlTexto(pcodcuenta) + "',cajabco='" + SqlTexto(pcajabco) + "',coddescuento='" + SqlTexto(pcoddescuento) + "' where codmovimiento=" + codmovimiento + " and codempresa=" + pcodempresa + "";
             datos.ActualizarTabla(query);
         }
 
