@@ -22,10 +22,10 @@ namespace Entidades
         public Salon(string id_Salon, int codEmpresa)
         {
             DBDatos dbDatos = new DBDatos();
-            string SqlQuery = "SELECT id_Salon,nombre,estado,codempresa FROM Salon where id_Salon='" + S(id_Salon) + "' and codempresa=" + codEmpresa;
+            string SqlQuery = "SELECT id_Salon,salon as nombre,estado,codempresa,codsucursal FROM Salon where id_Salon='" + S(id_Salon) + "' and codempresa=" + codEmpresa;
             DataRow dr = dbDatos.RegistroTabla(SqlQuery);
-            if (dr != null) { pid_Salon = id_Salon; pnombre = dr["nombre"].ToString(); pestado = dr["estado"].ToString(); pcodempresa = Convert.ToInt32(dr["codempresa"].ToString()); }
-            else { pid_Salon = ""; pnombre = ""; pestado = ""; pcodempresa = 0; }
+            if (dr != null) { pid_Salon = id_Salon; pnombre = dr["nombre"].ToString(); pestado = dr["estado"].ToString(); pcodempresa = Convert.ToInt32(dr["codempresa"].ToString()); pcodsucursal = dr["codsucursal"].ToString(); }
+            else { pid_Salon = ""; pnombre = ""; pestado = ""; pcodempresa = 0; pcodsucursal = ""; }
         }
 
         public int CantReg(int codempresa)
@@ -70,14 +70,14 @@ namespace Entidades
         public DataTable ObtenerTodosBusqueda(string SqlQuery)
         {
             DBDatos dbDatos = new DBDatos();
-            string SqlQuery1 = "SELECT id_Salon,nombre, Nombre, estado FROM Salon where " + SqlQuery + " 1=1 order by id_Salon";
+            string SqlQuery1 = "SELECT id_Salon,salon as Nombre, estado FROM Salon where " + SqlQuery + " 1=1 order by id_Salon";
             return dbDatos.DatosTabla(SqlQuery1);
         }
 
         public int ObtenerUltnum(int codempresa)
         {
             DBDatos dbDatos = new DBDatos();
-            string SqlQuery = "select id_Salon from Salon order by id_Salon desc";
+            string SqlQuery = "select isnull(max(try_convert(int,id_Salon)),0) from Salon where codempresa=" + codempresa;
             DataRow dr = dbDatos.RegistroTabla(SqlQuery);
             return dr == null ? 0 : int.Parse(dr[0].ToString());
         }
@@ -85,7 +85,8 @@ namespace Entidades
         {
             DBDatos dbDatos = new DBDatos();
             string SqlQuery = "select top 1 id_Salon from Salon where codempresa=" + codempresa + " order by id_Salon desc ";
-            return dbDatos.RegistroTabla(SqlQuery)["id_Salon"].ToString();
+            DataRow dr = dbDatos.RegistroTabla(SqlQuery);
+            return dr == null ? "" : dr["id_Salon"].ToString();
         }
         public bool ExisteReg(string id_Salon)
         {
