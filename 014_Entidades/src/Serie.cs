@@ -409,7 +409,7 @@ public int copiasFactura
         public int ObtenerFormatoFactura(string codserie, int codempresa)
         {
             DBAccess.DBDatos accesoDatos = new DBAccess.DBDatos();
-            DataRow registro = accesoDatos.RegistroTabla("select isnull((select top 1 formatoFactura from Serie where codempresa=" + codempresa.ToString() + " and codSerie='" + codserie.Replace("'", "''") + "'),isnull((select top 1 ladoder from EmpresaParametros where codempresa=" + codempresa.ToString() + "),0)) as formatoFactura");
+            DataRow registro = accesoDatos.RegistroTabla("select isnull((select top 1 formatoFactura from Serie where codempresa=" + codempresa.ToString() + " and codSerie='" + (codserie ?? "").Replace("'", "''") + "'),isnull((select top 1 ladoder from EmpresaParametros where codempresa=" + codempresa.ToString() + "),0)) as formatoFactura");
             if (registro == null)
             {
                 return 0;
