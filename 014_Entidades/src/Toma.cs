@@ -80,6 +80,10 @@ namespace Entidades
                 this.pcodempresa = int.Parse(myrow["codempresa"].ToString());
                 this.pcodtipoajusteentrada = myrow["codtipoajusteentrada"].ToString();
                 this.pcodtipoajustesalida = myrow["codtipoajustesalida"].ToString();
+                if (myrow["codajuste"].ToString().Equals(""))
+                    this.pcodajuste = 0;
+                else
+                    this.pcodajuste = int.Parse(myrow["codajuste"].ToString());
             }
             else
             {
@@ -109,7 +113,7 @@ namespace Entidades
         public DataTable ObtenerTodos(int codempresa)
         {
             DBDatos mydatos = new DBDatos();
-            return mydatos.DatosTabla("SELECT codajuste,fecemis,descripcion,codtipoajusteentrada,codtipoajustesalida,codajuste FROM toma where " +
+            return mydatos.DatosTabla("SELECT codtoma,fecemis,descripcion,codtipoajusteentrada,codtipoajustesalida,codajuste FROM toma where " +
                 " codempresa=" + codempresa + " order by codajuste");
         }
 
