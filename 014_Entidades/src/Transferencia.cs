@@ -158,9 +158,9 @@ namespace Entidades
 
         public void Agregar() {
             DBDatos mydatos = new DBDatos();
-            string strsql = "insert into Transferencia(codtransferencia,fecemis,descripcion,codempresa,codalmacenorigen,codalmacendestino,[status]) " +
+            string strsql = "insert into Transferencia(codtransferencia,fecemis,descripcion,codempresa,codalmacenorigen,codalmacendestino,[status],codop) " +
                 "values (" +  pcodtransferencia + ",'" + pfecemis.ToString("yyyyMMdd") + "','" + pdescripcion.Replace("'", "''")  + "', " + pcodempresa + 
-                ", '" + Escapar(pcodalmacenorigen) + "','" + Escapar(pcodalmacendestino) + "','" + Escapar(pstatus) + "')";
+                ", '" + Escapar(pcodalmacenorigen) + "','" + Escapar(pcodalmacendestino) + "','" + Escapar(pstatus) + "','" + Escapar(pcodop) + "')";
             mydatos.ActualizarTabla(strsql);
         }
 
