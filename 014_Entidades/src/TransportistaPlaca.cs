@@ -115,7 +115,7 @@ namespace Entidades
             DBDatos mydatos = new DBDatos();
             return mydatos.DatosTabla("SELECT codPlaca as Codigo,Nombre, " +
                 "'Propietario'=isnull((select top 1 nombre from cliente where codempresa=" + codempresa + " and cliente.codcliente=TransportistaPlaca.codcliente),'') " +
-                " FROM transportistaplaca where " +
+                " FROM transportistaplaca where codcliente='" + Escapar(codcliente) + "' and " +
                 " codempresa=" + codempresa + " order by codPlaca");
         }
 
