@@ -78,6 +78,10 @@ namespace TorsaTor.Agent
                         {
                             reply = "error: " + ex.Message;
                         }
+                        catch (OperationCanceledException) when (!ct.IsCancellationRequested)
+                        {
+                            reply = "error: tiempo agotado";
+                        }
                     }
 
                     var answer = Encoding.UTF8.GetBytes(reply + "\n");

@@ -123,6 +123,33 @@ namespace TorsaTor.Tests
             }
         }
 
+        [Fact]
+        public void UnClienteQueCallaNoDejaAlResidenteSinTuberia()
+        {
+            var tuberia = Type.GetType("TorsaTor.Agent.LaunchPipe, TorsaTor.Agent", true);
+            var recibidas = new System.Collections.Concurrent.BlockingCollection<AgentLaunch>();
+            using var parar = new CancellationTokenSource();
+            var servidor = (System.Threading.Tasks.Task)tuberia.GetMethod("ServeAsync")
+                .Invoke(null, new object[] { (Action<AgentLaunch>)recibidas.Add, parar.Token });
+
+            // Conecta y no escribe: la lectura del residente agota su plazo de 3 segundos.
+            using (var mudo = new System.IO.Pipes.NamedPipeClientStream(".", LaunchForwarding.PipeName(Process.GetCurrentProcess().SessionId), System.IO.Pipes.PipeDirection.InOut))
+            {
+                mudo.Connect(10000);
+                Thread.Sleep(4000);
+            }
+
+            Assert.True((bool)tuberia.GetMethod("TryForward").Invoke(null, new object[] { new[] { "--request", "--empresa", "ACME" } }));
+            Assert.True(recibidas.TryTake(out var entregada, 10000));
+            Assert.Equal("ACME", entregada.Empresa);
+
+            // Apagado con un cliente a medias: el bucle sale.
+            using var otro = new System.IO.Pipes.NamedPipeClientStream(".", LaunchForwarding.PipeName(Process.GetCurrentProcess().SessionId), System.IO.Pipes.PipeDirection.InOut);
+            otro.Connect(10000);
+            parar.Cancel();
+            Assert.True(servidor.Wait(10000));
+        }
+
         [Theory]
         [InlineData("--empresa", "ACME")]
         [InlineData("--request", "--request")]
