@@ -39,6 +39,8 @@ namespace WindowsControlLibrary5
             // Width-10 and Height-10 leave a gap on the right and bottom; at 100x50 the rectangle
             // ends at x=91, y=41.
             e.Graphics.DrawRectangle(milapizconbrocha, new Rectangle(1, 1, this.Width - 10, this.Height - 10));
+            milapizconbrocha.Dispose();
+            mipincel.Dispose();
         }
 
         private void Rect_Load(object sender, System.EventArgs e)
