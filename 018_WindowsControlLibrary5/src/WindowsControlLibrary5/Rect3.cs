@@ -39,7 +39,7 @@ namespace WindowsControlLibrary5
         }
 
         /// <summary>
-        /// A new brush and pen are made on every paint and never disposed.
+        /// A new brush and pen are made on every paint and disposed after drawing.
         /// </summary>
         private void UserControl1_Paint(Object o, PaintEventArgs e)
         {
@@ -52,6 +52,8 @@ namespace WindowsControlLibrary5
             // gives a 98x48 rectangle reaching x=99, y=51, so the bottom edge falls partly outside
             // the client area.
             e.Graphics.DrawRectangle(milapizconbrocha, new Rectangle(1, 1, this.Width - 2, this.Height-2));
+            milapizconbrocha.Dispose();
+            mipincel.Dispose();
         }
 
         private void Rect_Load(object sender, System.EventArgs e)
