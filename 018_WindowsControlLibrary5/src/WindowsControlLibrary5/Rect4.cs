@@ -63,10 +63,10 @@ namespace WindowsControlLibrary5
             }
         }
 
-        private Tipos.TipoForma pbbbb;
+        private Tipos.TipoForma pbbbb = Tipos.TipoForma.Circulo;
         /// <summary>
-        /// The default names Circulo, but the field starts at Rectangulo (0), so a fresh control
-        /// does not match its declared default.
+        /// The default names Circulo, and the field starts at Circulo, so a fresh control
+        /// matches its declared default.
         /// </summary>
         [DefaultValue(typeof(Tipos.TipoForma), "Circulo")]
         public Tipos.TipoForma bbbb
@@ -298,6 +298,9 @@ namespace WindowsControlLibrary5
             // Height/4*3 is integer math; a height of 174 gives 43*3 = 129.
             ramones[5].Offset(this.Width/2, this.Height/4*3);
             e.Graphics.DrawPolygon(milapizconbrocha, ramones);
+            mioli.Dispose();
+            milapizconbrocha.Dispose();
+            mipincel.Dispose();
         }
 
 
