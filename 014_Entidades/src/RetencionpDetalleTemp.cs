@@ -162,9 +162,7 @@ namespace Entidades
         public RetencionpDetalleTemp(int registro, int codRetencion, int codempresa)
         {
             DBDatos _base = new DBDatos();
-            // valor and retencion are not selected here, so they keep whatever they held before,
-            // and on a fresh instance that means 0 and null.
-            DataRow registros = _base.RegistroTabla("SELECT codRetencion,codempresa,nroretencion,tipodoc,numero,nrodoc,codconcepto,montoobjeto,montoretenido,porcretenido,porcimponible,montosustraendo,montototal,registro FROM RetencionpDetalleTemp where registro=" + registro.ToString() + " and codRetencion=" + codRetencion.ToString() + " and codempresa=" + codempresa.ToString());
+            DataRow registros = _base.RegistroTabla("SELECT codRetencion,codempresa,nroretencion,tipodoc,numero,nrodoc,codconcepto,montoobjeto,montoretenido,porcretenido,porcimponible,montosustraendo,montototal,registro,valor,retencion FROM RetencionpDetalleTemp where registro=" + registro.ToString() + " and codRetencion=" + codRetencion.ToString() + " and codempresa=" + codempresa.ToString());
             if (registros != null)
             {
                 //existe
@@ -185,6 +183,8 @@ namespace Entidades
                 montosustraendo = double.Parse(registros["montosustraendo"].ToString());
                 montototal = double.Parse(registros["montototal"].ToString());
                 this.registro = int.Parse(registros["registro"].ToString());
+                valor = double.Parse(registros["valor"].ToString());
+                retencion = registros["retencion"].ToString();
 
                 //Fin
             }
@@ -205,6 +205,8 @@ namespace Entidades
                 montosustraendo = 0;
                 montototal = 0;
                 this.registro = 0;
+                valor = 0;
+                retencion = "";
                 //fin
 
             }
