@@ -149,6 +149,8 @@ namespace Entidades.Client
                 montosustraendo = d.montosustraendo;
                 montototal = d.montototal;
                 this.registro = d.registro;
+                valor = d.valor;
+                retencion = d.retencion ?? "";
             }
         }
 
@@ -171,6 +173,8 @@ namespace Entidades.Client
                 montosustraendo = d.montosustraendo;
                 montototal = d.montototal;
                 this.registro = d.registro;
+                valor = d.valor;
+                retencion = d.retencion ?? "";
             }
         }
 
