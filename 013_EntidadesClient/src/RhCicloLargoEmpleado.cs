@@ -58,7 +58,7 @@ namespace Entidades.Client
                 throw new Exception("La fecha de inicio del ciclo debe ser anterior o igual a la fecha de inicio de la asignacion.");
             }
 
-            if (TieneCicloActivoSolapado(codempresa, codempleado, fechaDesde, fechaHasta, fechaDesde))
+            if (TieneCicloActivoSolapado(codempresa, codempleado, fechaDesde, fechaHasta, fechaHasta.AddDays(1)))
             {
                 throw new Exception("El empleado ya tiene un ciclo largo activo con fechas solapadas.");
             }
@@ -191,7 +191,7 @@ namespace Entidades.Client
                 throw new Exception("La fecha de inicio del ciclo debe ser anterior o igual a la fecha de inicio de la asignacion.");
             }
 
-            if (TieneCicloActivoSolapado(codempresa, codempleado, fechaDesde, fechaHasta, fechaDesde))
+            if (TieneCicloActivoSolapado(codempresa, codempleado, fechaDesde, fechaHasta, fechaHasta.AddDays(1)))
             {
                 throw new Exception("El empleado ya tiene un ciclo largo activo con fechas solapadas.");
             }
