@@ -295,9 +295,6 @@ namespace Entidades.Contracts.Dtos
 
             if (horas.Exists(x => x >= TimeSpan.FromHours(11) && x < TimeSpan.FromHours(15)))
                 return "D";
-            if (horas.Exists(x => x >= TimeSpan.FromHours(18) || x < TimeSpan.FromHours(6))
-                && (entrada.TimeOfDay >= TimeSpan.FromHours(15) || entrada.TimeOfDay < TimeSpan.FromHours(4)))
-                return "N";
 
             var hora = entrada.TimeOfDay;
             return hora >= TimeSpan.FromHours(15) || hora < TimeSpan.FromHours(4) ? "N" : "D";
