@@ -649,11 +649,17 @@ namespace SignalRBridge
             if (!ChatE2eeEngine.HuellaCoincide(t.PublicKeySpki, t.Huella)) return null;
             return new Destino
             {
-                UserId = esCustodia ? (string.IsNullOrWhiteSpace(t.UserId) ? "custodia" : t.UserId) : t.UserId,
+                UserId = UsuarioDestino(t.UserId, esCustodia),
                 DeviceId = t.DeviceId,
                 Spki = Convert.FromBase64String(t.PublicKeySpki),
                 EsCustodia = esCustodia
             };
+        }
+
+        /// <summary>Usuario del destino: la custodia sin usuario propio se identifica como "custodia".</summary>
+        private static string UsuarioDestino(string userId, bool esCustodia)
+        {
+            return esCustodia && string.IsNullOrWhiteSpace(userId) ? "custodia" : userId;
         }
 
         /// <summary>True si el deviceId pertenece a la custodia.</summary>
@@ -715,7 +721,7 @@ namespace SignalRBridge
                 .Where(x => x != null && !string.IsNullOrWhiteSpace(x.DeviceId))
                 .Select(x => new Destino
                 {
-                    UserId = EsCustodiaId(x.DeviceId) ? (string.IsNullOrWhiteSpace(x.UserId) ? "custodia" : x.UserId) : x.UserId,
+                    UserId = UsuarioDestino(x.UserId, EsCustodiaId(x.DeviceId)),
                     DeviceId = x.DeviceId,
                     EsCustodia = EsCustodiaId(x.DeviceId)
                 })
