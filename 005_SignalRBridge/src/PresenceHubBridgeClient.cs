@@ -55,7 +55,7 @@ namespace SignalRBridge
 
         public async Task StartAsync()
         {
-            if (_connection.State == HubConnectionState.Connected || _connection.State == HubConnectionState.Connecting || _connection.State == HubConnectionState.Reconnecting)
+            if (_connection.State != HubConnectionState.Disconnected)
             {
                 return;
             }
