@@ -395,16 +395,11 @@ namespace AplicacionContable.FE.Fe
                         catch (Exception ex) { LogAuto("REENVIAR_GENERAL", ex); }
 
                         // This chain uses the service's own state rather than RespuestaSRI, so
-                        // DEVUELTA and NO AUTORIZADO leave the stored status unchanged; the ERROR
-                        // check reads RespuestaSRI, so the AUT status set above is kept.
+                        // DEVUELTA and NO AUTORIZADO leave the stored status unchanged; no ERR is
+                        // written here, so the AUT status set above is kept.
                         if (objRespuesta.getEstadoComprobante() == "DEVUELTA")
                         {
                             
-                        }
-                        else if (RespuestaSRI == "ERROR")
-                        {
-                            await new Entidades.Client.Remision().ActualizarStatusSRIAsync("ERR", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
-                           
                         }
                         else if (objRespuesta.getEstadoComprobante() == "NO AUTORIZADO")
                         {

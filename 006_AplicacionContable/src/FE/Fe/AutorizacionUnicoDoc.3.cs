@@ -362,43 +362,19 @@ namespace AplicacionContable.FE.Fe
                         // The sent flag is stored as 1 or 0 alongside the final response state.
                         await GuardaResultadoDoctoAsync(doc, 1, respuesta.getClaveAcceso(), respuesta.getComprobanteID(), ((enviado == true) ? 1 : 0), respuesta.getEstadoComprobante(), sMsg, respuesta.getNumeroAutorizacion(), documento_, respuesta.getFechaAutorizacion());
 
-                        if (RespuestaSRI == "DEVUELTA")
+                        if (respuesta.getEstadoComprobante() == "AUTORIZADO")
                         {
                             Factura Fad = new Factura();
-                            await Fad.ActualizarStatusSRIAsync("DEV", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                            await Fad.ActualizarStatusSRIAsync("AUT", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
                         }
                         else
                         {
-                            if (RespuestaSRI == "ERROR")
+                            if (respuesta.getEstadoComprobante() == "FIRMADO")
                             {
                                 Factura Fad = new Factura();
-                                await Fad.ActualizarStatusSRIAsync("ERR", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                                await Fad.ActualizarStatusSRIAsync("FIR", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
                             }
-                            else
-                            {
-                                if (RespuestaSRI == "NO AUTORIZADO")
-                                {
-                                    Factura Fad = new Factura();
-                                    await Fad.ActualizarStatusSRIAsync("NOA", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
-                                }
-                                else
-                                {
-                                    if (respuesta.getEstadoComprobante() == "AUTORIZADO")
-                                    {
-                                        Factura Fad = new Factura();
-                                        await Fad.ActualizarStatusSRIAsync("AUT", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
-                                    }
-                                    else
-                                    {
-                                        if (respuesta.getEstadoComprobante() == "FIRMADO")
-                                        {
-                                            Factura Fad = new Factura();
-                                            await Fad.ActualizarStatusSRIAsync("FIR", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
-                                        }
 
-                                    }
-                                }
-                            }
                         }
                     }
                     catch (Exception eu)

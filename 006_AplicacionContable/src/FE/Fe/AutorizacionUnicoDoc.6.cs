@@ -413,12 +413,7 @@ namespace AplicacionContable.FE.Fe
                         await GuardaResultadoDoctoAsync(doc, 1, respuesta.getClaveAcceso(), respuesta.getComprobanteID(), enviado == true ? 1 : 0, respuesta.getEstadoComprobante(), sMsg, respuesta.getNumeroAutorizacion(), documento_, respuesta.getFechaAutorizacion());
                         // This repeats the status mapping after sending, so the invoice's SRI
                         // status reflects the service's state even if an earlier update failed.
-                        if (RespuestaSRI == "ERROR")
-                        {
-                            Entidades.Client.Factura clfact = new Entidades.Client.Factura();
-                            await clfact.ActualizarStatusSRIAsync("ERR", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
-                        }
-                        else if (respuesta.getEstadoComprobante() == "AUTORIZADO")
+                        if (respuesta.getEstadoComprobante() == "AUTORIZADO")
                         {
                             Entidades.Client.Factura clfact = new Entidades.Client.Factura();
                             await clfact.ActualizarStatusSRIAsync("AUT", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);

@@ -420,16 +420,11 @@ namespace AplicacionContable.FE.Fe
                             {
                                 LogAuto("REENVIAR_GENERAL", ex);
                             }
-                            // This cascade uses respuesta, except the ERROR check, which reads
-                            // varRespSRI so that the "AUT" written above is kept.
+                            // This cascade uses respuesta. No ERR is written here, so the "AUT"
+                            // written above is kept.
                             if (respuesta.getEstadoComprobante() == "DEVUELTA")
                             {
 
-                            }
-                            else if (varRespSRI == "ERROR")
-                            {
-                                var objrem = new Entidades.Client.DevolucionFactura();
-                                await objrem.ActualizarStatusSRIAsync("ERR", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
                             }
                             else if (respuesta.getEstadoComprobante() == "NO AUTORIZADO")
                             {

@@ -389,40 +389,31 @@ namespace AplicacionContable.FE.Fe
                             LogAuto("REENVIAR_GENERAL", Excepcion);
                         }
 
-                        // Maps the response state to the stored status: ERROR to ERR, AUTORIZADO
-                        // to AUT, and FIRMADO to FIR. DEVUELTA and NO AUTORIZADO leave the status
-                        // as it was.
+                        // Maps the response state to the stored status: AUTORIZADO to AUT and
+                        // FIRMADO to FIR. DEVUELTA, NO AUTORIZADO and ERROR leave the status as it
+                        // was, so the AUT set earlier is kept.
                         if (respuesta.getEstadoComprobante() == "DEVUELTA")
                         {
 
                         }
                         else
                         {
-                            if (RespuestaSRI == "ERROR")
+                            if (respuesta.getEstadoComprobante() == "NO AUTORIZADO")
                             {
-                                // RespuestaSRI is checked here, so the AUT status set earlier
-                                // is kept.
-                                await new Entidades.Client.Remision().ActualizarStatusSRIAsync("ERR", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+
                             }
+
                             else
                             {
-                                if (respuesta.getEstadoComprobante() == "NO AUTORIZADO")
+                                if (respuesta.getEstadoComprobante() == "AUTORIZADO")
                                 {
-
+                                    await new Entidades.Client.Remision().ActualizarStatusSRIAsync("AUT", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
                                 }
-
                                 else
                                 {
-                                    if (respuesta.getEstadoComprobante() == "AUTORIZADO")
+                                    if (respuesta.getEstadoComprobante() == "FIRMADO")
                                     {
-                                        await new Entidades.Client.Remision().ActualizarStatusSRIAsync("AUT", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
-                                    }
-                                    else
-                                    {
-                                        if (respuesta.getEstadoComprobante() == "FIRMADO")
-                                        {
-                                            await new Entidades.Client.Remision().ActualizarStatusSRIAsync("FIR", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
-                                        }
+                                        await new Entidades.Client.Remision().ActualizarStatusSRIAsync("FIR", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
                                     }
                                 }
                             }

@@ -341,12 +341,7 @@ namespace AplicacionContable.FE.Fe
                         // This third save uses the same respuesta values, now with the sent flag.
                         await GuardaResultadoDoctoAsync(doc, 1, respuesta.getClaveAcceso(), respuesta.getComprobanteID(), enviado != false ? 1 : 0, respuesta.getEstadoComprobante(), msg, respuesta.getNumeroAutorizacion(), documento_, respuesta.getFechaAutorizacion());
 
-                        if (RespuestaSRI == "ERROR")
-                        {
-                            Entidades.Client.Factura factsErr = new Entidades.Client.Factura();
-                            await factsErr.ActualizarStatusSRIAsync("ERR", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
-                        }
-                        else if (respuesta.getEstadoComprobante() == "AUTORIZADO")
+                        if (respuesta.getEstadoComprobante() == "AUTORIZADO")
                         {
                             Entidades.Client.Factura factsAut = new Entidades.Client.Factura();
                             await factsAut.ActualizarStatusSRIAsync("AUT", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);

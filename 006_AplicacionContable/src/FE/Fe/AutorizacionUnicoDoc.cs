@@ -416,34 +416,25 @@ namespace AplicacionContable.FE.Fe
                             LogAuto("REENVIAR_GENERAL", ex);
                         }
 
-                        // These checks read FERespuesta, the pending-query response, except the
-                        // ERROR check, which reads RespuestaSRI so that a successful resubmission
-                        // keeps the "AUT" written above.
+                        // These checks read FERespuesta, the pending-query response. No ERR is
+                        // written here, so the "AUT" written above is kept.
                         if (FERespuesta.getEstadoComprobante() != "DEVUELTA")
                         {
-                            if (RespuestaSRI == "ERROR")
+                            if (FERespuesta.getEstadoComprobante() != "NO AUTORIZADO")
                             {
-                                var GCreditos = new Entidades.Client.DevolucionFactura();
-                                await GCreditos.ActualizarStatusSRIAsync("ERR", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
-                            }
-                            else
-                            {
-                                if (FERespuesta.getEstadoComprobante() != "NO AUTORIZADO")
+                                if (FERespuesta.getEstadoComprobante() == "AUTORIZADO")
                                 {
-                                    if (FERespuesta.getEstadoComprobante() == "AUTORIZADO")
+                                    var GCreditos = new Entidades.Client.DevolucionFactura();
+                                    await GCreditos.ActualizarStatusSRIAsync("AUT", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                                }
+                                else
+                                {
+                                    if (FERespuesta.getEstadoComprobante() == "FIRMADO")
                                     {
                                         var GCreditos = new Entidades.Client.DevolucionFactura();
-                                        await GCreditos.ActualizarStatusSRIAsync("AUT", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                                        await GCreditos.ActualizarStatusSRIAsync("FIR", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
                                     }
-                                    else
-                                    {
-                                        if (FERespuesta.getEstadoComprobante() == "FIRMADO")
-                                        {
-                                            var GCreditos = new Entidades.Client.DevolucionFactura();
-                                            await GCreditos.ActualizarStatusSRIAsync("FIR", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
-                                        }
 
-                                    }
                                 }
                             }
                         }

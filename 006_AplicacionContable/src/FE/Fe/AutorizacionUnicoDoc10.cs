@@ -402,12 +402,7 @@ namespace AplicacionContable.FE.Fe
                         // The result is saved again with the sent flag: 1 when the email went out,
                         // 0 otherwise.
                         await GuardaResultadoDoctoAsync(doc, 1, miRespuesta.getClaveAcceso(), miRespuesta.getComprobanteID(), enviado ? 1 : 0, miRespuesta.getEstadoComprobante(), smsg, miRespuesta.getNumeroAutorizacion(), documento_, miRespuesta.getFechaAutorizacion());
-                        if (RespuestaSRI == "ERROR")
-                        {
-                            Entidades.Client.Factura auData8 = new Entidades.Client.Factura();
-                            await auData8.ActualizarStatusSRIAsync("ERR", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
-                        }
-                        else if (miRespuesta.getEstadoComprobante() == "AUTORIZADO")
+                        if (miRespuesta.getEstadoComprobante() == "AUTORIZADO")
                         {
                             Entidades.Client.Factura auData10 = new Entidades.Client.Factura();
                             await auData10.ActualizarStatusSRIAsync("AUT", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
