@@ -53,7 +53,6 @@ namespace AplicacionContable.FE.Fe
             // below, including the regeneration at the end, uses the resolved value.
             ambiente_ = await ResolverAmbienteCatalogoEstrictoAsync();
 
-            string respuestaSRI = "";
             try
             {
 
@@ -140,9 +139,8 @@ namespace AplicacionContable.FE.Fe
 
                 GuardaLogSRI(doc, 1, respuesta);
                 string fechaAutorizacion = "";
-                // Only this branch can set the return value to "AUTORIZADO". It does so, and sets
-                // RespuestaSRI, when the authority's answer file confirms authorization with a
-                // non-empty date.
+                // This branch sets RespuestaSRI, which is also the return value, to "AUTORIZADO"
+                // when the authority's answer file confirms authorization with a non-empty date.
                 if (RespuestaSRI != "AUTORIZADO")
                 {
                     var doc2 = Path.Combine(rutaautorizado + @"\Facturas\" + respuesta.getClaveAcceso() + "_sri.xml");
@@ -200,7 +198,6 @@ namespace AplicacionContable.FE.Fe
                                         // present. An "AUTORIZADO" state with no date changes
                                         // nothing here.
                                         await Fe.ActualizarFechaAu_EstadoAsync(respuesta.getClaveAcceso(), "AUTORIZADO", fechaAutorizacion);
-                                        respuestaSRI = "AUTORIZADO";
                                         RespuestaSRI = "AUTORIZADO";
                                     }
 
@@ -507,7 +504,7 @@ namespace AplicacionContable.FE.Fe
                         LogAuto("REENVIAR_GENERAL", ep);
                     }
                 }
-                return respuestaSRI == "" ? RespuestaSRI : respuestaSRI;
+                return RespuestaSRI;
             }
             catch (Exception ex)
             {

@@ -53,7 +53,6 @@ namespace AplicacionContable.FE.Fe
             // This overwrites the caller's ambiente_ argument. Every later call uses the value
             // from the catalogue instead.
             ambiente_ = await ResolverAmbienteCatalogoEstrictoAsync();
-            string respuestaSRI = "";
 
             try
             {
@@ -223,9 +222,8 @@ namespace AplicacionContable.FE.Fe
                                     if (fechaAutorizacion != "")
                                     {
                                         await clfe.ActualizarFechaAu_EstadoAsync(respuesta.getClaveAcceso(), "AUTORIZADO", fechaAutorizacion);
-                                        // respuestaSRI is set only here. RespuestaSRI is set too,
-                                        // so the AUTORIZADO branch below runs.
-                                        respuestaSRI = "AUTORIZADO";
+                                        // RespuestaSRI, which is also the return value, is set
+                                        // here, so the AUTORIZADO branch below runs.
                                         RespuestaSRI = "AUTORIZADO";
                                     }
                                 }
@@ -429,7 +427,7 @@ namespace AplicacionContable.FE.Fe
                     catch (Exception e5)
                     {
                         // Any failure after the AUT update is logged, and the method still returns
-                        // respuestaSRI.
+                        // RespuestaSRI.
                         LogAuto("REENVIAR_GENERAL", e5);
                     }
 
@@ -512,7 +510,7 @@ namespace AplicacionContable.FE.Fe
                                     try
                                     {
                                         // In this path an AUTORIZADO estado updates the invoice
-                                        // status to AUT without needing a date, and respuestaSRI
+                                        // status to AUT without needing a date, and RespuestaSRI
                                         // is left unchanged.
                                         if (ValorEstado1.ToString() == "AUTORIZADO")
                                         {
@@ -538,7 +536,7 @@ namespace AplicacionContable.FE.Fe
                     }
 
                 }
-                return respuestaSRI == "" ? RespuestaSRI : respuestaSRI;
+                return RespuestaSRI;
             }
             catch (Exception)
             {

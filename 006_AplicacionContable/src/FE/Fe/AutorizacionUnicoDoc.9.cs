@@ -57,10 +57,6 @@ namespace AplicacionContable.FE.Fe
             // The caller's ambiente_ is replaced by the catalog value, so the argument passed in
             // only matters for the pilot call above.
             ambiente_ = await ResolverAmbienteCatalogoEstrictoAsync();
-            // This is the value returned at the end. It is set to "AUTORIZADO" when the SRI reports
-            // the invoice authorized, or when the XML check in the non-authorized branch finds it
-            // authorized with a date. On every other path the method returns "".
-            string respuestaSRI = "";
             try
             {
                 string secuencialUsado = "";
@@ -205,7 +201,6 @@ namespace AplicacionContable.FE.Fe
                                     if (fechaAutorizacion != "")
                                     {
                                         await feAut.ActualizarFechaAu_EstadoAsync(respuesta.getClaveAcceso(), "AUTORIZADO", fechaAutorizacion);
-                                        respuestaSRI = "AUTORIZADO";
                                         RespuestaSRI = "AUTORIZADO";
                                     }
                                 }
@@ -282,7 +277,6 @@ namespace AplicacionContable.FE.Fe
 
                 if (RespuestaSRI == "AUTORIZADO")
                 {
-                    respuestaSRI = "AUTORIZADO";
                     try
                     {
                         Entidades.Client.Factura facts = new Entidades.Client.Factura();
@@ -448,7 +442,7 @@ namespace AplicacionContable.FE.Fe
                         AutorizacionUnicoDoc.LogAuto("REENVIAR_GENERAL", ex);
                     }
                 }
-                return respuestaSRI == "" ? RespuestaSRI : respuestaSRI;
+                return RespuestaSRI;
                 #endregion
 
             }

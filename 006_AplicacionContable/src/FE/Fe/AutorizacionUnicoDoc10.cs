@@ -98,7 +98,6 @@ namespace AplicacionContable.FE.Fe
             // caller instead of returning "". It also replaces the ambiente_ argument the caller
             // passed.
             ambiente_ = await ResolverAmbienteCatalogoEstrictoAsync();
-            string respuestaSRI = "";
             try
             {
                 string valEnvio = "";
@@ -247,9 +246,9 @@ namespace AplicacionContable.FE.Fe
                                     if (fechaAutorizacion != "")
                                     {
                                         await fe.ActualizarFechaAu_EstadoAsync(miRespuesta.getClaveAcceso(), "AUTORIZADO", fechaAutorizacion);
-                                        // This changes the returned value and RespuestaSRI, so the
-                                        // filing, PDF and email block further down runs.
-                                        respuestaSRI = "AUTORIZADO";
+                                        // This changes RespuestaSRI, which is also the returned
+                                        // value, so the filing, PDF and email block further down
+                                        // runs.
                                         RespuestaSRI = "AUTORIZADO";
                                     }
                                 }
@@ -522,7 +521,7 @@ namespace AplicacionContable.FE.Fe
 
                 // The authorization-file check may turn a not-authorized answer into "AUTORIZADO";
                 // otherwise the authority's own state is returned.
-                return respuestaSRI == "" ? RespuestaSRI : respuestaSRI;
+                return RespuestaSRI;
             }
             catch (Exception)
             {
