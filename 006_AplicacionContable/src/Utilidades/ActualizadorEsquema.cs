@@ -173,10 +173,7 @@ namespace AplicacionContable.Utilidades
                         EjecutarScript(cn, archivo);
 
                         if (archivo.EsMigracion)
-                        {
-                            RegistrarEnLedger(cn, archivo);
                             migraciones++;
-                        }
                     }
 
                     // The version is recorded only after every script succeeds. If any script
@@ -357,11 +354,6 @@ END", null);
                 cmd.Parameters.AddWithValue("@n", nombre);
                 return ConvertirEntero(cmd.ExecuteScalar()) > 0;
             }
-        }
-
-        private static void RegistrarEnLedger(SqlConnection cn, ArchivoEsquema archivo)
-        {
-            RegistrarEnLedger(cn, archivo, null);
         }
 
         private static void RegistrarEnLedger(SqlConnection cn, ArchivoEsquema archivo, SqlTransaction tx)
