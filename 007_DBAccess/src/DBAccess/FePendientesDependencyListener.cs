@@ -116,7 +116,8 @@ namespace DBAccess
 
         private void OnDependencyChange(object sender, SqlNotificationEventArgs e)
         {
-            // A failed subscription or an unmonitorable query would fail again on re-subscription.
+            // A failed subscription or an unmonitorable query (Invalid) would fail again on
+            // re-subscription, and raises no event.
             if (e.Type == SqlNotificationType.Subscribe || e.Info == SqlNotificationInfo.Invalid) return;
 
             // IMPORTANTÍSIMO: re-suscribir primero
@@ -130,9 +131,6 @@ namespace DBAccess
                     try { Subscribe(); } catch { }
                 }
             }
-
-            // An Invalid notification means the query cannot be monitored. It raises no event.
-            if (e.Info == SqlNotificationInfo.Invalid) return;
 
             // Si cambia algo relevante
             if (e.Type == SqlNotificationType.Change)
