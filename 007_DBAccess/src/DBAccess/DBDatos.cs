@@ -1531,16 +1531,10 @@ namespace DBAccess
                 if (aislarlaSql.Length > 7)
                 {
                     Auxx = 0;
-                    cnSQL = new SqlConnection(pCnStr);
-                    try
+                    using (cnSQL = new SqlConnection(pCnStr))
                     {
                         cnSQL.Open();
                         new SqlCommand(Trampa(aislarlaSql), cnSQL).ExecuteNonQuery();
-                    }
-                    finally
-                    {
-                        cnSQL.Close();
-                        cnSQL.Dispose();
                     }
                 }
 
@@ -1917,18 +1911,12 @@ namespace DBAccess
         {
             try
             {
-                SqlConnection cnSQL = new SqlConnection(pCnStr);
-                try
+                using (SqlConnection cnSQL = new SqlConnection(pCnStr))
                 {
                     cnSQL.Open();
                     SqlCommand cmd = new SqlCommand(strSQL, cnSQL);
                     cmd.Parameters.Add(NombreCampoFoto, SqlDbType.Image).Value = Foto;
                     cmd.ExecuteNonQuery();
-                }
-                finally
-                {
-                    cnSQL.Close();
-                    cnSQL.Dispose();
                 }
             }
             catch (SqlException ex)
