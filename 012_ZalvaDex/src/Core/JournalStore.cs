@@ -123,11 +123,7 @@ public sealed class JournalStore
             {
                 return [];
             }
-            // Sorting by full path is chronological only because every history name starts with a
-            // timestamp; "corrupto-" files go after the dated ones.
-            var archivos = Directory.GetFiles(CarpetaHistorial, "*.json")
-                .OrderBy(x => Path.GetFileName(x).StartsWith("corrupto-", StringComparison.Ordinal)).ThenByDescending(x => x)
-                .Take(maximo);
+            var archivos = ArchivosHistorial().Take(maximo);
             var res = new List<UpdateJournal>();
             foreach (var a in archivos)
             {
@@ -159,12 +155,21 @@ public sealed class JournalStore
             {
                 return;
             }
-            foreach (var a in Directory.GetFiles(CarpetaHistorial, "*.json").OrderBy(x => Path.GetFileName(x).StartsWith("corrupto-", StringComparison.Ordinal)).ThenByDescending(x => x).Skip(Math.Max(1, conservar)))
+            foreach (var a in ArchivosHistorial().Skip(Math.Max(1, conservar)))
             {
                 TryDelete(a);
             }
         }
     }
+
+    /// <summary>
+    /// Historial y PurgarHistorial recorren los archivos en este mismo orden, el mas reciente primero.
+    /// </summary>
+    private IEnumerable<string> ArchivosHistorial() =>
+        // Sorting by full path is chronological only because every history name starts with a
+        // timestamp; "corrupto-" files go after the dated ones.
+        Directory.GetFiles(CarpetaHistorial, "*.json")
+            .OrderBy(x => Path.GetFileName(x).StartsWith("corrupto-", StringComparison.Ordinal)).ThenByDescending(x => x);
 
     private void TryArchivarCorrupto()
     {
