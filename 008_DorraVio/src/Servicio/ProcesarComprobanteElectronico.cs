@@ -396,8 +396,9 @@ namespace DorraVio.Servicio {
                         // Each authorization carries its document as text, so it is parsed to read
                         // the key and the document type.
                         XmlDocument xmlComprobante = objUtil.convertirStringToXML(arrAutorizaciones[i].comprobante);
-                        respComprobanteXLote.setClaveAcceso(xmlComprobante.GetElementsByTagName("claveAcceso").Item(0).FirstChild.Value);
-                        respComprobanteXLote.setComprobanteID(xmlComprobante.GetElementsByTagName("claveAcceso").Item(0).FirstChild.Value.Substring(24, 15));
+                        string ca = xmlComprobante.GetElementsByTagName("claveAcceso").Item(0).FirstChild.Value;
+                        respComprobanteXLote.setClaveAcceso(ca);
+                        respComprobanteXLote.setComprobanteID(ca.Substring(24, 15));
                         respuestaComprobanteLote.getRespuestas().Add(respComprobanteXLote);
 
                         // Only authorized documents are saved to disk and get a PDF; others appear
