@@ -41,9 +41,7 @@ namespace Entidades.Client
                 using var resp = await Instance.PostAsync("api/auth/login", content).ConfigureAwait(false);
                 if (!resp.IsSuccessStatusCode)
                 {
-                    Token = "";
-                    TokenExpiresAtUtc = DateTime.MinValue;
-                    Instance.DefaultRequestHeaders.Authorization = null;
+                    Logout();
                     return false;
                 }
                 var body = await resp.Content.ReadAsStringAsync().ConfigureAwait(false);
@@ -56,9 +54,7 @@ namespace Entidades.Client
             }
             catch
             {
-                Token = "";
-                TokenExpiresAtUtc = DateTime.MinValue;
-                Instance.DefaultRequestHeaders.Authorization = null;
+                Logout();
                 return false;
             }
         }
@@ -74,9 +70,7 @@ namespace Entidades.Client
                 using var resp = await Instance.PostAsync("api/auth/token", content).ConfigureAwait(false);
                 if (!resp.IsSuccessStatusCode)
                 {
-                    Token = "";
-                    TokenExpiresAtUtc = DateTime.MinValue;
-                    Instance.DefaultRequestHeaders.Authorization = null;
+                    Logout();
                     return false;
                 }
                 var body = await resp.Content.ReadAsStringAsync().ConfigureAwait(false);
@@ -89,9 +83,7 @@ namespace Entidades.Client
             }
             catch
             {
-                Token = "";
-                TokenExpiresAtUtc = DateTime.MinValue;
-                Instance.DefaultRequestHeaders.Authorization = null;
+                Logout();
                 return false;
             }
         }
@@ -110,9 +102,7 @@ namespace Entidades.Client
                 using var resp = Instance.PostAsync("api/auth/login", content).GetAwaiter().GetResult();
                 if (!resp.IsSuccessStatusCode)
                 {
-                    Token = "";
-                    TokenExpiresAtUtc = DateTime.MinValue;
-                    Instance.DefaultRequestHeaders.Authorization = null;
+                    Logout();
                     return false;
                 }
                 var body = resp.Content.ReadAsStringAsync().GetAwaiter().GetResult();
@@ -125,9 +115,7 @@ namespace Entidades.Client
             }
             catch
             {
-                Token = "";
-                TokenExpiresAtUtc = DateTime.MinValue;
-                Instance.DefaultRequestHeaders.Authorization = null;
+                Logout();
                 return false;
             }
         }
@@ -141,9 +129,7 @@ namespace Entidades.Client
                 using var resp = Instance.PostAsync("api/auth/token", content).GetAwaiter().GetResult();
                 if (!resp.IsSuccessStatusCode)
                 {
-                    Token = "";
-                    TokenExpiresAtUtc = DateTime.MinValue;
-                    Instance.DefaultRequestHeaders.Authorization = null;
+                    Logout();
                     return false;
                 }
                 var body = resp.Content.ReadAsStringAsync().GetAwaiter().GetResult();
@@ -156,9 +142,7 @@ namespace Entidades.Client
             }
             catch
             {
-                Token = "";
-                TokenExpiresAtUtc = DateTime.MinValue;
-                Instance.DefaultRequestHeaders.Authorization = null;
+                Logout();
                 return false;
             }
         }
