@@ -132,11 +132,7 @@ namespace Entidades.Client
 
         public string ObtenerCuentaIvaPrincipalParam(int codempresa)
         {
-            try
-            {
-                return ServiceLocator.Impuesto.ObtenerCuentaIvaPrincipalParam(codempresa).GetAwaiter().GetResult() ?? "";
-            }
-            catch { throw; }
+            return ServiceLocator.Impuesto.ObtenerCuentaIvaPrincipalParam(codempresa).GetAwaiter().GetResult() ?? "";
         }
 
         public string ObtenerCuentaIvaCincoPorcParam(int codempresa)
@@ -150,8 +146,7 @@ namespace Entidades.Client
 
         public async System.Threading.Tasks.Task<string> ObtenerCuentaIvaPrincipalParamAsync(int codempresa)
         {
-            try { return await ServiceLocator.Impuesto.ObtenerCuentaIvaPrincipalParam(codempresa).ConfigureAwait(false) ?? ""; }
-            catch { throw; }
+            return await ServiceLocator.Impuesto.ObtenerCuentaIvaPrincipalParam(codempresa).ConfigureAwait(false) ?? "";
         }
 
         public async System.Threading.Tasks.Task<string> ObtenerCuentaIvaCincoPorcParamAsync(int codempresa)
