@@ -1205,16 +1205,7 @@ namespace Entidades
 
         public static byte[] Image2Bytes(System.Drawing.Image img)
         {
-            using (FileStream fs = new FileStream(Path.GetTempFileName(), FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.None, 4096, FileOptions.DeleteOnClose))
-            {
-                img.Save(fs, System.Drawing.Imaging.ImageFormat.Png);
-                fs.Position = 0;
-                int ByteLength = Convert.ToInt32(fs.Length);
-                byte[] img_bytes = new byte[ByteLength];
-                fs.Read(img_bytes, 0, ByteLength);
-                fs.Close();
-                return img_bytes;
-            }
+            return Articulo.Image2Bytes(img);
         }
 
         public static System.Drawing.Image Bytes2Image(byte[] bytes)

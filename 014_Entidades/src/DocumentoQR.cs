@@ -79,23 +79,7 @@ namespace Entidades
         
        
        public static System.Byte[] Image2Bytes(System.Drawing.Image img) {
-            string tmp = Path.GetTempFileName();
-            FileStream ms = new FileStream(tmp,FileMode.OpenOrCreate,FileAccess.ReadWrite);
-            try
-            {
-            img.Save(ms, ImageFormat.Png);
-            ms.Position=0;
-            int size=Convert.ToInt32(ms.Length);
-            byte[] buffer=new byte[size];
-            ms.Read(buffer, 0, size);
-            ms.Close();
-            return buffer;
-            }
-            finally
-            {
-                ms.Close();
-                File.Delete(tmp);
-            }
+            return Articulo.Image2Bytes(img);
         }
         public static Image Bytes2Image(System.Byte[] bytes)
         {

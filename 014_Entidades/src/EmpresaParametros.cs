@@ -465,28 +465,7 @@ namespace Entidades
         /// </summary>
         public static byte[] Image2Bytes(System.Drawing.Image img)
         {
-            // GetTempFileName creates an empty file, so OpenOrCreate always opens an existing
-            // zero-length file.
-            string tmp = System.IO.Path.GetTempFileName();
-            FileStream fs = new FileStream(tmp, FileMode.OpenOrCreate, FileAccess.ReadWrite);
-            byte[] bytes;
-            try
-            {
-                img.Save(fs, System.Drawing.Imaging.ImageFormat.Png);
-                // Rewinds after Save so that Read starts at the first PNG byte.
-                fs.Position = 0;
-                int imgLength = Convert.ToInt32(fs.Length);                    // return the length of the image.                    
-                bytes = new byte[imgLength];
-                fs.Read(bytes, 0, imgLength);
-            }
-            finally
-            {
-                fs.Close();
-                File.Delete(tmp);
-            }
-
-            return bytes;
-
+            return Articulo.Image2Bytes(img);
         }
          /// <summary>
          /// Returns null for null input or for bytes GDI+ cannot decode. Decode errors are caught
