@@ -303,8 +303,8 @@ namespace Entidades
         }
 
         /// <summary>
-        /// Returns false rather than throwing. A non-success status clears Token and expiry, and
-        /// any exception also removes the Authorization header.
+        /// Returns false rather than throwing. A non-success status or any exception logs out:
+        /// Token, expiry and the Authorization header are cleared.
         /// </summary>
         public static bool Login(string usuario, string claveHash)
         {
@@ -321,9 +321,7 @@ namespace Entidades
                 {
                     if (!resp.IsSuccessStatusCode)
                     {
-                        Token = "";
-                        TokenExpiresAtUtc = DateTime.MinValue;
-                        Instance.DefaultRequestHeaders.Authorization = null;
+                        Logout();
                         return false;
                     }
                     string body = resp.Content.ReadAsStringAsync().GetAwaiter().GetResult();
@@ -345,9 +343,7 @@ namespace Entidades
             }
             catch
             {
-                Token = "";
-                TokenExpiresAtUtc = DateTime.MinValue;
-                Instance.DefaultRequestHeaders.Authorization = null;
+                Logout();
                 return false;
             }
         }
@@ -370,9 +366,7 @@ namespace Entidades
                 {
                     if (!resp.IsSuccessStatusCode)
                     {
-                        Token = "";
-                        TokenExpiresAtUtc = DateTime.MinValue;
-                        Instance.DefaultRequestHeaders.Authorization = null;
+                        Logout();
                         return false;
                     }
                     string body = resp.Content.ReadAsStringAsync().GetAwaiter().GetResult();
@@ -389,9 +383,7 @@ namespace Entidades
             }
             catch
             {
-                Token = "";
-                TokenExpiresAtUtc = DateTime.MinValue;
-                Instance.DefaultRequestHeaders.Authorization = null;
+                Logout();
                 return false;
             }
         }
