@@ -74,10 +74,10 @@ namespace Entidades
             DataRow sbuR = d.RegistroTabla(
                 "SELECT TOP 1 valor1 FROM RhAuxiliares WHERE tipo='BASC' AND codigo='001' AND codempresa=" + codempresa.ToString());
             double sbu = sbuR == null ? 0 : Convert.ToDouble(sbuR["valor1"]);
-            DateTime iniD4, finD4;
             // Any region other than "C" uses the Sierra period.
-            if (region == "C") { int anioIniD4 = fechaSalida.Month >= 3 ? fechaSalida.Year : fechaSalida.Year - 1; iniD4 = new DateTime(anioIniD4, 3, 1);  finD4 = new DateTime(anioIniD4 + 1, 2, DateTime.DaysInMonth(anioIniD4 + 1, 2)); }
-            else               { int anioIniD4 = fechaSalida.Month >= 8 ? fechaSalida.Year : fechaSalida.Year - 1; iniD4 = new DateTime(anioIniD4, 8, 1);  finD4 = new DateTime(anioIniD4 + 1, 7, 31); }
+            int mesIniD4 = region == "C" ? 3 : 8;
+            DateTime iniD4 = new DateTime(fechaSalida.Month >= mesIniD4 ? fechaSalida.Year : fechaSalida.Year - 1, mesIniD4, 1);
+            DateTime finD4 = iniD4.AddYears(1).AddDays(-1);
             // An exit before the period start makes diasD4 negative, so it is clamped to 0 below.
             DateTime iniReal = entrada > iniD4 ? entrada : iniD4;
             DateTime finReal = fechaSalida < finD4 ? fechaSalida : finD4;
