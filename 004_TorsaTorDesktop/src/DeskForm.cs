@@ -21,7 +21,7 @@ public sealed class DeskForm : XtraForm
     private const string DefaultServer = "https://soporte.example";
     private readonly TextEdit server = new() { Text = DefaultServer, Width = 290 };
     private readonly TextEdit secret = new() { Width = 310 };
-    private readonly TextEdit sessionId = new() { Width = 310 };
+    private readonly TextEdit requestCode = new() { Width = 310 };
     private readonly SimpleButton start = new() { Text = "Iniciar", Width = 100 };
     private readonly SimpleButton stop = new() { Text = "Finalizar sesión", Width = 130, Enabled = false };
     private readonly SimpleButton copy = new() { Text = "Copiar código", Width = 120 };
@@ -60,7 +60,7 @@ public sealed class DeskForm : XtraForm
         {
             server.Text = serverUrl!;
             secret.Text = enrollmentKey!;
-            sessionId.Properties.ReadOnly = true;
+            requestCode.Properties.ReadOnly = true;
         }
         UpdateTitle();
         start.Text = isAgent ? "Solicitar soporte" : "Conectar";
@@ -93,7 +93,7 @@ public sealed class DeskForm : XtraForm
                 if (e.KeyCode == Keys.Return && technicianToken is null) await LoginOrLogoutAsync();
             };
         }
-        add("Código de solicitud", sessionId);
+        add("Código de solicitud", requestCode);
         top.Controls.Add(start);
         top.Controls.Add(stop);
         if (isAgent)
@@ -114,7 +114,7 @@ public sealed class DeskForm : XtraForm
 
         start.Click += async (_, _) => { sessionTask = RunSession(); await sessionTask; };
         stop.Click += (_, _) => EndSession();
-        copy.Click += (_, _) => { if (Protocol.ValidCode(Protocol.NormalizeCode(sessionId.Text))) Clipboard.SetText(sessionId.Text); };
+        copy.Click += (_, _) => { if (Protocol.ValidCode(Protocol.NormalizeCode(requestCode.Text))) Clipboard.SetText(requestCode.Text); };
         canvas.Input += message =>
         {
             if (!approved || !control || isAgent) return;
@@ -258,7 +258,7 @@ public sealed class DeskForm : XtraForm
         lifetime = cts;
         start.Enabled = false;
         stop.Enabled = true;
-        sessionId.Enabled = false;
+        requestCode.Enabled = false;
         allowControl.Enabled = false;
         if (!isAgent) UpdateTechnicianFields();
         try
@@ -284,7 +284,7 @@ public sealed class DeskForm : XtraForm
                     ExpireTechnicianSession();
                 if (technicianToken is null)
                     throw new InvalidOperationException("Inicie sesión como técnico con contraseña y código 2FA.");
-                var code = Protocol.NormalizeCode(sessionId.Text);
+                var code = Protocol.NormalizeCode(requestCode.Text);
                 if (!Protocol.ValidCode(code))
                     throw new InvalidOperationException("Escriba un código de solicitud válido.");
                 request = new { code, technicianToken };
@@ -303,7 +303,7 @@ public sealed class DeskForm : XtraForm
             agentSessionId = created.Id;
             if (isAgent)
             {
-                sessionId.Text = created.Code;
+                requestCode.Text = created.Code;
                 status.Text = "Comparta el código de solicitud con el técnico y espere su conexión.";
             }
             else status.Text = "Esperando autorización del equipo.";
@@ -400,7 +400,7 @@ public sealed class DeskForm : XtraForm
             if (lifetime == cts) lifetime = null;
             start.Enabled = true;
             stop.Enabled = false;
-            sessionId.Enabled = true;
+            requestCode.Enabled = true;
             allowControl.Enabled = true;
             if (!isAgent) UpdateTechnicianFields();
         }
@@ -478,7 +478,7 @@ public sealed class DeskForm : XtraForm
     public void ConnectToCode(string code)
     {
         if (isAgent || Busy || !Protocol.ValidCode(Protocol.NormalizeCode(code))) return;
-        sessionId.Text = Protocol.FormatCode(Protocol.NormalizeCode(code));
+        requestCode.Text = Protocol.FormatCode(Protocol.NormalizeCode(code));
         start.PerformClick();
     }
 }
