@@ -382,7 +382,7 @@ public sealed class DeskForm : XtraForm
                 }
                 else if (!isAgent)
                 {
-                    if (buffer.Length > 2 * 1024 * 1024) throw new InvalidDataException("Captura JPEG demasiado grande.");
+                    if (buffer.Length > Protocol.MaxFrameBytes) throw new InvalidDataException("Captura JPEG demasiado grande.");
                     var image = Image.FromStream(new MemoryStream(buffer, 0, buffer.Length, writable: false));
                     canvas.SetRemoteImage(image);
                 }
@@ -445,7 +445,7 @@ public sealed class DeskForm : XtraForm
             {
                 await Task.Delay(200, ct);
                 var frame = await desktopThread.Run<byte[]>(DesktopCapture.Capture);
-                if (frame.Length > 2 * 1024 * 1024) throw new InvalidDataException("La captura supera el límite de transmisión.");
+                if (frame.Length > Protocol.MaxFrameBytes) throw new InvalidDataException("La captura supera el límite de transmisión.");
                 await SendBytes(frame, WebSocketMessageType.Binary, ct);
             }
         }
