@@ -325,7 +325,7 @@ public sealed class DeskForm : XtraForm
                 var (messageType, buffer) = received.Value;
                 if (messageType == WebSocketMessageType.Text)
                 {
-                    if (!Protocol.TryDecode(buffer.AsSpan(0, buffer.Length), out var message) || message is null) continue;
+                    if (!Protocol.TryDecode(buffer, out var message) || message is null) continue;
                     if (message.Type == "consent_required")
                     {
                         BeginInvoke(new Func<Task>(async () =>
@@ -383,7 +383,7 @@ public sealed class DeskForm : XtraForm
                 else if (!isAgent)
                 {
                     if (buffer.Length > Protocol.MaxFrameBytes) throw new InvalidDataException("Captura JPEG demasiado grande.");
-                    var image = Image.FromStream(new MemoryStream(buffer, 0, buffer.Length, writable: false));
+                    var image = Image.FromStream(new MemoryStream(buffer, writable: false));
                     canvas.SetRemoteImage(image);
                 }
             }
