@@ -121,7 +121,7 @@ namespace TorsaTor.Agent
         /// 4096 bytes; un mensaje más largo se rechaza.</summary>
         private static async Task<byte[]> ReadLineAsync(Stream pipe, CancellationToken ct)
         {
-            var buffer = new byte[4097];
+            var buffer = new byte[LaunchForwarding.MaxBytes + 1];
             var length = 0;
             while (length < buffer.Length)
             {
@@ -130,7 +130,7 @@ namespace TorsaTor.Agent
                 length += read;
                 if (buffer[length - 1] == (byte)'\n') break;
             }
-            if (length > 4096) throw new ArgumentException("Mensaje demasiado largo.");
+            if (length > LaunchForwarding.MaxBytes) throw new ArgumentException("Mensaje demasiado largo.");
             var line = new byte[length];
             Array.Copy(buffer, line, length);
             return line;
