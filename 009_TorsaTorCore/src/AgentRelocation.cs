@@ -28,7 +28,7 @@ public static class AgentRelocation
     /// </summary>
     public static string[] Dependencies(string agentDir) => File.ReadAllLines(Path.Combine(agentDir, MarkerFile))
         .Select(x => x.Trim()).Where(x => x.Length > 0 && !x.StartsWith("#", StringComparison.Ordinal))
-        .Select(x => x is { Length: > 0 } n && Path.GetFileName(n) == n && n.EndsWith(".dll", StringComparison.OrdinalIgnoreCase)
+        .Select(x => Path.GetFileName(x) == x && x.EndsWith(".dll", StringComparison.OrdinalIgnoreCase)
             ? x : throw new InvalidDataException("Nombre no válido en " + MarkerFile + ": " + x))
         .ToArray();
 
