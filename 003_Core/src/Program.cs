@@ -105,7 +105,7 @@ internal class Program
         }
         // EsProductoConocido has already passed here, so anything that is not legacy is treated as
         // comercial.
-        bool esLegacy = string.Equals(solicitud.Producto, "legacy", StringComparison.OrdinalIgnoreCase);
+        bool esLegacy = string.Equals(solicitud.Producto, HealthCheckClient.ProductoLegacy, StringComparison.OrdinalIgnoreCase);
         string productoReportado = esLegacy ? HealthCheckClient.ProductoLegacy : HealthCheckClient.ProductoComercial;
 
         /* Identidad del ejecutable al que apunta esta ruta, tomada ANTES de la sonda y enviada con
