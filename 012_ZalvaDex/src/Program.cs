@@ -4,8 +4,8 @@ using ZalvaDex.Core;
 
 // Console modes run before any host is built, so verifying or installing a package never registers
 // or starts the Windows service. A non-null result is that mode's exit code.
-var app = ModosConsola.Intentar(args);
-if (app.HasValue) return app.Value;
+var codigoConsola = ModosConsola.Intentar(args);
+if (codigoConsola.HasValue) return codigoConsola.Value;
 
 // Checked before the host is built: a copy started by hand without --consola exits with code 3 and
 // never runs the service.
