@@ -16,23 +16,23 @@ if (ModosConsola.DebeRechazarEjecucionManual(
 // The --consola flag is removed before the argument list reaches the host configuration.
 args = ModosConsola.SinBanderaConsola(args);
 
-var host = Host.CreateApplicationBuilder(args);
-host.Services.Configure<UpdaterOptions>(
-    host.Configuration.GetSection("Updater"));
-host.Services.AddSingleton<IManifestAuthenticityValidator,
+var builder = Host.CreateApplicationBuilder(args);
+builder.Services.Configure<UpdaterOptions>(
+    builder.Configuration.GetSection("Updater"));
+builder.Services.AddSingleton<IManifestAuthenticityValidator,
     EcdsaManifestAuthenticityValidator>();
-host.Services.AddSingleton(sp => new UpdaterDiagnosticWriter(
+builder.Services.AddSingleton(sp => new UpdaterDiagnosticWriter(
     sp.GetRequiredService<Microsoft.Extensions.Options.IOptions<UpdaterOptions>>().Value));
-host.Services.AddSingleton<Microsoft.Extensions.Logging.ILoggerProvider, UpdaterDiagnosticLoggerProvider>();
-host.Services.AddSingleton<VersionHelper>();
-host.Services.AddSingleton<SessionLauncher>();
-host.Services.AddSingleton<UpdateService>();
-host.Services.AddHostedService<Worker>();
-host.Services.AddWindowsService(o => { o.ServiceName = "BradarenUpdater"; });
-var svc = host.Build();
+builder.Services.AddSingleton<Microsoft.Extensions.Logging.ILoggerProvider, UpdaterDiagnosticLoggerProvider>();
+builder.Services.AddSingleton<VersionHelper>();
+builder.Services.AddSingleton<SessionLauncher>();
+builder.Services.AddSingleton<UpdateService>();
+builder.Services.AddHostedService<Worker>();
+builder.Services.AddWindowsService(o => { o.ServiceName = "BradarenUpdater"; });
+var host = builder.Build();
 // The diagnostic writer is resolved once, up front, so the handlers below can still report after
 // the container is disposed.
-var diagnostics = svc.Services.GetRequiredService<UpdaterDiagnosticWriter>();
+var diagnostics = host.Services.GetRequiredService<UpdaterDiagnosticWriter>();
 AppDomain.CurrentDomain.UnhandledException += (_, eventArgs) =>
 {
     var ex = eventArgs.ExceptionObject as Exception
@@ -62,7 +62,7 @@ TaskScheduler.UnobservedTaskException += (_, eventArgs) =>
 };
 try
 {
-    svc.Run();
+    host.Run();
 }
 catch (Exception ex)
 {
