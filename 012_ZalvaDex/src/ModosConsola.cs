@@ -564,7 +564,7 @@ public static class ModosConsola
 
         return new LatestManifest
         {
-            SchemaVersion = 2,
+            SchemaVersion = ManifestSchema.Actual,
             Product = paquete.Product,
             Channel = paquete.Channel,
             Version = paquete.Version,
