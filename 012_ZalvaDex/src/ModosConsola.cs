@@ -228,14 +228,14 @@ public static class ModosConsola
                         $"INSTALACION RECHAZADA: el paquete trae '{relManifiesto}', que el manifiesto firmado no declara.");
                     return 1;
                 }
-                string bytesReales;
+                string hashReal;
                 using (var s = entry.Open())
-                    bytesReales = Hashing.Sha256Stream(s);
-                if (!Hashing.Coincide(bytesReales, hashDeclarado))
+                    hashReal = Hashing.Sha256Stream(s);
+                if (!Hashing.Coincide(hashReal, hashDeclarado))
                 {
                     Console.Error.WriteLine(
                         $"INSTALACION RECHAZADA: '{relManifiesto}' no coincide con el hash del " +
-                        $"manifiesto firmado (esperado {hashDeclarado}, obtenido {bytesReales}).");
+                        $"manifiesto firmado (esperado {hashDeclarado}, obtenido {hashReal}).");
                     return 1;
                 }
                 vistosInstalar.Add(relManifiesto);
