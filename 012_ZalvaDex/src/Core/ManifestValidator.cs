@@ -71,7 +71,7 @@ public sealed class ManifestValidator
         if (man == null)
         {
             return ManifestVerdict.Rechazo(
-                "MANIFIESTO_NULO",
+                UpdateErrorCodes.ManifiestoNulo,
                 "El feed no devolvio un manifiesto.");
         }
         // The schema is checked before anything else, so no field is read from a format this code
@@ -79,7 +79,7 @@ public sealed class ManifestValidator
         if (!ManifestSchema.Soportados.Contains(man.SchemaVersion))
         {
             return ManifestVerdict.Rechazo(
-                "SCHEMA_DESCONOCIDO",
+                UpdateErrorCodes.SchemaDesconocido,
                 $"schemaVersion {man.SchemaVersion} no soportado (soportados: {string.Join(",", ManifestSchema.Soportados)}).");
         }
 
@@ -89,7 +89,7 @@ public sealed class ManifestValidator
         {
             // An unknown local channel gives the same code as a channel mismatch.
             return ManifestVerdict.Rechazo(
-                "CANAL_DISTINTO",
+                UpdateErrorCodes.CanalDistinto,
                 $"El canal local '{ctx.CanalLocal}' no pertenece al catalogo.");
         }
         // The product is derived from the local channel, so a manifest for another product is
@@ -98,7 +98,7 @@ public sealed class ManifestValidator
         if (!string.Equals(man.Product?.Trim(), productoLocal, StringComparison.OrdinalIgnoreCase))
         {
             return ManifestVerdict.Rechazo(
-                "PRODUCTO_DISTINTO",
+                UpdateErrorCodes.ProductoDistinto,
                 $"El manifiesto es del producto '{man.Product}' y este equipo es '{productoLocal}'.");
         }
         // The manifest's channel is compared with the normalized form of the local channel. A raw
@@ -106,7 +106,7 @@ public sealed class ManifestValidator
         if (!string.Equals(man.Channel?.Trim(), UpdateChannel.Normalizar(ctx.CanalLocal), StringComparison.OrdinalIgnoreCase))
         {
             return ManifestVerdict.Rechazo(
-                "CANAL_DISTINTO",
+                UpdateErrorCodes.CanalDistinto,
                 $"El manifiesto declara el canal '{man.Channel}' y este equipo esta en '{ctx.CanalLocal}'.");
         }
 
@@ -114,7 +114,7 @@ public sealed class ManifestValidator
         if (!Version.TryParse((man.Version ?? "").Trim(), out _))
         {
             return ManifestVerdict.Rechazo(
-                "VERSION_INVALIDA",
+                UpdateErrorCodes.VersionInvalida,
                 $"Version '{man.Version}' mal formada.");
         }
         // The name must be a bare file name ending in .zip: no directory parts and no characters
@@ -126,7 +126,7 @@ public sealed class ManifestValidator
             || man.PackageFile.IndexOfAny(Path.GetInvalidFileNameChars()) >= 0)
         {
             return ManifestVerdict.Rechazo(
-                "ARCHIVO_INVALIDO",
+                UpdateErrorCodes.ArchivoInvalido,
                 $"Nombre de paquete no permitido: '{man.PackageFile}'.");
         }
         // A valid value has exactly 64 hexadecimal characters, that is, the 32 bytes of a SHA-256
@@ -134,14 +134,14 @@ public sealed class ManifestValidator
         if (!Hashing.EsHexSha256(man.PackageSha256))
         {
             return ManifestVerdict.Rechazo(
-                "SHA_INVALIDO",
+                UpdateErrorCodes.ShaInvalido,
                 "packageSha256 no es un SHA-256 hexadecimal de 64 caracteres.");
         }
         // Zero and negative sizes are refused, as is anything over the context's limit.
         if (man.PackageSize <= 0 || man.PackageSize > ctx.MaxTamanoPaqueteBytes)
         {
             return ManifestVerdict.Rechazo(
-                "TAMANO_INVALIDO",
+                UpdateErrorCodes.TamanoInvalido,
                 $"packageSize {man.PackageSize} fuera del rango permitido (max {ctx.MaxTamanoPaqueteBytes}).");
         }
 
@@ -149,13 +149,13 @@ public sealed class ManifestValidator
         if (!man.TryResolverPolitica(out var politica))
         {
             return ManifestVerdict.Rechazo(
-                "POLITICA_DESCONOCIDA",
+                UpdateErrorCodes.PoliticaDesconocida,
                 $"Politica '{man.Policy}' no reconocida.");
         }
         if (!man.TryResolverHealthCheck(out var modoSalud))
         {
             return ManifestVerdict.Rechazo(
-                "HEALTHCHECK_DESCONOCIDO",
+                UpdateErrorCodes.HealthCheckDesconocido,
                 $"healthCheckMode '{man.HealthCheckMode}' no reconocido.");
         }
         // An absent minimum updater version imposes no requirement.
@@ -164,14 +164,14 @@ public sealed class ManifestValidator
             if (!Version.TryParse(man.MinimumUpdaterVersion.Trim(), out var minimo))
             {
                 return ManifestVerdict.Rechazo(
-                    "VERSION_INVALIDA",
+                    UpdateErrorCodes.VersionInvalida,
                     $"minimumUpdaterVersion '{man.MinimumUpdaterVersion}' mal formada.");
             }
             // An unknown updater version (null) is treated as too old whenever a minimum is
             // declared.
             if (ctx.VersionUpdater == null || ctx.VersionUpdater < minimo)
             {
-                string codigo = "UPDATER_DESACTUALIZADO";
+                string codigo = UpdateErrorCodes.UpdaterDesactualizado;
                 return ManifestVerdict.Rechazo(
                     codigo,
                     $"El paquete exige updater >= {minimo}; este es {ctx.VersionUpdater?.ToString() ?? "(desconocido)"}.");
@@ -186,13 +186,13 @@ public sealed class ManifestValidator
             // retired list. This is the only code in this group that is a real error; the rest are
             // "nothing to do".
             return ManifestVerdict.Rechazo(
-                "VERSION_RETIRADA",
+                UpdateErrorCodes.VersionRetirada,
                 $"La version {man.Version} esta retirada y no se aplicara.");
         }
         if (politica == UpdatePolicy.Bloqueada)
         {
             return ManifestVerdict.Rechazo(
-                "VERSION_BLOQUEADA",
+                UpdateErrorCodes.VersionBloqueada,
                 $"La version {man.Version} esta publicada pero bloqueada.",
                 sinNovedad: true);
         }
@@ -201,14 +201,14 @@ public sealed class ManifestValidator
         if (ctx.VersionesRevertidas.Contains(man.Version!.Trim()))
         {
             return ManifestVerdict.Rechazo(
-                "VERSION_REVERTIDA",
+                UpdateErrorCodes.VersionRevertida,
                 $"La version {man.Version} se revirtio en este equipo; no se reinstala sola.",
                 sinNovedad: true);
         }
         if (ctx.VersionesFallidas.Contains(man.Version!.Trim()))
         {
             return ManifestVerdict.Rechazo(
-                "VERSION_FALLIDA",
+                UpdateErrorCodes.VersionFallida,
                 $"La version {man.Version} ya fallo en este equipo; no se reintenta.",
                 sinNovedad: true);
         }
@@ -218,7 +218,7 @@ public sealed class ManifestValidator
             && !Hashing.Coincide(shaConocido, man.PackageSha256))
         {
             return ManifestVerdict.Rechazo(
-                "VERSION_REPETIDA_HASH_DISTINTO",
+                UpdateErrorCodes.VersionRepetidaHashDistinto,
                 $"La version {man.Version} ya se conocia con sha256 {shaConocido} y el feed publica {man.PackageSha256}.");
         }
 
@@ -229,7 +229,7 @@ public sealed class ManifestValidator
         if (string.Equals(versionInstalada, man.Version!.Trim(), StringComparison.OrdinalIgnoreCase))
         {
             return ManifestVerdict.Rechazo(
-                "AL_DIA", $"Ya esta instalada la version {man.Version}.", sinNovedad: true);
+                UpdateErrorCodes.AlDia, $"Ya esta instalada la version {man.Version}.", sinNovedad: true);
         }
         // An older or non-newer version passes only when DowngradeAutorizadoA names exactly that
         // version.
@@ -238,7 +238,7 @@ public sealed class ManifestValidator
                  && string.Equals(ctx.DowngradeAutorizadoA.Trim(), man.Version.Trim(), StringComparison.OrdinalIgnoreCase)))
         {
             return ManifestVerdict.Rechazo(
-                "DOWNGRADE",
+                UpdateErrorCodes.Downgrade,
                 $"El feed ofrece {man.Version} y el equipo tiene {versionInstalada}: no se degrada sin autorizacion administrativa.");
         }
 
@@ -256,12 +256,12 @@ public sealed class ManifestValidator
         if (paquete == null)
         {
             return ManifestVerdict.Rechazo(
-                "MANIFIESTO_NULO", "El paquete no trae manifest.json.");
+                UpdateErrorCodes.ManifiestoNulo, "El paquete no trae manifest.json.");
         }
         if (!ManifestSchema.Soportados.Contains(paquete.SchemaVersion))
         {
             return ManifestVerdict.Rechazo(
-                "SCHEMA_DESCONOCIDO",
+                UpdateErrorCodes.SchemaDesconocido,
                 $"manifest.json con schemaVersion {paquete.SchemaVersion} no soportado.");
         }
 
@@ -269,7 +269,7 @@ public sealed class ManifestValidator
         if (!string.Equals(paquete.Product?.Trim(), productoLocal, StringComparison.OrdinalIgnoreCase))
         {
             return ManifestVerdict.Rechazo(
-                "PRODUCTO_DISTINTO",
+                UpdateErrorCodes.ProductoDistinto,
                 $"manifest.json es del producto '{paquete.Product}' y este equipo es '{productoLocal}'.");
         }
         // El canal de origen dentro del paquete debe ser del mismo producto; el canal exacto ya lo
@@ -280,7 +280,7 @@ public sealed class ManifestValidator
                 || !string.Equals(UpdateChannel.Producto(paquete.Channel), productoLocal, StringComparison.OrdinalIgnoreCase))
             {
                 return ManifestVerdict.Rechazo(
-                    "PRODUCTO_DISTINTO",
+                    UpdateErrorCodes.ProductoDistinto,
                     $"manifest.json declara el canal de origen '{paquete.Channel}', ajeno al producto '{productoLocal}'.");
             }
         }
@@ -289,13 +289,13 @@ public sealed class ManifestValidator
         if (!string.Equals(paquete.Version?.Trim(), feed.Version?.Trim(), StringComparison.OrdinalIgnoreCase))
         {
             return ManifestVerdict.Rechazo(
-                "VERSION_INVALIDA",
+                UpdateErrorCodes.VersionInvalida,
                 $"manifest.json dice version {paquete.Version} y latest.json anuncia {feed.Version}.");
         }
         if (paquete.Files == null || paquete.Files.Count == 0)
         {
             return ManifestVerdict.Rechazo(
-                "PAQUETE_INVALIDO", "manifest.json no declara archivos.");
+                UpdateErrorCodes.PaqueteInvalido, "manifest.json no declara archivos.");
         }
 
         // The policy and mode here are fixed values. The effective ones come from Validar on the
