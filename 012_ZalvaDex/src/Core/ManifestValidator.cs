@@ -171,9 +171,8 @@ public sealed class ManifestValidator
             // declared.
             if (ctx.VersionUpdater == null || ctx.VersionUpdater < minimo)
             {
-                string codigo = UpdateErrorCodes.UpdaterDesactualizado;
                 return ManifestVerdict.Rechazo(
-                    codigo,
+                    UpdateErrorCodes.UpdaterDesactualizado,
                     $"El paquete exige updater >= {minimo}; este es {ctx.VersionUpdater?.ToString() ?? "(desconocido)"}.");
             }
         }
