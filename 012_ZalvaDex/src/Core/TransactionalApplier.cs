@@ -98,9 +98,9 @@ public sealed class TransactionalApplier
             ct.ThrowIfCancellationRequested();
             var veredicto = _rules.Validar(archivo.Path);
             if (!veredicto.EsValida)
-                return ApplyResult.Fallo("RUTA_NO_PERMITIDA", veredicto.Motivo, false);
+                return ApplyResult.Fallo(UpdateErrorCodes.RutaNoPermitida, veredicto.Motivo, false);
             if (!_rules.CadenaSinEnlaces(veredicto.RutaAbsoluta, out var enlace))
-                return ApplyResult.Fallo("RUTA_NO_PERMITIDA",
+                return ApplyResult.Fallo(UpdateErrorCodes.RutaNoPermitida,
                     "El destino atraviesa un enlace/reparse point (" + enlace + "): " + archivo.Path, false);
             acciones.Add(new JournalFileAction
             {
@@ -118,7 +118,7 @@ public sealed class TransactionalApplier
             ct.ThrowIfCancellationRequested();
             var veredicto = _rules.Validar(r);
             if (!veredicto.EsValida)
-                return ApplyResult.Fallo("RUTA_NO_PERMITIDA", veredicto.Motivo, false);
+                return ApplyResult.Fallo(UpdateErrorCodes.RutaNoPermitida, veredicto.Motivo, false);
             // A deletion whose file is already absent is recorded as applied and given a Detalle.
             // Commit skips it, and Revertir relies on that non-empty Detalle to accept it without
             // a backup.
@@ -134,7 +134,7 @@ public sealed class TransactionalApplier
                 continue;
             }
             if (!_rules.CadenaSinEnlaces(veredicto.RutaAbsoluta, out var enlace))
-                return ApplyResult.Fallo("RUTA_NO_PERMITIDA",
+                return ApplyResult.Fallo(UpdateErrorCodes.RutaNoPermitida,
                     "La eliminacion atraviesa un enlace/reparse point (" + enlace + "): " + r, false);
             acciones.Add(new JournalFileAction
             {
@@ -209,10 +209,10 @@ public sealed class TransactionalApplier
             && a.Detalle == "Obsoleto por patron." && escritas.Contains(a.RutaRelativa));
 
         if (acciones.Count == 0)
-            return ApplyResult.Fallo("PAQUETE_INVALIDO", "No hay nada que aplicar.", false);
+            return ApplyResult.Fallo(UpdateErrorCodes.PaqueteInvalido, "No hay nada que aplicar.", false);
 
         if (!EspacioSuficiente(paquete, acciones, out var detalleEspacio))
-            return ApplyResult.Fallo("LIMITE_EXCEDIDO", detalleEspacio, false);
+            return ApplyResult.Fallo(UpdateErrorCodes.LimiteExcedido, detalleEspacio, false);
 
         var carpetaRespaldo = journal.CarpetaRespaldo;
         try
@@ -221,7 +221,7 @@ public sealed class TransactionalApplier
         }
         catch (Exception ex)
         {
-            return ApplyResult.Fallo("COPIA_FALLIDA", "No se pudo crear la carpeta de respaldo: " + ex.Message, false);
+            return ApplyResult.Fallo(UpdateErrorCodes.CopiaFallida, "No se pudo crear la carpeta de respaldo: " + ex.Message, false);
         }
 
         foreach (var accion in acciones)
@@ -253,7 +253,7 @@ public sealed class TransactionalApplier
             }
             catch (Exception ex)
             {
-                return ApplyResult.Fallo("COPIA_FALLIDA",
+                return ApplyResult.Fallo(UpdateErrorCodes.CopiaFallida,
                     "No se pudo respaldar " + accion.RutaRelativa + ": " + ex.Message, false);
             }
         }
@@ -272,7 +272,7 @@ public sealed class TransactionalApplier
         }
         catch (Exception ex)
         {
-            return ApplyResult.Fallo("COPIA_FALLIDA", "No se pudo respaldar version.cfg: " + ex.Message, false);
+            return ApplyResult.Fallo(UpdateErrorCodes.CopiaFallida, "No se pudo respaldar version.cfg: " + ex.Message, false);
         }
 
         // The journal is saved only after every backup succeeds. Any earlier return leaves it
@@ -319,7 +319,7 @@ public sealed class TransactionalApplier
             else
             {
                 if (!_rules.CadenaSinEnlaces(destino, out var enlace))
-                    return ApplyResult.Fallo("RUTA_NO_PERMITIDA",
+                    return ApplyResult.Fallo(UpdateErrorCodes.RutaNoPermitida,
                         "El clon atraviesa un enlace/reparse point (" + enlace + "): " + clon, false);
                 // The clone's bytes come from the payload's main executable, so size and hash are
                 // copied from that entry.
@@ -364,7 +364,7 @@ public sealed class TransactionalApplier
 
         var carpetaLocal = CarpetaOrigenLocal(journal);
         if (carpetaLocal is null)
-            return ApplyResult.Fallo("COPIA_FALLIDA",
+            return ApplyResult.Fallo(UpdateErrorCodes.CopiaFallida,
                 "La operacion no tiene carpeta de staging ni de respaldo para congelar la configuracion local.", false);
 
         string congelada;
@@ -390,7 +390,7 @@ public sealed class TransactionalApplier
         }
         catch (Exception ex)
         {
-            return ApplyResult.Fallo("COPIA_FALLIDA",
+            return ApplyResult.Fallo(UpdateErrorCodes.CopiaFallida,
                 "No se pudo copiar " + ConfigPrincipalClones + " local para los clones: " + ex.Message, false);
         }
 
@@ -408,7 +408,7 @@ public sealed class TransactionalApplier
             }
             var destino = Path.Combine(_rules.Raiz, config);
             if (!_rules.CadenaSinEnlaces(destino, out var enlace))
-                return ApplyResult.Fallo("RUTA_NO_PERMITIDA",
+                return ApplyResult.Fallo(UpdateErrorCodes.RutaNoPermitida,
                     "El .config del clon atraviesa un enlace/reparse point (" + enlace + "): " + config, false);
             var existe = File.Exists(destino);
             if (existe)
@@ -451,13 +451,13 @@ public sealed class TransactionalApplier
         configParaClones = null;
         var carpetaLocal = CarpetaOrigenLocal(journal);
         if (carpetaLocal is null)
-            return ApplyResult.Fallo("COPIA_FALLIDA", "La migracion no tiene carpeta de operacion.", false);
+            return ApplyResult.Fallo(UpdateErrorCodes.CopiaFallida, "La migracion no tiene carpeta de operacion.", false);
 
         var plantilla = journal.PlantillaConfig;
         // Migration requires both the template entry and a payload folder. Without either,
         // migration is refused instead of leaving the installation half converted.
         if (plantilla is null || string.IsNullOrWhiteSpace(plantilla.Path) || string.IsNullOrWhiteSpace(journal.CarpetaPayload))
-            return ApplyResult.Fallo("PAQUETE_INVALIDO",
+            return ApplyResult.Fallo(UpdateErrorCodes.PaqueteInvalido,
                 "El paquete Comercial no trae la plantilla de " + ConfigPrincipalClones + ": no se migra.", false);
 
         try
@@ -467,7 +467,7 @@ public sealed class TransactionalApplier
             // The template is hashed again here, so a payload file changed since validation stops
             // the migration.
             if (!File.Exists(origenPlantilla) || !Hashing.Coincide(Hashing.Sha256Archivo(origenPlantilla), plantilla.Sha256))
-                return ApplyResult.Fallo("HASH_ARCHIVO_DISTINTO",
+                return ApplyResult.Fallo(UpdateErrorCodes.HashArchivoDistinto,
                     "La plantilla de configuracion del paquete no coincide con la validada.", false);
 
             var configLocal = Path.Combine(carpetaLocal, ConfigPrincipalClones);
@@ -493,7 +493,7 @@ public sealed class TransactionalApplier
         }
         catch (Exception ex)
         {
-            return ApplyResult.Fallo("COPIA_FALLIDA", "No se pudo preparar la migracion: " + ex.Message, false);
+            return ApplyResult.Fallo(UpdateErrorCodes.CopiaFallida, "No se pudo preparar la migracion: " + ex.Message, false);
         }
     }
 
@@ -710,7 +710,7 @@ public sealed class TransactionalApplier
         {
             // The error is stored in the journal, but the state stays Aplicando. Rolling back is
             // left to the caller.
-            var codigo = EsArchivoEnUso(ex) ? "ARCHIVO_EN_USO" : "COPIA_FALLIDA";
+            var codigo = EsArchivoEnUso(ex) ? UpdateErrorCodes.ArchivoEnUso : UpdateErrorCodes.CopiaFallida;
             journal.CodigoError = codigo;
             journal.Error = ex.Message;
             store.Guardar(journal);
@@ -726,10 +726,10 @@ public sealed class TransactionalApplier
         }
         catch (Exception ex)
         {
-            journal.CodigoError = "COPIA_FALLIDA";
+            journal.CodigoError = UpdateErrorCodes.CopiaFallida;
             journal.Error = "No se pudo escribir version.cfg: " + ex.Message;
             store.Guardar(journal);
-            return ApplyResult.Fallo("COPIA_FALLIDA", journal.Error, false);
+            return ApplyResult.Fallo(UpdateErrorCodes.CopiaFallida, journal.Error, false);
         }
 
         journal.Estado = UpdateState.Verificando;
@@ -782,7 +782,7 @@ public sealed class TransactionalApplier
             if (ct.IsCancellationRequested)
             {
                 store.Guardar(journal);
-                return ApplyResult.Fallo("ROLLBACK_INCOMPLETO", "Rollback interrumpido; se retoma al arrancar el servicio.");
+                return ApplyResult.Fallo(UpdateErrorCodes.RollbackIncompleto, "Rollback interrumpido; se retoma al arrancar el servicio.");
             }
             var destino = Path.Combine(_rules.Raiz, accion.RutaRelativa);
             try
@@ -907,7 +907,7 @@ public sealed class TransactionalApplier
         {
             journal.Estado = UpdateState.RequiereIntervencion;
             journal.RequiereIntervencion = true;
-            journal.CodigoError = "ROLLBACK_INCOMPLETO";
+            journal.CodigoError = UpdateErrorCodes.RollbackIncompleto;
             // The journal keeps up to 20 failures and the returned message up to 5. The count
             // still reflects them all.
             journal.Error = string.Join(" | ", fallos.Take(20));
@@ -915,7 +915,7 @@ public sealed class TransactionalApplier
             _log.LogCritical(
                 "Rollback INCOMPLETO de la operacion {IdOperacion}. Fallos={Fallos}. El equipo requiere intervencion.",
                 journal.IdOperacion, fallos.Count);
-            return ApplyResult.Fallo("ROLLBACK_INCOMPLETO",
+            return ApplyResult.Fallo(UpdateErrorCodes.RollbackIncompleto,
                 $"Rollback incompleto ({fallos.Count} fallos): {string.Join(" | ", fallos.Take(5))}", true);
         }
 
