@@ -141,7 +141,7 @@ public static class EvaluadorAtraso
             || entrada.Revertidas.Contains(versionFeed)
             || entrada.Retiradas.Contains(versionFeed)
             || entrada.OrdenRevertirVigente
-            || string.Equals(entrada.CodigoRevision, "DOWNGRADE", StringComparison.Ordinal))
+            || string.Equals(entrada.CodigoRevision, UpdateErrorCodes.Downgrade, StringComparison.Ordinal))
         {
             // Each of these conditions also wipes the failure count and the pending-close flag.
             estado.VersionFeed = versionFeed;
