@@ -250,10 +250,10 @@ public sealed class HealthCheckServer
         // Un error es siempre un fallo; un estado degradado sólo se admite desde una etapa que lo permita.
         var estado = reporte.Estado?.Trim() ?? "";
 
-        if (string.Equals(estado, "error", StringComparison.OrdinalIgnoreCase))
+        if (string.Equals(estado, HealthCheckProtocol.EstadoError, StringComparison.OrdinalIgnoreCase))
             return Fallo("La aplicacion reporto un fallo de arranque: " + (reporte.Detalle ?? "(sin detalle)"));
 
-        if (string.Equals(estado, "degradado", StringComparison.OrdinalIgnoreCase))
+        if (string.Equals(estado, HealthCheckProtocol.EstadoDegradado, StringComparison.OrdinalIgnoreCase))
         {
             // Degraded is a failure unless the stage allows degradation, since local checks had
             // not yet passed.
@@ -286,7 +286,7 @@ public sealed class HealthCheckServer
                 reporte.Etapa, reporte.Version, reporte.Dependencia, recibidos);
         }
 
-        if (!string.Equals(estado, "ok", StringComparison.OrdinalIgnoreCase))
+        if (!string.Equals(estado, HealthCheckProtocol.EstadoOk, StringComparison.OrdinalIgnoreCase))
             return Fallo("Estado de salud desconocido: '" + estado + "'.");
 
         // De aquí en adelante es un estado Ok: la etapa decide si confirma o si todavía hay que esperar.
