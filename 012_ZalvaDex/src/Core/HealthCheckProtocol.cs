@@ -36,15 +36,15 @@ public static class HealthCheckProtocol
 
     /// <summary>Indica si el producto es uno de los conocidos (<c>comercial</c> o <c>legacy</c>).</summary>
     public static bool EsProductoConocido(string producto) =>
-        string.Equals(producto?.Trim(), "comercial", StringComparison.OrdinalIgnoreCase)
-        || string.Equals(producto?.Trim(), "legacy", StringComparison.OrdinalIgnoreCase);
+        string.Equals(producto?.Trim(), UpdateChannel.ProductoComercial, StringComparison.OrdinalIgnoreCase)
+        || string.Equals(producto?.Trim(), UpdateChannel.ProductoLegacy, StringComparison.OrdinalIgnoreCase);
 
     /// <summary>
     /// Dependencia que se exige que responda, derivada del producto: la decide el
     /// updater, no el ejecutable que reporta.
     /// </summary>
     public static string DependenciaEsperada(string producto) =>
-        string.Equals(producto?.Trim(), "legacy", StringComparison.OrdinalIgnoreCase)
+        string.Equals(producto?.Trim(), UpdateChannel.ProductoLegacy, StringComparison.OrdinalIgnoreCase)
             ? DependenciaSqlServer
             : DependenciaBackend;
 
