@@ -485,7 +485,7 @@ public sealed class TransactionalApplier
             // one holding only the channel is created.
             File.WriteAllText(
                 appSettingsNuevo,
-                AppSettingsConCanal(File.Exists(appSettingsActual) ? File.ReadAllText(appSettingsActual) : null, "comercial"),
+                AppSettingsConCanal(File.Exists(appSettingsActual) ? File.ReadAllText(appSettingsActual) : null, UpdateChannel.DestinoMigracion),
                 new UTF8Encoding(false));
             AgregarAccionLocal(acciones, AppSettingsServicio, appSettingsNuevo,
                 "Canal del servicio: " + (journal.CanalOrigen ?? "?") + " -> comercial");
