@@ -73,7 +73,7 @@ public static class HealthCheckClient
         {
             using var pipe = new NamedPipeClientStream(
                 ".", solicitud.NombrePipe, PipeDirection.InOut);
-            // timeoutMs only limits the connection. The ReadLine at line 600 has no timeout and
+            // timeoutMs only limits the connection. The ReadLine below has no timeout and
             // waits until the server answers or closes.
             pipe.Connect(timeoutMs);
 
