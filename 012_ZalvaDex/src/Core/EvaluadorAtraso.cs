@@ -113,7 +113,7 @@ public static class EvaluadorAtraso
         // Un feed cuya firma no valida solo marca atraso si sigue asi durante el plazo.
         if (!entrada.FeedAutentico)
         {
-            // The clock starts at the first failed validation and is cleared at line 367 by any
+            // The clock starts at the first failed validation and is cleared just below by any
             // authentic read. Failure at hours 0 and 25 therefore marks on the second run.
             estado.FeedNoAutenticoDesdeUtc ??= ahora;
             if (ahora - estado.FeedNoAutenticoDesdeUtc.Value >= PlazoFeedNoAutentico)
