@@ -153,9 +153,9 @@ public sealed class HealthCheckServer
                 // Counted before parsing, so blank lines and intermediate reports both use up the
                 // limit of 12.
                 recibidos++;
-                if (recibidos > 12)
+                if (recibidos > HealthCheckProtocol.MaximoReportes)
                     return HealthCheckResult.De(HealthCheckOutcome.Fallida,
-                        $"La aplicacion envio mas de {12} reportes " +
+                        $"La aplicacion envio mas de {HealthCheckProtocol.MaximoReportes} reportes " +
                         "sin alcanzar un estado terminal.",
                         ultimaEtapa, ultimaVersion, recibidos: recibidos);
 
@@ -198,7 +198,7 @@ public sealed class HealthCheckServer
                 }
 
                 _log.LogInformation("Health check {IdOperacion}: progreso en etapa {Etapa} ({Recibidos}/{Maximo}).",
-                    expectativa.IdOperacion, reporte.Etapa, recibidos, 12);
+                    expectativa.IdOperacion, reporte.Etapa, recibidos, HealthCheckProtocol.MaximoReportes);
 
                 await AcusarAsync(server);
                 // Progress is acknowledged and the connection dropped, because the single server
