@@ -379,7 +379,7 @@ public static class ModosConsola
             var rules = new PathRules(appFicticia,
                 new[] { "ZalvaDex.exe" }.Concat(producto.ArchivosPreservados).ToArray());
             var inspector = new PackageInspector(new PackageLimits(), rules);
-            var manifestPolicy = new ManifestValidator(new VersionHelper(NullLogger<VersionHelper>.Instance));
+            var validadorManifiesto = new ManifestValidator(new VersionHelper(NullLogger<VersionHelper>.Instance));
             var contexto = new ValidationContext
             {
                 CanalLocal = feed.Channel,
@@ -391,7 +391,7 @@ public static class ModosConsola
             try
             {
                 inspeccion = inspector.Inspeccionar(
-                    rutaPaquete, destino, feed, contexto, manifestPolicy, CancellationToken.None);
+                    rutaPaquete, destino, feed, contexto, validadorManifiesto, CancellationToken.None);
             }
             finally
             {
