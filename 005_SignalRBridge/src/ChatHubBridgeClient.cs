@@ -1897,7 +1897,7 @@ namespace SignalRBridge
         /// o la consulta falla.</summary>
         async Task<int?> IChatIndiceFuente.DiasRetencionAsync(string convId)
         {
-            try { var p = await GetRetentionPolicyAsync(convId).ConfigureAwait(false); return p == null || !p.Activa || p.DiasRetencion <= 0 ? (int?)null : p.DiasRetencion; }
+            try { var p = await GetRetentionPolicyAsync(convId).ConfigureAwait(false); return p == null || !p.Activa || p.DiasRetencion <= 0 ? null : p.DiasRetencion; }
             catch (Exception) { return null; }
         }
 

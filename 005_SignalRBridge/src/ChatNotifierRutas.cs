@@ -311,7 +311,7 @@ namespace SignalRBridge
             System.Collections.Generic.HashSet<string> vistos = new System.Collections.Generic.HashSet<string>(
                 (idsExistentes ?? System.Linq.Enumerable.Empty<string>()).Where(x => !string.IsNullOrEmpty(x)),
                 System.StringComparer.OrdinalIgnoreCase);
-            System.DateTime? corte = antesDeUtc.HasValue ? ChatPresentacion.AUtc(antesDeUtc.Value) : (System.DateTime?)null;
+            System.DateTime? corte = antesDeUtc.HasValue ? ChatPresentacion.AUtc(antesDeUtc.Value) : null;
 
             System.Collections.Generic.List<ChatMessagePayload> limpios = new System.Collections.Generic.List<ChatMessagePayload>();
             foreach (ChatMessagePayload m in System.Linq.Enumerable.ThenBy(

@@ -462,7 +462,7 @@ namespace SignalRBridge
             e.Motivo = motivo;
             var n = Math.Max(1, e.Intentos);
             // Sin contar intento queda sin fecha hasta la próxima pasada.
-            e.ProximoIntentoUtc = contarIntento ? (DateTime?)(_reloj() + Espera[Math.Min(n, Espera.Length) - 1]) : null;
+            e.ProximoIntentoUtc = contarIntento ? _reloj() + Espera[Math.Min(n, Espera.Length) - 1] : null;
             Persistir(e);
             Notificar(e);
         }
