@@ -33,7 +33,7 @@ namespace DevExpress.XtraEditors
             set => EditValue = value;
         }
 
-        protected override object LeerValor() => vacia ? (object)null : Selector.Value;
+        protected override object LeerValor() => vacia ? null : Selector.Value;
 
         protected override void EscribirValor(object valor)
         {

@@ -293,7 +293,7 @@ namespace DevExpress.XtraGrid.Views.Grid
                     c = cc;
                     break;
                 default:
-                    c = tipo == typeof(bool) && columna.ColumnEdit == null ? (DataGridViewColumn)new DataGridViewCheckBoxColumn() : new DataGridViewTextBoxColumn();
+                    c = tipo == typeof(bool) && columna.ColumnEdit == null ? new DataGridViewCheckBoxColumn() : new DataGridViewTextBoxColumn();
                     break;
             }
             c.Name = columna.Name;
