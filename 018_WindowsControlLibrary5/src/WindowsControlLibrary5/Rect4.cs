@@ -254,8 +254,6 @@ namespace WindowsControlLibrary5
             float auxi = milapizconbrocha.Width/2;
             int auxi2 =int.Parse(auxi.ToString().Replace(".5","").Replace(",5",""));
 
-            int aa = this.Width-1;
-            int cc = this.Height - 1;
             milapizconbrocha.Width = 1;
 
             // Width/4 is integer division before scaling; a 270-wide control gives 67*2.5 = 167.5,
@@ -264,8 +262,6 @@ namespace WindowsControlLibrary5
             int x1 = Convert.ToInt32(aux);
             aux = this.Height/4*1.5;
             int y1 = Convert.ToInt32(aux);
-            aux = this.Width/4*1.5;
-            int x2 = Convert.ToInt32(aux);
             aux = this.Width/4*3.3333;
             int x3 = Convert.ToInt32(aux);
             aux = this.Height/4*2.41;
@@ -274,8 +270,6 @@ namespace WindowsControlLibrary5
             int x4 = Convert.ToInt32(aux);
             aux = this.Width/4*.6666;
             int x5 = Convert.ToInt32(aux);
-            aux = this.Width/4*1.2;
-            int x6 = Convert.ToInt32(aux);
 
 
 
