@@ -10,10 +10,10 @@ namespace WindowsControlLibrary5
     using System.Windows.Forms.Design;
 
     /// <summary>
-    /// Uses NortetroCOntrol as its designer; that designer's CambiarPropiedades casts the component
+    /// Uses Rect4Designer as its designer; that designer's CambiarPropiedades casts the component
     /// to Rect4, so invoking it on Rect3 throws InvalidCastException.
     /// </summary>
-    [Designer(typeof(NortetroCOntrol))]
+    [Designer(typeof(Rect4Designer))]
     public class Rect3 : ContainerControl
     {
         private System.ComponentModel.IContainer components = null;

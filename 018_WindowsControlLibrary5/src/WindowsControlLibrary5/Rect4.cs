@@ -12,7 +12,7 @@ using Microsoft.Samples.Windows.Forms.TaskPane;
 namespace WindowsControlLibrary5
 {
     [Serializable]
-    [Designer(typeof(NortetroCOntrol))]
+    [Designer(typeof(Rect4Designer))]
     public class Rect4 : UserControl
     {
         public enum basetriangulo

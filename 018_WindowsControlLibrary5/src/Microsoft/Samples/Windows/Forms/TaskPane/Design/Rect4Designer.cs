@@ -15,7 +15,7 @@ namespace Microsoft.Samples.Windows.Forms.TaskPane.Design
     /// Requiring UnmanagedCode permission means callers without it fail the security demand.
     /// </summary>
     [Serializable, System.Security.Permissions.SecurityPermission(System.Security.Permissions.SecurityAction.Demand, Flags = System.Security.Permissions.SecurityPermissionFlag.UnmanagedCode)]
-    public class NortetroCOntrol : ScrollableControlDesigner
+    public class Rect4Designer : ScrollableControlDesigner
     {
         DesignerVerbCollection m_Verbs;
         DesignerVerbCollection m_verbCollection;
@@ -65,7 +65,7 @@ namespace Microsoft.Samples.Windows.Forms.TaskPane.Design
                 return m_Verbs;
             }
         }
-        private NortetroCOntrol()
+        private Rect4Designer()
         {
         }
         private void OnFirstItemSelected(object sender, EventArgs args)
