@@ -12,7 +12,7 @@ namespace WindowsControlLibrary5
 
         public Rect2()
         {
-            this.Paint += new PaintEventHandler(this.UserControl1_Paint);
+            this.Paint += new PaintEventHandler(this.Rect_Paint);
             this.Click += new EventHandler(this.Rect_Click);
         }
         /// <summary>
@@ -29,7 +29,7 @@ namespace WindowsControlLibrary5
             System.Windows.Forms.MessageBox.Show("ddd");
         }
 
-        private void UserControl1_Paint(Object o, PaintEventArgs e)
+        private void Rect_Paint(Object o, PaintEventArgs e)
         {
            
             Brush mipincel = new SolidBrush(Color.Red);

@@ -20,7 +20,7 @@ namespace WindowsControlLibrary5
 
         public Rect3()
         {
-            this.Paint += new PaintEventHandler(this.UserControl1_Paint);
+            this.Paint += new PaintEventHandler(this.Rect_Paint);
             this.Click += new EventHandler(this.Rect_Click);
         }
         /// <summary>
@@ -41,7 +41,7 @@ namespace WindowsControlLibrary5
         /// <summary>
         /// A new brush and pen are made on every paint and disposed after drawing.
         /// </summary>
-        private void UserControl1_Paint(Object o, PaintEventArgs e)
+        private void Rect_Paint(Object o, PaintEventArgs e)
         {
            
             Brush mipincel = new SolidBrush(Color.Black);
