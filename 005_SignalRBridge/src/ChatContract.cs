@@ -139,10 +139,10 @@ public sealed class ChatE2eeConfig
 {
     public bool Habilitado { get; set; }
     public string RemitenteId { get; set; } = "";
-    public string Alg { get; set; } = "P256-ECDH-v1";
+    public string Alg { get; set; } = ChatE2eeEngine.Alg;
     public int FormatoSobre { get; set; } = 1;
-    public int MaxSobreLen { get; set; } = 12000;
-    public int MaxTextoLen { get; set; } = 2000;
+    public int MaxSobreLen { get; set; } = ChatE2eeEngine.MaxSobreLen;
+    public int MaxTextoLen { get; set; } = ChatE2eeEngine.MaxTextoLen;
     public int CodEmpresa { get; set; }
     public ChatE2eeCustodia Custodia { get; set; }
 }

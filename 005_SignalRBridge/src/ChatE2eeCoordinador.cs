@@ -235,7 +235,7 @@ namespace SignalRBridge
                         IdempotencyKey = Guid.NewGuid().ToString("D"),
                         DeviceId = dispositivo.DeviceId,
                         PublicKeySpki = dispositivo.SpkiBase64,
-                        Alg = "P256-ECDH-v1"
+                        Alg = ChatE2eeEngine.Alg
                     }).ConfigureAwait(false);
                     if (pub != null && !string.IsNullOrEmpty(pub.Huella)
                         && !string.Equals(pub.Huella, dispositivo.Huella, StringComparison.OrdinalIgnoreCase))
