@@ -1158,11 +1158,11 @@ namespace DBAccess
                     return null;
                 }
 
-                int zero = 0;
-                if (!int.TryParse(soloNumerales, out zero))
-                    zero = 0;
+                int baseNumerica = 0;
+                if (!int.TryParse(soloNumerales, out baseNumerica))
+                    baseNumerica = 0;
 
-                if (zero == 0 || (aislarlaSql?.Length ?? 0) > 6)
+                if (baseNumerica == 0 || (aislarlaSql?.Length ?? 0) > 6)
                 {
                     using (SqlConnection cnSql = new SqlConnection(pCnStr))
                     {
