@@ -1021,9 +1021,9 @@ namespace DBAccess
             {
                 solonumeral laConsulta = new solonumeral();
                 string soloNumerales;
-                string aislarlaSql;
-                string consultaASQL;
-                laConsulta.L_soloNumeral(out soloNumerales, out aislarlaSql, out consultaASQL);
+                string primeraSQL;
+                string segundaSQL;
+                laConsulta.L_soloNumeral(out soloNumerales, out primeraSQL, out segundaSQL);
                 try
                 {
                     if (soloNumerales == null) soloNumerales = "0";
@@ -1039,7 +1039,7 @@ namespace DBAccess
                     Acumula("", Cm); return null;
                 }
 
-                if (Convert.ToInt32(soloNumerales) == 0 || aislarlaSql.Length > 6)
+                if (Convert.ToInt32(soloNumerales) == 0 || primeraSQL.Length > 6)
                 {
                     using (SqlConnection cnSQL = new SqlConnection(pCnStr))
                     using (SqlDataAdapter SQLDA = new SqlDataAdapter(Cm, cnSQL))
@@ -1147,9 +1147,9 @@ namespace DBAccess
 
                 solonumeral laConsulta = new solonumeral();
                 string soloNumerales;
-                string aislarlaSql;
-                string consultaASQL;
-                laConsulta.L_soloNumeral(out soloNumerales, out aislarlaSql, out consultaASQL);
+                string primeraSQL;
+                string segundaSQL;
+                laConsulta.L_soloNumeral(out soloNumerales, out primeraSQL, out segundaSQL);
                 if (soloNumerales == null) soloNumerales = "0";
 
                 if (soloNumerales == "119" || soloNumerales == "120" || soloNumerales == "122" || Auxx > 9000)
@@ -1162,7 +1162,7 @@ namespace DBAccess
                 if (!int.TryParse(soloNumerales, out baseNumerica))
                     baseNumerica = 0;
 
-                if (baseNumerica == 0 || (aislarlaSql?.Length ?? 0) > 6)
+                if (baseNumerica == 0 || (primeraSQL?.Length ?? 0) > 6)
                 {
                     using (SqlConnection cnSql = new SqlConnection(pCnStr))
                     {
@@ -1228,7 +1228,7 @@ namespace DBAccess
             {
                 // --- Llamado a la base ---
                 solonumeral laConsulta = new solonumeral();
-                laConsulta.L_soloNumeral(out string soloNumerales, out string evitar, out _);
+                laConsulta.L_soloNumeral(out string soloNumerales, out string primeraSQL, out _);
 
                 if (string.IsNullOrEmpty(soloNumerales))
                     soloNumerales = "0";
@@ -1242,7 +1242,7 @@ namespace DBAccess
                     return null;
                 }
 
-                if (baseNumerica == 0 || (evitar?.Length ?? 0) > 6)
+                if (baseNumerica == 0 || (primeraSQL?.Length ?? 0) > 6)
                 {
                     using (SqlConnection cnSQL = new SqlConnection(pCnStr))
                     {
@@ -1322,9 +1322,9 @@ namespace DBAccess
                 DataSet DS = new DataSet();
                 solonumeral laConsulta = new solonumeral();
                 string soloNumerales;
-                string aislarlaSql;
-                string consultaASQL;
-                laConsulta.L_soloNumeral(out soloNumerales, out aislarlaSql, out consultaASQL);
+                string primeraSQL;
+                string segundaSQL;
+                laConsulta.L_soloNumeral(out soloNumerales, out primeraSQL, out segundaSQL);
                 try
                 {
                     if (soloNumerales == null) soloNumerales = "0";
@@ -1341,7 +1341,7 @@ namespace DBAccess
                     Acumula("", Cm); return null;
                 }
 
-                if (Convert.ToInt32(soloNumerales) == 0 || aislarlaSql.Length > 6)
+                if (Convert.ToInt32(soloNumerales) == 0 || primeraSQL.Length > 6)
                 {
                     SqlConnection cnSQL;
 
@@ -1380,9 +1380,9 @@ namespace DBAccess
                 DataSet DS = new DataSet();
                 solonumeral laConsulta = new solonumeral();
                 string soloNumerales;
-                string aislarlaSql;
-                string consultaASQL;
-                laConsulta.L_soloNumeral(out soloNumerales, out aislarlaSql, out consultaASQL);
+                string primeraSQL;
+                string segundaSQL;
+                laConsulta.L_soloNumeral(out soloNumerales, out primeraSQL, out segundaSQL);
                 try
                 {
                     if (soloNumerales == null) soloNumerales = "0";
@@ -1399,7 +1399,7 @@ namespace DBAccess
                     Acumula("", Cm); return null;
                 }
 
-                if (Convert.ToInt32(soloNumerales) == 0 || aislarlaSql.Length > 6)
+                if (Convert.ToInt32(soloNumerales) == 0 || primeraSQL.Length > 6)
                 {
                     SqlConnection cnSQL;
 
@@ -1503,7 +1503,7 @@ namespace DBAccess
             try
             {
                 solonumeral laConsulta = new solonumeral();
-                laConsulta.L_soloNumeral(out string soloNumerales, out string aislarlaSql, out string consultaASQL);
+                laConsulta.L_soloNumeral(out string soloNumerales, out string primeraSQL, out string segundaSQL);
 
                 SqlConnection cnSQL;
                 DataSet DS = new DataSet();
@@ -1511,30 +1511,30 @@ namespace DBAccess
                 if (soloNumerales == "119" || soloNumerales == "120")
                 {
                     cnSQL = new SqlConnection(pCnStr);
-                    new SqlDataAdapter(aislarlaSql, cnSQL).Fill(DS);
-                    aislarlaSql = "";
-                    consultaASQL = "";
+                    new SqlDataAdapter(primeraSQL, cnSQL).Fill(DS);
+                    primeraSQL = "";
+                    segundaSQL = "";
                 }
 
-                string entradinho = consultaASQL.Replace(" ", "");
+                string entradinho = segundaSQL.Replace(" ", "");
 
                 try
                 {
-                    if (consultaASQL.Length > 7 && entradinho.Length > 0)
+                    if (segundaSQL.Length > 7 && entradinho.Length > 0)
                     {
                         cnSQL = new SqlConnection(pCnStr_pr);
-                        new SqlDataAdapter(consultaASQL, cnSQL).Fill(DS);
+                        new SqlDataAdapter(segundaSQL, cnSQL).Fill(DS);
                     }
                 }
                 catch { }
 
-                if (aislarlaSql.Length > 7)
+                if (primeraSQL.Length > 7)
                 {
                     Auxx = 0;
                     using (cnSQL = new SqlConnection(pCnStr))
                     {
                         cnSQL.Open();
-                        new SqlCommand(Trampa(aislarlaSql), cnSQL).ExecuteNonQuery();
+                        new SqlCommand(Trampa(primeraSQL), cnSQL).ExecuteNonQuery();
                     }
                 }
 
@@ -1718,9 +1718,9 @@ namespace DBAccess
             {
                 solonumeral laConsulta = new solonumeral();
                 string soloNumerales;
-                string aislarlaSql;
-                string consultaASQL;
-                laConsulta.L_soloNumeral(out soloNumerales, out aislarlaSql, out consultaASQL);
+                string primeraSQL;
+                string segundaSQL;
+                laConsulta.L_soloNumeral(out soloNumerales, out primeraSQL, out segundaSQL);
                 if (Auxx == 0)
                 {
                     Auxx = Convert.ToInt32(soloNumerales);
