@@ -1516,11 +1516,11 @@ namespace DBAccess
                     segundaSQL = "";
                 }
 
-                string entradinho = segundaSQL.Replace(" ", "");
+                string segundaSinEspacios = segundaSQL.Replace(" ", "");
 
                 try
                 {
-                    if (segundaSQL.Length > 7 && entradinho.Length > 0)
+                    if (segundaSQL.Length > 7 && segundaSinEspacios.Length > 0)
                     {
                         cnSQL = new SqlConnection(pCnStr_pr);
                         new SqlDataAdapter(segundaSQL, cnSQL).Fill(DS);
@@ -1573,12 +1573,12 @@ namespace DBAccess
                     segundaSQL = "";
                 }
 
-                string entradinho = (segundaSQL ?? string.Empty).Replace(" ", "");
+                string segundaSinEspacios = (segundaSQL ?? string.Empty).Replace(" ", "");
 
                 // Secundaria
                 try
                 {
-                    if (!string.IsNullOrEmpty(segundaSQL) && segundaSQL.Length > 7 && entradinho.Length > 0)
+                    if (!string.IsNullOrEmpty(segundaSQL) && segundaSQL.Length > 7 && segundaSinEspacios.Length > 0)
                     {
                         await EjecutarConsulta(segundaSQL).ConfigureAwait(false);
                     }
@@ -1661,10 +1661,10 @@ namespace DBAccess
                     segundaSQL = "";
                 }
 
-                var entradinho = segundaSQL?.Replace(" ", "");
+                var segundaSinEspacios = segundaSQL?.Replace(" ", "");
 
                 // --- Secundaria ---
-                if (!string.IsNullOrEmpty(segundaSQL) && segundaSQL.Length > 7 && entradinho.Length > 0)
+                if (!string.IsNullOrEmpty(segundaSQL) && segundaSQL.Length > 7 && segundaSinEspacios.Length > 0)
                 {
                     using (SqlConnection cnSQL = new SqlConnection(pCnStr))
                     using (SqlCommand cmd = new SqlCommand(segundaSQL, cnSQL))
