@@ -969,7 +969,7 @@ namespace DBAccess
             catch (SqlException Ex)
             {
                 Logger.LogSql("DatosTabla", Ex, Cm, CadenaActivaSanitizada());
-                UiAmbient.MostrarError("Error:" + Ex.ErrorCode.ToString() + ",  " + Ex.Message.ToString(), "SQL Error");
+                UiAmbient.MostrarError("Error:" + Ex.ErrorCode.ToString() + ",  " + Ex.Message, "SQL Error");
             }
             catch (Exception Ex)
             {
@@ -1058,7 +1058,7 @@ namespace DBAccess
                 Logger.Log("SQL Error", ex,
                     $"ErrorCode: {ex.ErrorCode}\r\nNumber: {ex.Number}\r\nState: {ex.State}\r\nClass: {ex.Class}\r\nProcedure: {ex.Procedure}\r\nLineNumber: {ex.LineNumber}");
 
-                UiAmbient.MostrarError("Error:" + ex.ErrorCode.ToString() + ",  " + ex.Message.ToString(), "SQL Error");
+                UiAmbient.MostrarError("Error:" + ex.ErrorCode.ToString() + ",  " + ex.Message, "SQL Error");
             }
             catch (Exception Ex)
             {
@@ -1085,7 +1085,7 @@ namespace DBAccess
                 Logger.Log("SQL Error", Ex,
                     $"ErrorCode: {Ex.ErrorCode}\r\nNumber: {Ex.Number}\r\nState: {Ex.State}\r\nClass: {Ex.Class}\r\nProcedure: {Ex.Procedure}\r\nLineNumber: {Ex.LineNumber}");
 
-                MessageBox.Show("Error:" + Ex.ErrorCode.ToString() + ",  " + Ex.Message.ToString(), "SQL Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                MessageBox.Show("Error:" + Ex.ErrorCode.ToString() + ",  " + Ex.Message, "SQL Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
             catch (Exception Ex)
             {
@@ -1130,7 +1130,7 @@ namespace DBAccess
                 Logger.Log("SQL Error", ex,
                     $"ErrorCode: {ex.ErrorCode}\r\nNumber: {ex.Number}\r\nState: {ex.State}\r\nClass: {ex.Class}\r\nProcedure: {ex.Procedure}\r\nLineNumber: {ex.LineNumber}");
 
-                MessageBox.Show("Error:" + ex.ErrorCode.ToString() + ",  " + ex.Message.ToString(), "SQL Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                MessageBox.Show("Error:" + ex.ErrorCode.ToString() + ",  " + ex.Message, "SQL Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
             catch (Exception Ex)
             {
@@ -1358,7 +1358,7 @@ namespace DBAccess
             catch (SqlException ex)
             {
                 Logger.LogSql("RegistroTabla", ex, Cm, CadenaActivaSanitizada());
-                UiAmbient.MostrarError("Error:" + ex.ErrorCode.ToString() + ",  " + ex.Message.ToString(), "SQL Error");
+                UiAmbient.MostrarError("Error:" + ex.ErrorCode.ToString() + ",  " + ex.Message, "SQL Error");
             }
             catch (Exception Ex)
             {
@@ -1457,7 +1457,7 @@ namespace DBAccess
                 }
                 catch { /* no-op */ }
 
-                MessageBox.Show("Error:" + ex.ErrorCode.ToString() + ",  " + ex.Message.ToString(), "SQL Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                MessageBox.Show("Error:" + ex.ErrorCode.ToString() + ",  " + ex.Message, "SQL Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
             catch (Exception Ex)
             {
@@ -1546,7 +1546,7 @@ namespace DBAccess
                 Logger.Log("SQL Error", ex,
                     $"ErrorCode: {ex.ErrorCode}\r\nNumber: {ex.Number}\r\nState: {ex.State}\r\nClass: {ex.Class}\r\nProcedure: {ex.Procedure}\r\nLineNumber: {ex.LineNumber}");
 
-                MessageBox.Show("Error:" + ex.ErrorCode.ToString() + ",  " + ex.Message.ToString(), "SQL Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                MessageBox.Show("Error:" + ex.ErrorCode.ToString() + ",  " + ex.Message, "SQL Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
             catch (Exception Ex)
             {
@@ -1769,7 +1769,7 @@ namespace DBAccess
             catch (SqlException ex)
             {
                 Logger.LogSql("ActualizarTabla", ex, strSQL, CadenaActivaSanitizada());
-                UiAmbient.MostrarError("Error:" + ex.ErrorCode.ToString() + ",  " + ex.Message.ToString(), "SQL Error");
+                UiAmbient.MostrarError("Error:" + ex.ErrorCode.ToString() + ",  " + ex.Message, "SQL Error");
             }
             catch (Exception Ex)
             {
@@ -1924,7 +1924,7 @@ namespace DBAccess
                 Logger.Log("SQL Error", ex,
                     $"ErrorCode: {ex.ErrorCode}\r\nNumber: {ex.Number}\r\nState: {ex.State}\r\nClass: {ex.Class}\r\nProcedure: {ex.Procedure}\r\nLineNumber: {ex.LineNumber}");
 
-                UiAmbient.MostrarError("Error:" + ex.ErrorCode.ToString() + ",  " + ex.Message.ToString(), "SQL Error");
+                UiAmbient.MostrarError("Error:" + ex.ErrorCode.ToString() + ",  " + ex.Message, "SQL Error");
             }
             catch (Exception Ex)
             {
@@ -1953,7 +1953,7 @@ namespace DBAccess
                 Logger.Log("SQL Error", ex,
                     $"ErrorCode: {ex.ErrorCode}\r\nNumber: {ex.Number}\r\nState: {ex.State}\r\nClass: {ex.Class}\r\nProcedure: {ex.Procedure}\r\nLineNumber: {ex.LineNumber}");
 
-                deserror = "Error:" + ex.ErrorCode.ToString() + ",  " + ex.Message.ToString() + " SQL Error";
+                deserror = "Error:" + ex.ErrorCode.ToString() + ",  " + ex.Message + " SQL Error";
                 hayerror = 1;
                 return null;
             }
