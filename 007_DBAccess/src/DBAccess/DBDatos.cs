@@ -599,7 +599,7 @@ namespace DBAccess
                         {
                             Directory.CreateDirectory(carpetaTmp);
                         }
-                        string saveFilePathTmp = carpetaTmp + "\\lemalheurdel'amour.txt";
+                        string saveFilePathTmp = carpetaTmp + "\\" + ArchivoConexionLegacyPredeterminado;
                         if (File.Exists(saveFilePathTmp))
                         {
                             StreamReader srTmp = new StreamReader(saveFilePathTmp);
@@ -632,7 +632,7 @@ namespace DBAccess
                     {
                         Directory.CreateDirectory(carpetaIni);
                     }
-                    string saveFilePathIni = carpetaIni + "\\lemalheurdel'amour.txt";
+                    string saveFilePathIni = carpetaIni + "\\" + ArchivoConexionLegacyPredeterminado;
                     if (File.Exists(saveFilePathIni))
                     {
                         StreamReader srIni = new StreamReader(saveFilePathIni);
@@ -669,7 +669,7 @@ namespace DBAccess
                 {
                     Directory.CreateDirectory(carpeta);
                 }
-                string saveFilePath2 = carpeta + "\\lemalheurdel'amour.txt";
+                string saveFilePath2 = carpeta + "\\" + ArchivoConexionLegacyPredeterminado;
                 if (File.Exists(saveFilePath2))
                 {
                     StreamReader sr = new StreamReader(saveFilePath2);
