@@ -36,21 +36,21 @@ namespace Entidades
         {
             DBDatos datD = new DBDatos();
             DataRow dra = datD.RegistroTabla("select isnull(sum(stockactual*costo1),0) as cost from Articulo where codimp='0' and codempresa="+codempresa.ToString());
-            if (dra == null) { return "0"; } else { return Convert.ToString(dra[0].ToString()); }
+            if (dra == null) { return "0"; } else { return dra[0].ToString(); }
         }
 
         public string ObtenerValorInvIVA(int codempresa)
         {
             DBDatos datD = new DBDatos();
             DataRow dra = datD.RegistroTabla("select isnull(sum(stockactual*(costo1*1.15)),0) as cost from Articulo where codimp<>'0' and codempresa=" + codempresa.ToString());
-            if (dra == null) { return "0"; } else { return Convert.ToString(dra[0].ToString()); }
+            if (dra == null) { return "0"; } else { return dra[0].ToString(); }
         }
 
         public string ObtenerSaldoCxC(string fecha,int codempresa)
         {
             DBDatos datD = new DBDatos();
             DataRow dra = datD.RegistroTabla("SELECT isnull((sum(saldo)),0) as saldo FROM documcc where saldo>0 and [status]<>'ANU' and tipodoc='FACT'  and codempresa=" + codempresa.ToString());
-            if (dra == null) { return "0"; } else { return Convert.ToString(dra[0].ToString()); }
+            if (dra == null) { return "0"; } else { return dra[0].ToString(); }
             
         }
 
@@ -58,7 +58,7 @@ namespace Entidades
         {
             DBDatos datD = new DBDatos();
             DataRow dra = datD.RegistroTabla("SELECT isnull((sum(saldo)),0) as saldo FROM documcp where saldo>0 and [status]<>'ANU' and tipodoc='FACT'  and codempresa=" + codempresa.ToString());
-            if (dra == null) { return "0"; } else { return Convert.ToString(dra[0].ToString()); }
+            if (dra == null) { return "0"; } else { return dra[0].ToString(); }
         }
 
         //ObtenerUndVendidas
@@ -66,7 +66,7 @@ namespace Entidades
         {
             DBDatos datD = new DBDatos();
             DataRow dra = datD.RegistroTabla("select isnull((sum(det.valorsec)),0) as unidadesvendidas from DetalleFactura det inner join factura fac on   fac.codfactura=det.codfactura where det.codempresa=" + codempresa.ToString() + " and fac.codempresa=" + codempresa.ToString() + "  and fecemis between '" + EscaparTexto(fechaini) + "' and '" + EscaparTexto(fechafin) + "' ");
-            if (dra == null) { return "0"; } else { return Convert.ToString(dra[0].ToString()); }
+            if (dra == null) { return "0"; } else { return dra[0].ToString(); }
         }
 
         //ObtenerVentas
@@ -74,7 +74,7 @@ namespace Entidades
         {
             DBDatos datD = new DBDatos();
             DataRow dra = datD.RegistroTabla("select isnull((sum(subtotal)),0) as totalven from Factura where codempresa=" + codempresa.ToString() + " and fecemis between '" + EscaparTexto(fechaini) + "' and '" + EscaparTexto(fechafin) +"'");
-            if (dra == null) { return "0"; } else { return Convert.ToString(dra[0].ToString()); }
+            if (dra == null) { return "0"; } else { return dra[0].ToString(); }
         }
 
         //ObtenerCompras
@@ -82,7 +82,7 @@ namespace Entidades
         {
             DBDatos datD = new DBDatos();
             DataRow dra = datD.RegistroTabla("select isnull((sum(subtotal)),0) as totalven from compra where codempresa=" + codempresa.ToString() + " and fecemis between '" + EscaparTexto(fechaini) + "' and '" + EscaparTexto(fechafin) + "'");
-            if (dra == null) { return "0"; } else { return Convert.ToString(dra[0].ToString()); }
+            if (dra == null) { return "0"; } else { return dra[0].ToString(); }
         }
 
         //ObtenerCostodeVentas
@@ -90,7 +90,7 @@ namespace Entidades
         {
             DBDatos datD = new DBDatos();
             DataRow dra = datD.RegistroTabla("select isnull((sum(costo)),0) as totalven from Factura where codempresa=" + codempresa.ToString() + " and fecemis between '" + EscaparTexto(fechaini) + "' and '" + EscaparTexto(fechafin) + "'");
-            if (dra == null) { return "0"; } else { return Convert.ToString(dra[0].ToString()); }
+            if (dra == null) { return "0"; } else { return dra[0].ToString(); }
         }
 
         public DataTable ObtenerTodos(int codempresa)
