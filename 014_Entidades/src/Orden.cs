@@ -264,9 +264,9 @@ namespace Entidades
         //constructor con parametros
         public Orden(int codorden,int codempresa)
         {
-            DBDatos lolo = new DBDatos();
+            DBDatos laconexion = new DBDatos();
 
-            DataRow laconsulta = lolo.RegistroTabla("SELECT " +
+            DataRow laconsulta = laconexion.RegistroTabla("SELECT " +
             "codorden,codproveedor,fecemis,fecvenc,fecharegistro,condpago,nrocontrol,descripcion," +
             "porcdescuento,subtotal,impuesto,otro,total,saldo,impuestostring,codempresa," +
             "serie,nrodoc,status,descuento,exento,tarifaiva,ice,irbp,numeroplanillaimp,fechainc,codsustento,tipodoc,formadepago1,formadepago2,retencion,GALVEFEN " +
