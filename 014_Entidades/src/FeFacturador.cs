@@ -291,16 +291,16 @@ namespace Entidades
         {
             DBAccess.DBDatos objDB = new DBAccess.DBDatos();
 
-            DataRow odrAlumno = objDB.RegistroTabla("Select top 1 fechaAutorizacion from t_facturacionestadodocto where d_claveAcceso ='" + Texto(claveAcceso) + "' and codempresa=" + codempresa.ToString() + "");
+            DataRow registro = objDB.RegistroTabla("Select top 1 fechaAutorizacion from t_facturacionestadodocto where d_claveAcceso ='" + Texto(claveAcceso) + "' and codempresa=" + codempresa.ToString() + "");
             // The string "0" is the sentinel for "no row found". Callers must tell it apart from a
             // real date.
-            if (odrAlumno == null)
+            if (registro == null)
             {
                 return "0";
             }
             else
             {
-                return odrAlumno[0].ToString();
+                return registro[0].ToString();
 
             }
         }
@@ -326,16 +326,16 @@ namespace Entidades
         {
             DBAccess.DBDatos objDB = new DBAccess.DBDatos();
 
-            DataRow odrAlumno = objDB.RegistroTabla(" select d_Mensaje from t_facturacionestadodocto " +
+            DataRow registro = objDB.RegistroTabla(" select d_Mensaje from t_facturacionestadodocto " +
                 " where tipoop = " + tipoop.ToString() + " and iddoc = " + Documento.ToString() + "  and codempresa=" + codempresa.ToString() + "");
             // Here too, "0" means that no status row exists for the document.
-            if (odrAlumno == null)
+            if (registro == null)
             {
                 return "0";
             }
             else
             {
-                return odrAlumno[0].ToString();
+                return registro[0].ToString();
 
             }
         }
