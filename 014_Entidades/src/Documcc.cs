@@ -758,10 +758,10 @@ namespace Entidades
 		{
 			
 			DBDatos db =new DBDatos();
-			DataRow fal = db.RegistroTabla("exec dbo.spDocumccUbicacionPaginado " + codempresa.ToString() + ",'" + 
+			DataRow ubicacion = db.RegistroTabla("exec dbo.spDocumccUbicacionPaginado " + codempresa.ToString() + ",'" + 
 				EscaparTexto(tipodoc) + "'," + numero.ToString() + "," + registrospagina.ToString());
-			pagina = int.Parse(fal[0].ToString());
-			fila = int.Parse(fal[1].ToString());
+			pagina = int.Parse(ubicacion[0].ToString());
+			fila = int.Parse(ubicacion[1].ToString());
 
 		}
 
