@@ -86,13 +86,13 @@ namespace Entidades
         {
             // Zero marks a template not yet stored; Guardar uses it to choose INSERT over UPDATE.
             this.pcodplantilla = 0;
-            this.ptipobanco = 'O';
+            this.ptipobanco = TIPO_OTROS;
             this.pformatoarch = "CSV";
             this.pdelimitador = ',';
             this.pencoding = "UTF8";
             this.pfilaencab = 1;
             this.pformatofecha = "dd/MM/yyyy";
-            this.pmodomonto = 'S';
+            this.pmodomonto = MODO_SIGNO;
             // Default text that marks a row as a debit when modomonto is MODO_TIPO_MONTO.
             this.pvalordebito = "D";
             this.pdecimalsep = '.';
@@ -127,7 +127,7 @@ namespace Entidades
             // Char columns read as an empty string fall back to the same defaults as the
             // parameterless constructor. Indexing [0] without this check would throw on an empty
             // value.
-            this.ptipobanco = string.IsNullOrEmpty(dr["tipobanco"].ToString()) ? 'O' : dr["tipobanco"].ToString()[0];
+            this.ptipobanco = string.IsNullOrEmpty(dr["tipobanco"].ToString()) ? TIPO_OTROS : dr["tipobanco"].ToString()[0];
             this.pnombre = dr["nombre"].ToString();
             this.pformatoarch = dr["formatoarch"].ToString();
             this.pdelimitador = string.IsNullOrEmpty(dr["delimitador"].ToString()) ? ',' : dr["delimitador"].ToString()[0];
@@ -141,7 +141,7 @@ namespace Entidades
             this.pformatofecha = dr["formatofecha"].ToString();
             this.pcoldocumento = Convert.ToInt32(dr["coldocumento"]);
             this.pcoldescripcion = Convert.ToInt32(dr["coldescripcion"]);
-            this.pmodomonto = string.IsNullOrEmpty(dr["modomonto"].ToString()) ? 'S' : dr["modomonto"].ToString()[0];
+            this.pmodomonto = string.IsNullOrEmpty(dr["modomonto"].ToString()) ? MODO_SIGNO : dr["modomonto"].ToString()[0];
             this.pcolmonto = Convert.ToInt32(dr["colmonto"]);
             this.pcoldebito = Convert.ToInt32(dr["coldebito"]);
             this.pcolcredito = Convert.ToInt32(dr["colcredito"]);
