@@ -44,8 +44,8 @@ namespace Entidades
             // si la planilla es generica usa el formato generico literal.
             switch (tipobanco)
             {
-                case 'B': return ParsearPacifico(rutaArchivo, plantilla);
-                case 'P': return ParsearPichincha(rutaArchivo, plantilla);
+                case ExtractoBancoPlantilla.TIPO_PACIFICO: return ParsearPacifico(rutaArchivo, plantilla);
+                case ExtractoBancoPlantilla.TIPO_PICHINCHA: return ParsearPichincha(rutaArchivo, plantilla);
                 default: return ParsearGenerico(rutaArchivo, plantilla);
             }
         }
@@ -397,7 +397,7 @@ namespace Entidades
             monto = 0;
             operacion = '+';
 
-            if (plantilla.modomonto == 'S')
+            if (plantilla.modomonto == ExtractoBancoPlantilla.MODO_SIGNO)
             {
                 string txt = SafeGet(cols, plantilla.colmonto);
                 if (!TryParseDecimalCultura(txt, plantilla.decimalsep, plantilla.milessep, out decimal m))
@@ -407,7 +407,7 @@ namespace Entidades
                 return true;
             }
 
-            if (plantilla.modomonto == 'D')
+            if (plantilla.modomonto == ExtractoBancoPlantilla.MODO_DEB_CRED)
             {
                 string txtDeb = SafeGet(cols, plantilla.coldebito);
                 string txtCred = SafeGet(cols, plantilla.colcredito);
@@ -424,7 +424,7 @@ namespace Entidades
                 monto = 0; operacion = '+'; return true;
             }
 
-            if (plantilla.modomonto == 'T')
+            if (plantilla.modomonto == ExtractoBancoPlantilla.MODO_TIPO_MONTO)
             {
                 string txtTipo = SafeGet(cols, plantilla.coltipo).Trim().ToUpperInvariant();
                 string txtMonto = SafeGet(cols, plantilla.colmonto);
