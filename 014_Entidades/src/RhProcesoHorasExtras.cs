@@ -333,7 +333,7 @@ namespace Entidades
 
         public RhProcesoEtapa()
         {
-            clave = ""; titulo = ""; semaforo = "GRIS"; mensaje = "";
+            clave = ""; titulo = ""; semaforo = RhProcesoHorasExtras.SEM_GRIS; mensaje = "";
             cantidad = 0;
         }
 
