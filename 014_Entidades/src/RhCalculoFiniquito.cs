@@ -91,12 +91,11 @@ namespace Entidades
             DateTime ultAnioIni = fechaSalida.AddMonths(-11);
             int k1v = ultAnioIni.Year * 100 + ultAnioIni.Month;
             int k2v = fechaSalida.Year * 100 + fechaSalida.Month;
-            double sumaUltAnio = Math.Round(Convert.ToDouble(d.RegistroTabla(
+            double vacProp = Math.Round(Convert.ToDouble(d.RegistroTabla(
                 "SELECT ISNULL(SUM(ISNULL(rg.Sueldo,0)+ISNULL(rg.Comisiones,0)+ISNULL(rg.Bonificaciones,0)+ISNULL(rg.HorasExtras,0)),0) AS total " +
                 "FROM RhRolGeneral rg INNER JOIN RhRol r ON r.codRol=rg.codigo AND r.codempresa=rg.codempresa " +
                 "WHERE rg.codempresa=" + codempresa.ToString() + " AND rg.codempleado='" + cod + "' " +
                 "  AND (r.[año]*100 + r.mes) BETWEEN " + k1v.ToString() + " AND " + k2v.ToString())["total"]) / 24.0, 2);
-            double vacProp = sumaUltAnio;
             res.Agregar("Vacaciones proporcionales (1/24 último año)", vacProp);
 
             // Bonificaciones según motivo
