@@ -669,7 +669,7 @@ namespace DorraVio.Utiles
                 docSustentoNode.AppendChild(tipoRegiNode);
 
                 XmlNode paisEfecPagoNode = xmlComprobante.CreateElement("paisEfecPago");
-                paisEfecPagoNode.AppendChild(xmlComprobante.CreateTextNode(impuesto.getPaisEfecPagoagoLocExt()));
+                paisEfecPagoNode.AppendChild(xmlComprobante.CreateTextNode(impuesto.getPaisEfecPago()));
                 docSustentoNode.AppendChild(paisEfecPagoNode);
 
                 XmlNode aplicConvenioNode = xmlComprobante.CreateElement("aplicConvDobTrib");

@@ -117,10 +117,7 @@ namespace DorraVio.TiposComprobantes.Bloques
             this.tipoRegi = tipoRegi;
         }
 
-        /// <summary>
-        /// Reads paisEfecPago despite the longer method name. Its setter is setPaisEfecPago.
-        /// </summary>
-        public string getPaisEfecPagoagoLocExt()
+        public string getPaisEfecPago()
         {
             return paisEfecPago;
         }
@@ -185,10 +182,7 @@ namespace DorraVio.TiposComprobantes.Bloques
             return totalImpuestoReembolso;
         }
 
-        /// <summary>
-        /// Writes totalImpuestoReembolso. The name starts with a doubled T.
-        /// </summary>
-        public void setTTotalImpuestoReembolso(string totalImpuestoReembolso)
+        public void setTotalImpuestoReembolso(string totalImpuestoReembolso)
         {
             this.totalImpuestoReembolso = totalImpuestoReembolso;
         }
@@ -208,10 +202,7 @@ namespace DorraVio.TiposComprobantes.Bloques
             return importeTotal;
         }
 
-        /// <summary>
-        /// Writes importeTotal, and pairs with getImporteTotal.
-        /// </summary>
-        public void setTImporteTotal(string importeTotal)
+        public void setImporteTotal(string importeTotal)
         {
             this.importeTotal = importeTotal;
         }
