@@ -189,7 +189,7 @@ namespace DorraVio.TiposComprobantes
 
             if (impuestoDocSustentos != null && impuestoDocSustentos.Count > 0)
             {
-                documentoSustentoNode.AppendChild(util.construirXMLImPuesto_DocSustento200(impuestoDocSustentos, comprobanteRetencion));
+                documentoSustentoNode.AppendChild(util.construirXMLImpuestosDocSustento200(impuestoDocSustentos, comprobanteRetencion));
             }
             //AGREGO LOS IMPUESTOS
             if (impuestos != null && impuestos.Count > 0)

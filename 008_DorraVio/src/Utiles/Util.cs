@@ -716,7 +716,7 @@ namespace DorraVio.Utiles
         /// The tax code goes in codImpuestoDocSustento rather than codigo, and the amount goes in
         /// valorImpuesto rather than valor.
         /// </summary>
-        public XmlNode construirXMLImPuesto_DocSustento200(List<ImpuestoDocSustento> impuestoDocSustentos, XmlDocument xmlComprobante)
+        public XmlNode construirXMLImpuestosDocSustento200(List<ImpuestoDocSustento> impuestoDocSustentos, XmlDocument xmlComprobante)
         {
             XmlNode impuestoDocSustentoNode = xmlComprobante.CreateElement("impuestosDocSustento");
 
