@@ -217,15 +217,15 @@ namespace DorraVio.Utiles
 
                 XmlNode detalleNode = xmlComprobante.CreateElement("detalle");
 
-                XmlNode codigoPrincipalNode = xmlComprobante.CreateElement("codigoInterno");
-                codigoPrincipalNode.AppendChild(xmlComprobante.CreateTextNode(detalle.getCodigoInterno()));
-                detalleNode.AppendChild(codigoPrincipalNode);
+                XmlNode codigoInternoNode = xmlComprobante.CreateElement("codigoInterno");
+                codigoInternoNode.AppendChild(xmlComprobante.CreateTextNode(detalle.getCodigoInterno()));
+                detalleNode.AppendChild(codigoInternoNode);
 
                 if (detalle.getCodigoAdicional() != null && detalle.getCodigoAdicional() != "")
                 {
-                    XmlNode codigoAuxiliarNode = xmlComprobante.CreateElement("codigoAdicional");
-                    codigoAuxiliarNode.AppendChild(xmlComprobante.CreateTextNode(detalle.getCodigoAdicional()));
-                    detalleNode.AppendChild(codigoAuxiliarNode);
+                    XmlNode codigoAdicionalNode = xmlComprobante.CreateElement("codigoAdicional");
+                    codigoAdicionalNode.AppendChild(xmlComprobante.CreateTextNode(detalle.getCodigoAdicional()));
+                    detalleNode.AppendChild(codigoAdicionalNode);
                 }
 
                 XmlNode descripcionNode = xmlComprobante.CreateElement("descripcion");
@@ -490,30 +490,30 @@ namespace DorraVio.Utiles
             // The container element is named "retencion" and each entry is named "dividendos", the
             // reverse of the usual plural-container pattern. The returned node is meant to be
             // placed where a retencion element is expected.
-            XmlNode impuestosNode = xmlComprobante.CreateElement("retencion");
+            XmlNode retencionNode = xmlComprobante.CreateElement("retencion");
 
-            foreach (Dividendos impuesto in dividendos)
+            foreach (Dividendos dividendo in dividendos)
             {
 
-                XmlNode impuestoNode = xmlComprobante.CreateElement("dividendos");
+                XmlNode dividendosNode = xmlComprobante.CreateElement("dividendos");
 
-                XmlNode codigoNode = xmlComprobante.CreateElement("fechaPagoDiv");
-                codigoNode.AppendChild(xmlComprobante.CreateTextNode(impuesto.getFechaPagoDiv()));
-                impuestoNode.AppendChild(codigoNode);
+                XmlNode fechaPagoDivNode = xmlComprobante.CreateElement("fechaPagoDiv");
+                fechaPagoDivNode.AppendChild(xmlComprobante.CreateTextNode(dividendo.getFechaPagoDiv()));
+                dividendosNode.AppendChild(fechaPagoDivNode);
 
-                XmlNode codigoRetencionNode = xmlComprobante.CreateElement("imRentaSoc");
-                codigoRetencionNode.AppendChild(xmlComprobante.CreateTextNode(impuesto.getImRentaSoc()));
-                impuestoNode.AppendChild(codigoRetencionNode);
+                XmlNode imRentaSocNode = xmlComprobante.CreateElement("imRentaSoc");
+                imRentaSocNode.AppendChild(xmlComprobante.CreateTextNode(dividendo.getImRentaSoc()));
+                dividendosNode.AppendChild(imRentaSocNode);
 
-                XmlNode baseImponibleNode = xmlComprobante.CreateElement("ejerFisUtDiv");
-                baseImponibleNode.AppendChild(xmlComprobante.CreateTextNode(impuesto.getEjerFisUtDiv()));
-                impuestoNode.AppendChild(baseImponibleNode);
+                XmlNode ejerFisUtDivNode = xmlComprobante.CreateElement("ejerFisUtDiv");
+                ejerFisUtDivNode.AppendChild(xmlComprobante.CreateTextNode(dividendo.getEjerFisUtDiv()));
+                dividendosNode.AppendChild(ejerFisUtDivNode);
 
-                impuestosNode.AppendChild(impuestoNode);
+                retencionNode.AppendChild(dividendosNode);
 
             }
 
-            return impuestosNode;
+            return retencionNode;
 
         }
 
@@ -599,9 +599,9 @@ namespace DorraVio.Utiles
 
                 XmlNode impuestoNode = xmlComprobante.CreateElement("detalleImpuesto");
 
-                XmlNode codDocReembolso = xmlComprobante.CreateElement("codigo");
-                codDocReembolso.AppendChild(xmlComprobante.CreateTextNode(impuesto.getCodigo()));
-                impuestoNode.AppendChild(codDocReembolso);
+                XmlNode codigoNode = xmlComprobante.CreateElement("codigo");
+                codigoNode.AppendChild(xmlComprobante.CreateTextNode(impuesto.getCodigo()));
+                impuestoNode.AppendChild(codigoNode);
 
                 XmlNode codigoPorcentajeNode = xmlComprobante.CreateElement("codigoPorcentaje");
                 codigoPorcentajeNode.AppendChild(xmlComprobante.CreateTextNode(impuesto.getCodigoPorcentaje()));
@@ -652,9 +652,9 @@ namespace DorraVio.Utiles
                 fechaEmisionNode.AppendChild(xmlComprobante.CreateTextNode(impuesto.getFechaEmisionDocSustento()));
                 docSustentoNode.AppendChild(fechaEmisionNode);
 
-                XmlNode fechvaRegistroContable = xmlComprobante.CreateElement("fechaRegistroContable");
-                fechvaRegistroContable.AppendChild(xmlComprobante.CreateTextNode(impuesto.getFechaRegistroContable()));
-                docSustentoNode.AppendChild(fechvaRegistroContable);
+                XmlNode fechaRegistroContableNode = xmlComprobante.CreateElement("fechaRegistroContable");
+                fechaRegistroContableNode.AppendChild(xmlComprobante.CreateTextNode(impuesto.getFechaRegistroContable()));
+                docSustentoNode.AppendChild(fechaRegistroContableNode);
 
                 XmlNode numAutDocSustentoNode = xmlComprobante.CreateElement("numAutDocSustento");
                 numAutDocSustentoNode.AppendChild(xmlComprobante.CreateTextNode(impuesto.getNumAutDocSustento()));
