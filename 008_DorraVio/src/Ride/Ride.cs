@@ -1289,7 +1289,7 @@ namespace DorraVio.Ride
             // for an ICE column. Both layouts emit exactly 7 header cells and 7 cells per line,
             // which matches the 7-column table every caller creates. Keep that count if you add or
             // drop a column, or the rows will shift.
-            int mostrarColDescuento = 0;
+            int mostrarColIce = 0;
 
             int hmtlCount2 = 0;
             XmlNodeList list = xmlComprobante.GetElementsByTagName("totalImpuesto");
@@ -1300,7 +1300,7 @@ namespace DorraVio.Ride
                 string codigor = element.GetElementsByTagName("codigo").Item(0).FirstChild.Value;
                 if (codigor == "3")
                 {
-                    mostrarColDescuento = 1;
+                    mostrarColIce = 1;
                 }
 
             }
@@ -1314,7 +1314,7 @@ namespace DorraVio.Ride
 
 
 
-            if (mostrarColDescuento == 0)
+            if (mostrarColIce == 0)
             {
                 celda = new PdfPCell(new Phrase("Cod. Auxiliar", font7));
                 celda.Padding = 1;
@@ -1328,7 +1328,7 @@ namespace DorraVio.Ride
             celda.HorizontalAlignment = 1;
             tablaComprobante.AddCell(celda);
 
-            if (mostrarColDescuento == 1)
+            if (mostrarColIce == 1)
             {
 
                 celda = new PdfPCell(new Phrase("Precio Unitario", font7));
@@ -1405,7 +1405,7 @@ namespace DorraVio.Ride
 
 
 
-                if (mostrarColDescuento == 0)
+                if (mostrarColIce == 0)
                 {
                     if (element.GetElementsByTagName("codigoAuxiliar").Count != 0)
                     {
@@ -1438,7 +1438,7 @@ namespace DorraVio.Ride
 
 
 
-                if (mostrarColDescuento == 1)
+                if (mostrarColIce == 1)
                 {
 
                     celda = new PdfPCell(new Phrase(element.GetElementsByTagName("precioUnitario").Item(0).FirstChild.Value, font7));
