@@ -2140,17 +2140,17 @@ namespace DorraVio.Ride
             tablaPago.WidthPercentage = 40;
             tablaPago.SpacingBefore = 30f;
             tablaPago.HorizontalAlignment = Element.ALIGN_RIGHT;
-            float[] medidaCeldasInformacionAdicional = new float[]{ 15, 40 };
-            tablaPago.SetWidths(medidaCeldasInformacionAdicional);
+            float[] medidaCeldasPago = new float[]{ 15, 40 };
+            tablaPago.SetWidths(medidaCeldasPago);
 
             //DATOS
-            XmlNodeList informacionAdicional = xmlComprobante.GetElementsByTagName("pago");
-            int lengthInformacionAdicional = informacionAdicional.Count;
+            XmlNodeList pagos = xmlComprobante.GetElementsByTagName("pago");
+            int cantidadPagos = pagos.Count;
 
             // The blank header row gets open bottom when payments follow. With no payments it is
             // boxed, so the table still shows a closed frame.
             PdfPCell celda = new PdfPCell(new Phrase("", font8));
-            if (lengthInformacionAdicional > 0)
+            if (cantidadPagos > 0)
             {
                 celda.Border = PdfPCell.TOP_BORDER | PdfPCell.LEFT_BORDER | PdfPCell.RIGHT_BORDER; //13;
             }
@@ -2165,9 +2165,9 @@ namespace DorraVio.Ride
 
 
 
-            for (int j = 0; j < lengthInformacionAdicional; j++)
+            for (int j = 0; j < cantidadPagos; j++)
             {
-                XmlElement element5 = (XmlElement)informacionAdicional.Item(j);
+                XmlElement pago = (XmlElement)pagos.Item(j);
 
 
                 celda = new PdfPCell(new Phrase("Forma Pago", font8));
@@ -2175,7 +2175,7 @@ namespace DorraVio.Ride
                 celda.Padding = 1;
                 tablaPago.AddCell(celda);
 
-                celda = new PdfPCell(new Phrase(formaDePago(element5.GetElementsByTagName("formaPago").Item(0).FirstChild.Value), font7));
+                celda = new PdfPCell(new Phrase(formaDePago(pago.GetElementsByTagName("formaPago").Item(0).FirstChild.Value), font7));
                 celda.Border = PdfPCell.RIGHT_BORDER;//8
                 celda.Padding = 1;
                 tablaPago.AddCell(celda);
@@ -2186,32 +2186,32 @@ namespace DorraVio.Ride
                 celda.Padding = 1;
                 tablaPago.AddCell(celda);
 
-                celda = new PdfPCell(new Phrase(element5.GetElementsByTagName("total").Item(0).FirstChild.Value, font7));
+                celda = new PdfPCell(new Phrase(pago.GetElementsByTagName("total").Item(0).FirstChild.Value, font7));
                 celda.Border = PdfPCell.RIGHT_BORDER;//8
                 celda.Padding = 1;
                 tablaPago.AddCell(celda);
 
-                if (element5.GetElementsByTagName("plazo").Count != 0)
+                if (pago.GetElementsByTagName("plazo").Count != 0)
                 {
                     celda = new PdfPCell(new Phrase("Plazo", font8));
                     celda.Border = PdfPCell.LEFT_BORDER;//4
                     celda.Padding = 1;
                     tablaPago.AddCell(celda);
 
-                    celda = new PdfPCell(new Phrase(element5.GetElementsByTagName("plazo").Item(0).FirstChild.Value, font7));
+                    celda = new PdfPCell(new Phrase(pago.GetElementsByTagName("plazo").Item(0).FirstChild.Value, font7));
                     celda.Border = PdfPCell.RIGHT_BORDER;//8
                     celda.Padding = 1;
                     tablaPago.AddCell(celda);
                 }
 
-                if (element5.GetElementsByTagName("unidadTiempo").Count != 0)
+                if (pago.GetElementsByTagName("unidadTiempo").Count != 0)
                 {
                     celda = new PdfPCell(new Phrase("Unidad Tiempo", font8));
                     celda.Border = PdfPCell.LEFT_BORDER;//4
                     celda.Padding = 1;
                     tablaPago.AddCell(celda);
 
-                    celda = new PdfPCell(new Phrase(element5.GetElementsByTagName("unidadTiempo").Item(0).FirstChild.Value, font7));
+                    celda = new PdfPCell(new Phrase(pago.GetElementsByTagName("unidadTiempo").Item(0).FirstChild.Value, font7));
                     celda.Border = PdfPCell.RIGHT_BORDER;//8
                     celda.Padding = 1;
                     tablaPago.AddCell(celda);
@@ -2219,7 +2219,7 @@ namespace DorraVio.Ride
 
                 // The last payment closes the box with a bottom-bordered blank row. Earlier
                 // payments get a side-bordered blank row as a separator.
-                if (j >= ((int)lengthInformacionAdicional - 1))
+                if (j >= ((int)cantidadPagos - 1))
                 {
                     celda = new PdfPCell(new Phrase("", font8));
                     celda.Border = PdfPCell.LEFT_BORDER | PdfPCell.BOTTOM_BORDER; //6
