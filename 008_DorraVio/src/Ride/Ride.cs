@@ -2219,7 +2219,7 @@ namespace DorraVio.Ride
 
                 // The last payment closes the box with a bottom-bordered blank row. Earlier
                 // payments get a side-bordered blank row as a separator.
-                if (j >= ((int)cantidadPagos - 1))
+                if (j >= (cantidadPagos - 1))
                 {
                     celda = new PdfPCell(new Phrase("", font8));
                     celda.Border = PdfPCell.LEFT_BORDER | PdfPCell.BOTTOM_BORDER; //6
