@@ -707,9 +707,9 @@ namespace DorraVio.Ride
                 PdfPTable tablaDocGuia = new PdfPTable(1);
 
                 XmlNodeList detalles = element.GetElementsByTagName("detalle");
-                XmlNodeList detalladsAdic = element.GetElementsByTagName("detAdicional");
+                XmlNodeList detallesAdic = element.GetElementsByTagName("detAdicional");
 
-                int lar = detalladsAdic.Count;
+                int lar = detallesAdic.Count;
                 int larAux = lar;
 
                 PdfPTable tabla = new PdfPTable(lar + 4);
@@ -728,7 +728,7 @@ namespace DorraVio.Ride
 
                 for (int i = 0; i < lar; i++)
                 {
-                    celda = new PdfPCell(new Phrase(detalladsAdic.Item(i).Attributes.Item(0).FirstChild.Value, font7));
+                    celda = new PdfPCell(new Phrase(detallesAdic.Item(i).Attributes.Item(0).FirstChild.Value, font7));
                     celda.Padding = 1;
                     celda.HorizontalAlignment = 1;
                     tabla.AddCell(celda);
@@ -763,11 +763,11 @@ namespace DorraVio.Ride
                     tabla.AddCell(celda);
 
 
-                    int n = detalladsAdic.Count;
+                    int n = detallesAdic.Count;
 
                     for (int i = 0; i < n; i++)
                     {
-                        XmlNode element1 = detalladsAdic.Item(i);
+                        XmlNode element1 = detallesAdic.Item(i);
 
                         // Reads the second attribute, the value, of each detAdicional of this row,
                         // the same way as the first-page table does.
@@ -898,9 +898,9 @@ namespace DorraVio.Ride
             //TABLA DE DETALLES
 
 
-            XmlNodeList detalls = element.GetElementsByTagName("detAdicional");
+            XmlNodeList detallesAdic = element.GetElementsByTagName("detAdicional");
 
-            int lar = detalls.Count;
+            int lar = detallesAdic.Count;
 
             // Columns are 4 fixed plus one per detAdicional. The header names come from each
             // detAdicional's first attribute, placed between Descripción and Código Principal. The
@@ -921,7 +921,7 @@ namespace DorraVio.Ride
 
             for (int j = 0; j < lar; j++)
             {
-                XmlNode element1 = detalls.Item(j);
+                XmlNode element1 = detallesAdic.Item(j);
 
                 String detallesA = element1.Attributes.Item(0).FirstChild.Value;
 
@@ -970,11 +970,11 @@ namespace DorraVio.Ride
                 tabla.AddCell(celda2);
 
 
-                int n = detalls.Count;
+                int n = detallesAdic.Count;
 
                 for (int i = 0; i < n; i++)
                 {
-                    XmlNode element1 = detalls.Item(i);
+                    XmlNode element1 = detallesAdic.Item(i);
 
                     String detallesA = element1.ParentNode.ParentNode == element2 ? element1.Attributes.Item(1).FirstChild.Value : "";
 
