@@ -710,7 +710,6 @@ namespace DorraVio.Ride
                 XmlNodeList detallesAdic = element.GetElementsByTagName("detAdicional");
 
                 int lar = detallesAdic.Count;
-                int larAux = lar;
 
                 PdfPTable tabla = new PdfPTable(lar + 4);
 
