@@ -256,7 +256,7 @@ namespace DorraVio.Ride
                         tableCompRucCliente.AddCell(celda1tableCompRucCliente);
                     }
 
-                    // The same RIMPE line is added again at 264, so a non-empty contribuyenteRimpe
+                    // The same RIMPE line is added again below, so a non-empty contribuyenteRimpe
                     // appears twice.
                     if (contribuyenteRimpe != "")
                     {
@@ -2000,7 +2000,7 @@ namespace DorraVio.Ride
             
             PdfPCell celdaInformacionAdicional = new PdfPCell(new Phrase("Información Adicional", font8));
             // With additional fields, the title cell is left open at the bottom. The last field
-            // row closes the box at 1987 and 1999. Without fields, the title alone is boxed.
+            // row closes the box with its bottom borders. Without fields, the title alone is boxed.
             if (lengthInformacionAdicional > 0)
             {
                 celdaInformacionAdicional.Border = PdfPCell.TOP_BORDER | PdfPCell.LEFT_BORDER | PdfPCell.RIGHT_BORDER; //13;
