@@ -1447,7 +1447,7 @@ namespace DorraVio.Ride
 
                     //ice
                     string bufferData = "";
-                    bufferData = element.InnerXml.ToString();
+                    bufferData = element.InnerXml;
                     //IMPRIME ADICIONAL
                     bufferData = stringBetween2(bufferData, "<detallesAdicionales><detAdicional", " /></detallesAdicionales>");
 
@@ -1463,7 +1463,7 @@ namespace DorraVio.Ride
                     tablaComprobante.AddCell(celda);
 
                     string bufferData1 = "";
-                    bufferData1 = element.InnerXml.ToString();
+                    bufferData1 = element.InnerXml;
                     //IMPRIME ICE
 
                     bufferData1 = stringBetween(bufferData1, "<codigo>3</codigo>", "</valor>");
@@ -1481,7 +1481,7 @@ namespace DorraVio.Ride
                 else
                 {
                     string bufferData = "";
-                    bufferData = element.InnerXml.ToString();
+                    bufferData = element.InnerXml;
                     //IMPRIME ADICIONAL
                     bufferData = stringBetween2(bufferData, "<detallesAdicionales><detAdicional", " /></detallesAdicionales>");
 
