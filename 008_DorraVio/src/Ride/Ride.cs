@@ -2097,13 +2097,13 @@ namespace DorraVio.Ride
 
             for (int j = 0; j < lengthInformacionAdicional; j++)
             {
-                XmlNode element5 = informacionAdicional.Item(j);
+                XmlNode campoAdicional = informacionAdicional.Item(j);
                 // The field name is the first attribute of campoAdicional. The element must have
                 // text, or FirstChild is null and the RIDE fails.
-                String nombreInformecion = element5.Attributes.Item(0).FirstChild.Value;
-                String mensaje = element5.FirstChild.Value;
+                String nombreInformacion = campoAdicional.Attributes.Item(0).FirstChild.Value;
+                String mensaje = campoAdicional.FirstChild.Value;
 
-                celdaInformacionAdicional = new PdfPCell(new Phrase(nombreInformecion, font8));
+                celdaInformacionAdicional = new PdfPCell(new Phrase(nombreInformacion, font8));
                 if (j < (lengthInformacionAdicional - 1))
                 {
                     celdaInformacionAdicional.Border = PdfPCell.LEFT_BORDER; //4
