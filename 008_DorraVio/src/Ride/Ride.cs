@@ -428,15 +428,15 @@ namespace DorraVio.Ride
                         }
 
 
-                        PdfPCell demo_cell = new PdfPCell(this.crearTablaInformacionAdicional(xmlComprobante));
-                        demo_cell.Border = 0;
-                        demo_cell.PaddingBottom = 10;
+                        PdfPCell infoAdicional_cell = new PdfPCell(this.crearTablaInformacionAdicional(xmlComprobante));
+                        infoAdicional_cell.Border = 0;
+                        infoAdicional_cell.PaddingBottom = 10;
 
-                        demo_cell.PaddingLeft = 90;
-                        demo_cell.PaddingRight = 90;
+                        infoAdicional_cell.PaddingLeft = 90;
+                        infoAdicional_cell.PaddingRight = 90;
 
-                        demo_cell.Colspan = 2;
-                        tableCompEncabezado.AddCell(demo_cell);
+                        infoAdicional_cell.Colspan = 2;
+                        tableCompEncabezado.AddCell(infoAdicional_cell);
 
                         PdfPCell recibido_por_cell = new PdfPCell(new Phrase("Recibido por: \n Solo firme si ha recibido TODOS los productos y en las cantidades especificadas en el documento.", font7));
                         recibido_por_cell.PaddingBottom = 10;
@@ -461,15 +461,15 @@ namespace DorraVio.Ride
                         cell.Colspan = 2;
                         tableCompEncabezado.AddCell(cell);
 
-                        PdfPCell demo_cell = new PdfPCell(crearTablaInformacionAdicional(xmlComprobante));
-                        demo_cell.Border = 0;
-                        demo_cell.PaddingBottom = 10;
+                        PdfPCell infoAdicional_cell = new PdfPCell(crearTablaInformacionAdicional(xmlComprobante));
+                        infoAdicional_cell.Border = 0;
+                        infoAdicional_cell.PaddingBottom = 10;
 
-                        demo_cell.PaddingLeft = 90;
-                        demo_cell.PaddingRight = 90;
+                        infoAdicional_cell.PaddingLeft = 90;
+                        infoAdicional_cell.PaddingRight = 90;
 
-                        demo_cell.Colspan = 2;
-                        tableCompEncabezado.AddCell(demo_cell);
+                        infoAdicional_cell.Colspan = 2;
+                        tableCompEncabezado.AddCell(infoAdicional_cell);
                     }
                     //COMPROBANTE DE RETENCIÓN 2.0.0
                     else if (tipoComprobante == "COMPROBANTE DE RETENCIÓN 2.0.0")
@@ -489,16 +489,16 @@ namespace DorraVio.Ride
                         cell.Colspan = 2;
                         tableCompEncabezado.AddCell(cell);
 
-                        PdfPCell demo_cell = new PdfPCell(crearTablaInformacionAdicional(xmlComprobante));
-                        demo_cell.Border = 0;
-                        demo_cell.PaddingBottom = 10;
+                        PdfPCell infoAdicional_cell = new PdfPCell(crearTablaInformacionAdicional(xmlComprobante));
+                        infoAdicional_cell.Border = 0;
+                        infoAdicional_cell.PaddingBottom = 10;
 
-                        demo_cell.PaddingLeft = 90;
-                        demo_cell.PaddingRight = 90;
+                        infoAdicional_cell.PaddingLeft = 90;
+                        infoAdicional_cell.PaddingRight = 90;
 
                         
-                        demo_cell.Colspan = 2;
-                        tableCompEncabezado.AddCell(demo_cell);
+                        infoAdicional_cell.Colspan = 2;
+                        tableCompEncabezado.AddCell(infoAdicional_cell);
                     }
 
                     // An exception while adding or closing is swallowed here, so the outer catch
