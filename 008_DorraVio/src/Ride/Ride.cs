@@ -1290,14 +1290,14 @@ namespace DorraVio.Ride
             // drop a column, or the rows will shift.
             int mostrarColIce = 0;
 
-            int hmtlCount2 = 0;
+            int cantidadImpuestos = 0;
             XmlNodeList list = xmlComprobante.GetElementsByTagName("totalImpuesto");
-            hmtlCount2 = list.Count;
-            for (int i = 0; i < hmtlCount2; i++)
+            cantidadImpuestos = list.Count;
+            for (int i = 0; i < cantidadImpuestos; i++)
             {
                 XmlElement element = (XmlElement)list.Item(i);
-                string codigor = element.GetElementsByTagName("codigo").Item(0).FirstChild.Value;
-                if (codigor == "3")
+                string codigo = element.GetElementsByTagName("codigo").Item(0).FirstChild.Value;
+                if (codigo == "3")
                 {
                     mostrarColIce = 1;
                 }
@@ -1733,17 +1733,17 @@ namespace DorraVio.Ride
 
 
             XmlNodeList listDetalle = xmlComprobante.GetElementsByTagName("totalImpuesto");
-            int hmtlCount2 = listDetalle.Count;
+            int cantidadImpuestos = listDetalle.Count;
 
             // Documents with totalImpuesto get the discount row. Those without it fall back to the
             // impuesto elements and show no discount row.
             bool tieneDescuento = true;
 
-            if (hmtlCount2 == 0)
+            if (cantidadImpuestos == 0)
             {
                 tieneDescuento = false;
                 listDetalle = xmlComprobante.GetElementsByTagName("impuesto");
-                hmtlCount2 = listDetalle.Count;
+                cantidadImpuestos = listDetalle.Count;
             }
             string total14 = "0.00";
             string total5 = "0.00";
@@ -1761,7 +1761,7 @@ namespace DorraVio.Ride
             // Each codigo/codigoPorcentaje bucket holds the last matching element, not a sum. Two
             // entries with the same code leave only the second one's base and value.
             // totalImpuestos sums every valor, but nothing below prints it.
-            for (int i = 0; i < hmtlCount2; i++)
+            for (int i = 0; i < cantidadImpuestos; i++)
             {
                 XmlElement element = (XmlElement)listDetalle.Item(i);
 
