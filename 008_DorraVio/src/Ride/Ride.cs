@@ -527,8 +527,8 @@ namespace DorraVio.Ride
         {
             PdfPTable tabla = new PdfPTable(8);
             // The 8 relative widths must stay in step with the 8 cells written per row below.
-            float[] medidaCeldasInformacionAdicional = new float[]{ 14, 11, 10, 18, 8, 10, 11, 10 };
-            tabla.SetWidths(medidaCeldasInformacionAdicional);
+            float[] medidaCeldasImpuestos = new float[]{ 14, 11, 10, 18, 8, 10, 11, 10 };
+            tabla.SetWidths(medidaCeldasImpuestos);
             PdfPCell celda;
             
             celda = new PdfPCell(new Phrase("Número Factura", font7));
