@@ -275,8 +275,7 @@ namespace DorraVio.Servicio {
 
                     // A relative base directory is resolved against the process's current
                     // directory.
-                    var full = System.IO.Path.GetFullPath(rutaCompleta);
-                    rutaCompleta = full;
+                    rutaCompleta = System.IO.Path.GetFullPath(rutaCompleta);
                 }
 
                 xmlComprobante.Save(rutaCompleta);
