@@ -176,7 +176,7 @@ namespace DorraVio.TiposComprobantes
                     }
                 }
                 // The "insertar" marker stands in for the collected text. It is replaced after
-                // serialization at line 562, which keeps the signed XML from being escaped as a
+                // serialization below, which keeps the signed XML from being escaped as a
                 // text node.
                 if (!comprobantesNode.HasChildNodes)
                     comprobantesNode.AppendChild(comprobanteLote.CreateTextNode("insertar"));
