@@ -122,10 +122,10 @@ namespace DorraVio.TiposComprobantes
             // empty list yields a lote with an empty comprobantes element.
             foreach (ComprobanteGeneral comprobante in comprobantes)
             {
-                XmlDocument comprobanteStr = null;
+                XmlDocument comprobanteXml = null;
                 try
                 {
-                    comprobanteStr = comprobante.crearXMLComprobante();
+                    comprobanteXml = comprobante.crearXMLComprobante();
 
                 }
                 catch (Exception)
@@ -141,7 +141,7 @@ namespace DorraVio.TiposComprobantes
             
                 //CREANDO EL ARCHIVO XML
                 string rutaArchivo = configAplicacion.getDirAutorizados() + "\\" + loteNode.GetElementsByTagName("claveAcceso").Item(0).FirstChild.Value + ".xml";
-                comprobanteStr.Save(rutaArchivo);
+                comprobanteXml.Save(rutaArchivo);
 
                 firma.passCertificado = configAplicacion.getPassFirma();
                 firma.dirCertificado = configAplicacion.getDirFirma();
@@ -160,9 +160,9 @@ namespace DorraVio.TiposComprobantes
                         // PreserveWhitespace is turned on before the reload so that the whitespace
                         // in the signed file is kept. Reformatting the signed content could break
                         // its signature.
-                        comprobanteStr.PreserveWhitespace = true;
-                        comprobanteStr.Load(rutaArchivo);
-                        respuesta.setComprobante(comprobanteStr);
+                        comprobanteXml.PreserveWhitespace = true;
+                        comprobanteXml.Load(rutaArchivo);
+                        respuesta.setComprobante(comprobanteXml);
                         // Signed vouchers are collected as raw strings inside CDATA, so they are
                         // embedded unparsed.
                         comprobantesStr += "<comprobante><![CDATA[" + util.convertirXMLToString(respuesta.getComprobante()) + "]]></comprobante>";
