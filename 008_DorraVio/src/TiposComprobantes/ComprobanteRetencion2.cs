@@ -181,8 +181,8 @@ namespace DorraVio.TiposComprobantes
             //AGREGO LOS DOCUMENTOS SUSTENTO
             if (documentoSustentos != null && documentoSustentos.Count > 0)
             {
-                // Every later step that adds to documentoSustentoNode, and the append at line
-                // 1095, depend on this node being created. So documentoSustentos must be non-empty
+                // Every later step that adds to documentoSustentoNode, and the append to the
+                // root below, depend on this node being created. So documentoSustentos must be non-empty
                 // whenever taxes or supporting-document taxes are present.
                 documentoSustentoNode = util.construirXMLDocumentoSustentoRetencion200(documentoSustentos, comprobanteRetencion);
             }
