@@ -250,9 +250,9 @@ namespace dalriMex
             {
                 Console.WriteLine($"      PID {pid} ya había cerrado.");
             }
-            catch (Exception ex2)
+            catch (Exception ex)
             {
-                Console.WriteLine($"      Advertencia PID {pid}: {ex2.Message}");
+                Console.WriteLine($"      Advertencia PID {pid}: {ex.Message}");
             }
         }
 
