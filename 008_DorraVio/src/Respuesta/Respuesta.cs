@@ -13,7 +13,7 @@ namespace DorraVio.Respuesta
         private string fechaAutorizacion;
         private string comprobanteID;
         private bool correoEnviado;
-        private string xxml;
+        private string xmlAutorizado;
         private List<MensajeGenerado> mensajes = new List<MensajeGenerado>();
 
         public string getEstadoComprobante()
@@ -77,9 +77,9 @@ namespace DorraVio.Respuesta
         }
 
         // El XML autorizado devuelto por el SRI, como texto.
-        public void setXxml(string xxml)
+        public void setXmlAutorizado(string xmlAutorizado)
         {
-            this.xxml = xxml;
+            this.xmlAutorizado = xmlAutorizado;
         }
 
         public List<MensajeGenerado> getMensajes()

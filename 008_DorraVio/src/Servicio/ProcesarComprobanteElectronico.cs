@@ -124,7 +124,7 @@ namespace DorraVio.Servicio {
             // The authorization date is read again here so that it is set even when the saving
             // block above failed before reaching it.
             if (respuestaInterna.getEstadoComprobante() == "AUTORIZADO") {
-                respuesta.setXxml(respuestaInterna.getDocAutorizado());
+                respuesta.setXmlAutorizado(respuestaInterna.getDocAutorizado());
                 try {
                     string fechaAutorizacion = respuestaInterna.getComprobante().GetElementsByTagName("fechaAutorizacion").Item(0).FirstChild.Value;
                     if (fechaAutorizacion != null)
@@ -211,7 +211,7 @@ namespace DorraVio.Servicio {
             }
 
             if (respuestaInterna.getEstadoComprobante() == "AUTORIZADO") {
-                respuestaComprobante.setXxml(respuestaInterna.getDocAutorizado());
+                respuestaComprobante.setXmlAutorizado(respuestaInterna.getDocAutorizado());
                 try {
                     string fa = respuestaInterna.getComprobante()
                                                .GetElementsByTagName("fechaAutorizacion")
