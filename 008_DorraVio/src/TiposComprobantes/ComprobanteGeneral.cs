@@ -86,10 +86,10 @@ namespace DorraVio.TiposComprobantes
             claveAccesoNode.AppendChild(comprobante.CreateTextNode(claveAcc));
             infoTributariaNode.AppendChild(claveAccesoNode);
 
-            XmlNode codeDocNode = comprobante.CreateElement("codDoc")
+            XmlNode codDocNode = comprobante.CreateElement("codDoc")
             ;
-            codeDocNode.AppendChild(comprobante.CreateTextNode(getCodDoc()));
-            infoTributariaNode.AppendChild(codeDocNode);
+            codDocNode.AppendChild(comprobante.CreateTextNode(getCodDoc()));
+            infoTributariaNode.AppendChild(codDocNode);
 
             XmlNode establecimientoNode = comprobante.CreateElement("estab");
             establecimientoNode.AppendChild(comprobante.CreateTextNode(getEstablecimiento()));
