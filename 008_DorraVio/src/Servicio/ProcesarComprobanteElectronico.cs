@@ -573,26 +573,26 @@ namespace DorraVio.Servicio {
         private string crearNombreCarpeta(XmlDocument xmlComprobante) {
             // Empty for unknown codes, so callers end up using the base directory.
             string carpeta = "";
-            string codDocMuestra = obtenerCodDoc(xmlComprobante);
-            if (codDocMuestra == "")
+            string codDoc = obtenerCodDoc(xmlComprobante);
+            if (codDoc == "")
                 return carpeta;
             // En la versión actual la carpeta principal en AUTORIZADOS es por tipo de documento
-            if (codDocMuestra == "01") {
+            if (codDoc == "01") {
                 // FACTURA
                 carpeta = "Facturas";
-            } else if (codDocMuestra == "04") {
+            } else if (codDoc == "04") {
                 // NOTA DE CREDITO
                 carpeta = "Notas de Crédito";
-            } else if (codDocMuestra == "03") {
+            } else if (codDoc == "03") {
                 // LIQUIDACION DE COMPRAS
                 carpeta = "Liquidacion";
-            } else if (codDocMuestra == "05") {
+            } else if (codDoc == "05") {
                 // NOTA DE DEBITO
                 carpeta = "Notas de Débito";
-            } else if (codDocMuestra == "06") {
+            } else if (codDoc == "06") {
                 // GUIA DE REMISION
                 carpeta = "Guías de Remisión";
-            } else if (codDocMuestra == "07") {
+            } else if (codDoc == "07") {
                 // COMPROBANTE DE RETENCION
                 carpeta = "Retenciones";
             }
@@ -623,40 +623,40 @@ namespace DorraVio.Servicio {
         /// document type.
         /// </summary>
         private string crearMensajeCorreo(XmlDocument xmlComprobante) {
-            string codDocMuestra = obtenerCodDoc(xmlComprobante);
-            string nombreDocumentoMuestra = "";
+            string codDoc = obtenerCodDoc(xmlComprobante);
+            string nombreDocumento = "";
             string nombreNodoComprador = "";
             string valorTotal = "";
             string razonSocialCliente = "";
             string cuerpoCorreo = "";
 
-            if (codDocMuestra == "01") {
+            if (codDoc == "01") {
                 // FACTURA
-                nombreDocumentoMuestra = "FACTURA";
+                nombreDocumento = "FACTURA";
                 nombreNodoComprador = "razonSocialComprador";
-            } else if (codDocMuestra == "04") {
+            } else if (codDoc == "04") {
                 // NOTA DE CREDITO
-                nombreDocumentoMuestra = "NOTA DE CRÉDITO";
+                nombreDocumento = "NOTA DE CRÉDITO";
                 nombreNodoComprador = "razonSocialComprador";
-            } else if (codDocMuestra == "03") {
+            } else if (codDoc == "03") {
                 // LIQUIDACION DE COMPRAS
-                nombreDocumentoMuestra = "LIQUIDACION DE COMPRAS";
+                nombreDocumento = "LIQUIDACION DE COMPRAS";
                 nombreNodoComprador = "razonSocialProveedor";
-            } else if (codDocMuestra == "05") {
+            } else if (codDoc == "05") {
                 // NOTA DE DEBITO
-                nombreDocumentoMuestra = "NOTA DE DÉBITO";
+                nombreDocumento = "NOTA DE DÉBITO";
                 nombreNodoComprador = "razonSocialComprador";
-            } else if (codDocMuestra == "06") {
+            } else if (codDoc == "06") {
                 // GUIA DE REMISION
-                nombreDocumentoMuestra = "GUÍA DE REMISIÓN";
+                nombreDocumento = "GUÍA DE REMISIÓN";
                 nombreNodoComprador = "razonSocialDestinatario";
-            } else if (codDocMuestra == "07") {
+            } else if (codDoc == "07") {
                 // COMPROBANTE DE RETENCION
-                nombreDocumentoMuestra = "COMPROBANTE DE RETENCIÓN";
+                nombreDocumento = "COMPROBANTE DE RETENCIÓN";
                 nombreNodoComprador = "razonSocialSujetoRetenido";
             }
             // Non-withholding documents must have importeTotal; if it is missing, this throws.
-            if (codDocMuestra != "07") {
+            if (codDoc != "07") {
                 // OBTIENE EL VALOR TOTAL DEL DOCUMENTO
                 valorTotal = xmlComprobante.GetElementsByTagName("importeTotal").Item(0).FirstChild.Value;
                 valorTotal = "Valor Total: " + valorTotal + " ";
@@ -672,13 +672,13 @@ namespace DorraVio.Servicio {
                 string ptoEmiDoc = xmlComprobante.GetElementsByTagName("ptoEmi").Item(0).FirstChild.Value;
                 string secuencialDoc = xmlComprobante.GetElementsByTagName("secuencial").Item(0).FirstChild.Value;
 
-                cuerpoCorreo += "\nTipo de Comprobante: " + nombreDocumentoMuestra + " ";
+                cuerpoCorreo += "\nTipo de Comprobante: " + nombreDocumento + " ";
                 cuerpoCorreo += "\nNro de Comprobante: " + estabDoc + "-" + ptoEmiDoc + "-" + secuencialDoc + " ";
                 cuerpoCorreo += "\n" + valorTotal;
                 cuerpoCorreo += "\nLos detalles generales del comprobante pueden ser consultados en el archivo pdf adjunto en este correo.\n"
                  + " \nAtentamente " + razonSocialEmisor;
                 return cuerpoCorreo;
-            } else if (codDocMuestra == "07") {
+            } else if (codDoc == "07") {
                 // Withholding receipts may have no importeTotal, so its absence only leaves the
                 // total line empty.
                 try {
@@ -698,7 +698,7 @@ namespace DorraVio.Servicio {
                 string ptoEmiDoc = xmlComprobante.GetElementsByTagName("ptoEmi").Item(0).FirstChild.Value;
                 string secuencialDoc = xmlComprobante.GetElementsByTagName("secuencial").Item(0).FirstChild.Value;
 
-                cuerpoCorreo += "\nTipo de Comprobante: " + nombreDocumentoMuestra + " ";
+                cuerpoCorreo += "\nTipo de Comprobante: " + nombreDocumento + " ";
                 cuerpoCorreo += "\nNro de Comprobante: " + estabDoc + "-" + ptoEmiDoc + "-" + secuencialDoc + " ";
                 cuerpoCorreo += "\n" + valorTotal;
                 cuerpoCorreo += "\nLos detalles generales del comprobante pueden ser consultados en el archivo pdf adjunto en este correo.\n"
