@@ -862,9 +862,9 @@ namespace DorraVio.Facturacion
                         XmlNode nodoIdentificador = nuevoXml.CreateElement("identificador");
                         nodoIdentificador.AppendChild(nuevoXml.CreateTextNode(msg.identificador));
                         nodoMensaje.AppendChild(nodoIdentificador);
-                        XmlNode nodomMensaje = nuevoXml.CreateElement("mensaje");
-                        nodomMensaje.AppendChild(nuevoXml.CreateTextNode(msg.mensaje1));
-                        nodoMensaje.AppendChild(nodomMensaje);
+                        XmlNode nodoTextoMensaje = nuevoXml.CreateElement("mensaje");
+                        nodoTextoMensaje.AppendChild(nuevoXml.CreateTextNode(msg.mensaje1));
+                        nodoMensaje.AppendChild(nodoTextoMensaje);
                         if (msg.informacionAdicional != null && msg.informacionAdicional != "")
                         {
                             XmlNode nodoInfoAdicional = nuevoXml.CreateElement("informacionAdicional");
@@ -982,9 +982,9 @@ namespace DorraVio.Facturacion
                         XmlNode nodoIdentificador = nuevoXml.CreateElement("identificador");
                         nodoIdentificador.AppendChild(nuevoXml.CreateTextNode(msg.identificador));
                         nodoMensaje.AppendChild(nodoIdentificador);
-                        XmlNode nodomMensaje = nuevoXml.CreateElement("mensaje");
-                        nodomMensaje.AppendChild(nuevoXml.CreateTextNode(msg.mensaje1));
-                        nodoMensaje.AppendChild(nodomMensaje);
+                        XmlNode nodoTextoMensaje = nuevoXml.CreateElement("mensaje");
+                        nodoTextoMensaje.AppendChild(nuevoXml.CreateTextNode(msg.mensaje1));
+                        nodoMensaje.AppendChild(nodoTextoMensaje);
                         if (msg.informacionAdicional != null && msg.informacionAdicional != "")
                         {
                             XmlNode nodoInfoAdicional = nuevoXml.CreateElement("informacionAdicional");
