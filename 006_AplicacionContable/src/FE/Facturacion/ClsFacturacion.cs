@@ -21,7 +21,7 @@ namespace Facturacion
     /// </summary>
     public static class ClsFacturacion
     {
-        public class __crearFacturaByRefResult114978
+        public class CrearFacturaByRefResult
         {
             public string Value_psConsec;
             public Factura ReturnValue;
@@ -55,7 +55,7 @@ namespace Facturacion
 
         // ------------------------------------------------------------------ factura (01)
 
-        public static async Task<__crearFacturaByRefResult114978> crearFacturaByRefUiAsync114978(string doc, int tipo, string ambiente, DateTime fecha, string documento, object estado = null)
+        public static async Task<CrearFacturaByRefResult> crearFacturaByRefUiAsync(string doc, int tipo, string ambiente, DateTime fecha, string documento, object estado = null)
         {
             FeFacturador fe = new FeFacturador();
             int emp = VariablesGlobales.CodEmpresa;
@@ -88,17 +88,12 @@ namespace Facturacion
                 return d;
             }).ToList());
             f.setInfoAdicional(InfoAdicional(cli, await fe.InfoAdicionalFacturaAsync(Entero(doc), emp)));
-            return new __crearFacturaByRefResult114978 { Value_psConsec = psConsec, ReturnValue = f };
-        }
-
-        public static Task<__crearFacturaByRefResult114978> crearFacturaByRefUiAsync(string doc, int tipo, string ambiente, DateTime fecha, string documento, object estado = null)
-        {
-            return crearFacturaByRefUiAsync114978(doc, tipo, ambiente, fecha, documento, estado);
+            return new CrearFacturaByRefResult { Value_psConsec = psConsec, ReturnValue = f };
         }
 
         public static Factura crearFactura(string doc, int tipo, string ambiente, DateTime fecha, string documento, ref string psConsec)
         {
-            var r = Esperar(() => crearFacturaByRefUiAsync114978(doc, tipo, ambiente, fecha, documento));
+            var r = Esperar(() => crearFacturaByRefUiAsync(doc, tipo, ambiente, fecha, documento));
             psConsec = r.Value_psConsec;
             return r.ReturnValue;
         }

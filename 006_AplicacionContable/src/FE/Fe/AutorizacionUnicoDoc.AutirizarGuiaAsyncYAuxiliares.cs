@@ -424,7 +424,7 @@ namespace AplicacionContable.FE.Fe
 
                     if (operacion == 1)
                     {
-                        var resultadoFactura = await Facturacion.ClsFacturacion.crearFacturaByRefUiAsync114978(codDoc, operacion, vTipoemisionfe, fecha, documento, null);
+                        var resultadoFactura = await Facturacion.ClsFacturacion.crearFacturaByRefUiAsync(codDoc, operacion, vTipoemisionfe, fecha, documento, null);
                         Factura ft = resultadoFactura.ReturnValue;
                         xmlComprobante = ft.crearXMLComprobante();
                     }

@@ -77,7 +77,7 @@ namespace AplicacionContable.FE.Fe
                 {
                     return "La fecha de emisión caducó";
                 }
-                    var r = await ClsFacturacion.crearFacturaByRefUiAsync114978( doc, TipoDoc, ambiente_.ToString(), fechaTxt, documento_, null);
+                    var r = await ClsFacturacion.crearFacturaByRefUiAsync( doc, TipoDoc, ambiente_.ToString(), fechaTxt, documento_, null);
                     CampoTagConsec = r.Value_psConsec;
                     var factura = r.ReturnValue;
 
@@ -320,7 +320,7 @@ namespace AplicacionContable.FE.Fe
                             }
                             else
                             {
-                                var rr = await ClsFacturacion.crearFacturaByRefUiAsync114978( numero_.ToString(), 1, ambiente_.ToString(), fechaTxt, ((ComprobanteGeneral)factura).getClaveAcc(), null);
+                                var rr = await ClsFacturacion.crearFacturaByRefUiAsync( numero_.ToString(), 1, ambiente_.ToString(), fechaTxt, ((ComprobanteGeneral)factura).getClaveAcc(), null);
                                 CampoTagConsec = rr.Value_psConsec;
                                 var factura1 = rr.ReturnValue;
                             }

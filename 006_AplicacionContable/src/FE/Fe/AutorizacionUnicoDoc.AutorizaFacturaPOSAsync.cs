@@ -87,7 +87,7 @@ namespace AplicacionContable.FE.Fe
 
                 // This builds and signs the comprobante and gives back the sequential actually
                 // consumed. That sequential is later passed to the upload.
-                Facturacion.ClsFacturacion.__crearFacturaByRefResult114978 resultadoFactura = await Facturacion.ClsFacturacion.crearFacturaByRefUiAsync114978(doc, TipoDoc, ambiente_.ToString(), fechaTxt, documento_, null);
+                Facturacion.ClsFacturacion.CrearFacturaByRefResult resultadoFactura = await Facturacion.ClsFacturacion.crearFacturaByRefUiAsync(doc, TipoDoc, ambiente_.ToString(), fechaTxt, documento_, null);
                 secuencialUsado = resultadoFactura.Value_psConsec;
                 DorraVio.TiposComprobantes.Factura factura = resultadoFactura.ReturnValue;
                 bool enviarSinModal = true;
@@ -294,7 +294,7 @@ namespace AplicacionContable.FE.Fe
                             }
                             else
                             {
-                                Facturacion.ClsFacturacion.__crearFacturaByRefResult114978 resultadoReenvio = await Facturacion.ClsFacturacion.crearFacturaByRefUiAsync114978(numero_.ToString(), 1, ambiente_.ToString(), fechaTxt, factura.getClaveAcc(), null);
+                                Facturacion.ClsFacturacion.CrearFacturaByRefResult resultadoReenvio = await Facturacion.ClsFacturacion.crearFacturaByRefUiAsync(numero_.ToString(), 1, ambiente_.ToString(), fechaTxt, factura.getClaveAcc(), null);
                                 secuencialUsado = resultadoReenvio.Value_psConsec;
                                 _ = resultadoReenvio.ReturnValue;
                             }

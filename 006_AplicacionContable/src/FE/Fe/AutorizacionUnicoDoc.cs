@@ -115,7 +115,7 @@ namespace AplicacionContable.FE.Fe
                     return "La fecha de emisión caducó";
                 }
 
-                var resFactura = await Facturacion.ClsFacturacion.crearFacturaByRefUiAsync114978(doc, TipoDoc, ambiente_.ToString(), fechaTxt, documento_, null);
+                var resFactura = await Facturacion.ClsFacturacion.crearFacturaByRefUiAsync(doc, TipoDoc, ambiente_.ToString(), fechaTxt, documento_, null);
                 valEnvio = resFactura.Value_psConsec;
                 DorraVio.TiposComprobantes.Factura myFactura = resFactura.ReturnValue;
                 DorraVio.Respuesta.Respuesta miRespuesta = clsEnvio.procesarComprobante(myFactura, firmar: true);
@@ -333,7 +333,7 @@ namespace AplicacionContable.FE.Fe
                             }
                             else
                             {
-                                var resFacturaInterna = await Facturacion.ClsFacturacion.crearFacturaByRefUiAsync114978(numero_.ToString(), 1, ambiente_.ToString(), fechaTxt, myFactura.getClaveAcc(), null);
+                                var resFacturaInterna = await Facturacion.ClsFacturacion.crearFacturaByRefUiAsync(numero_.ToString(), 1, ambiente_.ToString(), fechaTxt, myFactura.getClaveAcc(), null);
                                 valEnvio = resFacturaInterna.Value_psConsec;
                             }
                         }
