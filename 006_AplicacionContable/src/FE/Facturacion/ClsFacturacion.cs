@@ -27,7 +27,7 @@ namespace Facturacion
             public Factura ReturnValue;
         }
 
-        public class __crearNotaCreditoByRefResult195811
+        public class CrearNotaCreditoByRefResult
         {
             public string Value_psConsec;
             public NotaCredito ReturnValue;
@@ -100,7 +100,7 @@ namespace Facturacion
 
         // ------------------------------------------------------------------ nota de crédito (04)
 
-        public static async Task<__crearNotaCreditoByRefResult195811> crearNotaCreditoByRefUiAsync195811(string doc, int tipo, string ambiente, DateTime fecha, string documento, object estado = null)
+        public static async Task<CrearNotaCreditoByRefResult> crearNotaCreditoByRefUiAsync(string doc, int tipo, string ambiente, DateTime fecha, string documento, object estado = null)
         {
             FeFacturador fe = new FeFacturador();
             int emp = VariablesGlobales.CodEmpresa;
@@ -133,17 +133,12 @@ namespace Facturacion
                 return d;
             }).ToList());
             n.setInfoAdicional(InfoAdicional(cli, null));
-            return new __crearNotaCreditoByRefResult195811 { Value_psConsec = psConsec, ReturnValue = n };
-        }
-
-        public static Task<__crearNotaCreditoByRefResult195811> crearNotaCreditoByRefUiAsync(string doc, int tipo, string ambiente, DateTime fecha, string documento, object estado = null)
-        {
-            return crearNotaCreditoByRefUiAsync195811(doc, tipo, ambiente, fecha, documento, estado);
+            return new CrearNotaCreditoByRefResult { Value_psConsec = psConsec, ReturnValue = n };
         }
 
         public static NotaCredito crearNotaCredito(string doc, int tipo, string ambiente, DateTime fecha, string documento, ref string psConsec)
         {
-            var r = Esperar(() => crearNotaCreditoByRefUiAsync195811(doc, tipo, ambiente, fecha, documento));
+            var r = Esperar(() => crearNotaCreditoByRefUiAsync(doc, tipo, ambiente, fecha, documento));
             psConsec = r.Value_psConsec;
             return r.ReturnValue;
         }

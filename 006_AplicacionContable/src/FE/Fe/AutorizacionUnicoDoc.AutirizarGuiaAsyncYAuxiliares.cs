@@ -445,7 +445,7 @@ namespace AplicacionContable.FE.Fe
 
                     if (operacion == 4)
                     {
-                        var resultadoNotaCredito = await Facturacion.ClsFacturacion.crearNotaCreditoByRefUiAsync195811(codDoc, operacion, vTipoemisionfe, fecha, documento, null);
+                        var resultadoNotaCredito = await Facturacion.ClsFacturacion.crearNotaCreditoByRefUiAsync(codDoc, operacion, vTipoemisionfe, fecha, documento, null);
                         NotaCredito ft = resultadoNotaCredito.ReturnValue;
                         xmlComprobante = ft.crearXMLComprobante();
                     }

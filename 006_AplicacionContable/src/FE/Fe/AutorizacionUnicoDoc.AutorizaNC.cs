@@ -73,7 +73,7 @@ namespace AplicacionContable.FE.Fe
 
                 // This builds the credit note and yields its new sequence, which is handed on with
                 // the access key to the upload below.
-                var resultadoNota = await Facturacion.ClsFacturacion.crearNotaCreditoByRefUiAsync195811(doc, TipoDoc, ambiente_.ToString(), fechaTxt, documento_);
+                var resultadoNota = await Facturacion.ClsFacturacion.crearNotaCreditoByRefUiAsync(doc, TipoDoc, ambiente_.ToString(), fechaTxt, documento_);
                 nuevaSecuencia = resultadoNota.Value_psConsec;
                 DorraVio.TiposComprobantes.NotaCredito factura = resultadoNota.ReturnValue;
 
