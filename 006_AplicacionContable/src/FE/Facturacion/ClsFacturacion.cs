@@ -33,7 +33,7 @@ namespace Facturacion
             public NotaCredito ReturnValue;
         }
 
-        public class __crearComprobanteRetencionByRefResult221807
+        public class CrearComprobanteRetencionByRefResult
         {
             public string Value_psConsec;
             public ComprobanteRetencion ReturnValue;
@@ -145,7 +145,7 @@ namespace Facturacion
 
         // ------------------------------------------------------------------ retención (07)
 
-        public static async Task<__crearComprobanteRetencionByRefResult221807> crearComprobanteRetencionByRefUiAsync221807(string doc, int tipo, string ambiente, DateTime fecha, string documento, object estado = null)
+        public static async Task<CrearComprobanteRetencionByRefResult> crearComprobanteRetencionByRefUiAsync(string doc, int tipo, string ambiente, DateTime fecha, string documento, object estado = null)
         {
             FeFacturador fe = new FeFacturador();
             int emp = VariablesGlobales.CodEmpresa;
@@ -172,12 +172,12 @@ namespace Facturacion
                 return i;
             }).ToList());
             c.setInfoAdicional(InfoAdicional(suj, null));
-            return new __crearComprobanteRetencionByRefResult221807 { Value_psConsec = psConsec, ReturnValue = c };
+            return new CrearComprobanteRetencionByRefResult { Value_psConsec = psConsec, ReturnValue = c };
         }
 
         public static ComprobanteRetencion crearComprobanteRetencion(string doc, int tipo, string ambiente, DateTime fecha, string documento, ref string psConsec)
         {
-            var r = Esperar(() => crearComprobanteRetencionByRefUiAsync221807(doc, tipo, ambiente, fecha, documento));
+            var r = Esperar(() => crearComprobanteRetencionByRefUiAsync(doc, tipo, ambiente, fecha, documento));
             psConsec = r.Value_psConsec;
             return r.ReturnValue;
         }

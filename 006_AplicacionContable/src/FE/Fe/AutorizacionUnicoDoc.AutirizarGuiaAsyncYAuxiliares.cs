@@ -438,7 +438,7 @@ namespace AplicacionContable.FE.Fe
 
                     if (operacion == 3)
                     {
-                        var resultadoRetencion = await Facturacion.ClsFacturacion.crearComprobanteRetencionByRefUiAsync221807(codDoc, operacion, vTipoemisionfe, fecha, documento, null);
+                        var resultadoRetencion = await Facturacion.ClsFacturacion.crearComprobanteRetencionByRefUiAsync(codDoc, operacion, vTipoemisionfe, fecha, documento, null);
                         ComprobanteRetencion ft = resultadoRetencion.ReturnValue;
                         xmlComprobante = ft.crearXMLComprobante();
                     }

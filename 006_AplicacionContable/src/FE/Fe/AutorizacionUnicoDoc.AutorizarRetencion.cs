@@ -58,7 +58,7 @@ namespace AplicacionContable.FE.Fe
                 return "La fecha de emisión caducó";
             }
 
-            Facturacion.ClsFacturacion.__crearComprobanteRetencionByRefResult221807 crr_result = await Facturacion.ClsFacturacion.crearComprobanteRetencionByRefUiAsync221807(doc, TipoDoc, ambiente_.ToString(),fechaTxt,documento_);
+            Facturacion.ClsFacturacion.CrearComprobanteRetencionByRefResult crr_result = await Facturacion.ClsFacturacion.crearComprobanteRetencionByRefUiAsync(doc, TipoDoc, ambiente_.ToString(),fechaTxt,documento_);
             consec = crr_result.Value_psConsec;
             DorraVio.TiposComprobantes.ComprobanteRetencion Retencion = crr_result.ReturnValue;
 
@@ -288,7 +288,7 @@ namespace AplicacionContable.FE.Fe
                     // receipts folder under the same name.
                     if (!System.IO.File.Exists(rutaInicio + ((ComprobanteGeneral)Retencion).getClaveAcc() + ".xml"))
                     {
-                        Facturacion.ClsFacturacion.__crearComprobanteRetencionByRefResult221807 crr_result2 = await Facturacion.ClsFacturacion.crearComprobanteRetencionByRefUiAsync221807(doc, TipoDoc, ambiente_.ToString(), fechaTxt, documento_);
+                        Facturacion.ClsFacturacion.CrearComprobanteRetencionByRefResult crr_result2 = await Facturacion.ClsFacturacion.crearComprobanteRetencionByRefUiAsync(doc, TipoDoc, ambiente_.ToString(), fechaTxt, documento_);
                         consec = crr_result2.Value_psConsec;
                         DorraVio.TiposComprobantes.ComprobanteRetencion retencion2 = crr_result2.ReturnValue;
                     }

@@ -41,7 +41,7 @@ namespace AplicacionContable.FE.Fe
             // A withholding can only be sent on its issue date; any other day returns a message
             // instead of sending.
             if (DateTime.Today != rem.fecha.Date) return "La fecha de emisión caducó";
-            Facturacion.ClsFacturacion.__crearComprobanteRetencionByRefResult221807 pl = await ClsFacturacion.crearComprobanteRetencionByRefUiAsync221807(doc, TipoDoc, ambiente_.ToString(), fechaTxt, documento_, null);
+            Facturacion.ClsFacturacion.CrearComprobanteRetencionByRefResult pl = await ClsFacturacion.crearComprobanteRetencionByRefUiAsync(doc, TipoDoc, ambiente_.ToString(), fechaTxt, documento_, null);
             Id_FE = pl.Value_psConsec;
             DorraVio.TiposComprobantes.ComprobanteRetencion Retencion = pl.ReturnValue;
             DorraVio.Respuesta.Respuesta resultado_comprobante;
@@ -284,7 +284,7 @@ namespace AplicacionContable.FE.Fe
                 if (File.Exists(ruta_xml + ((DorraVio.TiposComprobantes.ComprobanteGeneral)Retencion).getClaveAcc() + ".xml") == false)
                 {
 
-                    Facturacion.ClsFacturacion.__crearComprobanteRetencionByRefResult221807 pl1 = await ClsFacturacion.crearComprobanteRetencionByRefUiAsync221807(doc, TipoDoc, ambiente_.ToString(), fechaTxt, documento_, null);
+                    Facturacion.ClsFacturacion.CrearComprobanteRetencionByRefResult pl1 = await ClsFacturacion.crearComprobanteRetencionByRefUiAsync(doc, TipoDoc, ambiente_.ToString(), fechaTxt, documento_, null);
                     Id_FE = pl1.Value_psConsec;
                     _ = pl1.ReturnValue;
                 }
