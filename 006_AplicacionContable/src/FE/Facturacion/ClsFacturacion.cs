@@ -39,7 +39,7 @@ namespace Facturacion
             public ComprobanteRetencion ReturnValue;
         }
 
-        public class __crearLiquidacionByRefResult155889
+        public class CrearLiquidacionByRefResult
         {
             public string Value_psConsec;
             public LiquidacionCompra ReturnValue;
@@ -184,7 +184,7 @@ namespace Facturacion
 
         // ------------------------------------------------------------------ liquidación de compra (03)
 
-        public static async Task<__crearLiquidacionByRefResult155889> crearLiquidacionByRefUiAsync155889(string doc, int tipo, string ambiente, DateTime fecha, string documento, object estado = null)
+        public static async Task<CrearLiquidacionByRefResult> crearLiquidacionByRefUiAsync(string doc, int tipo, string ambiente, DateTime fecha, string documento, object estado = null)
         {
             FeFacturador fe = new FeFacturador();
             int emp = VariablesGlobales.CodEmpresa;
@@ -222,12 +222,12 @@ namespace Facturacion
                 return d;
             }).ToList());
             l.setInfoAdicional(InfoAdicional(prov, null));
-            return new __crearLiquidacionByRefResult155889 { Value_psConsec = psConsec, ReturnValue = l };
+            return new CrearLiquidacionByRefResult { Value_psConsec = psConsec, ReturnValue = l };
         }
 
         public static LiquidacionCompra crearLiquidacion(string doc, int tipo, string ambiente, DateTime fecha, string documento, ref string psConsec)
         {
-            var r = Esperar(() => crearLiquidacionByRefUiAsync155889(doc, tipo, ambiente, fecha, documento));
+            var r = Esperar(() => crearLiquidacionByRefUiAsync(doc, tipo, ambiente, fecha, documento));
             psConsec = r.Value_psConsec;
             return r.ReturnValue;
         }

@@ -431,7 +431,7 @@ namespace AplicacionContable.FE.Fe
 
                     if (operacion == 2)
                     {
-                        var resultadoLiquidacion = await Facturacion.ClsFacturacion.crearLiquidacionByRefUiAsync155889(codDoc, operacion, vTipoemisionfe, fecha, documento, null);
+                        var resultadoLiquidacion = await Facturacion.ClsFacturacion.crearLiquidacionByRefUiAsync(codDoc, operacion, vTipoemisionfe, fecha, documento, null);
                         LiquidacionCompra ft = resultadoLiquidacion.ReturnValue;
                         xmlComprobante = ft.crearXMLComprobante();
                     }

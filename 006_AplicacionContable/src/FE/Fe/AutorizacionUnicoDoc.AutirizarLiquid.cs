@@ -54,7 +54,7 @@ namespace AplicacionContable.FE.Fe
             if (DateTime.Today == rem.fecemis.Date)
             {
 
-                var pagodato = await Facturacion.ClsFacturacion.crearLiquidacionByRefUiAsync155889(doc, TipoDoc, ambiente_.ToString(), fechaTxt, documento_);
+                var pagodato = await Facturacion.ClsFacturacion.crearLiquidacionByRefUiAsync(doc, TipoDoc, ambiente_.ToString(), fechaTxt, documento_);
 
                 secuencial = pagodato.Value_psConsec;
 

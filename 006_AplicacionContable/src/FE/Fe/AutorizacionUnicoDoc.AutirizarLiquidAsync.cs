@@ -53,8 +53,8 @@ namespace AplicacionContable.FE.Fe
 				return "La fecha de emisión caducó";
 			}
 
-			Facturacion.ClsFacturacion.__crearLiquidacionByRefResult155889 resultadoLiquidacion;
-			resultadoLiquidacion = await Facturacion.ClsFacturacion.crearLiquidacionByRefUiAsync155889(doc, TipoDoc, ambiente_.ToString(), fechaTxt, documento_, null);
+			Facturacion.ClsFacturacion.CrearLiquidacionByRefResult resultadoLiquidacion;
+			resultadoLiquidacion = await Facturacion.ClsFacturacion.crearLiquidacionByRefUiAsync(doc, TipoDoc, ambiente_.ToString(), fechaTxt, documento_, null);
 			sAutorizacion = resultadoLiquidacion.Value_psConsec;
 
 			DorraVio.TiposComprobantes.LiquidacionCompra Liquidacion = resultadoLiquidacion.ReturnValue;
