@@ -45,7 +45,7 @@ namespace Facturacion
             public LiquidacionCompra ReturnValue;
         }
 
-        public class __crearGuiaByRefResult213045
+        public class CrearGuiaByRefResult
         {
             public string Value_psConsec;
             public GuiaRemision ReturnValue;
@@ -234,7 +234,7 @@ namespace Facturacion
 
         // ------------------------------------------------------------------ guía de remisión (06)
 
-        public static async Task<__crearGuiaByRefResult213045> crearGuiaByRefUiAsync213045(string doc, int tipo, string ambiente, DateTime fecha, string documento, object estado = null)
+        public static async Task<CrearGuiaByRefResult> crearGuiaByRefUiAsync(string doc, int tipo, string ambiente, DateTime fecha, string documento, object estado = null)
         {
             FeFacturador fe = new FeFacturador();
             int emp = VariablesGlobales.CodEmpresa;
@@ -277,12 +277,12 @@ namespace Facturacion
                 return d;
             }).ToList());
             g.setInfoAdicional(new List<CampoAdicional>());
-            return new __crearGuiaByRefResult213045 { Value_psConsec = psConsec, ReturnValue = g };
+            return new CrearGuiaByRefResult { Value_psConsec = psConsec, ReturnValue = g };
         }
 
         public static GuiaRemision crearGuia(string doc, int tipo, string ambiente, DateTime fecha, string documento, ref string psConsec)
         {
-            var r = Esperar(() => crearGuiaByRefUiAsync213045(doc, tipo, ambiente, fecha, documento));
+            var r = Esperar(() => crearGuiaByRefUiAsync(doc, tipo, ambiente, fecha, documento));
             psConsec = r.Value_psConsec;
             return r.ReturnValue;
         }

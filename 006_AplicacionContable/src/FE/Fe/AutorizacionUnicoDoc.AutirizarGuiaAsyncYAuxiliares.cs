@@ -63,7 +63,7 @@ namespace AplicacionContable.FE.Fe
 
             // Builds the guide from the stored record. psConsec comes back alongside it and is
             // needed for the upload below.
-            var resultadoGuia = await Facturacion.ClsFacturacion.crearGuiaByRefUiAsync213045(doc, TipoDoc, ambiente_.ToString(), fechaTxt, documento_, null);
+            var resultadoGuia = await Facturacion.ClsFacturacion.crearGuiaByRefUiAsync(doc, TipoDoc, ambiente_.ToString(), fechaTxt, documento_, null);
             psConsec = resultadoGuia.Value_psConsec;
             GuiaRemision Retencion = resultadoGuia.ReturnValue;
 
@@ -452,7 +452,7 @@ namespace AplicacionContable.FE.Fe
 
                     if (operacion == 6)
                     {
-                        var resultadoGuia = await Facturacion.ClsFacturacion.crearGuiaByRefUiAsync213045(codDoc, operacion, vTipoemisionfe, fecha, documento, null);
+                        var resultadoGuia = await Facturacion.ClsFacturacion.crearGuiaByRefUiAsync(codDoc, operacion, vTipoemisionfe, fecha, documento, null);
                         GuiaRemision ft = resultadoGuia.ReturnValue;
                         xmlComprobante = ft.crearXMLComprobante();
                     }

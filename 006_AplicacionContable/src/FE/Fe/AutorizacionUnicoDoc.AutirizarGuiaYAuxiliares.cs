@@ -60,7 +60,7 @@ namespace AplicacionContable.FE.Fe
             }
             else
             {
-                var resultadoGuia = await ClsFacturacion.crearGuiaByRefUiAsync213045(doc, TipoDoc, ambiente_.ToString(), fechaTxt, documento_);
+                var resultadoGuia = await ClsFacturacion.crearGuiaByRefUiAsync(doc, TipoDoc, ambiente_.ToString(), fechaTxt, documento_);
                 psConsec = resultadoGuia.Value_psConsec;
                 GuiaRemision Retencion = resultadoGuia.ReturnValue;
                 DorraVio.Respuesta.Respuesta respuesta;

@@ -58,7 +58,7 @@ namespace AplicacionContable.FE.Fe
                 }
 
                 DorraVio.TiposComprobantes.GuiaRemision comacc22 = null;
-                Facturacion.ClsFacturacion.__crearGuiaByRefResult213045 arg_120_0 = await ClsFacturacion.crearGuiaByRefUiAsync213045(doc, TipoDoc, ambiente_.ToString(), fechaTxt, documento_, null);
+                Facturacion.ClsFacturacion.CrearGuiaByRefResult arg_120_0 = await ClsFacturacion.crearGuiaByRefUiAsync(doc, TipoDoc, ambiente_.ToString(), fechaTxt, documento_, null);
                 sConsecutivo_ = arg_120_0.Value_psConsec;
                 comacc22 = arg_120_0.ReturnValue;
                 Respuesta objRespuesta = branelia.procesarComprobante(comacc22, true);

@@ -59,7 +59,7 @@ namespace AplicacionContable.FE.Fe
                     return "La fecha de emisión caducó";
                 }
 
-                var resultadoGuia = await Facturacion.ClsFacturacion.crearGuiaByRefUiAsync213045(doc, TipoDoc, ambiente_.ToString(), fechaTxt, documento_, null);
+                var resultadoGuia = await Facturacion.ClsFacturacion.crearGuiaByRefUiAsync(doc, TipoDoc, ambiente_.ToString(), fechaTxt, documento_, null);
                 serie = resultadoGuia.Value_psConsec;
                 DorraVio.TiposComprobantes.GuiaRemision factura = resultadoGuia.ReturnValue;
 
