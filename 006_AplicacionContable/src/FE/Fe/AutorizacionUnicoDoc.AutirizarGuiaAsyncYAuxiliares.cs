@@ -289,7 +289,7 @@ namespace AplicacionContable.FE.Fe
                     bool d = false;
                     string asunto = configCorreo.getCorreoAsunto();
                     // "06" selects the shipping-guide wording of the message body.
-                    string cuerpo = await GeneraMensaje.crearMensajeCorreoAsync("06", Convert.ToInt32(numero_.ToString()));
+                    string cuerpo = await GeneraMensaje.crearMensajeCorreoAsync("06", numero_);
 
                     string clave = Retencion.getClaveAcc();
                     string rutaXml = System.IO.Path.Combine(rutaautorizado, "Guías de Remisión", clave + ".xml");

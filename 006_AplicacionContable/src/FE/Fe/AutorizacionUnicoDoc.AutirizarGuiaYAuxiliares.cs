@@ -283,7 +283,7 @@ namespace AplicacionContable.FE.Fe
                         string Asunto = objConfigCorreo.getCorreoAsunto();
 
 
-                        mensaje = await GeneraMensaje.crearMensajeCorreoAsync("06", Convert.ToInt32(numero_.ToString()));
+                        mensaje = await GeneraMensaje.crearMensajeCorreoAsync("06", numero_);
 
                         string clave = Retencion.getClaveAcc();
                         string rutaXml = Path.Combine(rutaautorizado, "Guías de Remisión", clave + ".xml");

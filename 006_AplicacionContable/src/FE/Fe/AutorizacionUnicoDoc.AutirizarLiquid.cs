@@ -313,7 +313,7 @@ namespace AplicacionContable.FE.Fe
                             DorraVio.Utiles.ConfigCorreo configuracionCorreo = await Facturacion.ClsFacturacion.ObtenCofigCorreoAsync();
                             var asunto = configuracionCorreo.getCorreoAsunto();
                             string nameFic = Liquidacion.getClaveAcc();
-                            string mensaje = await GeneraMensaje.crearMensajeCorreoAsync("03", Convert.ToInt32(numero_.ToString()));
+                            string mensaje = await GeneraMensaje.crearMensajeCorreoAsync("03", numero_);
                             string rutarchivoxml = Path.Combine(rutaautorizado, "Liquidacion", $"{nameFic}.xml");
                             string rutarchivoxmlSRI = Path.Combine(rutaautorizado, "Liquidacion", $"{nameFic}_sri.xml");
                             string rutarchivopdf = Path.Combine(rutaautorizado, "Liquidacion", $"{nameFic}.pdf");

@@ -244,27 +244,27 @@ namespace AplicacionContable.FE.Fe
                     if (respuesta.getEstadoComprobante() == "DEVUELTA")
                     {
                         Entidades.Client.Factura clfact = new Entidades.Client.Factura();
-                        await clfact.ActualizarStatusSRIAsync("DEV", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                        await clfact.ActualizarStatusSRIAsync("DEV", numero_, VariablesGlobales.CodEmpresa);
                     }
                     else if (respuesta.getEstadoComprobante() == "ERROR")
                     {
                         Entidades.Client.Factura clfact = new Entidades.Client.Factura();
-                        await clfact.ActualizarStatusSRIAsync("ERR", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                        await clfact.ActualizarStatusSRIAsync("ERR", numero_, VariablesGlobales.CodEmpresa);
                     }
                     else if (respuesta.getEstadoComprobante() == "NO AUTORIZADO")
                     {
                         Entidades.Client.Factura clfact = new Entidades.Client.Factura();
-                        await clfact.ActualizarStatusSRIAsync("NOA", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                        await clfact.ActualizarStatusSRIAsync("NOA", numero_, VariablesGlobales.CodEmpresa);
                     }
                     else if (respuesta.getEstadoComprobante() == "AUTORIZADO")
                     {
                         Entidades.Client.Factura clfact = new Entidades.Client.Factura();
-                        await clfact.ActualizarStatusSRIAsync("AUT", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                        await clfact.ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
                     }
                     else if (respuesta.getEstadoComprobante() == "FIRMADO")
                     {
                         Entidades.Client.Factura clfact = new Entidades.Client.Factura();
-                        await clfact.ActualizarStatusSRIAsync("FIR", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                        await clfact.ActualizarStatusSRIAsync("FIR", numero_, VariablesGlobales.CodEmpresa);
                     }
 
 
@@ -301,7 +301,7 @@ namespace AplicacionContable.FE.Fe
                     try
                     {
                         Entidades.Client.Factura clfactAut = new Entidades.Client.Factura();
-                        await clfactAut.ActualizarStatusSRIAsync("AUT", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                        await clfactAut.ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
 
                         //Copia de XML AUTORIZADO
                         SimpleFileCopy simple = new SimpleFileCopy();
@@ -355,7 +355,7 @@ namespace AplicacionContable.FE.Fe
                         Entidades.Client.Factura clte = new Entidades.Client.Factura();
                         // respuestaactual is reused again, this time for the customer's e-mail
                         // address or addresses.
-                        respuestaactual = await clte.ObtenerCorreoClienteAsync(Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                        respuestaactual = await clte.ObtenerCorreoClienteAsync(numero_, VariablesGlobales.CodEmpresa);
                         Diseno dis = new Diseno();
 
                         // Enviar por correo
@@ -369,7 +369,7 @@ namespace AplicacionContable.FE.Fe
                             {
                                 var configCorreo = await ClsFacturacion.ObtenCofigCorreoAsync();
                                 var asunto = configCorreo.getCorreoAsunto();
-                                var response = await GeneraMensaje.crearMensajeCorreoAsync("01", Convert.ToInt32(numero_.ToString()));
+                                var response = await GeneraMensaje.crearMensajeCorreoAsync("01", numero_);
                                 var fileName = ((ComprobanteGeneral)factura).getClaveAcc();
 
                                 var xmlPath = Path.Combine(rutaautorizado, "Facturas", fileName + ".xml");
@@ -414,12 +414,12 @@ namespace AplicacionContable.FE.Fe
                         if (respuesta.getEstadoComprobante() == "AUTORIZADO")
                         {
                             Entidades.Client.Factura clfact = new Entidades.Client.Factura();
-                            await clfact.ActualizarStatusSRIAsync("AUT", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                            await clfact.ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
                         }
                         else if (respuesta.getEstadoComprobante() == "FIRMADO")
                         {
                             Entidades.Client.Factura clfact = new Entidades.Client.Factura();
-                            await clfact.ActualizarStatusSRIAsync("FIR", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                            await clfact.ActualizarStatusSRIAsync("FIR", numero_, VariablesGlobales.CodEmpresa);
                         }
 
 
@@ -443,27 +443,27 @@ namespace AplicacionContable.FE.Fe
                             if (respuesta.getEstadoComprobante() == "DEVUELTA")
                             {
                                 Entidades.Client.Factura clfact = new Entidades.Client.Factura();
-                                await clfact.ActualizarStatusSRIAsync("DEV", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                                await clfact.ActualizarStatusSRIAsync("DEV", numero_, VariablesGlobales.CodEmpresa);
                             }
                             else if (respuesta.getEstadoComprobante() == "ERROR")
                             {
                                 Entidades.Client.Factura clfact = new Entidades.Client.Factura();
-                                await clfact.ActualizarStatusSRIAsync("ERR", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                                await clfact.ActualizarStatusSRIAsync("ERR", numero_, VariablesGlobales.CodEmpresa);
                             }
                             else if (respuesta.getEstadoComprobante() == "NO AUTORIZADO")
                             {
                                 Entidades.Client.Factura clfact = new Entidades.Client.Factura();
-                                await clfact.ActualizarStatusSRIAsync("NOA", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                                await clfact.ActualizarStatusSRIAsync("NOA", numero_, VariablesGlobales.CodEmpresa);
                             }
                             else if (respuesta.getEstadoComprobante() == "AUTORIZADO")
                             {
                                 Entidades.Client.Factura clfact = new Entidades.Client.Factura();
-                                await clfact.ActualizarStatusSRIAsync("AUT", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                                await clfact.ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
                             }
                             else if (respuesta.getEstadoComprobante() == "FIRMADO")
                             {
                                 Entidades.Client.Factura clfact = new Entidades.Client.Factura();
-                                await clfact.ActualizarStatusSRIAsync("FIR", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                                await clfact.ActualizarStatusSRIAsync("FIR", numero_, VariablesGlobales.CodEmpresa);
                             }
 
                         }
@@ -515,7 +515,7 @@ namespace AplicacionContable.FE.Fe
                                         if (ValorEstado1.ToString() == "AUTORIZADO")
                                         {
                                             Entidades.Client.Factura clfact = new Entidades.Client.Factura();
-                                            await clfact.ActualizarStatusSRIAsync("AUT", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                                            await clfact.ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
                                         }
                                     }
                                     catch (Exception)

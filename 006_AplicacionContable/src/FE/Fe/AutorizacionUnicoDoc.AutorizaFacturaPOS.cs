@@ -224,35 +224,35 @@ namespace AplicacionContable.FE.Fe
                     if (respuesta.getEstadoComprobante() == "DEVUELTA")
                     {
                         Factura Fad = new Factura();
-                        await Fad.ActualizarStatusSRIAsync("DEV", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                        await Fad.ActualizarStatusSRIAsync("DEV", numero_, VariablesGlobales.CodEmpresa);
                     }
                     else
                     {
                         if (respuesta.getEstadoComprobante() == "ERROR")
                         {
                             Factura Fad = new Factura();
-                            await Fad.ActualizarStatusSRIAsync("ERR", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                            await Fad.ActualizarStatusSRIAsync("ERR", numero_, VariablesGlobales.CodEmpresa);
                         }
                         else
                         {
                             if (respuesta.getEstadoComprobante() == "NO AUTORIZADO")
                             {
                                 Factura Fad = new Factura();
-                                await Fad.ActualizarStatusSRIAsync("NOA", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                                await Fad.ActualizarStatusSRIAsync("NOA", numero_, VariablesGlobales.CodEmpresa);
                             }
                             else
                             {
                                 if (respuesta.getEstadoComprobante() == "AUTORIZADO")
                                 {
                                     Factura Fad = new Factura();
-                                    await Fad.ActualizarStatusSRIAsync("AUT", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                                    await Fad.ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
                                 }
                                 else
                                 {
                                     if (respuesta.getEstadoComprobante() == "FIRMADO")
                                     {
                                         Factura Fad = new Factura();
-                                        await Fad.ActualizarStatusSRIAsync("FIR", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                                        await Fad.ActualizarStatusSRIAsync("FIR", numero_, VariablesGlobales.CodEmpresa);
                                     }
 
                                 }
@@ -304,7 +304,7 @@ namespace AplicacionContable.FE.Fe
 
                     {
                         Factura FQ = new Factura();
-                        await FQ.ActualizarStatusSRIAsync("AUT", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                        await FQ.ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
 
 
                         Utilidades.SimpleFileCopy sncopy3 = new Utilidades.SimpleFileCopy();
@@ -343,7 +343,7 @@ namespace AplicacionContable.FE.Fe
                             ride.CrearRide(comprobanteA, factura.getClaveAcc(), rutaautorizado + "\\Facturas\\" + factura.getClaveAcc() + ".pdf", rutalogo, fechaAutorizacion);
                         }
 
-                        string Mail = await new Factura().ObtenerCorreoClienteAsync(Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                        string Mail = await new Factura().ObtenerCorreoClienteAsync(numero_, VariablesGlobales.CodEmpresa);
                         Diseno diseno = new Diseno();
                         bool enviado = false;
                         if (Mail.Length <= 0)
@@ -362,14 +362,14 @@ namespace AplicacionContable.FE.Fe
                         if (respuesta.getEstadoComprobante() == "AUTORIZADO")
                         {
                             Factura Fad = new Factura();
-                            await Fad.ActualizarStatusSRIAsync("AUT", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                            await Fad.ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
                         }
                         else
                         {
                             if (respuesta.getEstadoComprobante() == "FIRMADO")
                             {
                                 Factura Fad = new Factura();
-                                await Fad.ActualizarStatusSRIAsync("FIR", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                                await Fad.ActualizarStatusSRIAsync("FIR", numero_, VariablesGlobales.CodEmpresa);
                             }
 
                         }
@@ -391,35 +391,35 @@ namespace AplicacionContable.FE.Fe
                             if (respuesta.getEstadoComprobante() == "DEVUELTA")
                             {
                                 Factura Fad = new Factura();
-                                await Fad.ActualizarStatusSRIAsync("DEV", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                                await Fad.ActualizarStatusSRIAsync("DEV", numero_, VariablesGlobales.CodEmpresa);
                             }
                             else
                             {
                                 if (respuesta.getEstadoComprobante() == "ERROR")
                                 {
                                     Factura Fad = new Factura();
-                                    await Fad.ActualizarStatusSRIAsync("ERR", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                                    await Fad.ActualizarStatusSRIAsync("ERR", numero_, VariablesGlobales.CodEmpresa);
                                 }
                                 else
                                 {
                                     if (respuesta.getEstadoComprobante() == "NO AUTORIZADO")
                                     {
                                         Factura Fad = new Factura();
-                                        await Fad.ActualizarStatusSRIAsync("NOA", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                                        await Fad.ActualizarStatusSRIAsync("NOA", numero_, VariablesGlobales.CodEmpresa);
                                     }
                                     else
                                     {
                                         if (respuesta.getEstadoComprobante() == "AUTORIZADO")
                                         {
                                             Factura Fad = new Factura();
-                                            await Fad.ActualizarStatusSRIAsync("AUT", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                                            await Fad.ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
                                         }
                                         else
                                         {
                                             if (respuesta.getEstadoComprobante() == "FIRMADO")
                                             {
                                                 Factura Fad = new Factura();
-                                                await Fad.ActualizarStatusSRIAsync("FIR", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                                                await Fad.ActualizarStatusSRIAsync("FIR", numero_, VariablesGlobales.CodEmpresa);
                                             }
 
                                         }
@@ -478,7 +478,7 @@ namespace AplicacionContable.FE.Fe
                                         if (row.ToString() == "AUTORIZADO")
                                         {
                                             Factura Fad = new Factura();
-                                            await Fad.ActualizarStatusSRIAsync("AUT", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                                            await Fad.ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
 
                                         }
 

@@ -218,27 +218,27 @@ namespace AplicacionContable.FE.Fe
                     if (respuesta.getEstadoComprobante() == "DEVUELTA")
                     {
                         Entidades.Client.Factura facts = new Entidades.Client.Factura();
-                        await facts.ActualizarStatusSRIAsync("DEV", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                        await facts.ActualizarStatusSRIAsync("DEV", numero_, VariablesGlobales.CodEmpresa);
                     }
                     else if (respuesta.getEstadoComprobante() == "ERROR")
                     {
                         Entidades.Client.Factura facts = new Entidades.Client.Factura();
-                        await facts.ActualizarStatusSRIAsync("ERR", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                        await facts.ActualizarStatusSRIAsync("ERR", numero_, VariablesGlobales.CodEmpresa);
                     }
                     else if (respuesta.getEstadoComprobante() == "NO AUTORIZADO")
                     {
                         Entidades.Client.Factura facts = new Entidades.Client.Factura();
-                        await facts.ActualizarStatusSRIAsync("NOA", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                        await facts.ActualizarStatusSRIAsync("NOA", numero_, VariablesGlobales.CodEmpresa);
                     }
                     else if (respuesta.getEstadoComprobante() == "AUTORIZADO")
                     {
                         Entidades.Client.Factura facts = new Entidades.Client.Factura();
-                        await facts.ActualizarStatusSRIAsync("AUT", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                        await facts.ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
                     }
                     else if (respuesta.getEstadoComprobante() == "FIRMADO")
                     {
                         Entidades.Client.Factura facts = new Entidades.Client.Factura();
-                        await facts.ActualizarStatusSRIAsync("FIR", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                        await facts.ActualizarStatusSRIAsync("FIR", numero_, VariablesGlobales.CodEmpresa);
                     }
 
                     // Records the pending-query state after mapping, overwriting the earlier save.
@@ -280,7 +280,7 @@ namespace AplicacionContable.FE.Fe
                     try
                     {
                         Entidades.Client.Factura facts = new Entidades.Client.Factura();
-                        await facts.ActualizarStatusSRIAsync("AUT", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                        await facts.ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
                         string destino = System.Environment.GetFolderPath(Environment.SpecialFolder.Personal) + @"\Bradaren\XML\";
                         AplicacionContable.Utilidades.SimpleFileCopy Documentos = new AplicacionContable.Utilidades.SimpleFileCopy();
                         // The local Documents\Bradaren\XML folder is the source for the authorized
@@ -327,7 +327,7 @@ namespace AplicacionContable.FE.Fe
 
                         }
 
-                        string Respmailsend = await new Entidades.Client.Factura().ObtenerCorreoClienteAsync(Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                        string Respmailsend = await new Entidades.Client.Factura().ObtenerCorreoClienteAsync(numero_, VariablesGlobales.CodEmpresa);
                         AplicacionContable.Utilidades.Diseno repx = new AplicacionContable.Utilidades.Diseno();
                         // enviado stays false, so the sent flag stored below is always 0.
                         bool enviado = false;
@@ -338,12 +338,12 @@ namespace AplicacionContable.FE.Fe
                         if (respuesta.getEstadoComprobante() == "AUTORIZADO")
                         {
                             Entidades.Client.Factura factsAut = new Entidades.Client.Factura();
-                            await factsAut.ActualizarStatusSRIAsync("AUT", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                            await factsAut.ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
                         }
                         else if (respuesta.getEstadoComprobante() == "FIRMADO")
                         {
                             Entidades.Client.Factura factsFir = new Entidades.Client.Factura();
-                            await factsFir.ActualizarStatusSRIAsync("FIR", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                            await factsFir.ActualizarStatusSRIAsync("FIR", numero_, VariablesGlobales.CodEmpresa);
                         }
                     }
                     catch (Exception ex)
@@ -363,27 +363,27 @@ namespace AplicacionContable.FE.Fe
                             if (respuesta.getEstadoComprobante() == "DEVUELTA")
                             {
                                 Entidades.Client.Factura facts = new Entidades.Client.Factura();
-                                await facts.ActualizarStatusSRIAsync("DEV", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                                await facts.ActualizarStatusSRIAsync("DEV", numero_, VariablesGlobales.CodEmpresa);
                             }
                             else if (respuesta.getEstadoComprobante() == "ERROR")
                             {
                                 Entidades.Client.Factura facts = new Entidades.Client.Factura();
-                                await facts.ActualizarStatusSRIAsync("ERR", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                                await facts.ActualizarStatusSRIAsync("ERR", numero_, VariablesGlobales.CodEmpresa);
                             }
                             else if (respuesta.getEstadoComprobante() == "NO AUTORIZADO")
                             {
                                 Entidades.Client.Factura facts = new Entidades.Client.Factura();
-                                await facts.ActualizarStatusSRIAsync("NOA", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                                await facts.ActualizarStatusSRIAsync("NOA", numero_, VariablesGlobales.CodEmpresa);
                             }
                             else if (respuesta.getEstadoComprobante() == "AUTORIZADO")
                             {
                                 Entidades.Client.Factura facts = new Entidades.Client.Factura();
-                                await facts.ActualizarStatusSRIAsync("AUT", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                                await facts.ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
                             }
                             else if (respuesta.getEstadoComprobante() == "FIRMADO")
                             {
                                 Entidades.Client.Factura facts = new Entidades.Client.Factura();
-                                await facts.ActualizarStatusSRIAsync("FIR", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                                await facts.ActualizarStatusSRIAsync("FIR", numero_, VariablesGlobales.CodEmpresa);
                             }
                         }
                         else
@@ -423,7 +423,7 @@ namespace AplicacionContable.FE.Fe
                                         if (itemauto.ToString() == "AUTORIZADO")
                                         {
                                             Entidades.Client.Factura facts = new Entidades.Client.Factura();
-                                            await facts.ActualizarStatusSRIAsync("AUT", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                                            await facts.ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
                                         }
                                     }
                                     catch (Exception) { }

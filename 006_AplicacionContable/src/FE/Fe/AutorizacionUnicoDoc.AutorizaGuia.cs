@@ -292,7 +292,7 @@ namespace AplicacionContable.FE.Fe
                             Remision entFact = new Remision();
                             // numero_ is the guide number used for the status update, while doc
                             // was only used to load the guide.
-                            await entFact.ActualizarStatusSRIAsync("AUT", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                            await entFact.ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
                             validaAutorizacion = "AUTORIZADO";
 
                             
@@ -330,7 +330,7 @@ namespace AplicacionContable.FE.Fe
 
                                 ConfigCorreo objConfigCorreo = await ClsFacturacion.ObtenCofigCorreoAsync();
                                 string asunto = objConfigCorreo.getCorreoAsunto();
-                                string mensaje = await GeneraMensaje.crearMensajeCorreoAsync("04", Convert.ToInt32(numero_.ToString()));
+                                string mensaje = await GeneraMensaje.crearMensajeCorreoAsync("04", numero_);
                                 string clave = comacc22.getClaveAcc();
                                 string dir = rutaautorizado;
                                 string rutaXml = Path.Combine(dir, "Guías de Remisión", clave + ".xml");
@@ -407,12 +407,12 @@ namespace AplicacionContable.FE.Fe
                         }
                         else if (objRespuesta.getEstadoComprobante() == "AUTORIZADO")
                         {
-                            await new Entidades.Client.Remision().ActualizarStatusSRIAsync("AUT", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                            await new Entidades.Client.Remision().ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
 
                         }
                         else if (objRespuesta.getEstadoComprobante() == "FIRMADO")
                         {
-                            await new Entidades.Client.Remision().ActualizarStatusSRIAsync("FIR", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                            await new Entidades.Client.Remision().ActualizarStatusSRIAsync("FIR", numero_, VariablesGlobales.CodEmpresa);
                         }
                         
                     }

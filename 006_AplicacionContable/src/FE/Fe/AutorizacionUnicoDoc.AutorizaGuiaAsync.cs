@@ -292,7 +292,7 @@ namespace AplicacionContable.FE.Fe
                         string ruta_XML = "";
                         try
                         {
-                            await new Entidades.Client.Remision().ActualizarStatusSRIAsync("AUT", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                            await new Entidades.Client.Remision().ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
                             validaAutorizacion = "AUTORIZADO";
 
 
@@ -338,7 +338,7 @@ namespace AplicacionContable.FE.Fe
 
                                 //asunto y cuerpo del correo
                                 claveAcceso = config.getCorreoAsunto();
-                                string cuerpo = await GeneraMensaje.crearMensajeCorreoAsync("04", Convert.ToInt32(numero_.ToString()));
+                                string cuerpo = await GeneraMensaje.crearMensajeCorreoAsync("04", numero_);
                                 var clave = factura.getClaveAcc();
                                 var rutaXml = Path.Combine(rutaautorizado, "Guías de Remisión", clave + ".xml");
                                 var rutaPdf = Path.Combine(rutaautorizado, "Guías de Remisión", clave + ".pdf");
@@ -407,13 +407,13 @@ namespace AplicacionContable.FE.Fe
                             {
                                 if (respuesta.getEstadoComprobante() == "AUTORIZADO")
                                 {
-                                    await new Entidades.Client.Remision().ActualizarStatusSRIAsync("AUT", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                                    await new Entidades.Client.Remision().ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
                                 }
                                 else
                                 {
                                     if (respuesta.getEstadoComprobante() == "FIRMADO")
                                     {
-                                        await new Entidades.Client.Remision().ActualizarStatusSRIAsync("FIR", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                                        await new Entidades.Client.Remision().ActualizarStatusSRIAsync("FIR", numero_, VariablesGlobales.CodEmpresa);
                                     }
                                 }
                             }

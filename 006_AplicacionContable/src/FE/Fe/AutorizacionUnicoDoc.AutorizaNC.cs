@@ -301,7 +301,7 @@ namespace AplicacionContable.FE.Fe
                             var GNC = new Entidades.Client.DevolucionFactura();
                             // Status "AUT" is written before the PDF and the mail. A failure in
                             // either does not undo it.
-                            await GNC.ActualizarStatusSRIAsync("AUT", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                            await GNC.ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
                             if (fechaAutorizacion == "")
                             {
                                 fechaAutorizacion = FERespuesta.getFechaAutorizacion();
@@ -336,7 +336,7 @@ namespace AplicacionContable.FE.Fe
                                 ConfigCorreo configCorreoNC = await Facturacion.ClsFacturacion.ObtenCofigCorreoAsync();
                                 // respuestaactual is reused to hold the mail subject.
                                 respuestaactual = configCorreoNC.getCorreoAsunto();
-                                var msg = await GeneraMensaje.crearMensajeCorreoAsync("04", Convert.ToInt32(numero_.ToString()));
+                                var msg = await GeneraMensaje.crearMensajeCorreoAsync("04", numero_);
                                 string claveAcc = factura.getClaveAcc();
 
                                 string rutaXml = Path.Combine(rutaautorizado, "Notas de Crédito", claveAcc + ".xml");
@@ -425,14 +425,14 @@ namespace AplicacionContable.FE.Fe
                                 if (FERespuesta.getEstadoComprobante() == "AUTORIZADO")
                                 {
                                     var GCreditos = new Entidades.Client.DevolucionFactura();
-                                    await GCreditos.ActualizarStatusSRIAsync("AUT", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                                    await GCreditos.ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
                                 }
                                 else
                                 {
                                     if (FERespuesta.getEstadoComprobante() == "FIRMADO")
                                     {
                                         var GCreditos = new Entidades.Client.DevolucionFactura();
-                                        await GCreditos.ActualizarStatusSRIAsync("FIR", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                                        await GCreditos.ActualizarStatusSRIAsync("FIR", numero_, VariablesGlobales.CodEmpresa);
                                     }
 
                                 }
@@ -458,35 +458,35 @@ namespace AplicacionContable.FE.Fe
                             if (FERespuesta.getEstadoComprobante() == "DEVUELTA")
                             {
                                 var GCreditos = new Entidades.Client.DevolucionFactura();
-                                await GCreditos.ActualizarStatusSRIAsync("DEV", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                                await GCreditos.ActualizarStatusSRIAsync("DEV", numero_, VariablesGlobales.CodEmpresa);
                             }
                             else
                             {
                                 if (FERespuesta.getEstadoComprobante() == "ERROR")
                                 {
                                     var GCreditos = new Entidades.Client.DevolucionFactura();
-                                    await GCreditos.ActualizarStatusSRIAsync("ERR", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                                    await GCreditos.ActualizarStatusSRIAsync("ERR", numero_, VariablesGlobales.CodEmpresa);
                                 }
                                 else
                                 {
                                     if (FERespuesta.getEstadoComprobante() == "NO AUTORIZADO")
                                     {
                                         var GCreditos = new Entidades.Client.DevolucionFactura();
-                                        await GCreditos.ActualizarStatusSRIAsync("NOA", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                                        await GCreditos.ActualizarStatusSRIAsync("NOA", numero_, VariablesGlobales.CodEmpresa);
                                     }
                                     else
                                     {
                                         if (FERespuesta.getEstadoComprobante() == "AUTORIZADO")
                                         {
                                             var GCreditos = new Entidades.Client.DevolucionFactura();
-                                            await GCreditos.ActualizarStatusSRIAsync("AUT", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                                            await GCreditos.ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
                                         }
                                         else
                                         {
                                             if (FERespuesta.getEstadoComprobante() == "FIRMADO")
                                             {
                                                 var GCreditos = new Entidades.Client.DevolucionFactura();
-                                                await GCreditos.ActualizarStatusSRIAsync("FIR", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                                                await GCreditos.ActualizarStatusSRIAsync("FIR", numero_, VariablesGlobales.CodEmpresa);
                                             }
 
                                         }
@@ -547,7 +547,7 @@ namespace AplicacionContable.FE.Fe
                                         if (elemento.ToString() == "AUTORIZADO")
                                         {
                                             var GCreditos = new Entidades.Client.DevolucionFactura();
-                                            await GCreditos.ActualizarStatusSRIAsync("AUT", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                                            await GCreditos.ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
                                             // An earlier message is never overwritten.
                                             if (validaAutorizacion.Length == 0)
                                             {

@@ -334,7 +334,7 @@ namespace AplicacionContable.FE.Fe
                                 var objrem = new Entidades.Client.DevolucionFactura();
                                 // numero_ is the note number used for every status update, while
                                 // doc is the document reference used for saving and loading.
-                                await objrem.ActualizarStatusSRIAsync("AUT", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                                await objrem.ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
 
                                 if (fechaAutorizacion == "")
                                 {
@@ -369,7 +369,7 @@ namespace AplicacionContable.FE.Fe
                                     DorraVio.Utiles.ConfigCorreo autorizacion = await Facturacion.ClsFacturacion.ObtenCofigCorreoAsync();
                                     string resultadosctual = autorizacion.getCorreoAsunto();
                                     string cRutaPdf = "";
-                                    string mensajesactual = await GeneraMensaje.crearMensajeCorreoAsync("04", Convert.ToInt32(numero_.ToString()));
+                                    string mensajesactual = await GeneraMensaje.crearMensajeCorreoAsync("04", numero_);
                                     string clave = notaCredito.getClaveAcc();
                                     string rutaXml = Path.Combine(rutaautorizado, "Notas de Crédito", clave + ".xml");
                                     string rutaPdf = Path.Combine(rutaautorizado, "Notas de Crédito", clave + ".pdf");
@@ -433,12 +433,12 @@ namespace AplicacionContable.FE.Fe
                             else if (respuesta.getEstadoComprobante() == "AUTORIZADO")
                             {
                                 var objrem = new Entidades.Client.DevolucionFactura();
-                                await objrem.ActualizarStatusSRIAsync("AUT", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                                await objrem.ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
                             }
                             else if (respuesta.getEstadoComprobante() == "FIRMADO")
                             {
                                 var objrem = new Entidades.Client.DevolucionFactura();
-                                await objrem.ActualizarStatusSRIAsync("FIR", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                                await objrem.ActualizarStatusSRIAsync("FIR", numero_, VariablesGlobales.CodEmpresa);
                             }
 
                         }
@@ -462,27 +462,27 @@ namespace AplicacionContable.FE.Fe
                                 if (respuesta.getEstadoComprobante() == "DEVUELTA")
                                 {
                                     var objrem = new Entidades.Client.DevolucionFactura();
-                                    await objrem.ActualizarStatusSRIAsync("DEV", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                                    await objrem.ActualizarStatusSRIAsync("DEV", numero_, VariablesGlobales.CodEmpresa);
                                 }
                                 else if (respuesta.getEstadoComprobante() == "ERROR")
                                 {
                                     var objrem = new Entidades.Client.DevolucionFactura();
-                                    await objrem.ActualizarStatusSRIAsync("ERR", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                                    await objrem.ActualizarStatusSRIAsync("ERR", numero_, VariablesGlobales.CodEmpresa);
                                 }
                                 else if (respuesta.getEstadoComprobante() == "NO AUTORIZADO")
                                 {
                                     var objrem = new Entidades.Client.DevolucionFactura();
-                                    await objrem.ActualizarStatusSRIAsync("NOA", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                                    await objrem.ActualizarStatusSRIAsync("NOA", numero_, VariablesGlobales.CodEmpresa);
                                 }
                                 else if (respuesta.getEstadoComprobante() == "AUTORIZADO")
                                 {
                                     var objrem = new Entidades.Client.DevolucionFactura();
-                                    await objrem.ActualizarStatusSRIAsync("AUT", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                                    await objrem.ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
                                 }
                                 else if (respuesta.getEstadoComprobante() == "FIRMADO")
                                 {
                                     var objrem = new Entidades.Client.DevolucionFactura();
-                                    await objrem.ActualizarStatusSRIAsync("FIR", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                                    await objrem.ActualizarStatusSRIAsync("FIR", numero_, VariablesGlobales.CodEmpresa);
                                 }
                             }
                             else
@@ -547,7 +547,7 @@ namespace AplicacionContable.FE.Fe
                                             if (item.ToString() == "AUTORIZADO")
                                             {
                                                 var objrem = new Entidades.Client.DevolucionFactura();
-                                                await objrem.ActualizarStatusSRIAsync("AUT", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                                                await objrem.ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
                                                 // A message set earlier is kept, so this one is only
                                                 // a fallback.
                                                 if (validaAutorizacion.Length == 0)

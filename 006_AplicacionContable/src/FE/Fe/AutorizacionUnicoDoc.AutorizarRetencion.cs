@@ -325,7 +325,7 @@ namespace AplicacionContable.FE.Fe
                         {
                             ConfigCorreo configCorreo = await Facturacion.ClsFacturacion.ObtenCofigCorreoAsync();
                             String sAsunto = configCorreo.getCorreoAsunto();
-                            var body = await GeneraMensaje.crearMensajeCorreoAsync("07", Convert.ToInt32(numero_.ToString()));
+                            var body = await GeneraMensaje.crearMensajeCorreoAsync("07", numero_);
 
                             var clave = ((ComprobanteGeneral)Retencion).getClaveAcc();
                             var ruta_Xml = System.IO.Path.Combine(rutaautorizado, "Retenciones", clave + ".xml");

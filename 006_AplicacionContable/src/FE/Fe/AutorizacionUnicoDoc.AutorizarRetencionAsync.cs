@@ -318,7 +318,7 @@ namespace AplicacionContable.FE.Fe
                     {
                         DorraVio.Utiles.ConfigCorreo configCorreo = await ClsFacturacion.ObtenCofigCorreoAsync();
                         string asunto = configCorreo.getCorreoAsunto();
-                        string mensaje = await GeneraMensaje.crearMensajeCorreoAsync("07", Convert.ToInt32(numero_.ToString()));
+                        string mensaje = await GeneraMensaje.crearMensajeCorreoAsync("07", numero_);
                         string nombreArchivo = ((DorraVio.TiposComprobantes.ComprobanteGeneral)Retencion).getClaveAcc();
                         string rutaXml = Path.Combine(rutaautorizado, "Retenciones", nombreArchivo + ".xml");
                         string rutaPdf = Path.Combine(rutaautorizado, "Retenciones", nombreArchivo + ".pdf");

@@ -267,27 +267,27 @@ namespace AplicacionContable.FE.Fe
                     if (miRespuesta.getEstadoComprobante() == "DEVUELTA")
                     {
                         Entidades.Client.Factura auData = new Entidades.Client.Factura();
-                        await auData.ActualizarStatusSRIAsync("DEV", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                        await auData.ActualizarStatusSRIAsync("DEV", numero_, VariablesGlobales.CodEmpresa);
                     }
                     else if (miRespuesta.getEstadoComprobante() == "ERROR")
                     {
                         Entidades.Client.Factura auData2 = new Entidades.Client.Factura();
-                        await auData2.ActualizarStatusSRIAsync("ERR", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                        await auData2.ActualizarStatusSRIAsync("ERR", numero_, VariablesGlobales.CodEmpresa);
                     }
                     else if (miRespuesta.getEstadoComprobante() == "NO AUTORIZADO")
                     {
                         Entidades.Client.Factura auData3 = new Entidades.Client.Factura();
-                        await auData3.ActualizarStatusSRIAsync("NOA", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                        await auData3.ActualizarStatusSRIAsync("NOA", numero_, VariablesGlobales.CodEmpresa);
                     }
                     else if (miRespuesta.getEstadoComprobante() == "AUTORIZADO")
                     {
                         Entidades.Client.Factura auData4 = new Entidades.Client.Factura();
-                        await auData4.ActualizarStatusSRIAsync("AUT", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                        await auData4.ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
                     }
                     else if (miRespuesta.getEstadoComprobante() == "FIRMADO")
                     {
                         Entidades.Client.Factura auData5 = new Entidades.Client.Factura();
-                        await auData5.ActualizarStatusSRIAsync("FIR", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                        await auData5.ActualizarStatusSRIAsync("FIR", numero_, VariablesGlobales.CodEmpresa);
                     }
 
                     // The result is saved a second time, now with the state straight from the
@@ -319,7 +319,7 @@ namespace AplicacionContable.FE.Fe
                     try
                     {
                         Entidades.Client.Factura auData6 = new Entidades.Client.Factura();
-                        await auData6.ActualizarStatusSRIAsync("AUT", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                        await auData6.ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
                         SimpleFileCopy cosa = new SimpleFileCopy();
                         string path = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments) + "\\Bradaren\\XML\\";
                         // The authorized XML is copied from My Documents into the Facturas folder
@@ -358,7 +358,7 @@ namespace AplicacionContable.FE.Fe
                         }
 
                         Entidades.Client.Factura ClaseFacturax = new Entidades.Client.Factura();
-                        respuestaactual = await ClaseFacturax.ObtenerCorreoClienteAsync(Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                        respuestaactual = await ClaseFacturax.ObtenerCorreoClienteAsync(numero_, VariablesGlobales.CodEmpresa);
                         Diseno mydDiseno8 = new Diseno();
                         bool enviado = false;
                         // Addresses of 7 characters or fewer are treated as absent, and no
@@ -369,7 +369,7 @@ namespace AplicacionContable.FE.Fe
                             {
                                 ConfigCorreo configCorreo3 = await ClsFacturacion.ObtenCofigCorreoAsync();
                                 string vasunto3 = configCorreo3.getCorreoAsunto();
-                                string Xcuerpo3 = await GeneraMensaje.crearMensajeCorreoAsync("01", Convert.ToInt32(numero_.ToString()));
+                                string Xcuerpo3 = await GeneraMensaje.crearMensajeCorreoAsync("01", numero_);
                                 string claveOk3 = myFactura.getClaveAcc();
                                 string rutaxml3 = Path.Combine(rutaautorizado, "Facturas", claveOk3 + ".xml");
                                 string rutapdf3 = Path.Combine(rutaautorizado, "Facturas", claveOk3 + ".pdf");
@@ -404,12 +404,12 @@ namespace AplicacionContable.FE.Fe
                         if (miRespuesta.getEstadoComprobante() == "AUTORIZADO")
                         {
                             Entidades.Client.Factura auData10 = new Entidades.Client.Factura();
-                            await auData10.ActualizarStatusSRIAsync("AUT", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                            await auData10.ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
                         }
                         else if (miRespuesta.getEstadoComprobante() == "FIRMADO")
                         {
                             Entidades.Client.Factura auData11 = new Entidades.Client.Factura();
-                            await auData11.ActualizarStatusSRIAsync("FIR", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                            await auData11.ActualizarStatusSRIAsync("FIR", numero_, VariablesGlobales.CodEmpresa);
                         }
                     }
                     catch (Exception e2)
@@ -429,27 +429,27 @@ namespace AplicacionContable.FE.Fe
                             if (miRespuesta.getEstadoComprobante() == "DEVUELTA")
                             {
                                 Entidades.Client.Factura auData12 = new Entidades.Client.Factura();
-                                await auData12.ActualizarStatusSRIAsync("DEV", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                                await auData12.ActualizarStatusSRIAsync("DEV", numero_, VariablesGlobales.CodEmpresa);
                             }
                             else if (miRespuesta.getEstadoComprobante() == "ERROR")
                             {
                                 Entidades.Client.Factura auData13 = new Entidades.Client.Factura();
-                                await auData13.ActualizarStatusSRIAsync("ERR", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                                await auData13.ActualizarStatusSRIAsync("ERR", numero_, VariablesGlobales.CodEmpresa);
                             }
                             else if (miRespuesta.getEstadoComprobante() == "NO AUTORIZADO")
                             {
                                 Entidades.Client.Factura auData14 = new Entidades.Client.Factura();
-                                await auData14.ActualizarStatusSRIAsync("NOA", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                                await auData14.ActualizarStatusSRIAsync("NOA", numero_, VariablesGlobales.CodEmpresa);
                             }
                             else if (miRespuesta.getEstadoComprobante() == "AUTORIZADO")
                             {
                                 Entidades.Client.Factura auData15 = new Entidades.Client.Factura();
-                                await auData15.ActualizarStatusSRIAsync("AUT", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                                await auData15.ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
                             }
                             else if (miRespuesta.getEstadoComprobante() == "FIRMADO")
                             {
                                 Entidades.Client.Factura auData16 = new Entidades.Client.Factura();
-                                await auData16.ActualizarStatusSRIAsync("FIR", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                                await auData16.ActualizarStatusSRIAsync("FIR", numero_, VariablesGlobales.CodEmpresa);
                             }
                         }
                         else
@@ -499,7 +499,7 @@ namespace AplicacionContable.FE.Fe
                                         if (rec2.ToString() == "AUTORIZADO")
                                         {
                                             Entidades.Client.Factura auData17 = new Entidades.Client.Factura();
-                                            await auData17.ActualizarStatusSRIAsync("AUT", Convert.ToInt32(numero_.ToString()), VariablesGlobales.CodEmpresa);
+                                            await auData17.ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
                                         }
                                     }
                                     catch (Exception)
