@@ -358,8 +358,7 @@ namespace AplicacionContable.FE.Fe
                             RespuestaSRI = "Factura autorizada y enviada";
 
 
-                            Entidades.Client.Fe feCorreo = new Entidades.Client.Fe();
-                            await feCorreo.ActualizarEstadoEnvioAsync(clave, 1);
+                            await new Entidades.Client.Fe().ActualizarEstadoEnvioAsync(clave, 1);
                             bEnviado = 1;
 
                         }
@@ -458,8 +457,7 @@ namespace AplicacionContable.FE.Fe
                     // The authorization date printed on the PDF is read from storage by access key
                     // and company.
                     fechaautorizacion = objEntFacturador.ObtenerFechaAut(autorizacion,VariablesGlobales.CodEmpresa);
-                    GeneraRIDE.Ridex crearRidex = new GeneraRIDE.Ridex();
-                    crearRidex.CrearRide(xmlDoc, autorizacion, RutaComprobantesFacturacion, rutalogo, fechaautorizacion);
+                    new GeneraRIDE.Ridex().CrearRide(xmlDoc, autorizacion, RutaComprobantesFacturacion, rutalogo, fechaautorizacion);
 
                 }
             }
@@ -527,8 +525,7 @@ namespace AplicacionContable.FE.Fe
             {
                 // Single quotes are replaced with backticks before storing.
                 psMsg = psMsg.Replace("'", "`");
-                Entidades.Client.Fe objFe1 = new Entidades.Client.Fe();
-                objFe1.Eliminar(piDocto, piTipoOp,VariablesGlobales.CodEmpresa);
+                new Entidades.Client.Fe().Eliminar(piDocto, piTipoOp,VariablesGlobales.CodEmpresa);
 
                 // A null authorization date is stored as an empty string.
                 objFe.Agregar(piDocto, piTipoOp, psClaveAcceso, psComprobanteId, piEmailEnviado, psEstadoCom, psMsg, psNoAutorizacion, psNoComprobante, FechaAutorizacion == null ? "" : FechaAutorizacion,VariablesGlobales.CodEmpresa);

@@ -365,17 +365,14 @@ namespace AplicacionContable.FE.Fe
                             break;
 
                         case "DEVUELTA":
-                            Compra lv_DevFac = new Compra();
-                            await lv_DevFac.ActualizarStatusSRIAsync("DEV", respuesta.getClaveAcceso(), VariablesGlobales.CodEmpresa);
+                            await new Compra().ActualizarStatusSRIAsync("DEV", respuesta.getClaveAcceso(), VariablesGlobales.CodEmpresa);
                             break;
                         case "ERROR":
-                            Compra lv_ErrFac = new Compra();
-                            await lv_ErrFac.ActualizarStatusSRIAsync("ERR", respuesta.getClaveAcceso(), VariablesGlobales.CodEmpresa);
+                            await new Compra().ActualizarStatusSRIAsync("ERR", respuesta.getClaveAcceso(), VariablesGlobales.CodEmpresa);
                             break;
 
                         case "NO AUTORIZADO":
-                            Compra lv_NoAutFac = new Compra();
-                            await lv_NoAutFac.ActualizarStatusSRIAsync("NOA", respuesta.getClaveAcceso(), VariablesGlobales.CodEmpresa);
+                            await new Compra().ActualizarStatusSRIAsync("NOA", respuesta.getClaveAcceso(), VariablesGlobales.CodEmpresa);
                             break;
 
                         default:

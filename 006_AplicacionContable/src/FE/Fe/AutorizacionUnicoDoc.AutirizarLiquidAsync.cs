@@ -169,8 +169,7 @@ namespace AplicacionContable.FE.Fe
 				// exists. The load below opens this path either way.
 				if (!System.IO.File.Exists(ruta_XML))
 				{
-					Sri_xml llamadaSriSizo = new Sri_xml();
-					await llamadaSriSizo.LlamarSriAsync(claveAcceso, rutaautorizado + "\\Liquidacion\\", "", "");
+					await new Sri_xml().LlamarSriAsync(claveAcceso, rutaautorizado + "\\Liquidacion\\", "", "");
 				}
 
 				await Task.Delay(1000).ConfigureAwait(true);
@@ -355,8 +354,7 @@ namespace AplicacionContable.FE.Fe
 						if (blnCorreoEnviado)
 						{
 							validaAutorizacion = "Factura autorizada y enviada";
-							Entidades.Client.Fe doc1212 = new Entidades.Client.Fe();
-							await doc1212.ActualizarEstadoEnvioAsync(clave_acceso, 1);
+							await new Entidades.Client.Fe().ActualizarEstadoEnvioAsync(clave_acceso, 1);
 							bEnviado = 1;
 						}
 					}
@@ -395,8 +393,7 @@ namespace AplicacionContable.FE.Fe
 				
 				if (respuesta.getCorreoEnviado())
 				{
-					Entidades.Client.Fe empresa1212 = new Entidades.Client.Fe();
-					await empresa1212.ActualizarEstadoEnvioAsync(respuesta.getClaveAcceso(), 1);
+					await new Entidades.Client.Fe().ActualizarEstadoEnvioAsync(respuesta.getClaveAcceso(), 1);
 				}
 
 				// Returns "AUTORIZADO", the sent text, or an empty string when the authorization

@@ -300,8 +300,7 @@ namespace AplicacionContable.FE.Fe
                 {
                     try
                     {
-                        Entidades.Client.Factura clfactAut = new Entidades.Client.Factura();
-                        await clfactAut.ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
+                        await new Entidades.Client.Factura().ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
 
                         //Copia de XML AUTORIZADO
                         SimpleFileCopy simple = new SimpleFileCopy();

@@ -303,8 +303,7 @@ namespace AplicacionContable.FE.Fe
                     try
 
                     {
-                        Factura FQ = new Factura();
-                        await FQ.ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
+                        await new Factura().ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
 
 
                         Utilidades.SimpleFileCopy sncopy3 = new Utilidades.SimpleFileCopy();

@@ -337,13 +337,11 @@ namespace AplicacionContable.FE.Fe
 
                         if (respuesta.getEstadoComprobante() == "AUTORIZADO")
                         {
-                            Entidades.Client.Factura factsAut = new Entidades.Client.Factura();
-                            await factsAut.ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
+                            await new Entidades.Client.Factura().ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
                         }
                         else if (respuesta.getEstadoComprobante() == "FIRMADO")
                         {
-                            Entidades.Client.Factura factsFir = new Entidades.Client.Factura();
-                            await factsFir.ActualizarStatusSRIAsync("FIR", numero_, VariablesGlobales.CodEmpresa);
+                            await new Entidades.Client.Factura().ActualizarStatusSRIAsync("FIR", numero_, VariablesGlobales.CodEmpresa);
                         }
                     }
                     catch (Exception ex)

@@ -168,8 +168,7 @@ namespace AplicacionContable.FE.Fe
                     // The authorization record is only fetched when no cached "_sri.xml" exists
                     // for this key. An old file is reused as it is.
                     if (!File.Exists(ruta_XML)) {
-                        Sri_xml sri_Xml = new Sri_xml();
-                        await sri_Xml.LlamarSriAsync(claveAcceso, rutaautorizado + "\\Guías de Remisión\\", "", "");
+                        await new Sri_xml().LlamarSriAsync(claveAcceso, rutaautorizado + "\\Guías de Remisión\\", "", "");
                     }
                     
                     // The one-second pause happens before the record file is opened.

@@ -168,8 +168,7 @@ namespace AplicacionContable.FE.Fe
                     // existing copy is read as it is.
                     if (!File.Exists(ruta_XML))
                     {
-                        Sri_xml sr = new Sri_xml();
-                        await sr.LlamarSriAsync(claveAcceso, rutaautorizado + "\\Guías de Remisión\\", "", "");
+                        await new Sri_xml().LlamarSriAsync(claveAcceso, rutaautorizado + "\\Guías de Remisión\\", "", "");
                     }
 
                     await System.Threading.Tasks.Task.Delay(1000).ConfigureAwait(true);
@@ -376,8 +375,7 @@ namespace AplicacionContable.FE.Fe
                                     if (estado_envio == true)
                                     {
                                         validaAutorizacion = "Factura autorizada y enviada";
-                                        Entidades.Client.Fe f = new Entidades.Client.Fe();
-                                        await f.ActualizarEstadoEnvioAsync(clave.ToString(), 1);
+                                        await new Entidades.Client.Fe().ActualizarEstadoEnvioAsync(clave.ToString(), 1);
                                     }
                                 }
 

@@ -179,8 +179,7 @@ namespace AplicacionContable.FE.Fe
                     // Si el XML del SRI no existe, se consulta al SRI.
                     if (!System.IO.File.Exists(ruta_XML))
                     {
-                        Sri_xml objSriXML = new Sri_xml();
-                        await objSriXML.LlamarSriAsync(claveAcceso, rutaautorizado + @"\Retenciones\");
+                        await new Sri_xml().LlamarSriAsync(claveAcceso, rutaautorizado + @"\Retenciones\");
                     }
 
                     await Task.Delay(300).ConfigureAwait(true);
@@ -294,8 +293,7 @@ namespace AplicacionContable.FE.Fe
                     }
                     else
                     {
-                        AplicacionContable.Utilidades.SimpleFileCopy objsimplecopy = new AplicacionContable.Utilidades.SimpleFileCopy();
-                        objsimplecopy.Copiar(rutaInicio, rutaautorizado + @"\Retenciones\", ((ComprobanteGeneral)Retencion).getClaveAcc() + ".xml", ((ComprobanteGeneral)Retencion).getClaveAcc() + ".xml");
+                        new AplicacionContable.Utilidades.SimpleFileCopy().Copiar(rutaInicio, rutaautorizado + @"\Retenciones\", ((ComprobanteGeneral)Retencion).getClaveAcc() + ".xml", ((ComprobanteGeneral)Retencion).getClaveAcc() + ".xml");
 
                     }
 

@@ -290,8 +290,7 @@ namespace AplicacionContable.FE.Fe
                 }
                 else
                 {
-                    Utilidades.SimpleFileCopy sfc = new Utilidades.SimpleFileCopy();
-                    sfc.Copiar(ruta_xml, rutaautorizado + @"\Retenciones\", ((DorraVio.TiposComprobantes.ComprobanteGeneral)Retencion).getClaveAcc() + ".xml", ((DorraVio.TiposComprobantes.ComprobanteGeneral)Retencion).getClaveAcc() + ".xml");
+                    new Utilidades.SimpleFileCopy().Copiar(ruta_xml, rutaautorizado + @"\Retenciones\", ((DorraVio.TiposComprobantes.ComprobanteGeneral)Retencion).getClaveAcc() + ".xml", ((DorraVio.TiposComprobantes.ComprobanteGeneral)Retencion).getClaveAcc() + ".xml");
                 }
 
                 //############PDF

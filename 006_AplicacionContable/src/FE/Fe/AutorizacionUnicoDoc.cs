@@ -266,28 +266,23 @@ namespace AplicacionContable.FE.Fe
                     // other state leaves the invoice status untouched.
                     if (miRespuesta.getEstadoComprobante() == "DEVUELTA")
                     {
-                        Entidades.Client.Factura auData = new Entidades.Client.Factura();
-                        await auData.ActualizarStatusSRIAsync("DEV", numero_, VariablesGlobales.CodEmpresa);
+                        await new Entidades.Client.Factura().ActualizarStatusSRIAsync("DEV", numero_, VariablesGlobales.CodEmpresa);
                     }
                     else if (miRespuesta.getEstadoComprobante() == "ERROR")
                     {
-                        Entidades.Client.Factura auData2 = new Entidades.Client.Factura();
-                        await auData2.ActualizarStatusSRIAsync("ERR", numero_, VariablesGlobales.CodEmpresa);
+                        await new Entidades.Client.Factura().ActualizarStatusSRIAsync("ERR", numero_, VariablesGlobales.CodEmpresa);
                     }
                     else if (miRespuesta.getEstadoComprobante() == "NO AUTORIZADO")
                     {
-                        Entidades.Client.Factura auData3 = new Entidades.Client.Factura();
-                        await auData3.ActualizarStatusSRIAsync("NOA", numero_, VariablesGlobales.CodEmpresa);
+                        await new Entidades.Client.Factura().ActualizarStatusSRIAsync("NOA", numero_, VariablesGlobales.CodEmpresa);
                     }
                     else if (miRespuesta.getEstadoComprobante() == "AUTORIZADO")
                     {
-                        Entidades.Client.Factura auData4 = new Entidades.Client.Factura();
-                        await auData4.ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
+                        await new Entidades.Client.Factura().ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
                     }
                     else if (miRespuesta.getEstadoComprobante() == "FIRMADO")
                     {
-                        Entidades.Client.Factura auData5 = new Entidades.Client.Factura();
-                        await auData5.ActualizarStatusSRIAsync("FIR", numero_, VariablesGlobales.CodEmpresa);
+                        await new Entidades.Client.Factura().ActualizarStatusSRIAsync("FIR", numero_, VariablesGlobales.CodEmpresa);
                     }
 
                     // The result is saved a second time, now with the state straight from the
@@ -318,8 +313,7 @@ namespace AplicacionContable.FE.Fe
                 {
                     try
                     {
-                        Entidades.Client.Factura auData6 = new Entidades.Client.Factura();
-                        await auData6.ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
+                        await new Entidades.Client.Factura().ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
                         SimpleFileCopy cosa = new SimpleFileCopy();
                         string path = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments) + "\\Bradaren\\XML\\";
                         // The authorized XML is copied from My Documents into the Facturas folder
@@ -394,8 +388,7 @@ namespace AplicacionContable.FE.Fe
                         // it was, so the email can be retried.
                         if (enviado)
                         {
-                            Entidades.Client.Fe ClaseFEmisor = new Entidades.Client.Fe();
-                            await ClaseFEmisor.ActualizarEstadoEnvioAsync(myFactura.getClaveAcc(), 1);
+                            await new Entidades.Client.Fe().ActualizarEstadoEnvioAsync(myFactura.getClaveAcc(), 1);
                         }
 
                         // The result is saved again with the sent flag: 1 when the email went out,
@@ -403,13 +396,11 @@ namespace AplicacionContable.FE.Fe
                         await GuardaResultadoDoctoAsync(doc, 1, miRespuesta.getClaveAcceso(), miRespuesta.getComprobanteID(), enviado ? 1 : 0, miRespuesta.getEstadoComprobante(), smsg, miRespuesta.getNumeroAutorizacion(), documento_, miRespuesta.getFechaAutorizacion());
                         if (miRespuesta.getEstadoComprobante() == "AUTORIZADO")
                         {
-                            Entidades.Client.Factura auData10 = new Entidades.Client.Factura();
-                            await auData10.ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
+                            await new Entidades.Client.Factura().ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
                         }
                         else if (miRespuesta.getEstadoComprobante() == "FIRMADO")
                         {
-                            Entidades.Client.Factura auData11 = new Entidades.Client.Factura();
-                            await auData11.ActualizarStatusSRIAsync("FIR", numero_, VariablesGlobales.CodEmpresa);
+                            await new Entidades.Client.Factura().ActualizarStatusSRIAsync("FIR", numero_, VariablesGlobales.CodEmpresa);
                         }
                     }
                     catch (Exception e2)
@@ -428,28 +419,23 @@ namespace AplicacionContable.FE.Fe
                         {
                             if (miRespuesta.getEstadoComprobante() == "DEVUELTA")
                             {
-                                Entidades.Client.Factura auData12 = new Entidades.Client.Factura();
-                                await auData12.ActualizarStatusSRIAsync("DEV", numero_, VariablesGlobales.CodEmpresa);
+                                await new Entidades.Client.Factura().ActualizarStatusSRIAsync("DEV", numero_, VariablesGlobales.CodEmpresa);
                             }
                             else if (miRespuesta.getEstadoComprobante() == "ERROR")
                             {
-                                Entidades.Client.Factura auData13 = new Entidades.Client.Factura();
-                                await auData13.ActualizarStatusSRIAsync("ERR", numero_, VariablesGlobales.CodEmpresa);
+                                await new Entidades.Client.Factura().ActualizarStatusSRIAsync("ERR", numero_, VariablesGlobales.CodEmpresa);
                             }
                             else if (miRespuesta.getEstadoComprobante() == "NO AUTORIZADO")
                             {
-                                Entidades.Client.Factura auData14 = new Entidades.Client.Factura();
-                                await auData14.ActualizarStatusSRIAsync("NOA", numero_, VariablesGlobales.CodEmpresa);
+                                await new Entidades.Client.Factura().ActualizarStatusSRIAsync("NOA", numero_, VariablesGlobales.CodEmpresa);
                             }
                             else if (miRespuesta.getEstadoComprobante() == "AUTORIZADO")
                             {
-                                Entidades.Client.Factura auData15 = new Entidades.Client.Factura();
-                                await auData15.ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
+                                await new Entidades.Client.Factura().ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
                             }
                             else if (miRespuesta.getEstadoComprobante() == "FIRMADO")
                             {
-                                Entidades.Client.Factura auData16 = new Entidades.Client.Factura();
-                                await auData16.ActualizarStatusSRIAsync("FIR", numero_, VariablesGlobales.CodEmpresa);
+                                await new Entidades.Client.Factura().ActualizarStatusSRIAsync("FIR", numero_, VariablesGlobales.CodEmpresa);
                             }
                         }
                         else
@@ -498,8 +484,7 @@ namespace AplicacionContable.FE.Fe
                                     {
                                         if (rec2.ToString() == "AUTORIZADO")
                                         {
-                                            Entidades.Client.Factura auData17 = new Entidades.Client.Factura();
-                                            await auData17.ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
+                                            await new Entidades.Client.Factura().ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
                                         }
                                     }
                                     catch (Exception)
