@@ -81,9 +81,9 @@ namespace AplicacionContable.FE.Fe
                     CampoTagConsec = r.Value_psConsec;
                     var factura = r.ReturnValue;
 
-                Respuesta respuesta = branelia.procesarComprobante((ComprobanteGeneral)factura, true);
+                Respuesta respuesta = branelia.procesarComprobante(factura, true);
 
-                SubirAlVpsAsync(((ComprobanteGeneral)factura).getClaveAcc(), doc, TipoDoc, CampoTagConsec);
+                SubirAlVpsAsync(factura.getClaveAcc(), doc, TipoDoc, CampoTagConsec);
 
                 string RespuestaSRI = respuesta.getEstadoComprobante();
 
@@ -106,21 +106,21 @@ namespace AplicacionContable.FE.Fe
                     .Select(m => m.getIdentificador() + "-" + m.getMensaje() )
                     );
                     ComprobantePendiente comprobantePendiente = new ComprobantePendiente();
-                    comprobantePendiente.setConfigCorreo(((ComprobanteGeneral)factura).getConfigCorreo());
-                    comprobantePendiente.setConfigAplicacion(((ComprobanteGeneral)factura).getConfigAplicacion());
-                    comprobantePendiente.setAmbiente(((ComprobanteGeneral)factura).getAmbiente());
-                    comprobantePendiente.setTipoEmision(((ComprobanteGeneral)factura).getTipoEmision());
-                    comprobantePendiente.setRuc(((ComprobanteGeneral)factura).getRuc());
-                    comprobantePendiente.setCodDoc(((ComprobanteGeneral)factura).getCodDoc());
+                    comprobantePendiente.setConfigCorreo(factura.getConfigCorreo());
+                    comprobantePendiente.setConfigAplicacion(factura.getConfigAplicacion());
+                    comprobantePendiente.setAmbiente(factura.getAmbiente());
+                    comprobantePendiente.setTipoEmision(factura.getTipoEmision());
+                    comprobantePendiente.setRuc(factura.getRuc());
+                    comprobantePendiente.setCodDoc(factura.getCodDoc());
                     // The establishment and emission point are cut from documento_ by position.
                     // For "001-002-000000123", characters 0..2 give "001" and characters 4..6 give
                     // "002". A documento_ shorter than 7 characters throws here, and the outer
                     // catch turns that into a return of "".
                     comprobantePendiente.setEstablecimiento(documento_.Substring(0, 3));
                     comprobantePendiente.setPtoEmision(documento_.Substring(4, 3));
-                    comprobantePendiente.setSecuencial(((ComprobanteGeneral)factura).getSecuencial());
-                    comprobantePendiente.setAlterno(((ComprobanteGeneral)factura).getAlterno());
-                    comprobantePendiente.setFechaEmision(((ComprobanteGeneral)factura).getFechaEmision());
+                    comprobantePendiente.setSecuencial(factura.getSecuencial());
+                    comprobantePendiente.setAlterno(factura.getAlterno());
+                    comprobantePendiente.setFechaEmision(factura.getFechaEmision());
                      respuesta = branelia.procesarComprobantePendiente(comprobantePendiente);
                     RespuestaSRI = respuesta.getEstadoComprobante();
                     respuestaactual = String.Join(" | ",
@@ -278,14 +278,14 @@ namespace AplicacionContable.FE.Fe
                         // The signed file <claveAcc>_fir.xml is copied into rutapendientes,
                         // overwriting any earlier copy. The folder is created on first use. A
                         // failure here is ignored, so it does not stop the method.
-                        string rutaXML = Path.Combine(rutaautorizado, ((ComprobanteGeneral)factura).getClaveAcc() + "_fir.xml");
+                        string rutaXML = Path.Combine(rutaautorizado, factura.getClaveAcc() + "_fir.xml");
                         if (File.Exists(rutaXML))
                         {
                             if (!Directory.Exists(rutapendientes))
                             {
                                 Directory.CreateDirectory(rutapendientes);
                             }
-                            File.Copy(rutaXML, Path.Combine(rutapendientes, ((ComprobanteGeneral)factura).getClaveAcc() + "_fir.xml"), true);
+                            File.Copy(rutaXML, Path.Combine(rutapendientes, factura.getClaveAcc() + "_fir.xml"), true);
                         }
                     }
                     catch (Exception)
@@ -311,15 +311,15 @@ namespace AplicacionContable.FE.Fe
                         // If Facturas has no <claveAcc>.xml and the working folder has none
                         // either, the invoice is built again. This time numero_ is passed as the
                         // document and the access key in place of documento_.
-                        if (!File.Exists(rutaautorizado + "\\Facturas\\" + ((ComprobanteGeneral)factura).getClaveAcc() + ".xml"))
+                        if (!File.Exists(rutaautorizado + "\\Facturas\\" + factura.getClaveAcc() + ".xml"))
                         {
-                            if (File.Exists(rutaXML + ((ComprobanteGeneral)factura).getClaveAcc() + ".xml"))
+                            if (File.Exists(rutaXML + factura.getClaveAcc() + ".xml"))
                             {
-                                simple.Copiar(rutaXML, rutaautorizado + @"\Facturas\", ((ComprobanteGeneral)factura).getClaveAcc() + ".xml", ((ComprobanteGeneral)factura).getClaveAcc() + ".xml");
+                                simple.Copiar(rutaXML, rutaautorizado + @"\Facturas\", factura.getClaveAcc() + ".xml", factura.getClaveAcc() + ".xml");
                             }
                             else
                             {
-                                var rr = await ClsFacturacion.crearFacturaByRefUiAsync( numero_.ToString(), 1, ambiente_.ToString(), fechaTxt, ((ComprobanteGeneral)factura).getClaveAcc(), null);
+                                var rr = await ClsFacturacion.crearFacturaByRefUiAsync( numero_.ToString(), 1, ambiente_.ToString(), fechaTxt, factura.getClaveAcc(), null);
                                 CampoTagConsec = rr.Value_psConsec;
                                 var factura1 = rr.ReturnValue;
                             }
@@ -329,23 +329,23 @@ namespace AplicacionContable.FE.Fe
                         {
                             // If Facturas already has the file, it is still refreshed from the
                             // working folder whenever a copy exists there.
-                            if (File.Exists(rutaXML + ((ComprobanteGeneral)factura).getClaveAcc() + ".xml"))
+                            if (File.Exists(rutaXML + factura.getClaveAcc() + ".xml"))
                             {
-                                simple.Copiar(rutaXML, rutaautorizado + @"\Facturas\", ((ComprobanteGeneral)factura).getClaveAcc() + ".xml", ((ComprobanteGeneral)factura).getClaveAcc() + ".xml");
+                                simple.Copiar(rutaXML, rutaautorizado + @"\Facturas\", factura.getClaveAcc() + ".xml", factura.getClaveAcc() + ".xml");
                             }
                         }
 
 
                         //Crear PDF AUTORIZADO
-                        if (!File.Exists(rutaautorizado + "\\Facturas\\" + ((ComprobanteGeneral)factura).getClaveAcc() + ".pdf"))
+                        if (!File.Exists(rutaautorizado + "\\Facturas\\" + factura.getClaveAcc() + ".pdf"))
                         {
                             GeneraRIDE.Ridex ride = new GeneraRIDE.Ridex();
-                            XmlDocument RIDE = ((ComprobanteGeneral)factura).crearXMLComprobante();
+                            XmlDocument RIDE = factura.crearXMLComprobante();
                             // The service's authorization date is used when the downloaded XML
                             // gave none.
                             if (fechaAutorizacion == "")
                                 fechaAutorizacion = respuesta.getFechaAutorizacion().ToString();
-                            ride.CrearRide(RIDE, ((ComprobanteGeneral)factura).getClaveAcc(), rutaautorizado + "\\Facturas\\" + ((ComprobanteGeneral)factura).getClaveAcc() + ".pdf", rutalogo, fechaAutorizacion);
+                            ride.CrearRide(RIDE, factura.getClaveAcc(), rutaautorizado + "\\Facturas\\" + factura.getClaveAcc() + ".pdf", rutalogo, fechaAutorizacion);
                         }
 
 
@@ -369,7 +369,7 @@ namespace AplicacionContable.FE.Fe
                                 var configCorreo = await ClsFacturacion.ObtenCofigCorreoAsync();
                                 var asunto = configCorreo.getCorreoAsunto();
                                 var response = await GeneraMensaje.crearMensajeCorreoAsync("01", numero_);
-                                var fileName = ((ComprobanteGeneral)factura).getClaveAcc();
+                                var fileName = factura.getClaveAcc();
 
                                 var xmlPath = Path.Combine(rutaautorizado, "Facturas", fileName + ".xml");
                                 var pdfPath = Path.Combine(rutaautorizado, "Facturas", fileName + ".pdf");
@@ -405,7 +405,7 @@ namespace AplicacionContable.FE.Fe
                         if (enviado == true)
                         {
                             Entidades.Client.Fe clfe = new Entidades.Client.Fe();
-                            await clfe.ActualizarEstadoEnvioAsync(((ComprobanteGeneral)factura).getClaveAcc(), 1);
+                            await clfe.ActualizarEstadoEnvioAsync(factura.getClaveAcc(), 1);
                         }
                         await GuardaResultadoDoctoAsync(doc, 1, respuesta.getClaveAcceso(), respuesta.getComprobanteID(), enviado == true ? 1 : 0, respuesta.getEstadoComprobante(), sMsg, respuesta.getNumeroAutorizacion(), documento_, respuesta.getFechaAutorizacion());
                         // This repeats the status mapping after sending, so the invoice's SRI

@@ -291,7 +291,7 @@ namespace AplicacionContable.FE.Fe
                         {
                             // The signed file name is access key + "_fir.xml". Copying with
                             // overwrite means repeated runs simply replace the pending copy.
-                            string fileName2 = ((ComprobanteGeneral)notaCredito).getClaveAcc() + "_fir.xml";
+                            string fileName2 = notaCredito.getClaveAcc() + "_fir.xml";
                             string origenXmlPath = Path.Combine(rutaautorizado + @"\Notas de Crédito\", fileName2);
                             if (File.Exists(origenXmlPath))
                             {
@@ -347,7 +347,7 @@ namespace AplicacionContable.FE.Fe
                                 if (!File.Exists($@"{rutaautorizado}\Notas de Crédito\{notaCredito.getClaveAcc()}.pdf"))
                                 {
                                     Ridex ride = new Ridex();
-                                    var xml = ((ComprobanteGeneral)notaCredito).crearXMLComprobante();
+                                    var xml = notaCredito.crearXMLComprobante();
                                     if (fechaAutorizacion == "")
                                     {
                                         fechaAutorizacion = respuesta.getFechaAutorizacion().ToString();

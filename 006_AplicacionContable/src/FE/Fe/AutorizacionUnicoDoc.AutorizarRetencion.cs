@@ -65,7 +65,7 @@ namespace AplicacionContable.FE.Fe
             Respuesta resp_ = objBranelia.procesarComprobante(Retencion, true);
 
 
-            SubirAlVpsAsync(((ComprobanteGeneral)Retencion).getClaveAcc(), doc, TipoDoc, consec);
+            SubirAlVpsAsync(Retencion.getClaveAcc(), doc, TipoDoc, consec);
 
             string RespuestaSRI = resp_.getEstadoComprobante() == null ? "ERROR" : resp_.getEstadoComprobante();
             mensajeReal = string.Join(" | ", resp_.getMensajes().Select(m => m.getIdentificador() + "-" + m.getMensaje()));
@@ -85,21 +85,21 @@ namespace AplicacionContable.FE.Fe
                         documento_ = rem.nroretencion;
                     }
                     DorraVio.TiposComprobantes.ComprobantePendiente cp = new ComprobantePendiente();
-                    cp.setConfigCorreo(((ComprobanteGeneral)Retencion).getConfigCorreo());
-                    cp.setConfigAplicacion(((ComprobanteGeneral)Retencion).getConfigAplicacion());
-                    cp.setAmbiente(((ComprobanteGeneral)Retencion).getAmbiente());
-                    cp.setTipoEmision(((ComprobanteGeneral)Retencion).getTipoEmision());
-                    cp.setRuc(((ComprobanteGeneral)Retencion).getRuc());
-                    cp.setCodDoc(((ComprobanteGeneral)Retencion).getCodDoc());
+                    cp.setConfigCorreo(Retencion.getConfigCorreo());
+                    cp.setConfigAplicacion(Retencion.getConfigAplicacion());
+                    cp.setAmbiente(Retencion.getAmbiente());
+                    cp.setTipoEmision(Retencion.getTipoEmision());
+                    cp.setRuc(Retencion.getRuc());
+                    cp.setCodDoc(Retencion.getCodDoc());
                     // documento_ is read as fixed positions: characters 0-2 are the establishment
                     // and characters 4-6 are the emission point. Position 3 is skipped as a
                     // separator. So "001-002-000000123" gives "001" and "002". A value shorter
                     // than 7 characters would throw here.
                     cp.setEstablecimiento(documento_.Substring(0, 3));
                     cp.setPtoEmision(documento_.Substring(4, 3));
-                    cp.setSecuencial(((ComprobanteGeneral)Retencion).getSecuencial());
-                    cp.setAlterno(((ComprobanteGeneral)Retencion).getAlterno());
-                    cp.setFechaEmision(((ComprobanteGeneral)Retencion).getFechaEmision());
+                    cp.setSecuencial(Retencion.getSecuencial());
+                    cp.setAlterno(Retencion.getAlterno());
+                    cp.setFechaEmision(Retencion.getFechaEmision());
                     resp_ = objBranelia.procesarComprobantePendiente(cp);
                     RespuestaSRI = resp_.getEstadoComprobante();
                 }
@@ -268,7 +268,7 @@ namespace AplicacionContable.FE.Fe
                         // Copia el _fir a Pendientes.
                         try
                         {
-                            string clavePen = ((ComprobanteGeneral)Retencion).getClaveAcc();
+                            string clavePen = Retencion.getClaveAcc();
                             string rutaPendOrig = System.IO.Path.Combine(rutaautorizado + @"\Retenciones\", clavePen + "_fir.xml");
                             if (System.IO.File.Exists(rutaPendOrig))
                             {
@@ -285,7 +285,7 @@ namespace AplicacionContable.FE.Fe
                     // When no local copy of the voucher XML exists, the voucher is built again so
                     // that its file gets written. Otherwise the existing copy is moved into the
                     // receipts folder under the same name.
-                    if (!System.IO.File.Exists(rutaInicio + ((ComprobanteGeneral)Retencion).getClaveAcc() + ".xml"))
+                    if (!System.IO.File.Exists(rutaInicio + Retencion.getClaveAcc() + ".xml"))
                     {
                         Facturacion.ClsFacturacion.CrearComprobanteRetencionByRefResult crr_result2 = await Facturacion.ClsFacturacion.crearComprobanteRetencionByRefUiAsync(doc, TipoDoc, ambiente_.ToString(), fechaTxt, documento_);
                         consec = crr_result2.Value_psConsec;
@@ -293,24 +293,24 @@ namespace AplicacionContable.FE.Fe
                     }
                     else
                     {
-                        new AplicacionContable.Utilidades.SimpleFileCopy().Copiar(rutaInicio, rutaautorizado + @"\Retenciones\", ((ComprobanteGeneral)Retencion).getClaveAcc() + ".xml", ((ComprobanteGeneral)Retencion).getClaveAcc() + ".xml");
+                        new AplicacionContable.Utilidades.SimpleFileCopy().Copiar(rutaInicio, rutaautorizado + @"\Retenciones\", Retencion.getClaveAcc() + ".xml", Retencion.getClaveAcc() + ".xml");
 
                     }
 
 
                     // A PDF is drawn only when none exists yet. It uses the authorization date, or
                     // an empty string when there is none.
-                    if (!System.IO.File.Exists(rutaautorizado + @"\Retenciones\" + ((ComprobanteGeneral)Retencion).getClaveAcc() + ".pdf"))
+                    if (!System.IO.File.Exists(rutaautorizado + @"\Retenciones\" + Retencion.getClaveAcc() + ".pdf"))
                     {
                         Ridex objRide = new Ridex();
-                        System.Xml.XmlDocument xml__ = ((ComprobanteGeneral)Retencion).crearXMLComprobante();
-                        objRide.CrearRide(xml__, ((ComprobanteGeneral)Retencion).getClaveAcc(), rutaautorizado + @"\Retenciones\" + ((ComprobanteGeneral)Retencion).getClaveAcc() + ".pdf",
+                        System.Xml.XmlDocument xml__ = Retencion.crearXMLComprobante();
+                        objRide.CrearRide(xml__, Retencion.getClaveAcc(), rutaautorizado + @"\Retenciones\" + Retencion.getClaveAcc() + ".pdf",
                             rutalogo, resp_.getFechaAutorizacion() == null ? "" : resp_.getFechaAutorizacion().ToString());
                     }
 
                     // Document type 3 is passed here, and again to GuardaResultadoDoctoAsync
                     // below, whatever TipoDoc was.
-                    await RegeneraPDFAsync(rutaautorizado + @"\Retenciones\", ((ComprobanteGeneral)Retencion).getClaveAcc(), numero_.ToString(), 3, fechaTxt, "");
+                    await RegeneraPDFAsync(rutaautorizado + @"\Retenciones\", Retencion.getClaveAcc(), numero_.ToString(), 3, fechaTxt, "");
 
                     string destinatario = "";
                     bool todobien = false;
@@ -325,7 +325,7 @@ namespace AplicacionContable.FE.Fe
                             String sAsunto = configCorreo.getCorreoAsunto();
                             var body = await GeneraMensaje.crearMensajeCorreoAsync("07", numero_);
 
-                            var clave = ((ComprobanteGeneral)Retencion).getClaveAcc();
+                            var clave = Retencion.getClaveAcc();
                             var ruta_Xml = System.IO.Path.Combine(rutaautorizado, "Retenciones", clave + ".xml");
                             var ruta_Pdf = System.IO.Path.Combine(rutaautorizado, "Retenciones", clave + ".pdf");
                             var ruta_Xml_Sri = System.IO.Path.Combine(rutaautorizado, "Retenciones", clave + "_sri.xml");

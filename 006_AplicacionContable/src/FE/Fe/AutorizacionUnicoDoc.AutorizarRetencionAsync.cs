@@ -261,7 +261,7 @@ namespace AplicacionContable.FE.Fe
                     try
                     {
                         string sPathBackup = rutaautorizado;
-                        string esFile = ((DorraVio.TiposComprobantes.ComprobanteGeneral)Retencion).getClaveAcc() + "_fir.xml";
+                        string esFile = Retencion.getClaveAcc() + "_fir.xml";
                         string origenPath = Path.Combine(sPathXML, esFile);
 
                         if (File.Exists(origenPath))
@@ -281,7 +281,7 @@ namespace AplicacionContable.FE.Fe
                 String ruta_xml = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + @"\Bradaren\XML\";
                 // If the generated XML is missing from the documents folder, the voucher is built
                 // again only to recreate that file; the returned object is discarded.
-                if (File.Exists(ruta_xml + ((DorraVio.TiposComprobantes.ComprobanteGeneral)Retencion).getClaveAcc() + ".xml") == false)
+                if (File.Exists(ruta_xml + Retencion.getClaveAcc() + ".xml") == false)
                 {
 
                     Facturacion.ClsFacturacion.CrearComprobanteRetencionByRefResult pl1 = await ClsFacturacion.crearComprobanteRetencionByRefUiAsync(doc, TipoDoc, ambiente_.ToString(), fechaTxt, documento_, null);
@@ -290,22 +290,22 @@ namespace AplicacionContable.FE.Fe
                 }
                 else
                 {
-                    new Utilidades.SimpleFileCopy().Copiar(ruta_xml, rutaautorizado + @"\Retenciones\", ((DorraVio.TiposComprobantes.ComprobanteGeneral)Retencion).getClaveAcc() + ".xml", ((DorraVio.TiposComprobantes.ComprobanteGeneral)Retencion).getClaveAcc() + ".xml");
+                    new Utilidades.SimpleFileCopy().Copiar(ruta_xml, rutaautorizado + @"\Retenciones\", Retencion.getClaveAcc() + ".xml", Retencion.getClaveAcc() + ".xml");
                 }
 
                 //############PDF
-                if (File.Exists(rutaautorizado + @"\Retenciones\" + ((DorraVio.TiposComprobantes.ComprobanteGeneral)Retencion).getClaveAcc() + ".pdf") == false)
+                if (File.Exists(rutaautorizado + @"\Retenciones\" + Retencion.getClaveAcc() + ".pdf") == false)
                 {
                     Ridex rd = new Ridex();
-                    XmlDocument doc1 = ((DorraVio.TiposComprobantes.ComprobanteGeneral)Retencion).crearXMLComprobante();
+                    XmlDocument doc1 = Retencion.crearXMLComprobante();
                     // A null authorization date is passed as an empty string so the PDF can still
                     // be printed.
-                    rd.CrearRide(doc1, ((DorraVio.TiposComprobantes.ComprobanteGeneral)Retencion).getClaveAcc(), rutaautorizado + @"\Retenciones\" + ((DorraVio.TiposComprobantes.ComprobanteGeneral)Retencion).getClaveAcc() + ".pdf", rutalogo, respuesta.getFechaAutorizacion() == null ? "" : respuesta.getFechaAutorizacion().ToString());
+                    rd.CrearRide(doc1, Retencion.getClaveAcc(), rutaautorizado + @"\Retenciones\" + Retencion.getClaveAcc() + ".pdf", rutalogo, respuesta.getFechaAutorizacion() == null ? "" : respuesta.getFechaAutorizacion().ToString());
                 }
 
 
                 String ide = "";
-                await this.RegeneraPDFAsync(rutaautorizado + @"\Retenciones\", ((DorraVio.TiposComprobantes.ComprobanteGeneral)Retencion).getClaveAcc(), numero_.ToString(), 3,  fechaTxt, ide);
+                await this.RegeneraPDFAsync(rutaautorizado + @"\Retenciones\", Retencion.getClaveAcc(), numero_.ToString(), 3,  fechaTxt, ide);
 
 
                 string destinatarios = await new Factura().ObtenerCorreoProveedorAsync(Convert.ToInt32(doc.ToString()), VariablesGlobales.CodEmpresa);
@@ -318,7 +318,7 @@ namespace AplicacionContable.FE.Fe
                         DorraVio.Utiles.ConfigCorreo configCorreo = await ClsFacturacion.ObtenCofigCorreoAsync();
                         string asunto = configCorreo.getCorreoAsunto();
                         string mensaje = await GeneraMensaje.crearMensajeCorreoAsync("07", numero_);
-                        string nombreArchivo = ((DorraVio.TiposComprobantes.ComprobanteGeneral)Retencion).getClaveAcc();
+                        string nombreArchivo = Retencion.getClaveAcc();
                         string rutaXml = Path.Combine(rutaautorizado, "Retenciones", nombreArchivo + ".xml");
                         string rutaPdf = Path.Combine(rutaautorizado, "Retenciones", nombreArchivo + ".pdf");
                         string rutaXml_SRI = Path.Combine(rutaautorizado, "Retenciones", nombreArchivo + "_sri.xml");
