@@ -57,14 +57,14 @@ namespace AplicacionContable.FE.Fe
                     return "La fecha de emisión caducó";
                 }
 
-                DorraVio.TiposComprobantes.GuiaRemision comacc22 = null;
-                Facturacion.ClsFacturacion.CrearGuiaByRefResult arg_120_0 = await ClsFacturacion.crearGuiaByRefUiAsync(doc, TipoDoc, ambiente_.ToString(), fechaTxt, documento_, null);
-                sConsecutivo_ = arg_120_0.Value_psConsec;
-                comacc22 = arg_120_0.ReturnValue;
-                Respuesta objRespuesta = branelia.procesarComprobante(comacc22, true);
+                DorraVio.TiposComprobantes.GuiaRemision guiaRemision = null;
+                Facturacion.ClsFacturacion.CrearGuiaByRefResult resultadoGuia = await ClsFacturacion.crearGuiaByRefUiAsync(doc, TipoDoc, ambiente_.ToString(), fechaTxt, documento_, null);
+                sConsecutivo_ = resultadoGuia.Value_psConsec;
+                guiaRemision = resultadoGuia.ReturnValue;
+                Respuesta objRespuesta = branelia.procesarComprobante(guiaRemision, true);
                 // The upload is started but not awaited. It runs alongside the rest of the method,
                 // and any failure in it never reaches this method.
-                _ = SubirAlVpsAsync(comacc22.getClaveAcc(), doc, TipoDoc, sConsecutivo_);
+                _ = SubirAlVpsAsync(guiaRemision.getClaveAcc(), doc, TipoDoc, sConsecutivo_);
 
                 string RespuestaSRI = objRespuesta.getEstadoComprobante();
 
@@ -74,24 +74,24 @@ namespace AplicacionContable.FE.Fe
                 // catch ends the method.
                 if (RespuestaSRI == "DEVUELTA" && objRespuesta.getMensajes().ElementAt(0).getIdentificador() == "43")
                 {
-                    DorraVio.TiposComprobantes.ComprobantePendiente comacc4 = new DorraVio.TiposComprobantes.ComprobantePendiente();
+                    DorraVio.TiposComprobantes.ComprobantePendiente pendienteDevuelta = new DorraVio.TiposComprobantes.ComprobantePendiente();
 
-                    comacc4.setConfigCorreo(comacc22.getConfigCorreo());
-                    comacc4.setConfigAplicacion(comacc22.getConfigAplicacion());
-                    comacc4.setAmbiente(comacc22.getAmbiente());
-                    comacc4.setTipoEmision(comacc22.getTipoEmision());
-                    comacc4.setRuc(comacc22.getRuc());
-                    comacc4.setCodDoc(comacc22.getCodDoc());
+                    pendienteDevuelta.setConfigCorreo(guiaRemision.getConfigCorreo());
+                    pendienteDevuelta.setConfigAplicacion(guiaRemision.getConfigAplicacion());
+                    pendienteDevuelta.setAmbiente(guiaRemision.getAmbiente());
+                    pendienteDevuelta.setTipoEmision(guiaRemision.getTipoEmision());
+                    pendienteDevuelta.setRuc(guiaRemision.getRuc());
+                    pendienteDevuelta.setCodDoc(guiaRemision.getCodDoc());
                     // documento_ must be at least 7 characters, with the establishment in
                     // positions 0-2 and the emission point in 4-6. For example,
                     // "001-002-000000123" gives "001" and "002".
-                    comacc4.setEstablecimiento(documento_.Substring(0, 3));
-                    comacc4.setPtoEmision(documento_.Substring(4, 3));
-                    comacc4.setSecuencial(comacc22.getSecuencial());
-                    comacc4.setAlterno(comacc22.getAlterno());
-                    comacc4.setFechaEmision(comacc22.getFechaEmision());
+                    pendienteDevuelta.setEstablecimiento(documento_.Substring(0, 3));
+                    pendienteDevuelta.setPtoEmision(documento_.Substring(4, 3));
+                    pendienteDevuelta.setSecuencial(guiaRemision.getSecuencial());
+                    pendienteDevuelta.setAlterno(guiaRemision.getAlterno());
+                    pendienteDevuelta.setFechaEmision(guiaRemision.getFechaEmision());
 
-                    objRespuesta = branelia.procesarComprobantePendiente(comacc4);
+                    objRespuesta = branelia.procesarComprobantePendiente(pendienteDevuelta);
                     RespuestaSRI = objRespuesta.getEstadoComprobante();
                 }
 
@@ -99,40 +99,40 @@ namespace AplicacionContable.FE.Fe
                 // below use the status of the latest answer held in objRespuesta.
                 if (RespuestaSRI == "PROCESANDOSE")
                 {
-                    DorraVio.TiposComprobantes.ComprobantePendiente comacc3 = new DorraVio.TiposComprobantes.ComprobantePendiente();
+                    DorraVio.TiposComprobantes.ComprobantePendiente pendienteProcesandose = new DorraVio.TiposComprobantes.ComprobantePendiente();
 
-                    comacc3.setConfigCorreo(comacc22.getConfigCorreo());
-                    comacc3.setConfigAplicacion(comacc22.getConfigAplicacion());
-                    comacc3.setAmbiente(comacc22.getAmbiente());
-                    comacc3.setTipoEmision(comacc22.getTipoEmision());
-                    comacc3.setRuc(comacc22.getRuc());
-                    comacc3.setCodDoc(comacc22.getCodDoc());
-                    comacc3.setEstablecimiento(documento_.Substring(0, 3));
-                    comacc3.setPtoEmision(documento_.Substring(4, 3));
-                    comacc3.setSecuencial(comacc22.getSecuencial());
-                    comacc3.setAlterno(comacc22.getAlterno());
-                    comacc3.setFechaEmision(comacc22.getFechaEmision());
+                    pendienteProcesandose.setConfigCorreo(guiaRemision.getConfigCorreo());
+                    pendienteProcesandose.setConfigAplicacion(guiaRemision.getConfigAplicacion());
+                    pendienteProcesandose.setAmbiente(guiaRemision.getAmbiente());
+                    pendienteProcesandose.setTipoEmision(guiaRemision.getTipoEmision());
+                    pendienteProcesandose.setRuc(guiaRemision.getRuc());
+                    pendienteProcesandose.setCodDoc(guiaRemision.getCodDoc());
+                    pendienteProcesandose.setEstablecimiento(documento_.Substring(0, 3));
+                    pendienteProcesandose.setPtoEmision(documento_.Substring(4, 3));
+                    pendienteProcesandose.setSecuencial(guiaRemision.getSecuencial());
+                    pendienteProcesandose.setAlterno(guiaRemision.getAlterno());
+                    pendienteProcesandose.setFechaEmision(guiaRemision.getFechaEmision());
 
-                    objRespuesta = branelia.procesarComprobantePendiente(comacc3);
+                    objRespuesta = branelia.procesarComprobantePendiente(pendienteProcesandose);
                     RespuestaSRI = objRespuesta.getEstadoComprobante();
                 }
                 if (RespuestaSRI == "ERROR")
                 {
-                    DorraVio.TiposComprobantes.ComprobantePendiente comacc2 = new DorraVio.TiposComprobantes.ComprobantePendiente();
+                    DorraVio.TiposComprobantes.ComprobantePendiente pendienteError = new DorraVio.TiposComprobantes.ComprobantePendiente();
 
-                    comacc2.setConfigCorreo(comacc22.getConfigCorreo());
-                    comacc2.setConfigAplicacion(comacc22.getConfigAplicacion());
-                    comacc2.setAmbiente(comacc22.getAmbiente());
-                    comacc2.setTipoEmision(comacc22.getTipoEmision());
-                    comacc2.setRuc(comacc22.getRuc());
-                    comacc2.setCodDoc(comacc22.getCodDoc());
-                    comacc2.setEstablecimiento(documento_.Substring(0, 3));
-                    comacc2.setPtoEmision(documento_.Substring(4, 3));
-                    comacc2.setSecuencial(comacc22.getSecuencial());
-                    comacc2.setAlterno(comacc22.getAlterno());
-                    comacc2.setFechaEmision(comacc22.getFechaEmision());
+                    pendienteError.setConfigCorreo(guiaRemision.getConfigCorreo());
+                    pendienteError.setConfigAplicacion(guiaRemision.getConfigAplicacion());
+                    pendienteError.setAmbiente(guiaRemision.getAmbiente());
+                    pendienteError.setTipoEmision(guiaRemision.getTipoEmision());
+                    pendienteError.setRuc(guiaRemision.getRuc());
+                    pendienteError.setCodDoc(guiaRemision.getCodDoc());
+                    pendienteError.setEstablecimiento(documento_.Substring(0, 3));
+                    pendienteError.setPtoEmision(documento_.Substring(4, 3));
+                    pendienteError.setSecuencial(guiaRemision.getSecuencial());
+                    pendienteError.setAlterno(guiaRemision.getAlterno());
+                    pendienteError.setFechaEmision(guiaRemision.getFechaEmision());
 
-                    objRespuesta = branelia.procesarComprobantePendiente(comacc2);
+                    objRespuesta = branelia.procesarComprobantePendiente(pendienteError);
                     RespuestaSRI = objRespuesta.getEstadoComprobante();
                 }
 
@@ -157,7 +157,7 @@ namespace AplicacionContable.FE.Fe
                     // returned, and the locally built key is used instead.
                     if (objRespuesta.getClaveAcceso().Length < 49)
                     {
-                        claveAcceso = comacc22.claveAcceso();
+                        claveAcceso = guiaRemision.claveAcceso();
                     }
                     else
                     {
@@ -257,7 +257,7 @@ namespace AplicacionContable.FE.Fe
                         // The signed XML is copied into the pending folder, overwriting any
                         // earlier copy. The folder is created if needed, and copy failures are
                         // ignored.
-                        string name = comacc22.getClaveAcc() + "_fir.xml";
+                        string name = guiaRemision.getClaveAcc() + "_fir.xml";
                         string sourceFile = Path.Combine(rutaautorizado + "\\Guías de Remisión\\", name);
                         if (File.Exists(sourceFile))
                         {
@@ -303,19 +303,19 @@ namespace AplicacionContable.FE.Fe
                             AplicacionContable.Utilidades.SimpleFileCopy osfc = new AplicacionContable.Utilidades.SimpleFileCopy();
                             
                             // Generar RIDE si no existe
-                            if (!File.Exists(rutaautorizado + "\\Guías de Remisión\\" + comacc22.getClaveAcc() + ".pdf"))
+                            if (!File.Exists(rutaautorizado + "\\Guías de Remisión\\" + guiaRemision.getClaveAcc() + ".pdf"))
                             {
                                 GeneraRIDE.Ridex rid = new GeneraRIDE.Ridex();
-                                XmlDocument xmlComp = comacc22.crearXMLComprobante();
+                                XmlDocument xmlComp = guiaRemision.crearXMLComprobante();
                                 if (fechaAutorizacion == "")
                                 {
                                     fechaAutorizacion = objRespuesta.getFechaAutorizacion().ToString();
                                 }
-                                rid.CrearRide(xmlComp, comacc22.getClaveAcc(),rutaautorizado + "\\Guías de Remisión\\" + comacc22.getClaveAcc() + ".pdf", rutalogo, fechaAutorizacion);
+                                rid.CrearRide(xmlComp, guiaRemision.getClaveAcc(),rutaautorizado + "\\Guías de Remisión\\" + guiaRemision.getClaveAcc() + ".pdf", rutalogo, fechaAutorizacion);
                             }
                             string nada = "";
 
-                            await RegeneraPDFAsync(rutaautorizado + "\\Guías de Remisión\\", comacc22.getClaveAcc(), numero_.ToString(), TipoDoc, fechaTxt,  nada);
+                            await RegeneraPDFAsync(rutaautorizado + "\\Guías de Remisión\\", guiaRemision.getClaveAcc(), numero_.ToString(), TipoDoc, fechaTxt,  nada);
 
                             Entidades.Client.Factura ofe = new Entidades.Client.Factura();
                             ruta_XML = "";
@@ -330,7 +330,7 @@ namespace AplicacionContable.FE.Fe
                                 ConfigCorreo objConfigCorreo = await ClsFacturacion.ObtenCofigCorreoAsync();
                                 string asunto = objConfigCorreo.getCorreoAsunto();
                                 string mensaje = await GeneraMensaje.crearMensajeCorreoAsync("04", numero_);
-                                string clave = comacc22.getClaveAcc();
+                                string clave = guiaRemision.getClaveAcc();
                                 string dir = rutaautorizado;
                                 string rutaXml = Path.Combine(dir, "Guías de Remisión", clave + ".xml");
                                 string rutaPdf = Path.Combine(dir, "Guías de Remisión", clave + ".pdf");
