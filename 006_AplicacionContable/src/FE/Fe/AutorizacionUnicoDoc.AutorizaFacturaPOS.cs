@@ -131,8 +131,6 @@ namespace AplicacionContable.FE.Fe
 
                 }
 
-                BraneLia factura2 = new BraneLia();
-
                 // The result is stored straight after submission, before the answer file is
                 // consulted. That way a state is recorded even if the steps below fail.
                 await GuardaResultadoDoctoAsync(doc, 1, respuesta.getClaveAcceso(), respuesta.getComprobanteID(), 0, RespuestaSRI, sMsg, respuesta.getNumeroAutorizacion(), documento_, respuesta.getFechaAutorizacion());

@@ -147,8 +147,6 @@ namespace AplicacionContable.FE.Fe
                     }
                 }
 
-                DorraVio.BraneLia facturas12 = new DorraVio.BraneLia();
-
                 // The result is saved now, before any status mapping. It is saved again further
                 // down, so the last write reflects the final respuesta.
                 await GuardaResultadoDoctoAsync(doc, 1, respuesta.getClaveAcceso(), respuesta.getComprobanteID(), 0, RespuestaSRI, msg, respuesta.getNumeroAutorizacion(), documento_, respuesta.getFechaAutorizacion());

@@ -167,7 +167,6 @@ namespace AplicacionContable.FE.Fe
                     }
                 }
 
-                BraneLia clsConsulta10 = new BraneLia();
                 string respuestaFINAL = "";
                 // This fires for every non-authorized result, including one already reported
                 // above. Because respuestaFINAL is still empty here, the body never carries a
