@@ -76,8 +76,8 @@ namespace AplicacionContable.FE.Fe
             // Invoices (TipoDoc 1) use their own deferred-mode lookup; other document types use
             // the company-wide one. The result is tri-state, and null is handled by the check
             // below.
-            bool? flag = ((TipoDoc == 1) ? await ModoFE_ResolverDiferidoFactura01Async(VariablesGlobales.CodEmpresa) : ((!(await ModoFE_EsDiferidoAsync(VariablesGlobales.CodEmpresa))) ? new bool?(value: false) : new bool?(value: true)));
-            SriFactura01PilotResult pilotoFactura01 = await SriFactura01PilotBridge.TryAuthorizeAsync(doc, TipoDoc, ambiente_, numero_, VariablesGlobales.CodEmpresa, flag).ConfigureAwait(continueOnCapturedContext: true);
+            bool? modoDiferido = TipoDoc == 1 ? await ModoFE_ResolverDiferidoFactura01Async(VariablesGlobales.CodEmpresa) : await ModoFE_EsDiferidoAsync(VariablesGlobales.CodEmpresa);
+            SriFactura01PilotResult pilotoFactura01 = await SriFactura01PilotBridge.TryAuthorizeAsync(doc, TipoDoc, ambiente_, numero_, VariablesGlobales.CodEmpresa, modoDiferido).ConfigureAwait(continueOnCapturedContext: true);
             // The pilot bridge gets the first chance at the document. When it says the legacy path
             // must not run, its status is returned as is and nothing below executes.
             if (!pilotoFactura01.RunLegacy)
@@ -86,10 +86,9 @@ namespace AplicacionContable.FE.Fe
                 return pilotoFactura01.LegacyStatus;
             }
 
-            bool flag2;
             // Only an explicit false continues to live sending. Both true and null (mode could not
             // be resolved) return "DIFERIDO" without contacting the authority.
-            if (!(!flag.GetValueOrDefault() && flag.HasValue))
+            if (modoDiferido != false)
             {
                 return "DIFERIDO";
             }
@@ -374,8 +373,7 @@ namespace AplicacionContable.FE.Fe
                                     rutasri3 = "";
                                 }
 
-                                flag2 = await EnvioCorreoApiHelper.EnviarCorreoPorApiAsync(configCorreo3, respuestaactual, vasunto3, Xcuerpo3, rutaxml3, rutasri3, rutapdf3, "https://mail.vendor.example/api/Mail/Enviar", rutalogo, "", "", "Bradaren");
-                                enviado = flag2;
+                                enviado = await EnvioCorreoApiHelper.EnviarCorreoPorApiAsync(configCorreo3, respuestaactual, vasunto3, Xcuerpo3, rutaxml3, rutasri3, rutapdf3, "https://mail.vendor.example/api/Mail/Enviar", rutalogo, "", "", "Bradaren");
                             }
                             catch (Exception ex)
                             {
