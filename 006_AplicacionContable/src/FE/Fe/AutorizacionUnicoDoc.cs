@@ -349,8 +349,7 @@ namespace AplicacionContable.FE.Fe
                             exeRide.CrearRide(xgendoc, myFactura.getClaveAcc(), rutaautorizado + "\\Facturas\\" + myFactura.getClaveAcc() + ".pdf", rutalogo, fechaAutorizacion);
                         }
 
-                        Entidades.Client.Factura ClaseFacturax = new Entidades.Client.Factura();
-                        respuestaactual = await ClaseFacturax.ObtenerCorreoClienteAsync(numero_, VariablesGlobales.CodEmpresa);
+                        respuestaactual = await new Entidades.Client.Factura().ObtenerCorreoClienteAsync(numero_, VariablesGlobales.CodEmpresa);
                         Diseno mydDiseno8 = new Diseno();
                         bool enviado = false;
                         // Addresses of 7 characters or fewer are treated as absent, and no
