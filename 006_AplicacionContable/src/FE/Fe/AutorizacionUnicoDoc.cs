@@ -312,7 +312,7 @@ namespace AplicacionContable.FE.Fe
                     try
                     {
                         await new Entidades.Client.Factura().ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
-                        SimpleFileCopy cosa = new SimpleFileCopy();
+                        SimpleFileCopy copiador = new SimpleFileCopy();
                         string path = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments) + "\\Bradaren\\XML\\";
                         // The authorized XML is copied from My Documents into the Facturas folder
                         // when present there. If it is missing in both places, the invoice is
@@ -321,7 +321,7 @@ namespace AplicacionContable.FE.Fe
                         {
                             if (File.Exists(path + myFactura.getClaveAcc() + ".xml"))
                             {
-                                cosa.Copiar(path, rutaautorizado + "\\Facturas\\", myFactura.getClaveAcc() + ".xml", myFactura.getClaveAcc() + ".xml");
+                                copiador.Copiar(path, rutaautorizado + "\\Facturas\\", myFactura.getClaveAcc() + ".xml", myFactura.getClaveAcc() + ".xml");
                             }
                             else
                             {
@@ -331,7 +331,7 @@ namespace AplicacionContable.FE.Fe
                         }
                         else if (File.Exists(path + myFactura.getClaveAcc() + ".xml"))
                         {
-                            cosa.Copiar(path, rutaautorizado + "\\Facturas\\", myFactura.getClaveAcc() + ".xml", myFactura.getClaveAcc() + ".xml");
+                            copiador.Copiar(path, rutaautorizado + "\\Facturas\\", myFactura.getClaveAcc() + ".xml", myFactura.getClaveAcc() + ".xml");
                         }
 
                         // The PDF is built only once. An existing PDF is never regenerated, even
