@@ -94,8 +94,7 @@ namespace AplicacionContable.Impuestos
             if (!LeerParametros(out mes, out anio, out pagoPrevio, out interesMora, out multa))
                 return false;
 
-            Entidades.Formulario103 f = new Entidades.Formulario103();
-            dtCasilleros = f.ObtenerCasilleros(VariablesGlobales.CodEmpresa, mes, anio, pagoPrevio, interesMora, multa);
+            dtCasilleros = new Entidades.Formulario103().ObtenerCasilleros(VariablesGlobales.CodEmpresa, mes, anio, pagoPrevio, interesMora, multa);
             gridCasilleros.DataSource = dtCasilleros;
             return true;
         }

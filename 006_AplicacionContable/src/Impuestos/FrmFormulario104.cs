@@ -92,8 +92,7 @@ namespace AplicacionContable.Impuestos
             {
                 return false;
             }
-            Entidades.Formulario104 f = new Entidades.Formulario104();
-            dtCasilleros = f.ObtenerCasilleros(VariablesGlobales.CodEmpresa, mes, anio, cAdq, cRet, pp, con0);
+            dtCasilleros = new Entidades.Formulario104().ObtenerCasilleros(VariablesGlobales.CodEmpresa, mes, anio, cAdq, cRet, pp, con0);
             gridCasilleros.DataSource = dtCasilleros;
             return true;
         }
