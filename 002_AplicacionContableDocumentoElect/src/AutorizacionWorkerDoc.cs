@@ -56,10 +56,10 @@ namespace AplicacionContable.DocumentoElectronicoWorker
 
                 // Regla de negocio: no se autoriza si la fecha de emisión del documento
                 // no es la del día (caducó).
-                var empFrz = new Factura(Convert.ToInt32(doc), VariablesGlobales.CodEmpresa);
+                var documentoGuardado = new Factura(Convert.ToInt32(doc), VariablesGlobales.CodEmpresa);
                 // Compares dates only, so any time of day on today's date passes. The emission
                 // date comes from the stored document, and fecha_ is never used.
-                bool mismoDia = DateTime.Today == empFrz.fecemis.Date;
+                bool mismoDia = DateTime.Today == documentoGuardado.fecemis.Date;
                 if (!mismoDia)
                 {
                     return "La fecha de emisión caducó";
@@ -134,8 +134,8 @@ namespace AplicacionContable.DocumentoElectronicoWorker
 
                 // Regla de negocio: no se autoriza si la fecha de emisión del documento
                 // no es la del día (caducó).
-                var empFrz = new Factura(Convert.ToInt32(doc), VariablesGlobales.CodEmpresa);
-                bool mismoDia = fechaFac.Date == empFrz.fecemis.Date;
+                var documentoGuardado = new Factura(Convert.ToInt32(doc), VariablesGlobales.CodEmpresa);
+                bool mismoDia = fechaFac.Date == documentoGuardado.fecemis.Date;
                 // Written to the same log as errors, so same-day rejections can be traced.
                 LogAuto("DIAG", $"[AutorizaFacturaPOS] doc={doc} mismoDia={mismoDia}");
 
@@ -177,7 +177,7 @@ namespace AplicacionContable.DocumentoElectronicoWorker
                 // zeros to nine digits; e.g. "001-002-123" gives "000000123". With no '-',
                 // LastIndexOf returns -1 and the whole string is used.
                 oPend.setSecuencial(documento_.Substring(documento_.LastIndexOf("-") + 1).PadLeft(9, '0'));
-                oPend.setFechaEmision(empFrz.fecemis.ToString("dd/MM/yyyy"));
+                oPend.setFechaEmision(documentoGuardado.fecemis.ToString("dd/MM/yyyy"));
 
                 // Queries the tax authority before signing, so a document already authorized in an
                 // earlier run is not signed and sent a second time.
@@ -257,10 +257,10 @@ namespace AplicacionContable.DocumentoElectronicoWorker
 
                 // Regla de negocio: no se autoriza si la fecha de emisión del documento
                 // no es la del día (caducó).
-                var empFrz = new DevolucionFactura(Convert.ToInt32(doc), VariablesGlobales.CodEmpresa);
+                var documentoGuardado = new DevolucionFactura(Convert.ToInt32(doc), VariablesGlobales.CodEmpresa);
                 // Credit notes follow the same rule as invoices, with the date taken from the
                 // stored DevolucionFactura.
-                if (DateTime.Today != empFrz.fecemis.Date)
+                if (DateTime.Today != documentoGuardado.fecemis.Date)
                 {
                     return "La fecha de emisión caducó";
                 }
@@ -326,8 +326,8 @@ namespace AplicacionContable.DocumentoElectronicoWorker
 
                 // Regla de negocio: no se autoriza si la fecha de emisión del documento
                 // no es la del día (caducó).
-                var empFrz = new Retencionp(Convert.ToInt32(doc), VariablesGlobales.CodEmpresa);
-                if (DateTime.Today != empFrz.fecha.Date)
+                var documentoGuardado = new Retencionp(Convert.ToInt32(doc), VariablesGlobales.CodEmpresa);
+                if (DateTime.Today != documentoGuardado.fecha.Date)
                 {
                     return "La fecha de emisión caducó";
                 }
@@ -358,7 +358,7 @@ namespace AplicacionContable.DocumentoElectronicoWorker
                 oPend.setEstablecimiento(documento_.Substring(0, 3));
                 oPend.setPtoEmision(documento_.Substring(4, 3));
                 oPend.setSecuencial(documento_.Substring(documento_.LastIndexOf("-") + 1).PadLeft(9, '0'));
-                oPend.setFechaEmision(empFrz.fecha.ToString("dd/MM/yyyy"));
+                oPend.setFechaEmision(documentoGuardado.fecha.ToString("dd/MM/yyyy"));
 
                 DorraVio.Respuesta.Respuesta oRespuesta = oBraneLia.procesarComprobantePendiente(oPend);
                 estado = oRespuesta.getEstadoComprobante() ?? "ERROR";
