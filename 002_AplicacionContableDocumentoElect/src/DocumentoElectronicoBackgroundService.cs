@@ -285,13 +285,13 @@ namespace AplicacionContable.DocumentoElectronicoWorker
             {
                 DateTime hoy = DateTime.Today;
                 // Window covers six calendar days, today plus the five before it, in local time.
-                DateTime hacer5Dias = hoy.AddDays(-5);
+                DateTime hace5Dias = hoy.AddDays(-5);
 
                 ArticuloProv3 emd = new ArticuloProv3();
 
                 // Consultar facturas y retenciones recientes de la empresa
-                DataTable facturas = emd.ObtenerProv_Compras_PorRangoFechas(companyId, "Factura", hacer5Dias, hoy);
-                DataTable retenciones = emd.ObtenerProv4_PorRangoFechas(companyId, "RETVenta", hacer5Dias, hoy);
+                DataTable facturas = emd.ObtenerProv_Compras_PorRangoFechas(companyId, "Factura", hace5Dias, hoy);
+                DataTable retenciones = emd.ObtenerProv4_PorRangoFechas(companyId, "RETVenta", hace5Dias, hoy);
 
                 List<string> claves = new List<string>();
 
