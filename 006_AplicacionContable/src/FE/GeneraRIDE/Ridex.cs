@@ -625,7 +625,7 @@ namespace GeneraRIDE
             {
                 PdfPTable tableGuia = new PdfPTable(1);
 
-                XmlNodeList detallesL = ((XmlElement)element).GetElementsByTagName("detalle");
+                XmlNodeList detallesL = element.GetElementsByTagName("detalle");
                 XmlNodeList infoAdicional = element.GetElementsByTagName("detAdicional");
                 int cc = infoAdicional.Count;
 
