@@ -353,8 +353,7 @@ namespace AplicacionContable.FE.Fe
                         // enviada", even though this is a shipping guide.
                         RespuestaSRI = "Factura autorizada y enviada";
 
-                        Entidades.Client.Fe cFE = new Entidades.Client.Fe();
-                        await cFE.ActualizarEstadoEnvioAsync(clave, 1);
+                        await new Entidades.Client.Fe().ActualizarEstadoEnvioAsync(clave, 1);
                         bEnviado = 1;
                     }
 
@@ -461,8 +460,7 @@ namespace AplicacionContable.FE.Fe
                     // autorizacion holds.
                     fecAut = await new Entidades.Client.FeFacturador().ObtenerFechaAutAsync(autorizacion, VariablesGlobales.CodEmpresa);
 
-                    GeneraRIDE.Ridex rx = new GeneraRIDE.Ridex();
-                    rx.CrearRide(xmlComprobante, autorizacion, rutaPDF, rutalogo, fecAut);
+                    new GeneraRIDE.Ridex().CrearRide(xmlComprobante, autorizacion, rutaPDF, rutalogo, fecAut);
                 }
             }
             catch (Exception ex)
@@ -785,8 +783,7 @@ namespace AplicacionContable.FE.Fe
             if (tipo == "Facturas")
             {
                 var factura = await FacturaFromXml.CargarFacturaDesdeRutaAsync(xmlPath);
-                var branelia = new BraneLia();
-                respuesta = branelia.procesarComprobante(factura, true);
+                respuesta = new BraneLia().procesarComprobante(factura, true);
             }
             return respuesta;
         }

@@ -269,8 +269,7 @@ namespace AplicacionContable.FE.Fe
                     string numeroDocumento = "";
                     await RegeneraPDFAsync(rutaautorizado + "\\Guías de Remisión\\", Retencion.getClaveAcc(), numero_.ToString(), TipoDoc, fechaTxt, numeroDocumento);
                     string destinatarios = "";
-                    Entidades.Client.Factura objEntFactura = new Entidades.Client.Factura();
-                    destinatarios = await objEntFactura.ObtenerCorreoClienteAsync(Convert.ToInt32(doc.ToString()), VariablesGlobales.CodEmpresa);
+                    destinatarios = await new Entidades.Client.Factura().ObtenerCorreoClienteAsync(Convert.ToInt32(doc.ToString()), VariablesGlobales.CodEmpresa);
 
                     bool emailEnviado = false;
 
@@ -396,8 +395,7 @@ namespace AplicacionContable.FE.Fe
                     // the API email.
                     if (respuesta.getCorreoEnviado())
                     {
-                        Entidades.Client.Fe objFe = new Entidades.Client.Fe();
-                        await objFe.ActualizarEstadoEnvioAsync(respuesta.getClaveAcceso(), 1);
+                        await new Entidades.Client.Fe().ActualizarEstadoEnvioAsync(respuesta.getClaveAcceso(), 1);
                     }
 
                 }

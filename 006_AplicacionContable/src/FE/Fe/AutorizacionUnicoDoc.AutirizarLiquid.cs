@@ -341,8 +341,7 @@ namespace AplicacionContable.FE.Fe
                             if (pEnvioOk)
                             {
                                 validaAutorizacion = "Factura autorizada y enviada";
-                                Entidades.Client.Fe xDato = new Entidades.Client.Fe();
-                                await xDato.ActualizarEstadoEnvioAsync(nameFic, 1);
+                                await new Entidades.Client.Fe().ActualizarEstadoEnvioAsync(nameFic, 1);
                                 bEnviado = 1;
                             }
                         }
@@ -395,8 +394,7 @@ namespace AplicacionContable.FE.Fe
                     if (respuesta.getCorreoEnviado())
                     {
 
-                        Entidades.Client.Fe xDato = new Entidades.Client.Fe();
-                        await xDato.ActualizarEstadoEnvioAsync(respuesta.getClaveAcceso(), 1);
+                        await new Entidades.Client.Fe().ActualizarEstadoEnvioAsync(respuesta.getClaveAcceso(), 1);
                     }
 
                 }

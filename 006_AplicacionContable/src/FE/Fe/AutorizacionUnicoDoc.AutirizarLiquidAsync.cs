@@ -368,25 +368,21 @@ namespace AplicacionContable.FE.Fe
 				if (respuesta.getEstadoComprobante() != "AUTORIZADO" && validaAutorizacion == ""){
 					if (respuesta.getEstadoComprobante() == "DEVUELTA")
 					{
-						Compra rempda = new Compra();
-						await rempda.ActualizarStatusSRIAsync("DEV", respuesta.getClaveAcceso(), VariablesGlobales.CodEmpresa);
+						await new Compra().ActualizarStatusSRIAsync("DEV", respuesta.getClaveAcceso(), VariablesGlobales.CodEmpresa);
 					}
 					else if (respuesta.getEstadoComprobante() == "ERROR")
 					{
-						Compra rempda = new Compra();
-						await rempda.ActualizarStatusSRIAsync("ERR", respuesta.getClaveAcceso(), VariablesGlobales.CodEmpresa);
+						await new Compra().ActualizarStatusSRIAsync("ERR", respuesta.getClaveAcceso(), VariablesGlobales.CodEmpresa);
 					}
 					else if (respuesta.getEstadoComprobante() == "NO AUTORIZADO")
 					{
-						Compra rempda = new Compra();
-						await rempda.ActualizarStatusSRIAsync("NOA", respuesta.getClaveAcceso(), VariablesGlobales.CodEmpresa);
+						await new Compra().ActualizarStatusSRIAsync("NOA", respuesta.getClaveAcceso(), VariablesGlobales.CodEmpresa);
 					}
 					else if (respuesta.getEstadoComprobante() != "AUTORIZADO")
 					{
 						if (respuesta.getEstadoComprobante() == "FIRMADO")
 						{
-							Compra rempda = new Compra();
-							await rempda.ActualizarStatusSRIAsync("FIR", respuesta.getClaveAcceso(), VariablesGlobales.CodEmpresa);
+							await new Compra().ActualizarStatusSRIAsync("FIR", respuesta.getClaveAcceso(), VariablesGlobales.CodEmpresa);
 						}
 					}
 				}

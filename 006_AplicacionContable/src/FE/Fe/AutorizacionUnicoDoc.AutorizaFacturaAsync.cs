@@ -243,28 +243,23 @@ namespace AplicacionContable.FE.Fe
                     // FIRMADO→FIR. Any other state leaves the status unchanged.
                     if (respuesta.getEstadoComprobante() == "DEVUELTA")
                     {
-                        Entidades.Client.Factura clfact = new Entidades.Client.Factura();
-                        await clfact.ActualizarStatusSRIAsync("DEV", numero_, VariablesGlobales.CodEmpresa);
+                        await new Entidades.Client.Factura().ActualizarStatusSRIAsync("DEV", numero_, VariablesGlobales.CodEmpresa);
                     }
                     else if (respuesta.getEstadoComprobante() == "ERROR")
                     {
-                        Entidades.Client.Factura clfact = new Entidades.Client.Factura();
-                        await clfact.ActualizarStatusSRIAsync("ERR", numero_, VariablesGlobales.CodEmpresa);
+                        await new Entidades.Client.Factura().ActualizarStatusSRIAsync("ERR", numero_, VariablesGlobales.CodEmpresa);
                     }
                     else if (respuesta.getEstadoComprobante() == "NO AUTORIZADO")
                     {
-                        Entidades.Client.Factura clfact = new Entidades.Client.Factura();
-                        await clfact.ActualizarStatusSRIAsync("NOA", numero_, VariablesGlobales.CodEmpresa);
+                        await new Entidades.Client.Factura().ActualizarStatusSRIAsync("NOA", numero_, VariablesGlobales.CodEmpresa);
                     }
                     else if (respuesta.getEstadoComprobante() == "AUTORIZADO")
                     {
-                        Entidades.Client.Factura clfact = new Entidades.Client.Factura();
-                        await clfact.ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
+                        await new Entidades.Client.Factura().ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
                     }
                     else if (respuesta.getEstadoComprobante() == "FIRMADO")
                     {
-                        Entidades.Client.Factura clfact = new Entidades.Client.Factura();
-                        await clfact.ActualizarStatusSRIAsync("FIR", numero_, VariablesGlobales.CodEmpresa);
+                        await new Entidades.Client.Factura().ActualizarStatusSRIAsync("FIR", numero_, VariablesGlobales.CodEmpresa);
                     }
 
 
@@ -404,21 +399,18 @@ namespace AplicacionContable.FE.Fe
                         // it as 0.
                         if (enviado == true)
                         {
-                            Entidades.Client.Fe clfe = new Entidades.Client.Fe();
-                            await clfe.ActualizarEstadoEnvioAsync(factura.getClaveAcc(), 1);
+                            await new Entidades.Client.Fe().ActualizarEstadoEnvioAsync(factura.getClaveAcc(), 1);
                         }
                         await GuardaResultadoDoctoAsync(doc, 1, respuesta.getClaveAcceso(), respuesta.getComprobanteID(), enviado == true ? 1 : 0, respuesta.getEstadoComprobante(), sMsg, respuesta.getNumeroAutorizacion(), documento_, respuesta.getFechaAutorizacion());
                         // This repeats the status mapping after sending, so the invoice's SRI
                         // status reflects the service's state even if an earlier update failed.
                         if (respuesta.getEstadoComprobante() == "AUTORIZADO")
                         {
-                            Entidades.Client.Factura clfact = new Entidades.Client.Factura();
-                            await clfact.ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
+                            await new Entidades.Client.Factura().ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
                         }
                         else if (respuesta.getEstadoComprobante() == "FIRMADO")
                         {
-                            Entidades.Client.Factura clfact = new Entidades.Client.Factura();
-                            await clfact.ActualizarStatusSRIAsync("FIR", numero_, VariablesGlobales.CodEmpresa);
+                            await new Entidades.Client.Factura().ActualizarStatusSRIAsync("FIR", numero_, VariablesGlobales.CodEmpresa);
                         }
 
 
@@ -441,28 +433,23 @@ namespace AplicacionContable.FE.Fe
                         {
                             if (respuesta.getEstadoComprobante() == "DEVUELTA")
                             {
-                                Entidades.Client.Factura clfact = new Entidades.Client.Factura();
-                                await clfact.ActualizarStatusSRIAsync("DEV", numero_, VariablesGlobales.CodEmpresa);
+                                await new Entidades.Client.Factura().ActualizarStatusSRIAsync("DEV", numero_, VariablesGlobales.CodEmpresa);
                             }
                             else if (respuesta.getEstadoComprobante() == "ERROR")
                             {
-                                Entidades.Client.Factura clfact = new Entidades.Client.Factura();
-                                await clfact.ActualizarStatusSRIAsync("ERR", numero_, VariablesGlobales.CodEmpresa);
+                                await new Entidades.Client.Factura().ActualizarStatusSRIAsync("ERR", numero_, VariablesGlobales.CodEmpresa);
                             }
                             else if (respuesta.getEstadoComprobante() == "NO AUTORIZADO")
                             {
-                                Entidades.Client.Factura clfact = new Entidades.Client.Factura();
-                                await clfact.ActualizarStatusSRIAsync("NOA", numero_, VariablesGlobales.CodEmpresa);
+                                await new Entidades.Client.Factura().ActualizarStatusSRIAsync("NOA", numero_, VariablesGlobales.CodEmpresa);
                             }
                             else if (respuesta.getEstadoComprobante() == "AUTORIZADO")
                             {
-                                Entidades.Client.Factura clfact = new Entidades.Client.Factura();
-                                await clfact.ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
+                                await new Entidades.Client.Factura().ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
                             }
                             else if (respuesta.getEstadoComprobante() == "FIRMADO")
                             {
-                                Entidades.Client.Factura clfact = new Entidades.Client.Factura();
-                                await clfact.ActualizarStatusSRIAsync("FIR", numero_, VariablesGlobales.CodEmpresa);
+                                await new Entidades.Client.Factura().ActualizarStatusSRIAsync("FIR", numero_, VariablesGlobales.CodEmpresa);
                             }
 
                         }
@@ -513,8 +500,7 @@ namespace AplicacionContable.FE.Fe
                                         // is left unchanged.
                                         if (ValorEstado1.ToString() == "AUTORIZADO")
                                         {
-                                            Entidades.Client.Factura clfact = new Entidades.Client.Factura();
-                                            await clfact.ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
+                                            await new Entidades.Client.Factura().ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
                                         }
                                     }
                                     catch (Exception)

@@ -221,36 +221,31 @@ namespace AplicacionContable.FE.Fe
                     // state, including an empty one, leaves the stored status unchanged.
                     if (respuesta.getEstadoComprobante() == "DEVUELTA")
                     {
-                        Factura Fad = new Factura();
-                        await Fad.ActualizarStatusSRIAsync("DEV", numero_, VariablesGlobales.CodEmpresa);
+                        await new Factura().ActualizarStatusSRIAsync("DEV", numero_, VariablesGlobales.CodEmpresa);
                     }
                     else
                     {
                         if (respuesta.getEstadoComprobante() == "ERROR")
                         {
-                            Factura Fad = new Factura();
-                            await Fad.ActualizarStatusSRIAsync("ERR", numero_, VariablesGlobales.CodEmpresa);
+                            await new Factura().ActualizarStatusSRIAsync("ERR", numero_, VariablesGlobales.CodEmpresa);
                         }
                         else
                         {
                             if (respuesta.getEstadoComprobante() == "NO AUTORIZADO")
                             {
-                                Factura Fad = new Factura();
-                                await Fad.ActualizarStatusSRIAsync("NOA", numero_, VariablesGlobales.CodEmpresa);
+                                await new Factura().ActualizarStatusSRIAsync("NOA", numero_, VariablesGlobales.CodEmpresa);
                             }
                             else
                             {
                                 if (respuesta.getEstadoComprobante() == "AUTORIZADO")
                                 {
-                                    Factura Fad = new Factura();
-                                    await Fad.ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
+                                    await new Factura().ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
                                 }
                                 else
                                 {
                                     if (respuesta.getEstadoComprobante() == "FIRMADO")
                                     {
-                                        Factura Fad = new Factura();
-                                        await Fad.ActualizarStatusSRIAsync("FIR", numero_, VariablesGlobales.CodEmpresa);
+                                        await new Factura().ActualizarStatusSRIAsync("FIR", numero_, VariablesGlobales.CodEmpresa);
                                     }
 
                                 }
@@ -349,8 +344,7 @@ namespace AplicacionContable.FE.Fe
                             enviado = false;
                         if (enviado == true)
                         {
-                            var Fe = new Entidades.Client.Fe();
-                            await Fe.ActualizarEstadoEnvioAsync(factura.getClaveAcc(), 1);
+                            await new Entidades.Client.Fe().ActualizarEstadoEnvioAsync(factura.getClaveAcc(), 1);
                         }
 
                         // The sent flag is stored as 1 or 0 alongside the final response state.
@@ -358,15 +352,13 @@ namespace AplicacionContable.FE.Fe
 
                         if (respuesta.getEstadoComprobante() == "AUTORIZADO")
                         {
-                            Factura Fad = new Factura();
-                            await Fad.ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
+                            await new Factura().ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
                         }
                         else
                         {
                             if (respuesta.getEstadoComprobante() == "FIRMADO")
                             {
-                                Factura Fad = new Factura();
-                                await Fad.ActualizarStatusSRIAsync("FIR", numero_, VariablesGlobales.CodEmpresa);
+                                await new Factura().ActualizarStatusSRIAsync("FIR", numero_, VariablesGlobales.CodEmpresa);
                             }
 
                         }
@@ -387,36 +379,31 @@ namespace AplicacionContable.FE.Fe
                         {
                             if (respuesta.getEstadoComprobante() == "DEVUELTA")
                             {
-                                Factura Fad = new Factura();
-                                await Fad.ActualizarStatusSRIAsync("DEV", numero_, VariablesGlobales.CodEmpresa);
+                                await new Factura().ActualizarStatusSRIAsync("DEV", numero_, VariablesGlobales.CodEmpresa);
                             }
                             else
                             {
                                 if (respuesta.getEstadoComprobante() == "ERROR")
                                 {
-                                    Factura Fad = new Factura();
-                                    await Fad.ActualizarStatusSRIAsync("ERR", numero_, VariablesGlobales.CodEmpresa);
+                                    await new Factura().ActualizarStatusSRIAsync("ERR", numero_, VariablesGlobales.CodEmpresa);
                                 }
                                 else
                                 {
                                     if (respuesta.getEstadoComprobante() == "NO AUTORIZADO")
                                     {
-                                        Factura Fad = new Factura();
-                                        await Fad.ActualizarStatusSRIAsync("NOA", numero_, VariablesGlobales.CodEmpresa);
+                                        await new Factura().ActualizarStatusSRIAsync("NOA", numero_, VariablesGlobales.CodEmpresa);
                                     }
                                     else
                                     {
                                         if (respuesta.getEstadoComprobante() == "AUTORIZADO")
                                         {
-                                            Factura Fad = new Factura();
-                                            await Fad.ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
+                                            await new Factura().ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
                                         }
                                         else
                                         {
                                             if (respuesta.getEstadoComprobante() == "FIRMADO")
                                             {
-                                                Factura Fad = new Factura();
-                                                await Fad.ActualizarStatusSRIAsync("FIR", numero_, VariablesGlobales.CodEmpresa);
+                                                await new Factura().ActualizarStatusSRIAsync("FIR", numero_, VariablesGlobales.CodEmpresa);
                                             }
 
                                         }
@@ -474,8 +461,7 @@ namespace AplicacionContable.FE.Fe
                                         // date.
                                         if (row.ToString() == "AUTORIZADO")
                                         {
-                                            Factura Fad = new Factura();
-                                            await Fad.ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
+                                            await new Factura().ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
 
                                         }
 

@@ -215,28 +215,23 @@ namespace AplicacionContable.FE.Fe
                     // stored status untouched.
                     if (respuesta.getEstadoComprobante() == "DEVUELTA")
                     {
-                        Entidades.Client.Factura facts = new Entidades.Client.Factura();
-                        await facts.ActualizarStatusSRIAsync("DEV", numero_, VariablesGlobales.CodEmpresa);
+                        await new Entidades.Client.Factura().ActualizarStatusSRIAsync("DEV", numero_, VariablesGlobales.CodEmpresa);
                     }
                     else if (respuesta.getEstadoComprobante() == "ERROR")
                     {
-                        Entidades.Client.Factura facts = new Entidades.Client.Factura();
-                        await facts.ActualizarStatusSRIAsync("ERR", numero_, VariablesGlobales.CodEmpresa);
+                        await new Entidades.Client.Factura().ActualizarStatusSRIAsync("ERR", numero_, VariablesGlobales.CodEmpresa);
                     }
                     else if (respuesta.getEstadoComprobante() == "NO AUTORIZADO")
                     {
-                        Entidades.Client.Factura facts = new Entidades.Client.Factura();
-                        await facts.ActualizarStatusSRIAsync("NOA", numero_, VariablesGlobales.CodEmpresa);
+                        await new Entidades.Client.Factura().ActualizarStatusSRIAsync("NOA", numero_, VariablesGlobales.CodEmpresa);
                     }
                     else if (respuesta.getEstadoComprobante() == "AUTORIZADO")
                     {
-                        Entidades.Client.Factura facts = new Entidades.Client.Factura();
-                        await facts.ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
+                        await new Entidades.Client.Factura().ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
                     }
                     else if (respuesta.getEstadoComprobante() == "FIRMADO")
                     {
-                        Entidades.Client.Factura facts = new Entidades.Client.Factura();
-                        await facts.ActualizarStatusSRIAsync("FIR", numero_, VariablesGlobales.CodEmpresa);
+                        await new Entidades.Client.Factura().ActualizarStatusSRIAsync("FIR", numero_, VariablesGlobales.CodEmpresa);
                     }
 
                     // Records the pending-query state after mapping, overwriting the earlier save.
@@ -277,8 +272,7 @@ namespace AplicacionContable.FE.Fe
                 {
                     try
                     {
-                        Entidades.Client.Factura facts = new Entidades.Client.Factura();
-                        await facts.ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
+                        await new Entidades.Client.Factura().ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
                         string destino = System.Environment.GetFolderPath(Environment.SpecialFolder.Personal) + @"\Bradaren\XML\";
                         AplicacionContable.Utilidades.SimpleFileCopy Documentos = new AplicacionContable.Utilidades.SimpleFileCopy();
                         // The local Documents\Bradaren\XML folder is the source for the authorized
@@ -358,28 +352,23 @@ namespace AplicacionContable.FE.Fe
                         {
                             if (respuesta.getEstadoComprobante() == "DEVUELTA")
                             {
-                                Entidades.Client.Factura facts = new Entidades.Client.Factura();
-                                await facts.ActualizarStatusSRIAsync("DEV", numero_, VariablesGlobales.CodEmpresa);
+                                await new Entidades.Client.Factura().ActualizarStatusSRIAsync("DEV", numero_, VariablesGlobales.CodEmpresa);
                             }
                             else if (respuesta.getEstadoComprobante() == "ERROR")
                             {
-                                Entidades.Client.Factura facts = new Entidades.Client.Factura();
-                                await facts.ActualizarStatusSRIAsync("ERR", numero_, VariablesGlobales.CodEmpresa);
+                                await new Entidades.Client.Factura().ActualizarStatusSRIAsync("ERR", numero_, VariablesGlobales.CodEmpresa);
                             }
                             else if (respuesta.getEstadoComprobante() == "NO AUTORIZADO")
                             {
-                                Entidades.Client.Factura facts = new Entidades.Client.Factura();
-                                await facts.ActualizarStatusSRIAsync("NOA", numero_, VariablesGlobales.CodEmpresa);
+                                await new Entidades.Client.Factura().ActualizarStatusSRIAsync("NOA", numero_, VariablesGlobales.CodEmpresa);
                             }
                             else if (respuesta.getEstadoComprobante() == "AUTORIZADO")
                             {
-                                Entidades.Client.Factura facts = new Entidades.Client.Factura();
-                                await facts.ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
+                                await new Entidades.Client.Factura().ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
                             }
                             else if (respuesta.getEstadoComprobante() == "FIRMADO")
                             {
-                                Entidades.Client.Factura facts = new Entidades.Client.Factura();
-                                await facts.ActualizarStatusSRIAsync("FIR", numero_, VariablesGlobales.CodEmpresa);
+                                await new Entidades.Client.Factura().ActualizarStatusSRIAsync("FIR", numero_, VariablesGlobales.CodEmpresa);
                             }
                         }
                         else
@@ -418,8 +407,7 @@ namespace AplicacionContable.FE.Fe
                                     {
                                         if (itemauto.ToString() == "AUTORIZADO")
                                         {
-                                            Entidades.Client.Factura facts = new Entidades.Client.Factura();
-                                            await facts.ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
+                                            await new Entidades.Client.Factura().ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
                                         }
                                     }
                                     catch (Exception) { }

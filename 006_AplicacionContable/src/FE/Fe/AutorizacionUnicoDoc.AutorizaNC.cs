@@ -405,8 +405,7 @@ namespace AplicacionContable.FE.Fe
                                 if (seEnvio)
                                 {
                                     validaAutorizacion = "Factura autorizada y enviada";
-                                    var GFE = new Entidades.Client.Fe();
-                                    await GFE.ActualizarEstadoEnvioAsync(claveAcc, 1);
+                                    await new Entidades.Client.Fe().ActualizarEstadoEnvioAsync(claveAcc, 1);
                                 }
                             }
                         }
@@ -424,15 +423,13 @@ namespace AplicacionContable.FE.Fe
                             {
                                 if (FERespuesta.getEstadoComprobante() == "AUTORIZADO")
                                 {
-                                    var GCreditos = new Entidades.Client.DevolucionFactura();
-                                    await GCreditos.ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
+                                    await new Entidades.Client.DevolucionFactura().ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
                                 }
                                 else
                                 {
                                     if (FERespuesta.getEstadoComprobante() == "FIRMADO")
                                     {
-                                        var GCreditos = new Entidades.Client.DevolucionFactura();
-                                        await GCreditos.ActualizarStatusSRIAsync("FIR", numero_, VariablesGlobales.CodEmpresa);
+                                        await new Entidades.Client.DevolucionFactura().ActualizarStatusSRIAsync("FIR", numero_, VariablesGlobales.CodEmpresa);
                                     }
 
                                 }
@@ -457,36 +454,31 @@ namespace AplicacionContable.FE.Fe
                         {
                             if (FERespuesta.getEstadoComprobante() == "DEVUELTA")
                             {
-                                var GCreditos = new Entidades.Client.DevolucionFactura();
-                                await GCreditos.ActualizarStatusSRIAsync("DEV", numero_, VariablesGlobales.CodEmpresa);
+                                await new Entidades.Client.DevolucionFactura().ActualizarStatusSRIAsync("DEV", numero_, VariablesGlobales.CodEmpresa);
                             }
                             else
                             {
                                 if (FERespuesta.getEstadoComprobante() == "ERROR")
                                 {
-                                    var GCreditos = new Entidades.Client.DevolucionFactura();
-                                    await GCreditos.ActualizarStatusSRIAsync("ERR", numero_, VariablesGlobales.CodEmpresa);
+                                    await new Entidades.Client.DevolucionFactura().ActualizarStatusSRIAsync("ERR", numero_, VariablesGlobales.CodEmpresa);
                                 }
                                 else
                                 {
                                     if (FERespuesta.getEstadoComprobante() == "NO AUTORIZADO")
                                     {
-                                        var GCreditos = new Entidades.Client.DevolucionFactura();
-                                        await GCreditos.ActualizarStatusSRIAsync("NOA", numero_, VariablesGlobales.CodEmpresa);
+                                        await new Entidades.Client.DevolucionFactura().ActualizarStatusSRIAsync("NOA", numero_, VariablesGlobales.CodEmpresa);
                                     }
                                     else
                                     {
                                         if (FERespuesta.getEstadoComprobante() == "AUTORIZADO")
                                         {
-                                            var GCreditos = new Entidades.Client.DevolucionFactura();
-                                            await GCreditos.ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
+                                            await new Entidades.Client.DevolucionFactura().ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
                                         }
                                         else
                                         {
                                             if (FERespuesta.getEstadoComprobante() == "FIRMADO")
                                             {
-                                                var GCreditos = new Entidades.Client.DevolucionFactura();
-                                                await GCreditos.ActualizarStatusSRIAsync("FIR", numero_, VariablesGlobales.CodEmpresa);
+                                                await new Entidades.Client.DevolucionFactura().ActualizarStatusSRIAsync("FIR", numero_, VariablesGlobales.CodEmpresa);
                                             }
 
                                         }
@@ -546,8 +538,7 @@ namespace AplicacionContable.FE.Fe
                                     {
                                         if (elemento.ToString() == "AUTORIZADO")
                                         {
-                                            var GCreditos = new Entidades.Client.DevolucionFactura();
-                                            await GCreditos.ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
+                                            await new Entidades.Client.DevolucionFactura().ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
                                             // An earlier message is never overwritten.
                                             if (validaAutorizacion.Length == 0)
                                             {

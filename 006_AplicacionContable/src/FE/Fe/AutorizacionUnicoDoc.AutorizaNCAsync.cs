@@ -410,8 +410,7 @@ namespace AplicacionContable.FE.Fe
                                     if (sEnviado)
                                     {
                                         validaAutorizacion = "Factura autorizada y enviada";
-                                        var objFec = new Entidades.Client.Fe();
-                                        await objFec.ActualizarEstadoEnvioAsync(clave, 1);
+                                        await new Entidades.Client.Fe().ActualizarEstadoEnvioAsync(clave, 1);
                                     }
                                 }
 
@@ -432,13 +431,11 @@ namespace AplicacionContable.FE.Fe
                             }
                             else if (respuesta.getEstadoComprobante() == "AUTORIZADO")
                             {
-                                var objrem = new Entidades.Client.DevolucionFactura();
-                                await objrem.ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
+                                await new Entidades.Client.DevolucionFactura().ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
                             }
                             else if (respuesta.getEstadoComprobante() == "FIRMADO")
                             {
-                                var objrem = new Entidades.Client.DevolucionFactura();
-                                await objrem.ActualizarStatusSRIAsync("FIR", numero_, VariablesGlobales.CodEmpresa);
+                                await new Entidades.Client.DevolucionFactura().ActualizarStatusSRIAsync("FIR", numero_, VariablesGlobales.CodEmpresa);
                             }
 
                         }
@@ -461,28 +458,23 @@ namespace AplicacionContable.FE.Fe
                                 // leaves the status unchanged.
                                 if (respuesta.getEstadoComprobante() == "DEVUELTA")
                                 {
-                                    var objrem = new Entidades.Client.DevolucionFactura();
-                                    await objrem.ActualizarStatusSRIAsync("DEV", numero_, VariablesGlobales.CodEmpresa);
+                                    await new Entidades.Client.DevolucionFactura().ActualizarStatusSRIAsync("DEV", numero_, VariablesGlobales.CodEmpresa);
                                 }
                                 else if (respuesta.getEstadoComprobante() == "ERROR")
                                 {
-                                    var objrem = new Entidades.Client.DevolucionFactura();
-                                    await objrem.ActualizarStatusSRIAsync("ERR", numero_, VariablesGlobales.CodEmpresa);
+                                    await new Entidades.Client.DevolucionFactura().ActualizarStatusSRIAsync("ERR", numero_, VariablesGlobales.CodEmpresa);
                                 }
                                 else if (respuesta.getEstadoComprobante() == "NO AUTORIZADO")
                                 {
-                                    var objrem = new Entidades.Client.DevolucionFactura();
-                                    await objrem.ActualizarStatusSRIAsync("NOA", numero_, VariablesGlobales.CodEmpresa);
+                                    await new Entidades.Client.DevolucionFactura().ActualizarStatusSRIAsync("NOA", numero_, VariablesGlobales.CodEmpresa);
                                 }
                                 else if (respuesta.getEstadoComprobante() == "AUTORIZADO")
                                 {
-                                    var objrem = new Entidades.Client.DevolucionFactura();
-                                    await objrem.ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
+                                    await new Entidades.Client.DevolucionFactura().ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
                                 }
                                 else if (respuesta.getEstadoComprobante() == "FIRMADO")
                                 {
-                                    var objrem = new Entidades.Client.DevolucionFactura();
-                                    await objrem.ActualizarStatusSRIAsync("FIR", numero_, VariablesGlobales.CodEmpresa);
+                                    await new Entidades.Client.DevolucionFactura().ActualizarStatusSRIAsync("FIR", numero_, VariablesGlobales.CodEmpresa);
                                 }
                             }
                             else
@@ -546,8 +538,7 @@ namespace AplicacionContable.FE.Fe
                                         {
                                             if (item.ToString() == "AUTORIZADO")
                                             {
-                                                var objrem = new Entidades.Client.DevolucionFactura();
-                                                await objrem.ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
+                                                await new Entidades.Client.DevolucionFactura().ActualizarStatusSRIAsync("AUT", numero_, VariablesGlobales.CodEmpresa);
                                                 // A message set earlier is kept, so this one is only
                                                 // a fallback.
                                                 if (validaAutorizacion.Length == 0)

@@ -372,8 +372,7 @@ namespace AplicacionContable.FE.Fe
                         if (blnCorreoEnviado)
                         {
                             validaAutorizacion = "Factura autorizada y enviada";
-                            Entidades.Client.Fe fe = new Entidades.Client.Fe();
-                            await fe.ActualizarEstadoEnvioAsync(nombreArchivo, 1);
+                            await new Entidades.Client.Fe().ActualizarEstadoEnvioAsync(nombreArchivo, 1);
                             bEnviado = 1;
                         }
                     }
@@ -407,8 +406,7 @@ namespace AplicacionContable.FE.Fe
                 // marked as sent as well.
                 if (respuesta.getCorreoEnviado())
                 {
-                    Entidades.Client.Fe fe = new Entidades.Client.Fe();
-                    await fe.ActualizarEstadoEnvioAsync(respuesta.getClaveAcceso(), 1);
+                    await new Entidades.Client.Fe().ActualizarEstadoEnvioAsync(respuesta.getClaveAcceso(), 1);
                 }
                 return validaAutorizacion;
             }
