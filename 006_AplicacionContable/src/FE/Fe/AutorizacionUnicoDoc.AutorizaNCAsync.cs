@@ -328,7 +328,7 @@ namespace AplicacionContable.FE.Fe
                                 await GuardaResultadoDoctoAsync(doc, TipoDoc, respuesta.getClaveAcceso(), respuesta.getComprobanteID(), 0, respuesta.getEstadoComprobante(), sMsg, respuesta.getNumeroAutorizacion(), documento_, respuesta.getFechaAutorizacion());
                             }
 
-                            string ruta_XML = "";
+                            string correoCliente = "";
                             try
                             {
                                 var objrem = new Entidades.Client.DevolucionFactura();
@@ -357,19 +357,19 @@ namespace AplicacionContable.FE.Fe
                                 string archpdf = "";
                                 await RegeneraPDFAsync($@"{rutaautorizado}\Notas de Crédito\", notaCredito.getClaveAcc(), numero_.ToString(), TipoDoc, fechaTxt, archpdf);
 
-                                ruta_XML = await new Entidades.Client.Factura().ObtenerCorreoPorClienteAsync(rem.codcliente, VariablesGlobales.CodEmpresa);
+                                correoCliente = await new Entidades.Client.Factura().ObtenerCorreoPorClienteAsync(rem.codcliente, VariablesGlobales.CodEmpresa);
 
                                 Diseno diseno = new Diseno();
                                 bool sEnviado = false;
                                 // A null customer address becomes "", and anything of 7 characters
                                 // or fewer is treated as no address, so no mail is sent.
-                                ruta_XML = (ruta_XML ?? "").Trim();
-                                if (ruta_XML.Length > 7)
+                                correoCliente = (correoCliente ?? "").Trim();
+                                if (correoCliente.Length > 7)
                                 {
-                                    DorraVio.Utiles.ConfigCorreo autorizacion = await Facturacion.ClsFacturacion.ObtenCofigCorreoAsync();
-                                    string resultadosctual = autorizacion.getCorreoAsunto();
+                                    DorraVio.Utiles.ConfigCorreo configCorreo = await Facturacion.ClsFacturacion.ObtenCofigCorreoAsync();
+                                    string asunto = configCorreo.getCorreoAsunto();
                                     string cRutaPdf = "";
-                                    string mensajesactual = await GeneraMensaje.crearMensajeCorreoAsync("04", numero_);
+                                    string cuerpo = await GeneraMensaje.crearMensajeCorreoAsync("04", numero_);
                                     string clave = notaCredito.getClaveAcc();
                                     string rutaXml = Path.Combine(rutaautorizado, "Notas de Crédito", clave + ".xml");
                                     string rutaPdf = Path.Combine(rutaautorizado, "Notas de Crédito", clave + ".pdf");
@@ -391,16 +391,16 @@ namespace AplicacionContable.FE.Fe
                                         cRutaPdf = rutalogo;
                                         // The last part of the path is the PDF, but cRutaPdf is
                                         // set to the logo path and passed as a separate argument.
-                                        sEnviado = await EnvioCorreoApiHelper.EnviarCorreoPorApiAsync(autorizacion, ruta_XML, resultadosctual, mensajesactual,
+                                        sEnviado = await EnvioCorreoApiHelper.EnviarCorreoPorApiAsync(configCorreo, correoCliente, asunto, cuerpo,
                                             rutaXml, rutaXmlSRI, rutaPdf, "https://api-correo.example/api/Mail/Enviar",
                                             cRutaPdf, "", "", "Bradaren").ConfigureAwait(false);
                                         // The serialized text is thrown away. These calls have no
                                         // effect beyond the cost of serializing.
-                                        JsonConvert.SerializeObject(new { clave, ruta_XML, sEnviado, rutaXml, rutaPdf, rutaXmlSRI });
+                                        JsonConvert.SerializeObject(new { clave, correoCliente, sEnviado, rutaXml, rutaPdf, rutaXmlSRI });
                                     }
                                     catch (Exception)
                                     {
-                                        JsonConvert.SerializeObject(new { clave, ruta_XML, rutaXml, rutaPdf, rutaXmlSRI });
+                                        JsonConvert.SerializeObject(new { clave, correoCliente, rutaXml, rutaPdf, rutaXmlSRI });
                                         sEnviado = false;
                                     }
 
