@@ -294,7 +294,7 @@ namespace Entidades.Client
             var opts = new System.Text.Json.JsonSerializerOptions(System.Text.Json.JsonSerializerDefaults.Web);
             foreach (var o in ops)
             {
-                if (o == null || !string.Equals(o.State, "Confirmed", StringComparison.Ordinal))
+                if (o == null || !string.Equals(o.State, DurableHttpOperationStates.Confirmed, StringComparison.Ordinal))
                 {
                     continue;
                 }

@@ -88,7 +88,7 @@ namespace Entidades.Client
         {
             var recuperadas = new List<AdelantoOperacionRecuperadaDto>();
             var pendientes = _durableOperations.LoadAll()
-                .Where(value => value != null && (value.State == "Pending" || value.State == "Confirmed"))
+                .Where(value => value != null && (value.State == DurableHttpOperationStates.Pending || value.State == DurableHttpOperationStates.Confirmed))
                 .Where(value =>
                     value.Route == "api/cobro/adelanto-atomico" ||
                     value.Route == "api/cobro/adelanto-editar" ||
@@ -255,7 +255,7 @@ namespace Entidades.Client
             try
             {
                 operation = PrepareDurableOperation(endpoint, input);
-                if (operation.State == "Confirmed" && !string.IsNullOrWhiteSpace(operation.ConfirmedResponse))
+                if (operation.State == DurableHttpOperationStates.Confirmed && !string.IsNullOrWhiteSpace(operation.ConfirmedResponse))
                 {
                     try
                     {
@@ -923,7 +923,7 @@ namespace Entidades.Client
         {
             try
             {
-                if (operation.State == "Confirmed" && !string.IsNullOrWhiteSpace(operation.ConfirmedResponse))
+                if (operation.State == DurableHttpOperationStates.Confirmed && !string.IsNullOrWhiteSpace(operation.ConfirmedResponse))
                 {
                     var confirmed = JsonSerializer.Deserialize<TResult>(
                         operation.ConfirmedResponse,

@@ -792,7 +792,7 @@ namespace Entidades.Client
         {
             DurableHttpOperation pending = _durableOperations.LoadAll()
                 .Where(value => value != null
-                    && (value.State == "Pending" || value.State == "Confirmed")
+                    && (value.State == DurableHttpOperationStates.Pending || value.State == DurableHttpOperationStates.Confirmed)
                     && string.Equals(
                         value.Route,
                         "api/compra/eliminar-atomico",
@@ -830,7 +830,7 @@ namespace Entidades.Client
             accion = (accion ?? "").Trim().ToUpperInvariant();
             DurableHttpOperation pending = _durableOperations.LoadAll()
                 .Where(value => value != null
-                    && (value.State == "Pending" || value.State == "Confirmed")
+                    && (value.State == DurableHttpOperationStates.Pending || value.State == DurableHttpOperationStates.Confirmed)
                     && string.Equals(
                         value.Route,
                         "api/compra/cambiar-estado-atomico",
@@ -905,7 +905,7 @@ namespace Entidades.Client
         {
             try
             {
-                if (operation.State == "Confirmed"
+                if (operation.State == DurableHttpOperationStates.Confirmed
                     && !string.IsNullOrWhiteSpace(operation.ConfirmedResponse))
                 {
                     try

@@ -425,7 +425,7 @@ namespace Entidades.Client
             return _durableOperations.LoadAll().Any(item =>
                 item != null &&
                 string.Equals(item.OperationId, key, StringComparison.OrdinalIgnoreCase) &&
-                string.Equals(item.State, "Applied", StringComparison.Ordinal));
+                string.Equals(item.State, DurableHttpOperationStates.Applied, StringComparison.Ordinal));
         }
 
         private static void CompletarErrorDurable<TResult>(TResult result, string body, int status)
@@ -507,7 +507,7 @@ namespace Entidades.Client
                 });
             writeKey(input, operation.OperationId);
 
-            if (operation.State == "Confirmed" &&
+            if (operation.State == DurableHttpOperationStates.Confirmed &&
                 !string.IsNullOrWhiteSpace(operation.ConfirmedResponse))
             {
                 try

@@ -41,7 +41,7 @@ namespace Entidades.Client
             foreach (var operation in store.LoadAll())
             {
                 if (operation == null ||
-                    !string.Equals(operation.State, "Confirmed", StringComparison.Ordinal) ||
+                    !string.Equals(operation.State, DurableHttpOperationStates.Confirmed, StringComparison.Ordinal) ||
                     !string.Equals(NormalizeRoute(operation.Route), normalizedRoute, StringComparison.OrdinalIgnoreCase) ||
                     string.IsNullOrWhiteSpace(operation.ConfirmedResponse))
                     continue;

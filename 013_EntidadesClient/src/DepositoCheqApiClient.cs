@@ -190,7 +190,7 @@ namespace Entidades.Client
                 });
             writeKey(input, operation.OperationId);
 
-            if (operation.State == "Confirmed" && !string.IsNullOrWhiteSpace(operation.ConfirmedResponse))
+            if (operation.State == DurableHttpOperationStates.Confirmed && !string.IsNullOrWhiteSpace(operation.ConfirmedResponse))
             {
                 try
                 {

@@ -191,7 +191,7 @@ namespace Entidades.Client
                 });
             input.IdempotencyKey = operation.OperationId;
 
-            if (operation.State == "Confirmed" && !string.IsNullOrWhiteSpace(operation.ConfirmedResponse))
+            if (operation.State == DurableHttpOperationStates.Confirmed && !string.IsNullOrWhiteSpace(operation.ConfirmedResponse))
             {
                 try
                 {

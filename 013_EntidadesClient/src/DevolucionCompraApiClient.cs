@@ -261,7 +261,7 @@ namespace Entidades.Client
         {
             var recuperadas = new List<DevolucionCompraOperacionRecuperadaDto>();
             var operaciones = _durableOperations.LoadAll()
-                .Where(item => item is { State: "Pending" or "Confirmed" })
+                .Where(item => item is { State: DurableHttpOperationStates.Pending or DurableHttpOperationStates.Confirmed })
                 .Where(item => item.Route == "api/devolucion-compra/guardar-atomico"
                     || item.Route == "api/devolucion-compra/eliminar-atomico"
                     || item.Route == "api/devolucion-compra/anular-atomico")

@@ -599,7 +599,7 @@ namespace Entidades.Client
 
             var operations = _durableOperations.LoadAll()
                 .Where(value => value != null &&
-                                (value.State == "Pending" || value.State == "Confirmed"))
+                                (value.State == DurableHttpOperationStates.Pending || value.State == DurableHttpOperationStates.Confirmed))
                 .OrderBy(value => value.CreatedAtUtc)
                 .ToList();
 

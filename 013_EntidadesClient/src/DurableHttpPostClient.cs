@@ -436,15 +436,15 @@ namespace Entidades.Client
         private static bool IsConfirmed(DurableHttpOperation operation)
         {
             return operation != null &&
-                   (string.Equals(operation.State, "Confirmed", StringComparison.Ordinal) ||
-                    string.Equals(operation.State, "Applied", StringComparison.Ordinal));
+                   (string.Equals(operation.State, DurableHttpOperationStates.Confirmed, StringComparison.Ordinal) ||
+                    string.Equals(operation.State, DurableHttpOperationStates.Applied, StringComparison.Ordinal));
         }
 
         private static bool IsResumable(DurableHttpOperation operation)
         {
             return operation != null &&
-                   (string.Equals(operation.State, "Pending", StringComparison.Ordinal) ||
-                    string.Equals(operation.State, "Confirmed", StringComparison.Ordinal));
+                   (string.Equals(operation.State, DurableHttpOperationStates.Pending, StringComparison.Ordinal) ||
+                    string.Equals(operation.State, DurableHttpOperationStates.Confirmed, StringComparison.Ordinal));
         }
 
         private static string NormalizeRoute(string route)

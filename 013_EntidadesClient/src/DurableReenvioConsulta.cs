@@ -20,7 +20,7 @@ namespace Entidades.Client
             if (operation == null)
                 return true;
             // Solo las operaciones pendientes requieren la consulta de estado.
-            if (operation.State != "Pending")
+            if (operation.State != DurableHttpOperationStates.Pending)
                 return false;
             try
             {

@@ -191,7 +191,7 @@ namespace Entidades.Client
         {
             if (httpClient == null) throw new ArgumentNullException(nameof(httpClient));
             var operation = preparedOperation ?? PrepareDurableOperation(endpoint, input, requestedKey, readBodyKey, writeBodyKey);
-            if (string.Equals(operation.State, "Confirmed", StringComparison.Ordinal))
+            if (string.Equals(operation.State, DurableHttpOperationStates.Confirmed, StringComparison.Ordinal))
             {
                 TResult replay = null;
                 if (!string.IsNullOrWhiteSpace(operation.ConfirmedResponse))

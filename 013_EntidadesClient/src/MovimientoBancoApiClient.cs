@@ -351,7 +351,7 @@ namespace Entidades.Client
         {
             var recuperadas = new List<MovimientoBancoOperacionRecuperadaDto>();
             var pendientes = _durableOperations.LoadAll()
-                .Where(item => item != null && (item.State == "Pending" || item.State == "Confirmed"))
+                .Where(item => item != null && (item.State == DurableHttpOperationStates.Pending || item.State == DurableHttpOperationStates.Confirmed))
                 .Where(item => item.Route == "api/movimiento-banco/standalone-atomico"
                     || item.Route == "api/movimiento-banco/anular-atomico"
                     || item.Route == "api/movimiento-banco/activar-atomico"

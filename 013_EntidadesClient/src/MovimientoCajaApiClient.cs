@@ -420,7 +420,7 @@ namespace Entidades.Client
             var recuperadas = new List<MovimientoCajaOperacionRecuperadaDto>();
             var pendientes = _durableOperations.LoadAll()
                 .Where(value => value != null
-                             && (value.State == "Pending" || value.State == "Confirmed")
+                             && (value.State == DurableHttpOperationStates.Pending || value.State == DurableHttpOperationStates.Confirmed)
                              && (value.Route == "api/movimiento-caja/guardar-atomico"
                               || value.Route == "api/movimiento-caja/anular-atomico"
                               || value.Route == "api/movimiento-caja/activar-atomico"))
@@ -528,7 +528,7 @@ namespace Entidades.Client
                 if (!AdjuntosHijosPreparados(operation, input))
                     throw new InvalidOperationException("La operacion padre no se enviara hasta persistir todos los adjuntos hijos.");
 
-                if (operation.State == "Confirmed" && !string.IsNullOrWhiteSpace(operation.ConfirmedResponse))
+                if (operation.State == DurableHttpOperationStates.Confirmed && !string.IsNullOrWhiteSpace(operation.ConfirmedResponse))
                 {
                     try
                     {
@@ -615,14 +615,14 @@ namespace Entidades.Client
         {
             if (input is not MovimientoCajaGuardarAtomicoInputDto payload
                 || payload.AdjuntosDurablesEsperados <= 0
-                || operation.State != "Pending")
+                || operation.State != DurableHttpOperationStates.Pending)
                 return true;
 
             var persistidos = 0;
             foreach (var child in _durableOperations.LoadAll())
             {
                 if (child == null || child.Route != RutaHijoAdjuntoMovimientoCaja
-                    || child.State == "Rejected" || string.IsNullOrWhiteSpace(child.PayloadJson))
+                    || child.State == DurableHttpOperationStates.Rejected || string.IsNullOrWhiteSpace(child.PayloadJson))
                     continue;
                 try
                 {

@@ -108,7 +108,7 @@ namespace Entidades.Client
             var logicalJson = JsonSerializer.Serialize(input, DurableJsonOptions);
             var operation = this._durableOperations.GetOrCreate("POST", "api/ordenpago/agregar-atomico", DurableHttpOperationStore.ComputePayloadHash(logicalJson), "", _ => logicalJson);
 
-            if (operation.State == "Confirmed" && !string.IsNullOrWhiteSpace(operation.ConfirmedResponse))
+            if (operation.State == DurableHttpOperationStates.Confirmed && !string.IsNullOrWhiteSpace(operation.ConfirmedResponse))
             {
                 try
                 {

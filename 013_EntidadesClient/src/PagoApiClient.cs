@@ -497,7 +497,7 @@ public class PagoApiClient : IPagoService
         {
             // Si el registro ya está CONFIRMED no se repite: se devuelve el
             // resultado exitoso persistido del mismo OperationId.
-            if (operation.State == "Confirmed" &&
+            if (operation.State == DurableHttpOperationStates.Confirmed &&
                 !string.IsNullOrWhiteSpace(operation.ConfirmedResponse))
             {
                 var confirmedResult = JsonSerializer.Deserialize<TResult>(

@@ -186,7 +186,7 @@ namespace Entidades.Client
                 });
             input.ClaveIdempotencia = operation.OperationId;
 
-            if (operation.State == "Confirmed" && !string.IsNullOrWhiteSpace(operation.ConfirmedResponse))
+            if (operation.State == DurableHttpOperationStates.Confirmed && !string.IsNullOrWhiteSpace(operation.ConfirmedResponse))
             {
                 try
                 {

@@ -354,7 +354,7 @@ namespace Entidades.Client
                         return serializar();
                     });
                 fijarClave(operation.OperationId);
-                if (operation.State == "Confirmed" && !string.IsNullOrWhiteSpace(operation.ConfirmedResponse))
+                if (operation.State == DurableHttpOperationStates.Confirmed && !string.IsNullOrWhiteSpace(operation.ConfirmedResponse))
                 {
                     try
                     {

@@ -366,7 +366,7 @@ namespace Entidades.Client
                     });
                 input.IdempotencyKey = operation.OperationId;
 
-                if (operation.State == "Confirmed" && !string.IsNullOrWhiteSpace(operation.ConfirmedResponse))
+                if (operation.State == DurableHttpOperationStates.Confirmed && !string.IsNullOrWhiteSpace(operation.ConfirmedResponse))
                 {
                     try
                     {
@@ -520,7 +520,7 @@ namespace Entidades.Client
                     });
                 input.IdempotencyKey = operation.OperationId;
 
-                if (operation.State == "Confirmed" && !string.IsNullOrWhiteSpace(operation.ConfirmedResponse))
+                if (operation.State == DurableHttpOperationStates.Confirmed && !string.IsNullOrWhiteSpace(operation.ConfirmedResponse))
                 {
                     try
                     {
@@ -659,8 +659,8 @@ namespace Entidades.Client
                     .Where(value => value != null &&
                         string.Equals(value.Method, "POST", StringComparison.OrdinalIgnoreCase) &&
                         string.Equals(value.Route, "api/retencionp/atomico", StringComparison.OrdinalIgnoreCase) &&
-                        (string.Equals(value.State, "Pending", StringComparison.Ordinal) ||
-                         string.Equals(value.State, "Confirmed", StringComparison.Ordinal)))
+                        (string.Equals(value.State, DurableHttpOperationStates.Pending, StringComparison.Ordinal) ||
+                         string.Equals(value.State, DurableHttpOperationStates.Confirmed, StringComparison.Ordinal)))
                     .OrderByDescending(value => value.UpdatedAtUtc))
                 {
                     RetencionpAtomicoInputDto candidate;

@@ -267,8 +267,8 @@ public sealed class RhNominaModalidadApiClient : IRhNominaModalidadService
         where TResult : class
     {
         if (operation is null
-            || (!string.Equals(operation.State, "Confirmed", StringComparison.Ordinal)
-                && !string.Equals(operation.State, "Applied", StringComparison.Ordinal)))
+            || (!string.Equals(operation.State, DurableHttpOperationStates.Confirmed, StringComparison.Ordinal)
+                && !string.Equals(operation.State, DurableHttpOperationStates.Applied, StringComparison.Ordinal)))
         {
             return null;
         }

@@ -13,7 +13,7 @@ namespace Entidades.Client.Outbox
         public string Route { get; set; } = "";
         public string LogicalPayloadHash { get; set; } = "";
         public string PayloadJson { get; set; } = "";
-        public string State { get; set; } = "Pending";
+        public string State { get; set; } = DurableHttpOperationStates.Pending;
         public int Attempts { get; set; }
         public int Retries { get; set; }
         public DateTime CreatedAtUtc { get; set; }

@@ -116,7 +116,7 @@ namespace Entidades.Client.Outbox
                 {
                     KeyValuePair<string, DurableHttpOperation> actual = determinantes[version.Value.OperationId];
                     bool obsoleta = !string.Equals(version.Key, actual.Key, StringComparison.OrdinalIgnoreCase);
-                    bool terminalInactiva = string.Equals(actual.Value.State, "Applied", StringComparison.Ordinal)
+                    bool terminalInactiva = string.Equals(actual.Value.State, DurableHttpOperationStates.Applied, StringComparison.Ordinal)
                         && (actual.Value.AppliedAtUtc ?? actual.Value.UpdatedAtUtc) < limiteUtc;
                     if ((obsoleta || terminalInactiva)
                         && TryDeleteVersion(version.Value.OperationId, version.Key))
@@ -220,7 +220,7 @@ namespace Entidades.Client.Outbox
                     Route = route,
                     LogicalPayloadHash = logicalPayloadHash,
                     PayloadJson = payloadJson,
-                    State = "Pending",
+                    State = DurableHttpOperationStates.Pending,
                     CreatedAtUtc = now,
                     UpdatedAtUtc = now
                 };
@@ -249,7 +249,7 @@ namespace Entidades.Client.Outbox
             lock (Sync)
             {
                 DurableHttpOperation operation = RequireInternal(operationId);
-                operation.State = "Pending";
+                operation.State = DurableHttpOperationStates.Pending;
                 operation.LastError = error ?? "";
                 operation.UpdatedAtUtc = DateTime.UtcNow;
                 SaveInternal(operation);
@@ -263,8 +263,8 @@ namespace Entidades.Client.Outbox
             {
                 DurableHttpOperation operation = RequireInternal(operationId);
                 operation.State = businessConfirmed
-                    ? "Confirmed"
-                    : (retryableOrOutcomeUnknown ? "Pending" : "Rejected");
+                    ? DurableHttpOperationStates.Confirmed
+                    : (retryableOrOutcomeUnknown ? DurableHttpOperationStates.Pending : DurableHttpOperationStates.Rejected);
                 operation.ResponseStatusCode = statusCode;
                 operation.ResponseContentType = contentType ?? "";
                 operation.ConfirmedResponse = responseBody ?? "";
@@ -280,9 +280,9 @@ namespace Entidades.Client.Outbox
             lock (Sync)
             {
                 DurableHttpOperation operation = LoadInternal(operationId);
-                if (operation == null || !string.Equals(operation.State, "Confirmed", StringComparison.Ordinal))
+                if (operation == null || !string.Equals(operation.State, DurableHttpOperationStates.Confirmed, StringComparison.Ordinal))
                     return false;
-                operation.State = "Applied";
+                operation.State = DurableHttpOperationStates.Applied;
                 operation.AppliedAtUtc = DateTime.UtcNow;
                 operation.UpdatedAtUtc = operation.AppliedAtUtc.Value;
                 SaveInternal(operation);
@@ -309,8 +309,8 @@ namespace Entidades.Client.Outbox
         private static bool IsResumable(DurableHttpOperation operation)
         {
             return operation != null &&
-                (string.Equals(operation.State, "Pending", StringComparison.Ordinal) ||
-                 string.Equals(operation.State, "Confirmed", StringComparison.Ordinal));
+                (string.Equals(operation.State, DurableHttpOperationStates.Pending, StringComparison.Ordinal) ||
+                 string.Equals(operation.State, DurableHttpOperationStates.Confirmed, StringComparison.Ordinal));
         }
 
         private static string NormalizeRoute(string route)
