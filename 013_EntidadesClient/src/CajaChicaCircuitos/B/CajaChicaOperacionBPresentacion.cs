@@ -185,13 +185,13 @@ namespace Entidades.Client.CajaChicaCircuitos.B
 
             foreach (var l in lotes ?? Enumerable.Empty<CajaChicaReposicionDto>())
             {
-                var origen = l.OrigenFondos == "CAJ" ? "CAJ" : "BAN";
+                var origen = l.OrigenFondos == CajaChicaReposicionOrigenFondos.Caja ? CajaChicaReposicionOrigenFondos.Caja : CajaChicaReposicionOrigenFondos.Banco;
                 t.Rows.Add(
                     l.IdReposicion,
                     l.Estado,
                     l.Fecha,
                     origen,
-                    origen == "CAJ" ? "Caja " + l.CodcajaOrigen : "Cuenta " + l.Codcuentabancaria,
+                    origen == CajaChicaReposicionOrigenFondos.Caja ? "Caja " + l.CodcajaOrigen : "Cuenta " + l.Codcuentabancaria,
                     l.MontoTotal,
                     l.Nivel,
                     l.Solicitante,
@@ -227,12 +227,12 @@ namespace Entidades.Client.CajaChicaCircuitos.B
         /// </summary>
         public static bool PuedeAutorizar(CajaChicaReposicionDto l)
         {
-            return l != null && l.Estado == "SOLICITADA" && l.Nivel == 3;
+            return l != null && l.Estado == CajaChicaReposicionEstado.Solicitada && l.Nivel == CajaChicaNivel.Completo;
         }
 
         public static bool PuedeAnular(CajaChicaReposicionDto l)
         {
-            return l != null && (l.Estado == "SOLICITADA" || l.Estado == "APLICADA");
+            return l != null && (l.Estado == CajaChicaReposicionEstado.Solicitada || l.Estado == CajaChicaReposicionEstado.Aplicada);
         }
 
         public static string DescribirResultado(CajaChicaReposicionResultDto r)
@@ -245,7 +245,7 @@ namespace Entidades.Client.CajaChicaCircuitos.B
             {
                 return $"[{r.Code}] {r.Error}";
             }
-            if (r.Estado == "SOLICITADA")
+            if (r.Estado == CajaChicaReposicionEstado.Solicitada)
             {
                 return $"Reposicion #{r.IdReposicion} SOLICITADA por {r.MontoTotal.ToString("n2", CultureInfo.InvariantCulture)}: la caja es nivel 3 y un autorizador asignado (distinto del solicitante) debe autorizarla para aplicarla.";
             }
@@ -377,7 +377,7 @@ namespace Entidades.Client.CajaChicaCircuitos.B
                 return false;
             }
             var ultimo = cierres.OrderByDescending(c => c.FechaCorte).ThenByDescending(c => c.IdCierre).First();
-            return ultimo.IdCierre == idCierre && ultimo.Estado == "CERRADO";
+            return ultimo.IdCierre == idCierre && ultimo.Estado == CajaChicaCierreEstado.Cerrado;
         }
     }
 }

@@ -169,7 +169,7 @@ namespace Entidades.Client.CajaChicaCircuitos.D
             if (p == null) return "Sin datos de politica.";
             string nivelNombre = p.Nivel >= 0 && p.Nivel < Niveles.Length ? Niveles[p.Nivel] : ("Nivel " + p.Nivel);
             if (!CajaChicaNivel.EsCajaChica(p.Nivel)) return nivelNombre + (string.IsNullOrEmpty(p.EstadoConfiguracion) ? "" : "  [" + p.EstadoConfiguracion + "]");
-            string autorizadores = string.Join(", ", (p.Asignaciones ?? new List<CajaChicaAsignacionDto>()).Where(a => a.Activo && a.Rol == "AUTORIZADOR").Select(a => a.Usuario));
+            string autorizadores = string.Join(", ", (p.Asignaciones ?? new List<CajaChicaAsignacionDto>()).Where(a => a.Activo && a.Rol == CajaChicaRol.Autorizador).Select(a => a.Usuario));
             return nivelNombre
                 + "  v" + p.Version
                 + "  | Fondo " + (p.MontoFondo.HasValue ? Formatear(p.MontoFondo) : "-")
