@@ -11,11 +11,11 @@ namespace Entidades.Client
     /// Cliente del catálogo de Proveedores: representa <c>App.ApiProveedor.Proveedor</c>.
     /// La lógica SQL (incl. GuardarAtomico, datos laborales, unicidad de RUC y auditoría del aviso)
     /// vive centralizada en la API; aquí solo conversión DTO ⇄ DataTable y delegación.
-    /// Tipado API 20260616 (B81): las coerciones ToType* desaparecieron; los contadores y flags llegan
+    /// Tipado API: las coerciones ToType* desaparecieron; los contadores y flags llegan
     /// con el tipo C# real (int/decimal/bool) y se usan directamente.
     /// Accesibilidad: el original fue <c>Public Class Proveedor</c> (pública).
     /// La API completa se conserva; los métodos que retornaban DataTable (lista/cbo) quedan
-    /// marcados <see cref="ObsoleteAttribute"/> como error (prompt 2 2026-10-12): la capa de datos VB agregaba un
+    /// marcados <see cref="ObsoleteAttribute"/> como error: la capa de datos VB agregaba un
     /// ORDER BY de nombre sobre toda la tabla en cada llamada. El buscador de terceros
     /// (AplicacionContable.Utilidades.BuscadorTercero) ya no los usa — busca en el servidor.
     /// </summary>
@@ -32,10 +32,10 @@ namespace Entidades.Client
 
         /// <summary>
         /// Cantidad de registros de la empresa (COUNT(*) en el servidor).
-        /// Nombre dual sync/async obligado por la extensión de 2026-10-09 (corrección de compilación):
+        /// Nombre dual sync/async:
         /// CantRegAsync es el método real y CantReg un puente sync .GetAwaiter().GetResult()
         /// para los call sites legacy (p. ej. ComprasNvo.Paginador).
-        /// Patrón canónico C5 (prompt 2 2026-10-09). Origen VB: Proveedores.CantReg.
+        /// Origen VB: Proveedores.CantReg.
         /// </summary>
         /// <param name="codempresa">Empresa.</param>
         /// <returns>Cantidad de registros.</returns>
@@ -46,15 +46,15 @@ namespace Entidades.Client
 
         /// <summary>
         /// Obtiene todos los proveedores de la empresa como <see cref="DataTable"/> (campos base del servicio).
-        /// Nombre dual sync/async obligado por la extensión de 2026-10-09 (corrección de compilación):
+        /// Nombre dual sync/async:
         /// ObtenerTodosAsync es el método real y ObtenerTodos un puente sync
         /// .GetAwaiter().GetResult() para los call sites legacy (p. ej.
         /// ComprasNvo.Paginador).
-        /// Patrón canónico C5 (prompt 2 2026-10-09). Origen VB: Proveedores.ObtenerTodos.
+        /// Origen VB: Proveedores.ObtenerTodos.
         /// </summary>
         /// <param name="codempresa">Empresa.</param>
         /// <returns>Tabla de proveedores tipada (vacía si la API no responde).</returns>
-        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor, prompt 2 2026-10-12).", true)]
+        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor).", true)]
         public async Task<DataTable> ObtenerTodosAsync(int codempresa)
         {
             return ToDtTipado(await ServiceLocator.Proveedor.ObtenerTodos(codempresa).ConfigureAwait(false));
@@ -64,60 +64,60 @@ namespace Entidades.Client
         /// Obtiene los proveedores con sus banderas de grilla (codigo, nombre, razonsocial, ruc, tlfn, tipo_Desc,
         /// cuentaContable, cuentaPasivo [atómica 20260619], correo, Tipo_Proveedor, RetenerSujeto,
         /// Credito, condicion, FechaPago).
-        /// Nombre dual sync/async obligado por la extensión de 2026-10-09 (corrección de compilación):
+        /// Nombre dual sync/async:
         /// ObtenerTodosGridControlAsync es el método real y ObtenerTodosGridControl un puente sync
         /// .GetAwaiter().GetResult() para los call sites legacy (p. ej.
         /// MaestroProveedores, Compras_frm.FrmNuevoNuevo).
-        /// Patrón canónico C5 (prompt 2 2026-10-09). Origen VB: Proveedores.ObtenerTodosGridControl.
+        /// Origen VB: Proveedores.ObtenerTodosGridControl.
         /// </summary>
         /// <param name="codempresa">Empresa.</param>
         /// <returns>Tabla de proveedores tipada para la grilla de mantenimiento (vacía si la API no responde).</returns>
-        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor, prompt 2 2026-10-12).", true)]
+        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor).", true)]
         public async Task<DataTable> ObtenerTodosGridControlAsync(int codempresa)
         {
             return ToDtTipado(await ServiceLocator.Proveedor.ObtenerTodosGridControl(codempresa).ConfigureAwait(false));
         }
 
         /// <summary>
-        /// Grilla de proveedores para el contable con columnas reales de proveedores (prompt 7 reducción
-        /// de datos, 2026-08-28): el WCF antes reusaba la tabla de TERCEROS, por lo que el campo
+        /// Grilla de proveedores para el contable con columnas reales de proveedores (reducción
+        /// de datos): el WCF antes reusaba la tabla de TERCEROS, por lo que el campo
         /// Cat_Nro_3 salía como "Localidad" y vaciaba la columna "Fecha de Pago" de la grilla de compras.
         /// Columnas: codproveedor, nombre, razonsocial, ruc, tlfn [atómica 20260619: tel1+tel2],
-        /// tipo_Desc, cuentaContable, cuentaPasivo [plan v2 2026-07-10 FASE 2], correo_Electronico,
+        /// tipo_Desc, cuentaContable, cuentaPasivo, correo_Electronico,
         /// credito, condicion, [atómica 20260619: Tipo_Proveedor, RetenerSujeto],
         /// Cat_Nro_3 (Fecha de Pago).
-        /// Nombre dual sync/async obligado por la extensión de 2026-10-09 (corrección de compilación):
+        /// Nombre dual sync/async:
         /// ObtenerTodosGridControl2Async es el método real y ObtenerTodosGridControl2 un puente
         /// sync .GetAwaiter().GetResult() para los call sites legacy (p. ej.
-        /// Contabilidad.Compras_frm.FrmNuevoNuevo). Patrón canónico C5 (prompt 2 2026-10-09).
+        /// Contabilidad.Compras_frm.FrmNuevoNuevo).
         /// Origen VB: Proveedores.ObtenerTodosGridControl2.
         /// </summary>
         /// <param name="codempresa">Empresa.</param>
         /// <returns>Tabla de proveedores tipada para la grilla del contable (vacía si la API no responde).</returns>
-        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor, prompt 2 2026-10-12).", true)]
+        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor).", true)]
         public async Task<DataTable> ObtenerTodosGridControl2Async(int codempresa)
         {
             return ToDtTipado(await ServiceLocator.Proveedor.ObtenerTodosGridControl2(codempresa).ConfigureAwait(false));
         }
 
         /// <summary>
-        /// Grilla paginada de proveedores del maestro (ES-6B mig2b-20, prompt 16 2026-07-09):
+        /// Grilla paginada de proveedores del maestro:
         /// delega al procedimiento Obtener_GridProveedores (búsqueda en BD). Retorna un DataSet
         /// con la misma estructura que consume el VB: tabla <c>Datos</c> (columnas
         /// codproveedor, nombre, razonsocial, ruc, tlfn, tipo_Desc, correo_Electronico, credito,
-        /// aux, direccion, contacto, exterior, tipo — [plan v2 2026-07-10 FASE 2] se retiró
-        /// `bloqueo` y la tabla incluye `cat_nro_3` = Fecha de Pago [ES-6B mig2d-34, prompt 18
-        /// 2026-07-10]) y tabla <c>Metadatos</c>
+        /// aux, direccion, contacto, exterior, tipo — se retiró
+        /// `bloqueo` y la tabla incluye `cat_nro_3` = Fecha de Pago)
+        /// y tabla <c>Metadatos</c>
         /// (TotalRegistros, TotalPaginas, PaginaActual, TamanoPagina) — ambas en orden inicial.
-        /// Nombre dual sync/async obligado por la extensión de 2026-10-09 (corrección de compilación):
+        /// Nombre dual sync/async:
         /// ObtenerPaginadoAsync es el método real y ObtenerPaginado un puente sync
         /// .GetAwaiter().GetResult() para los call sites legacy (Compras/Proveedor_frm,
-        /// MaestroProveedores). Patrón canónico C5 (prompt 2 2026-10-09).
+        /// MaestroProveedores).
         /// </summary>
         /// <param name="filtro">Filtro de búsqueda y criterio de orden (null = página 1, DESC).</param>
         /// <param name="codempresa">Empresa.</param>
         /// <returns>DataSet con <c>Datos</c> y <c>Metadatos</c>; nunca null.</returns>
-        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor, prompt 2 2026-10-12).", true)]
+        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor).", true)]
         public async Task<DataSet> ObtenerPaginadoAsync(ProveedorPaginadoFiltroDto filtro, int codempresa)
         {
             ProveedorPaginadoResultDto result = await ServiceLocator.Proveedor.ObtenerGridPaginadoAsync(
@@ -131,17 +131,17 @@ namespace Entidades.Client
         }
 
         /// <summary>
-        /// Proveedores para combo, columnas codproveedor y nombre (prompt 7 reducción de datos):
+        /// Proveedores para combo, columnas codproveedor y nombre (reducción de datos):
         /// reemplaza al legacy 'ObtenerTodosNuevo' (cbomCompras_1). Equivale a
         /// Obtener_CboProveedor.
-        /// Nombre dual sync/async obligado por la extensión de 2026-10-09 (corrección de compilación):
+        /// Nombre dual sync/async:
         /// CboProveedorLegacyAsync es el método real y CboProveedorLegacy un puente sync
-        /// .GetAwaiter().GetResult() para los call sites legacy. Patrón canónico C5 (prompt 2 2026-10-09).
+        /// .GetAwaiter().GetResult() para los call sites legacy.
         /// Origen VB: Proveedores.CboProveedor.
         /// </summary>
         /// <param name="codempresa">Empresa.</param>
         /// <returns>Tabla de proveedores (vacía si la API no responde).</returns>
-        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor, prompt 2 2026-10-12).", true)]
+        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor).", true)]
         public async Task<DataTable> CboProveedorLegacyAsync(int codempresa)
         {
             return ToDt(await ServiceLocator.Proveedor.CboProveedor(codempresa).ConfigureAwait(false));
@@ -149,14 +149,14 @@ namespace Entidades.Client
 
         /// <summary>
         /// Proveedores para combo por criterio de materia prima (filtro por nombre).
-        /// Nombre dual sync/async obligado por la extensión de 2026-10-09 (corrección de compilación):
+        /// Nombre dual sync/async:
         /// CboProveedorMPAsync es el método real y CboProveedorMP un puente sync
-        /// .GetAwaiter().GetResult() para los call sites legacy. Patrón canónico C5.
+        /// .GetAwaiter().GetResult() para los call sites legacy.
         /// Origen VB: Proveedores.CboProveedorMP.
         /// </summary>
         /// <param name="codempresa">Empresa.</param>
         /// <returns>Tabla de proveedores (vacía si la API no responde).</returns>
-        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor, prompt 2 2026-10-12).", true)]
+        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor).", true)]
         public async Task<DataTable> CboProveedorMPAsync(int codempresa)
         {
             return ToDt(await ServiceLocator.Proveedor.CboProveedorMP(codempresa).ConfigureAwait(false));
@@ -164,7 +164,7 @@ namespace Entidades.Client
 
         /// <summary>
         /// Proveedores por categoría para combo.
-        /// Nombre dual sync/async obligado por la extensión de 2026-10-09 (corrección de compilación):
+        /// Nombre dual sync/async:
         /// CboProveedorAsync es el método real y CboProveedor un puente sync
         /// .GetAwaiter().GetResult() para los call sites legacy (p. ej. cts_frm.PagaCheques_frm).
         /// Origen VB: Proveedores.CboProveedor(cat).
@@ -172,7 +172,7 @@ namespace Entidades.Client
         /// <param name="categoria">Categoría (cat1/cat2/cat3/cat4/cat5).</param>
         /// <param name="codempresa">Empresa.</param>
         /// <returns>Tabla de proveedores de la categoría (vacía si la API no responde).</returns>
-        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor, prompt 2 2026-10-12).", true)]
+        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor).", true)]
         public async Task<DataTable> CboProveedorAsync(string categoria, int codempresa)
         {
             return ToDt(await ServiceLocator.Proveedor.CboProveedorPorCategoria(categoria ?? "", codempresa).ConfigureAwait(false));
@@ -180,15 +180,15 @@ namespace Entidades.Client
 
         /// <summary>
         /// Proveedores nacionales (excluye cat3 = 'L') para combo.
-        /// Nombre dual sync/async obligado por la extensión de 2026-10-09 (corrección de compilación):
+        /// Nombre dual sync/async:
         /// CboProveedorNacionalLegacyAsync es el método real y CboProveedorNacionalLegacy un
         /// puente sync .GetAwaiter().GetResult() para los call sites legacy (p. ej.
-        /// Filtros.DatosBancoProveedoresProvi). Patrón canónico C5 (prompt 2 2026-10-09).
+        /// Filtros.DatosBancoProveedoresProvi).
         /// Origen VB: Proveedores.CboProveedorNacional.
         /// </summary>
         /// <param name="codempresa">Empresa.</param>
         /// <returns>Tabla de proveedores nacionales (vacía si la API no responde).</returns>
-        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor, prompt 2 2026-10-12).", true)]
+        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor).", true)]
         public async Task<DataTable> CboProveedorNacionalLegacyAsync(int codempresa)
         {
             return ToDt(await ServiceLocator.Proveedor.CboProveedorNacional(codempresa).ConfigureAwait(false));
@@ -196,14 +196,14 @@ namespace Entidades.Client
 
         /// <summary>
         /// Proveedores empresa '01' sin cuentas por pagar asociadas (con RIF).
-        /// Nombre dual sync/async obligado por la extensión de 2026-10-09 (corrección de compilación):
+        /// Nombre dual sync/async:
         /// CboProveedorNacional_sinCxPAsync es el método real y
         /// CboProveedorNacional_sinCxP un puente sync .GetAwaiter().GetResult() para los call sites
         /// legacy (p. ej. cts_frm.Rebajar_Cheque_frm). Origen VB: Proveedores.CboProveedorNacional_sinCxP.
         /// </summary>
         /// <param name="codempresa">Empresa.</param>
         /// <returns>Tabla de proveedores (vacía si la API no responde).</returns>
-        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor, prompt 2 2026-10-12).", true)]
+        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor).", true)]
         public async Task<DataTable> CboProveedorNacional_sinCxPAsync(int codempresa)
         {
             return ToDt(await ServiceLocator.Proveedor.CboProveedorNacional_sinCxP(codempresa).ConfigureAwait(false));
@@ -211,14 +211,14 @@ namespace Entidades.Client
 
         /// <summary>
         /// Proveedores marcados como caja chica.
-        /// Nombre dual sync/async obligado por la extensión de 2026-10-09 (corrección de compilación):
+        /// Nombre dual sync/async:
         /// CboObtenerCajaChicaAsync es el método real y CboObtenerCajaChica un puente sync
-        /// .GetAwaiter().GetResult() para los call sites legacy. Patrón canónico C5 (prompt
-        /// 2 2026-10-09). Origen VB: Proveedores.CboObtenerCajaChica.
+        /// .GetAwaiter().GetResult() para los call sites legacy.
+        /// Origen VB: Proveedores.CboObtenerCajaChica.
         /// </summary>
         /// <param name="codempresa">Empresa.</param>
         /// <returns>Tabla de proveedores caja chica (vacía si la API no responde).</returns>
-        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor, prompt 2 2026-10-12).", true)]
+        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor).", true)]
         public async Task<DataTable> CboObtenerCajaChicaAsync(int codempresa)
         {
             return ToDt(await ServiceLocator.Proveedor.CboObtenerCajaChica(codempresa).ConfigureAwait(false));
@@ -226,7 +226,7 @@ namespace Entidades.Client
 
         /// <summary>
         /// Proveedores empresa '01' + categoría, sin CxP asociada.
-        /// Nombre dual sync/async obligado por la extensión de 2026-10-09 (corrección de compilación):
+        /// Nombre dual sync/async:
         /// CboProveedorNacional_sinCxPCategoriaAsync es el método real y
         /// CboProveedorNacional_sinCxPCategoria un puente sync .GetAwaiter().GetResult() para
         /// los call sites legacy (p. ej. cts_frm.Rebajar_Cheque_frm). Origen VB:
@@ -235,7 +235,7 @@ namespace Entidades.Client
         /// <param name="categoria">Categoría (cat1/cat2/cat3/cat4/cat5).</param>
         /// <param name="codempresa">Empresa.</param>
         /// <returns>Tabla de proveedores (vacía si la API no responde).</returns>
-        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor, prompt 2 2026-10-12).", true)]
+        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor).", true)]
         public async Task<DataTable> CboProveedorNacional_sinCxPCategoriaAsync(string categoria, int codempresa)
         {
             return ToDt(await ServiceLocator.Proveedor.CboProveedorNacional_sinCxPCategoria(categoria ?? "", codempresa).ConfigureAwait(false));
@@ -243,7 +243,7 @@ namespace Entidades.Client
 
         /// <summary>
         /// Proveedores nacionales por categoría.
-        /// Nombre dual sync/async obligado por la extensión de 2026-10-09 (corrección de compilación):
+        /// Nombre dual sync/async:
         /// CboProveedorNacionalAsync es el método real y CboProveedorNacional un puente sync
         /// .GetAwaiter().GetResult() para los call sites legacy (p. ej. cts_frm.PagaCheques_frm).
         /// Origen VB: Proveedores.CboProveedorNacional(cat).
@@ -251,7 +251,7 @@ namespace Entidades.Client
         /// <param name="categoria">Categoría (cat1..cat5).</param>
         /// <param name="codempresa">Empresa.</param>
         /// <returns>Tabla de proveedores (vacía si la API no responde).</returns>
-        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor, prompt 2 2026-10-12).", true)]
+        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor).", true)]
         public async Task<DataTable> CboProveedorNacionalAsync(string categoria, int codempresa)
         {
             return ToDt(await ServiceLocator.Proveedor.CboProveedorNacionalPorCategoria(categoria ?? "", codempresa).ConfigureAwait(false));
@@ -259,7 +259,7 @@ namespace Entidades.Client
 
         /// <summary>
         /// Proveedores nacionales filtrados por dos categorías.
-        /// Nombre dual sync/async obligado por la extensión de 2026-10-09 (corrección de compilación):
+        /// Nombre dual sync/async:
         /// CboProveedorNacional_Cat2Async es el método real y
         /// CboProveedorNacional_Cat2 un puente sync .GetAwaiter().GetResult() para los call sites
         /// legacy (p. ej. Rebajar_Cheque_frm). Origen VB:
@@ -269,7 +269,7 @@ namespace Entidades.Client
         /// <param name="categoria2">Segunda categoría.</param>
         /// <param name="codempresa">Empresa.</param>
         /// <returns>Tabla de proveedores (vacía si la API no responde).</returns>
-        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor, prompt 2 2026-10-12).", true)]
+        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor).", true)]
         public async Task<DataTable> CboProveedorNacional_Cat2Async(string categoria, string categoria2, int codempresa)
         {
             return ToDt(await ServiceLocator.Proveedor.CboProveedorNacional_Cat2(categoria ?? "", categoria2 ?? "", codempresa).ConfigureAwait(false));
@@ -277,14 +277,14 @@ namespace Entidades.Client
 
         /// <summary>
         /// Proveedores nacionales para pronósticos (columnas codproveedor, nombre, ruc, entrada).
-        /// Nombre dual sync/async obligado por la extensión de 2026-10-09 (corrección de compilación):
+        /// Nombre dual sync/async:
         /// CboProveedorNacional_PronosticosAsync es el método real y
         /// CboProveedorNacional_Pronosticos un puente sync .GetAwaiter().GetResult() para los
         /// call sites legacy. Origen VB: Proveedores.CboProveedorNacional_Pronosticos.
         /// </summary>
         /// <param name="codempresa">Empresa.</param>
         /// <returns>Tabla de proveedores (vacía si la API no responde).</returns>
-        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor, prompt 2 2026-10-12).", true)]
+        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor).", true)]
         public async Task<DataTable> CboProveedorNacional_PronosticosAsync(int codempresa)
         {
             return ToDt(await ServiceLocator.Proveedor.CboProveedorNacional_Pronosticos(codempresa).ConfigureAwait(false));
@@ -292,7 +292,7 @@ namespace Entidades.Client
 
         /// <summary>
         /// Proveedores nacionales para caja (columnas codproveedor, nombre).
-        /// Nombre dual sync/async obligado por la extensión de 2026-10-09 (corrección de compilación):
+        /// Nombre dual sync/async:
         /// CboProveedorNacionalCajaAsync es el método real y
         /// CboProveedorNacionalCaja un puente sync .GetAwaiter().GetResult() para los call sites
         /// legacy (p. ej. cbomProCaja_5/9/10 Compras). Origen VB:
@@ -300,7 +300,7 @@ namespace Entidades.Client
         /// </summary>
         /// <param name="codempresa">Empresa.</param>
         /// <returns>Tabla de proveedores (vacía si la API no responde).</returns>
-        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor, prompt 2 2026-10-12).", true)]
+        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor).", true)]
         public async Task<DataTable> CboProveedorNacionalCajaAsync(int codempresa)
         {
             return ToDt(await ServiceLocator.Proveedor.CboProveedorNacionalCaja(codempresa).ConfigureAwait(false));
@@ -308,10 +308,10 @@ namespace Entidades.Client
 
         /// <summary>
         /// Proveedores nacionales caja (filtros Cat1..Cat5 = 'A') para el combo del
-        /// recibo de adelanto (prompt 5 2026-07-10): clon de CboProveedorNacionalCaja + EXISTS de
+        /// recibo de adelanto: clon de CboProveedorNacionalCaja + EXISTS de
         /// códigos en Origen_Codigos con Cat1..Cat5 incondicional 'A'; sin filtro de adelanto (el
         /// combo muestra todos los adelantados).
-        /// Nombre dual sync/async obligado por la extensión de 2026-10-09 (corrección de compilación):
+        /// Nombre dual sync/async:
         /// CboProveedorNacionalCaja_AdelantoOnlyAsync es el método real y
         /// CboProveedorNacionalCaja_AdelantoOnly un puente sync .GetAwaiter().GetResult() para
         /// los call sites legacy (p. ej. Frm_Recibos_Adelantos). Origen VB:
@@ -319,7 +319,7 @@ namespace Entidades.Client
         /// </summary>
         /// <param name="codempresa">Empresa.</param>
         /// <returns>Tabla de proveedores adelanto-only (vacía si la API no responde).</returns>
-        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor, prompt 2 2026-10-12).", true)]
+        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor).", true)]
         public async Task<DataTable> CboProveedorNacionalCaja_AdelantoOnlyAsync(int codempresa)
         {
             return ToDt(await ServiceLocator.Proveedor.CboProveedorNacionalCaja_AdelantoOnly(codempresa).ConfigureAwait(false));
@@ -327,13 +327,13 @@ namespace Entidades.Client
 
         /// <summary>
         /// Criterio de categoría sobre el mismo shape que
-        /// CboProveedorNacionalCaja_AdelantoOnlyAsync. Nombre dual sync/async (patrón canónico C5); el puente sync es para los
+        /// CboProveedorNacionalCaja_AdelantoOnlyAsync. Nombre dual sync/async; el puente sync es para los
         /// call sites legacy (p. ej. Frm_Pagar_Retenciones).
         /// </summary>
         /// <param name="cat">Categoría a filtrar.</param>
         /// <param name="codempresa">Empresa.</param>
         /// <returns>Tabla de proveedores adelanto-only (vacía si la API no responde).</returns>
-        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor, prompt 2 2026-10-12).", true)]
+        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor).", true)]
         public async Task<DataTable> CboProveedorNacionalCaja_AdelantoOnlyAsync(string cat, int codempresa)
         {
             return ToDt(await ServiceLocator.Proveedor.CboProveedorNacionalCaja_AdelantoOnlyPorCategoria(cat ?? "", codempresa).ConfigureAwait(false));
@@ -341,14 +341,14 @@ namespace Entidades.Client
 
         /// <summary>
         /// Proveedores importa 1 (excluye el propio codproveedor).
-        /// Nombre dual sync/async obligado por la extensión de 2026-10-09 (corrección de compilación):
+        /// Nombre dual sync/async:
         /// CboProveedorImportaAsync es el método real y CboProveedorImporta un puente sync
         /// .GetAwaiter().GetResult() para los call sites legacy (p. ej. Proveedor_frm.). Origen VB:
         /// Proveedores.CboProveedorImporta.
         /// </summary>
         /// <param name="codempresa">Empresa.</param>
         /// <returns>Tabla de proveedores (vacía si la API no responde).</returns>
-        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor, prompt 2 2026-10-12).", true)]
+        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor).", true)]
         public async Task<DataTable> CboProveedorImportaAsync(int codempresa)
         {
             return ToDt(await ServiceLocator.Proveedor.CboProveedorImporta(codempresa).ConfigureAwait(false));
@@ -356,10 +356,10 @@ namespace Entidades.Client
 
         /// <summary>
         /// Top 1 de cuentas para un proveedor por nombre o RIF (fila completa con cuenta_Nombre, Cuenta_nombre2 y banderas).
-        /// Nombre dual sync/async obligado por la extensión de 2026-10-09 (corrección de compilación):
+        /// Nombre dual sync/async:
         /// ObtenerCuentasProveedorAsync es el método real y
         /// ObtenerCuentasProveedor un puente sync .GetAwaiter().GetResult() para los call sites
-        /// legacy. Incluye cuentaPasivo (atómica 20260619, plan v2 2026-07-10).
+        /// legacy. Incluye cuentaPasivo (atómica 20260619).
         /// Origen VB: Proveedores.ObtenerCuentasProveedor.
         /// </summary>
         /// <param name="codproveedor">Código/nombre o RIF del proveedor.</param>
@@ -373,7 +373,7 @@ namespace Entidades.Client
         /// <summary>
         /// Top 1 simple (Campo1, Campo2, Cuenta_nombre2) sobre el nombre del proveedor.
         /// Retorna una única fila DataRow o null si no hay filas.
-        /// Nombre dual sync/async obligado por la extensión de 2026-10-09 (corrección de compilación):
+        /// Nombre dual sync/async:
         /// ObtenerCuentasProvSimpleAsync es el método real y
         /// ObtenerCuentasProvSimple un puente sync .GetAwaiter().GetResult() para los call sites
         /// legacy (p. ej. cts_frm.FrmPagaCheques1). Origen VB:
@@ -390,7 +390,7 @@ namespace Entidades.Client
 
         /// <summary>
         /// Obtiene la cuenta contable de cuentas por pagar (OtrasVariables).
-        /// Nombre dual sync/async obligado por la extensión de 2026-10-09 (corrección de compilación):
+        /// Nombre dual sync/async:
         /// ObtenerCuentaCxPAsync es el método real y
         /// ObtenerCuentaCxP un puente sync .GetAwaiter().GetResult() para los call sites
         /// legacy. Origen VB: Proveedores.ObtenerCuentaCxP.
@@ -404,7 +404,7 @@ namespace Entidades.Client
 
         /// <summary>
         /// Última serie del comprobante 'Proviciones Autorizadas' para un proveedor.
-        /// Nombre dual sync/async obligado por la extensión de 2026-10-09 (corrección de compilación):
+        /// Nombre dual sync/async:
         /// ObtenerUltimaSerieProviAsync es el método real y
         /// ObtenerUltimaSerieProvi un puente sync .GetAwaiter().GetResult() para los call sites
         /// legacy. Origen VB: Proveedores.ObtenerUltimaSerieProvi.
@@ -419,7 +419,7 @@ namespace Entidades.Client
 
         /// <summary>
         /// Última serie (com_prov_nro) de provisiones sin facturar para un proveedor.
-        /// Nombre dual sync/async obligado por la extensión de 2026-10-09 (corrección de compilación):
+        /// Nombre dual sync/async:
         /// ObtenerUltimaSerieProvi_SinterminarAsync es el método real y
         /// ObtenerUltimaSerieProvi_Sinterminar un puente sync .GetAwaiter().GetResult() para
         /// los call sites legacy (p. ej. cts_frm.Provisiones_frm). Origen
@@ -435,7 +435,7 @@ namespace Entidades.Client
 
         /// <summary>
         /// Última serie de comprobantes de compra para un proveedor.
-        /// Nombre dual sync/async obligado por la extensión de 2026-10-09 (corrección de compilación):
+        /// Nombre dual sync/async:
         /// ObtenerUltimaSerieComprAsync es el método real y
         /// ObtenerUltimaSerieCompr un puente sync .GetAwaiter().GetResult() para los call sites
         /// legacy. Origen VB: Proveedores.ObtenerUltimaSerieCompr.
@@ -450,10 +450,10 @@ namespace Entidades.Client
 
         /// <summary>
         /// Verifica la existencia de un codigo de proveedor (o RIF) en la empresa.
-        /// Nombre dual sync/async obligado por la extensión de 2026-10-09 (corrección de compilación):
+        /// Nombre dual sync/async:
         /// ExisteRegAsync es el método real y ExisteReg un puente sync
         /// .GetAwaiter().GetResult() para los call sites legacy. Origen VB: Proveedores.ExisteReg
-        /// (prompt 6). El RIF se consulta por tlf (quirk conservado).
+        /// El RIF se consulta por tlf (quirk conservado).
         /// </summary>
         /// <param name="codproveedor">Codigo del proveedor (o su RIF).</param>
         /// <param name="codempresa">Empresa.</param>
@@ -465,7 +465,7 @@ namespace Entidades.Client
 
         /// <summary>
         /// Verifica si el proveedor tiene movimientos.
-        /// Nombre dual sync/async obligado por la extensión de 2026-10-09 (corrección de compilación):
+        /// Nombre dual sync/async:
         /// ExistenMovimientosAsync es el método real y ExistenMovimientos un puente sync
         /// .GetAwaiter().GetResult() para los call sites legacy.
         /// Origen VB: Proveedores.ExistenMovimientos.
@@ -480,7 +480,7 @@ namespace Entidades.Client
 
         /// <summary>
         /// Verifica si el proveedor tiene provisiones.
-        /// Nombre dual sync/async obligado por la extensión de 2026-10-09 (corrección de compilación):
+        /// Nombre dual sync/async:
         /// ExistenProvisionesAsync es el método real y ExistenProvisiones un puente sync
         /// .GetAwaiter().GetResult() para los call sites legacy.
         /// Origen VB: Proveedores.ExistenProvisiones.
@@ -492,7 +492,7 @@ namespace Entidades.Client
 
         /// <summary>
         /// Verifica si existen movimientos de importacion para el proveedor.
-        /// Nombre dual sync/async obligado por la extensión de 2026-10-09 (corrección de compilación):
+        /// Nombre dual sync/async:
         /// ExistenMovimientosImportacionAsync es el método real y
         /// ExistenMovimientosImportacion un puente sync .GetAwaiter().GetResult() para los
         /// call sites legacy. Origen VB: Proveedores.ExistenMovimientosImportacion.
@@ -504,7 +504,7 @@ namespace Entidades.Client
 
         /// <summary>
         /// Verifica unicidad de RUC (solo proveedores activos).
-        /// Nombre dual sync/async obligado por la extensión de 2026-10-09 (corrección de compilación):
+        /// Nombre dual sync/async:
         /// ExisteRucAsync es el método real y ExisteRuc un puente sync
         /// .GetAwaiter().GetResult() para los call sites legacy. Origen VB: Proveedores.ExisteRuc.
         /// </summary>
@@ -518,7 +518,7 @@ namespace Entidades.Client
         /// proveedor, empresa '01' + rif. Prompt 12 (API-First fase D, tabla-reglas): la regla
         /// antes era inline en Contabilidad\Compras_frm.FrmNuevoNuevo.valida_no_prov_id, con el
         /// RIF nube de la UI ('cod_nube'); ahora vive en el servidor.
-        /// Nombre dual sync/async obligado por la extensión de 2026-10-09 (corrección de compilación):
+        /// Nombre dual sync/async:
         /// ExistenFacturasAsync es el método real y ExistenFacturas un puente sync
         /// .GetAwaiter().GetResult() para los call sites legacy (Compras_frm.FrmNuevoNuevo).
         /// Origen VB: ST_TablasReglas Case Id (suite Valida_Dato).
@@ -530,10 +530,10 @@ namespace Entidades.Client
 
         /// <summary>
         /// Agrega el registro en la BD usando el helper ST_GrabarDatosV2 (SaveActions).
-        /// Corrige D-2026-09-30-33: la ruta WCF 'proveedoresAgregar' no grababa (o desatómica
+        /// Corrige que la ruta WCF 'proveedoresAgregar' no grababa (o desatómica
         /// usaba solo codigoactivo); ST_GrabarDatosV2 invoca Guardar_Proveedor con la cuenta
         /// del formulario. Controller en API.
-        /// Nombre dual sync/async obligado por la extensión de 2026-10-09 (corrección de compilación):
+        /// Nombre dual sync/async:
         /// AgregarAsync es el método real y Agregar un puente sync .GetAwaiter().GetResult() para
         /// los call sites legacy.
         /// Origen VB: Proveedores.Guardar(codigoactivo) + Proveedores.Agregar.
@@ -545,7 +545,7 @@ namespace Entidades.Client
 
         /// <summary>
         /// Modifica el registro en la BD (solo si ExisteReg(codproveedor, codempresa) retorna True).
-        /// Nombre dual sync/async obligado por la extensión de 2026-10-09 (corrección de compilación):
+        /// Nombre dual sync/async:
         /// ModificarAsync es el método real y Modificar un puente sync
         /// .GetAwaiter().GetResult() para los call sites legacy. Origen VB: Proveedores.Modificar.
         /// </summary>
@@ -555,10 +555,10 @@ namespace Entidades.Client
         }
 
         /// <summary>
-        /// Guarda el registro y actualiza la cuenta anterior en la tabla equivalente si se cambia (Proveedor_frm, tipado API
-        /// 20260616 B81: <c>cuentaAnterior</c> viene calculada por el servidor dentro de la transacción).
+        /// Guarda el registro y actualiza la cuenta anterior en la tabla equivalente si se cambia (Proveedor_frm, tipado API:
+        /// <c>cuentaAnterior</c> viene calculada por el servidor dentro de la transacción).
         /// Retorna el codproveedor del registro guardado.
-        /// Nombre dual sync/async obligado por la extensión de 2026-10-09 (corrección de compilación):
+        /// Nombre dual sync/async:
         /// GuardarAtomicoAsync es el método real y GuardarAtomico un puente sync
         /// .GetAwaiter().GetResult() para los call sites legacy. Origen VB: Proveedores.GuardarAtomico.
         /// </summary>
@@ -570,7 +570,7 @@ namespace Entidades.Client
                 EsNuevo = esNuevo,
                 Proveedor = ToDto(),
                 // Flujo legacy by-name: cuentas vacías → el servidor no toca la tabla de cuentas
-                // (compat Cheques/Balance). Las UIs nuevas usan GuardarAtomicoCuentasV2Async. [plan v2 2026-07-10]
+                // (compat Cheques/Balance). Las UIs nuevas usan GuardarAtomicoCuentasV2Async.
                 CuentaActivo = "",
                 CuentaCxP = ""
             }).ConfigureAwait(false);
@@ -587,7 +587,7 @@ namespace Entidades.Client
         /// <summary>
         /// Importación atómica de maestros de proveedores (todo-o-nada) en el servidor.
         /// <para>Soporta nuevos (Guardar) y existentes (Modificar). Transacción única con rollback completo.</para>
-        /// Nombre dual sync/async obligado por la extensión de 2026-10-09 (corrección de compilación):
+        /// Nombre dual sync/async:
         /// ImportarAtomicoAsync es el método real y ImportarAtomico un puente sync
         /// .GetAwaiter().GetResult() para los call sites legacy (p. ej.
         /// Catalogo_Proveedor.vb).
@@ -601,7 +601,7 @@ namespace Entidades.Client
 
         /// <summary>
         /// Modifica el correo y/o la dirección en la tabla de terceros.
-        /// Nombre dual sync/async obligado por la extensión de 2026-10-09 (corrección de compilación):
+        /// Nombre dual sync/async:
         /// ModificarCorreoAsync es el método real y ModificarCorreo un puente sync
         /// .GetAwaiter().GetResult() para los call sites legacy.
         /// Origen VB: Proveedores.ModificarCorreo.
@@ -622,7 +622,7 @@ namespace Entidades.Client
 
         /// <summary>
         /// Elimina el registro en la BD (solo si ExisteReg(codproveedor, codempresa) retorna True).
-        /// Nombre dual sync/async obligado por la extensión de 2026-10-09 (corrección de compilación):
+        /// Nombre dual sync/async:
         /// EliminarAsync es el método real y Eliminar un puente sync
         /// .GetAwaiter().GetResult() para los call sites legacy. Origen VB: Proveedores.Eliminar.
         /// </summary>
@@ -635,7 +635,7 @@ namespace Entidades.Client
 
         /// <summary>
         /// Elimina los registros de cuentas del proveedor en la BD.
-        /// Nombre dual sync/async obligado por la extensión de 2026-10-09 (corrección de compilación):
+        /// Nombre dual sync/async:
         /// EliminarCuentaAsync es el método real y EliminarCuenta un puente sync
         /// .GetAwaiter().GetResult() para los call sites legacy.
         /// Origen VB: Proveedores.EliminarCuenta.
@@ -646,9 +646,9 @@ namespace Entidades.Client
         }
 
         /// <summary>
-        /// Borrado físico atómico de un proveedor COMPLETO (todo-o-nada, plan v2 2026-07-10 FASE 4).
+        /// Borrado físico atómico de un proveedor COMPLETO (todo-o-nada).
         /// Lanza excepción con el mensaje del servidor si hay movimientos o si falla.
-        /// Nombre dual sync/async obligado por la extensión de 2026-10-09 (corrección de compilación):
+        /// Nombre dual sync/async:
         /// EliminarAtomicoAsync es el método real y EliminarAtomico un puente sync
         /// .GetAwaiter().GetResult() (cts_frm.Maestro_Proveedores).
         /// </summary>
@@ -663,7 +663,7 @@ namespace Entidades.Client
 
         /// <summary>
         /// Datos del proveedor por código o por nombre (tabla equivalente).
-        /// Nombre dual sync/async obligado por la extensión de 2026-10-09 (corrección de compilación):
+        /// Nombre dual sync/async:
         /// ObtenerTodosNombreAsync es el método real y
         /// ObtenerTodosNombre un puente sync .GetAwaiter().GetResult() para los call sites
         /// legacy. Origen VB: Proveedores.ObtenerTodosNombre.
@@ -671,7 +671,7 @@ namespace Entidades.Client
         /// <param name="nombre">Código o nombre del proveedor.</param>
         /// <param name="codempresa">Empresa.</param>
         /// <returns>Tabla tipada con los datos del proveedor (vacía si la API no responde).</returns>
-        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor, prompt 2 2026-10-12).", true)]
+        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor).", true)]
         public async Task<DataTable> ObtenerTodosNombreAsync(string nombre, int codempresa)
         {
             return ToDtTipado(await ServiceLocator.Proveedor.ObtenerTodosNombre(nombre ?? "", codempresa).ConfigureAwait(false));
@@ -679,7 +679,7 @@ namespace Entidades.Client
 
         /// <summary>
         /// Agrega las cuentas del proveedor en la tabla equivalente.
-        /// Nombre dual sync/async obligado por la extensión de 2026-10-09 (corrección de compilación):
+        /// Nombre dual sync/async:
         /// AgregarCuentaAsync es el método real y AgregarCuenta un puente sync
         /// .GetAwaiter().GetResult() para los call sites legacy.
         /// Origen VB: Proveedores.AgregarCuenta.
@@ -694,7 +694,7 @@ namespace Entidades.Client
 
         /// <summary>
         /// Aumenta en 1 el contador de proveedores de la empresa y retorna el número.
-        /// Nombre dual sync/async obligado por la extensión de 2026-10-09 (corrección de compilación):
+        /// Nombre dual sync/async:
         /// ObtenerUltnumAsync es el método real y ObtenerUltnum un puente sync
         /// .GetAwaiter().GetResult() para los call sites legacy.
         /// Origen VB: Proveedores.ObtenerUltnum (Aumentarcontador de la tabla de contadores).
@@ -726,14 +726,14 @@ namespace Entidades.Client
 
         /// <summary>
         /// Busca proveedores por nombre o RIF en la empresa.
-        /// Nombre dual sync/async obligado por la extensión de 2026-10-09 (corrección de compilación):
+        /// Nombre dual sync/async:
         /// BuscarAsync es el método real y Buscar un puente sync .GetAwaiter().GetResult() para
         /// los call sites legacy. Origen VB: Proveedores.Buscar.
         /// </summary>
         /// <param name="codempresa">Empresa.</param>
         /// <param name="termino">Texto de búsqueda.</param>
         /// <returns>Tabla tipada con los resultados.</returns>
-        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor, prompt 2 2026-10-12).", true)]
+        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor).", true)]
         public async Task<DataTable> BuscarAsync(int codempresa, string termino)
         {
             List<ProveedorBuscarDto> lista = await ServiceLocator.Proveedor.Buscar(new ProveedorBuscarInputDto
@@ -794,7 +794,7 @@ namespace Entidades.Client
 
         #endregion API completa (conservada)
 
-        #region Constructores / propiedades (Opción B: levantamiento totalmente asíncrono 2026-08-15)
+        #region Constructores / propiedades
 
         // Patrón canónico C1 (CreateAsync): las fábricas asíncronas consultan el servicio con await;
         // los constructores con parámetros quedan como API pública de compatibilidad sync.
@@ -897,103 +897,103 @@ namespace Entidades.Client
         }
 
         /// <summary>
-        /// sujeto legacy (miembro plano VB original; prompt API 20260616 B81 mantiene el acceso de llamadores pre-API).
+        /// sujeto legacy (miembro plano VB original; se conserva para los llamadores anteriores a la API).
         /// </summary>
         public int sujeto { get; set; }
 
         /// <summary>
-        /// porcreten legacy (miembro plano VB original; prompt API 20260616 B81 mantiene el acceso de llamadores pre-API).
+        /// porcreten legacy (miembro plano VB original; se conserva para los llamadores anteriores a la API).
         /// </summary>
         public double porcreten { get; set; }
 
         /// <summary>
-        /// codempresa legacy (miembro plano VB original; prompt API 20260616 B81 mantiene el acceso de llamadores pre-API).
+        /// codempresa legacy (miembro plano VB original; se conserva para los llamadores anteriores a la API).
         /// </summary>
         public int codempresa { get; set; }
 
         /// <summary>
-        /// credito legacy (miembro plano VB original; prompt API 20260616 B81 mantiene el acceso de llamadores pre-API).
+        /// credito legacy (miembro plano VB original; se conserva para los llamadores anteriores a la API).
         /// </summary>
         public int credito { get; set; }
 
         /// <summary>
-        /// saldo legacy (miembro plano VB original; prompt API 20260616 B81 mantiene el acceso de llamadores pre-API).
+        /// saldo legacy (miembro plano VB original; se conserva para los llamadores anteriores a la API).
         /// </summary>
         public decimal saldo { get; set; }
 
         /// <summary>
-        /// exterior legacy (miembro plano VB original; prompt API 20260616 B81 mantiene el acceso de llamadores pre-API).
+        /// exterior legacy (miembro plano VB original; se conserva para los llamadores anteriores a la API).
         /// </summary>
         public int exterior { get; set; }
 
         /// <summary>
-        /// bloqueo legacy (miembro plano VB original; prompt API 20260616 B81 mantiene el acceso de llamadores pre-API).
+        /// bloqueo legacy (miembro plano VB original; se conserva para los llamadores anteriores a la API).
         /// </summary>
         public int bloqueo { get; set; }
 
         /// <summary>eliminadoLogico (pre-API).</summary>
         public bool eliminadoLogico { get; set; }
 
-        /// <summary>codproveedor legacy (miembro plano VB original; prompt API 20260616 B81 mantiene el acceso de llamadores pre-API).</summary>
+        /// <summary>codproveedor legacy (miembro plano VB original; se conserva para los llamadores anteriores a la API).</summary>
         public string codproveedor { get; set; } = "";
 
-        /// <summary>nombre legacy (miembro plano VB original; prompt API 20260616 B81 mantiene el acceso de llamadores pre-API).</summary>
+        /// <summary>nombre legacy (miembro plano VB original; se conserva para los llamadores anteriores a la API).</summary>
         public string nombre { get; set; } = "";
 
-        /// <summary>razonsocial legacy (miembro plano VB original; prompt API 20260616 B81 mantiene el acceso de llamadores pre-API).</summary>
+        /// <summary>razonsocial legacy (miembro plano VB original; se conserva para los llamadores anteriores a la API).</summary>
         public string razonsocial { get; set; } = "";
 
-        /// <summary>direccion legacy (miembro plano VB original; prompt API 20260616 B81 mantiene el acceso de llamadores pre-API).</summary>
+        /// <summary>direccion legacy (miembro plano VB original; se conserva para los llamadores anteriores a la API).</summary>
         public string direccion { get; set; } = "";
 
         /// <summary>
-        /// Dirección fiscal (Tercero.direccion2 ↔ proveedor.direccion2, plan v2 2026-07-10 FASE 1).
+        /// Dirección fiscal (Tercero.direccion2 ↔ proveedor.direccion2).
         /// </summary>
         public string direccion2 { get; set; } = "";
 
-        /// <summary>tlf legacy (miembro plano VB original; prompt API 20260616 B81 mantiene el acceso de llamadores pre-API).</summary>
+        /// <summary>tlf legacy (miembro plano VB original; se conserva para los llamadores anteriores a la API).</summary>
         public string tlf { get; set; } = "";
 
-        /// <summary>ruc legacy (miembro plano VB original; prompt API 20260616 B81 mantiene el acceso de llamadores pre-API).</summary>
+        /// <summary>ruc legacy (miembro plano VB original; se conserva para los llamadores anteriores a la API).</summary>
         public string ruc { get; set; } = "";
 
-        /// <summary>aux legacy (miembro plano VB original; prompt API 20260616 B81 mantiene el acceso de llamadores pre-API).</summary>
+        /// <summary>aux legacy (miembro plano VB original; se conserva para los llamadores anteriores a la API).</summary>
         public string aux { get; set; } = "";
 
-        /// <summary>tipoproveedor legacy (miembro plano VB original; prompt API 20260616 B81 mantiene el acceso de llamadores pre-API).</summary>
+        /// <summary>tipoproveedor legacy (miembro plano VB original; se conserva para los llamadores anteriores a la API).</summary>
         public string tipoproveedor { get; set; } = "";
 
-        /// <summary>codtabuladorislr legacy (miembro plano VB original; prompt API 20260616 B81 mantiene el acceso de llamadores pre-API).</summary>
+        /// <summary>codtabuladorislr legacy (miembro plano VB original; se conserva para los llamadores anteriores a la API).</summary>
         public string codtabuladorislr { get; set; } = "";
 
-        /// <summary>correoelectronico legacy (miembro plano VB original; prompt API 20260616 B81 mantiene el acceso de llamadores pre-API).</summary>
+        /// <summary>correoelectronico legacy (miembro plano VB original; se conserva para los llamadores anteriores a la API).</summary>
         public string correoelectronico { get; set; } = "";
 
-        /// <summary>codtabuladorimun legacy (miembro plano VB original; prompt API 20260616 B81 mantiene el acceso de llamadores pre-API).</summary>
+        /// <summary>codtabuladorimun legacy (miembro plano VB original; se conserva para los llamadores anteriores a la API).</summary>
         public string codtabuladorimun { get; set; } = "";
 
-        /// <summary>ir legacy (miembro plano VB original; prompt API 20260616 B81 mantiene el acceso de llamadores pre-API).</summary>
+        /// <summary>ir legacy (miembro plano VB original; se conserva para los llamadores anteriores a la API).</summary>
         public string ir { get; set; } = "";
 
-        /// <summary>iva legacy (miembro plano VB original; prompt API 20260616 B81 mantiene el acceso de llamadores pre-API).</summary>
+        /// <summary>iva legacy (miembro plano VB original; se conserva para los llamadores anteriores a la API).</summary>
         public string iva { get; set; } = "";
 
-        /// <summary>contacto legacy (miembro plano VB original; prompt API 20260616 B81 mantiene el acceso de llamadores pre-API).</summary>
+        /// <summary>contacto legacy (miembro plano VB original; se conserva para los llamadores anteriores a la API).</summary>
         public string contacto { get; set; } = "";
 
-        /// <summary>fechaPago legacy (miembro plano VB original; prompt API 20260616 B81 mantiene el acceso de llamadores pre-API).</summary>
+        /// <summary>fechaPago legacy (miembro plano VB original; se conserva para los llamadores anteriores a la API).</summary>
         public string fechaPago { get; set; } = "";
 
-        /// <summary>cat1 legacy (miembro plano VB original; prompt API 20260616 B81 mantiene el acceso de llamadores pre-API).</summary>
+        /// <summary>cat1 legacy (miembro plano VB original; se conserva para los llamadores anteriores a la API).</summary>
         public string cat1 { get; set; } = "";
 
-        /// <summary>AcuertoM legacy (miembro plano VB original; prompt API 20260616 B81 mantiene el acceso de llamadores pre-API).</summary>
+        /// <summary>AcuertoM legacy (miembro plano VB original; se conserva para los llamadores anteriores a la API).</summary>
         public string AcuertoM { get; set; } = "";
 
-        /// <summary>SCI legacy (miembro plano VB original; prompt API 20260616 B81 mantiene el acceso de llamadores pre-API).</summary>
+        /// <summary>SCI legacy (miembro plano VB original; se conserva para los llamadores anteriores a la API).</summary>
         public string SCI { get; set; } = "";
 
-        #endregion Constructores / propiedades (Opción B: levantamiento totalmente asíncrono 2026-08-15)
+        #endregion Constructores / propiedades
 
         /// <summary>
         /// Constructor vacío (instancia sin poblar).
@@ -1207,7 +1207,7 @@ namespace Entidades.Client
 
         /// <summary>
         /// Cantidad de registros de la empresa (COUNT(*) en el servidor).
-        /// Patrón canónico C5 (prompt 2 2026-10-09). Origen VB: Proveedores.CantReg.
+        /// Origen VB: Proveedores.CantReg.
         /// </summary>
         /// <param name="codempresa">Empresa.</param>
         /// <returns>Cantidad de registros.</returns>
@@ -1218,11 +1218,11 @@ namespace Entidades.Client
 
         /// <summary>
         /// Obtiene todos los proveedores de la empresa como <see cref="DataTable"/> (campos base del servicio).
-        /// Patrón canónico C5 (prompt 2 2026-10-09). Origen VB: Proveedores.ObtenerTodos.
+        /// Origen VB: Proveedores.ObtenerTodos.
         /// </summary>
         /// <param name="codempresa">Empresa.</param>
         /// <returns>Tabla de proveedores tipada (vacía si la API no responde).</returns>
-        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor, prompt 2 2026-10-12).", true)]
+        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor).", true)]
         public DataTable ObtenerTodos(int codempresa)
         {
             return ToDtTipado(ServiceLocator.Proveedor.ObtenerTodos(codempresa).GetAwaiter().GetResult());
@@ -1232,49 +1232,48 @@ namespace Entidades.Client
         /// Obtiene los proveedores con sus banderas de grilla (codigo, nombre, razonsocial, ruc, tlfn, tipo_Desc,
         /// cuentaContable, cuentaPasivo [atómica 20260619], correo, Tipo_Proveedor, RetenerSujeto,
         /// Credito, condicion, FechaPago).
-        /// Patrón canónico C5 (prompt 2 2026-10-09). Origen VB: Proveedores.ObtenerTodosGridControl.
+        /// Origen VB: Proveedores.ObtenerTodosGridControl.
         /// </summary>
         /// <param name="codempresa">Empresa.</param>
         /// <returns>Tabla de proveedores tipada para la grilla de mantenimiento (vacía si la API no responde).</returns>
-        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor, prompt 2 2026-10-12).", true)]
+        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor).", true)]
         public DataTable ObtenerTodosGridControl(int codempresa)
         {
             return ToDtTipado(ServiceLocator.Proveedor.ObtenerTodosGridControl(codempresa).GetAwaiter().GetResult());
         }
 
         /// <summary>
-        /// Grilla de proveedores para el contable con columnas reales de proveedores (prompt 7 reducción
-        /// de datos, 2026-08-28): el WCF antes reusaba la tabla de TERCEROS, por lo que el campo
+        /// Grilla de proveedores para el contable con columnas reales de proveedores (reducción
+        /// de datos): el WCF antes reusaba la tabla de TERCEROS, por lo que el campo
         /// Cat_Nro_3 salía como "Localidad" y vaciaba la columna "Fecha de Pago" de la grilla de compras.
         /// Columnas: codproveedor, nombre, razonsocial, ruc, tlfn [atómica 20260619: tel1+tel2],
-        /// tipo_Desc, cuentaContable, cuentaPasivo [plan v2 2026-07-10 FASE 2], correo_Electronico,
+        /// tipo_Desc, cuentaContable, cuentaPasivo, correo_Electronico,
         /// credito, condicion, [atómica 20260619: Tipo_Proveedor, RetenerSujeto],
         /// Cat_Nro_3 (Fecha de Pago).
-        /// Patrón canónico C5 (prompt 2 2026-10-09). Origen VB: Proveedores.ObtenerTodosGridControl2.
+        /// Origen VB: Proveedores.ObtenerTodosGridControl2.
         /// </summary>
         /// <param name="codempresa">Empresa.</param>
         /// <returns>Tabla de proveedores tipada para la grilla del contable (vacía si la API no responde).</returns>
-        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor, prompt 2 2026-10-12).", true)]
+        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor).", true)]
         public DataTable ObtenerTodosGridControl2(int codempresa)
         {
             return ToDtTipado(ServiceLocator.Proveedor.ObtenerTodosGridControl2(codempresa).GetAwaiter().GetResult());
         }
 
         /// <summary>
-        /// Grilla paginada de proveedores del maestro (ES-6B mig2b-20, prompt 16 2026-07-09):
+        /// Grilla paginada de proveedores del maestro:
         /// delega al procedimiento Obtener_GridProveedores (búsqueda en BD). Retorna un DataSet
         /// con la misma estructura que consume el VB: tabla <c>Datos</c> (columnas
         /// codproveedor, nombre, razonsocial, ruc, tlfn, tipo_Desc, correo_Electronico, credito,
-        /// aux, direccion, contacto, exterior, tipo — [plan v2 2026-07-10 FASE 2] se retiró
-        /// `bloqueo` y la tabla incluye `cat_nro_3` = Fecha de Pago [ES-6B mig2d-34, prompt 18
-        /// 2026-07-10]) y tabla <c>Metadatos</c>
+        /// aux, direccion, contacto, exterior, tipo — se retiró
+        /// `bloqueo` y la tabla incluye `cat_nro_3` = Fecha de Pago)
+        /// y tabla <c>Metadatos</c>
         /// (TotalRegistros, TotalPaginas, PaginaActual, TamanoPagina) — ambas en orden inicial.
-        /// Patrón canónico C5 (prompt 2 2026-10-09).
         /// </summary>
         /// <param name="filtro">Filtro de búsqueda y criterio de orden (null = página 1, DESC).</param>
         /// <param name="codempresa">Empresa.</param>
         /// <returns>DataSet con <c>Datos</c> y <c>Metadatos</c>; nunca null.</returns>
-        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor, prompt 2 2026-10-12).", true)]
+        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor).", true)]
         public DataSet ObtenerPaginado(ProveedorPaginadoFiltroDto filtro, int codempresa)
         {
             ProveedorPaginadoResultDto result =
@@ -1339,14 +1338,14 @@ namespace Entidades.Client
         }
 
         /// <summary>
-        /// Proveedores para combo, columnas codproveedor y nombre (prompt 7 reducción de datos):
+        /// Proveedores para combo, columnas codproveedor y nombre (reducción de datos):
         /// reemplaza al legacy 'ObtenerTodosNuevo' (cbomCompras_1). Equivale a
         /// Obtener_CboProveedor.
-        /// Patrón canónico C5 (prompt 2 2026-10-09). Origen VB: Proveedores.CboProveedor.
+        /// Origen VB: Proveedores.CboProveedor.
         /// </summary>
         /// <param name="codempresa">Empresa.</param>
         /// <returns>Tabla de proveedores (vacía si la API no responde).</returns>
-        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor, prompt 2 2026-10-12).", true)]
+        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor).", true)]
         public DataTable CboProveedor(int codempresa)
         {
             return ToDt(ServiceLocator.Proveedor.CboProveedor(codempresa).GetAwaiter().GetResult());
@@ -1357,7 +1356,7 @@ namespace Entidades.Client
         /// </summary>
         /// <param name="codempresa">Empresa.</param>
         /// <returns>Tabla de proveedores (vacía si la API no responde).</returns>
-        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor, prompt 2 2026-10-12).", true)]
+        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor).", true)]
         public async Task<DataTable> CboProveedorAsync(int codempresa)
         {
             return ToDt(await ServiceLocator.Proveedor.CboProveedor(codempresa).ConfigureAwait(false));
@@ -1365,25 +1364,25 @@ namespace Entidades.Client
 
         /// <summary>
         /// Proveedores para combo por criterio de materia prima (filtro por nombre).
-        /// Patrón canónico C5 (prompt 2 2026-10-09). Origen VB: Proveedores.CboProveedorMP.
+        /// Origen VB: Proveedores.CboProveedorMP.
         /// </summary>
         /// <param name="codempresa">Empresa.</param>
         /// <returns>Tabla de proveedores (vacía si la API no responde).</returns>
-        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor, prompt 2 2026-10-12).", true)]
+        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor).", true)]
         public DataTable CboProveedorMP(int codempresa)
         {
             return ToDt(ServiceLocator.Proveedor.CboProveedorMP(codempresa).GetAwaiter().GetResult());
         }
 
         /// <summary>
-        /// Proveedores por categoría para combo (prompt 7 reducción de datos): reemplaza al legacy
+        /// Proveedores por categoría para combo (reducción de datos): reemplaza al legacy
         /// 'ObtenerTodosCatNuevo' (cbomCategoria); ahora filtra en SQL.
-        /// Patrón canónico C5 (prompt 2 2026-10-09). Origen VB: Proveedores.CboProveedor(cat).
+        /// Origen VB: Proveedores.CboProveedor(cat).
         /// </summary>
         /// <param name="categoria">Categoría (cat1/cat2/cat3/cat4/cat5).</param>
         /// <param name="codempresa">Empresa.</param>
         /// <returns>Tabla de proveedores de la categoría (vacía si la API no responde).</returns>
-        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor, prompt 2 2026-10-12).", true)]
+        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor).", true)]
         public DataTable CboProveedor(string categoria, int codempresa)
         {
             return ToDt(ServiceLocator.Proveedor.CboProveedorPorCategoria(categoria ?? "", codempresa).GetAwaiter().GetResult());
@@ -1391,11 +1390,11 @@ namespace Entidades.Client
 
         /// <summary>
         /// Proveedores nacionales (excluye cat3 = 'L') para combo.
-        /// Patrón canónico C5 (prompt 2 2026-10-09). Origen VB: Proveedores.CboProveedorNacional.
+        /// Origen VB: Proveedores.CboProveedorNacional.
         /// </summary>
         /// <param name="codempresa">Empresa.</param>
         /// <returns>Tabla de proveedores nacionales (vacía si la API no responde).</returns>
-        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor, prompt 2 2026-10-12).", true)]
+        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor).", true)]
         public DataTable CboProveedorNacional(int codempresa)
         {
             return ToDt(ServiceLocator.Proveedor.CboProveedorNacional(codempresa).GetAwaiter().GetResult());
@@ -1406,7 +1405,7 @@ namespace Entidades.Client
         /// </summary>
         /// <param name="codempresa">Empresa.</param>
         /// <returns>Tabla de proveedores nacionales (vacía si la API no responde).</returns>
-        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor, prompt 2 2026-10-12).", true)]
+        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor).", true)]
         public async Task<DataTable> CboProveedorNacionalAsync(int codempresa)
         {
             return ToDt(await ServiceLocator.Proveedor.CboProveedorNacional(codempresa).ConfigureAwait(false));
@@ -1414,11 +1413,11 @@ namespace Entidades.Client
 
         /// <summary>
         /// Proveedores empresa '01' sin cuentas por pagar asociadas (con RIF).
-        /// Patrón canónico C5 (prompt 2 2026-10-09). Origen VB: Proveedores.CboProveedorNacional_sinCxP.
+        /// Origen VB: Proveedores.CboProveedorNacional_sinCxP.
         /// </summary>
         /// <param name="codempresa">Empresa.</param>
         /// <returns>Tabla de proveedores (vacía si la API no responde).</returns>
-        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor, prompt 2 2026-10-12).", true)]
+        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor).", true)]
         public DataTable CboProveedorNacional_sinCxP(int codempresa)
         {
             return ToDt(ServiceLocator.Proveedor.CboProveedorNacional_sinCxP(codempresa).GetAwaiter().GetResult());
@@ -1426,11 +1425,11 @@ namespace Entidades.Client
 
         /// <summary>
         /// Proveedores marcados como caja chica.
-        /// Patrón canónico C5 (prompt 2 2026-10-09). Origen VB: Proveedores.CboObtenerCajaChica.
+        /// Origen VB: Proveedores.CboObtenerCajaChica.
         /// </summary>
         /// <param name="codempresa">Empresa.</param>
         /// <returns>Tabla de proveedores caja chica (vacía si la API no responde).</returns>
-        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor, prompt 2 2026-10-12).", true)]
+        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor).", true)]
         public DataTable CboObtenerCajaChica(int codempresa)
         {
             return ToDt(ServiceLocator.Proveedor.CboObtenerCajaChica(codempresa).GetAwaiter().GetResult());
@@ -1438,12 +1437,12 @@ namespace Entidades.Client
 
         /// <summary>
         /// Proveedores empresa '01' + categoría, sin CxP asociada.
-        /// Patrón canónico C5 (prompt 2 2026-10-09). Origen VB: Proveedores.CboProveedorNacional_sinCxP(cat).
+        /// Origen VB: Proveedores.CboProveedorNacional_sinCxP(cat).
         /// </summary>
         /// <param name="categoria">Categoría (cat1/cat2/cat3/cat4/cat5).</param>
         /// <param name="codempresa">Empresa.</param>
         /// <returns>Tabla de proveedores (vacía si la API no responde).</returns>
-        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor, prompt 2 2026-10-12).", true)]
+        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor).", true)]
         public DataTable CboProveedorNacional_sinCxPCategoria(string categoria, int codempresa)
         {
             return ToDt(ServiceLocator.Proveedor.CboProveedorNacional_sinCxPCategoria(categoria ?? "", codempresa).GetAwaiter().GetResult());
@@ -1451,12 +1450,12 @@ namespace Entidades.Client
 
         /// <summary>
         /// Proveedores nacionales por categoría.
-        /// Patrón canónico C5 (prompt 2 2026-10-09). Origen VB: Proveedores.CboProveedorNacional(cat).
+        /// Origen VB: Proveedores.CboProveedorNacional(cat).
         /// </summary>
         /// <param name="categoria">Categoría (cat1..cat5).</param>
         /// <param name="codempresa">Empresa.</param>
         /// <returns>Tabla de proveedores (vacía si la API no responde).</returns>
-        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor, prompt 2 2026-10-12).", true)]
+        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor).", true)]
         public DataTable CboProveedorNacional(string categoria, int codempresa)
         {
             return ToDt(ServiceLocator.Proveedor.CboProveedorNacionalPorCategoria(categoria ?? "", codempresa).GetAwaiter().GetResult());
@@ -1464,13 +1463,13 @@ namespace Entidades.Client
 
         /// <summary>
         /// Proveedores nacionales filtrados por dos categorías.
-        /// Patrón canónico C5 (prompt 2 2026-10-09). Origen VB: Proveedores.CboProveedorNacional_Cat2.
+        /// Origen VB: Proveedores.CboProveedorNacional_Cat2.
         /// </summary>
         /// <param name="categoria">Primera categoría.</param>
         /// <param name="categoria2">Segunda categoría.</param>
         /// <param name="codempresa">Empresa.</param>
         /// <returns>Tabla de proveedores (vacía si la API no responde).</returns>
-        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor, prompt 2 2026-10-12).", true)]
+        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor).", true)]
         public DataTable CboProveedorNacional_Cat2(string categoria, string categoria2, int codempresa)
         {
             return ToDt(ServiceLocator.Proveedor.CboProveedorNacional_Cat2(categoria ?? "", categoria2 ?? "", codempresa).GetAwaiter().GetResult());
@@ -1478,11 +1477,11 @@ namespace Entidades.Client
 
         /// <summary>
         /// Proveedores nacionales para pronósticos (columnas codproveedor, nombre, ruc, entrada).
-        /// Patrón canónico C5 (prompt 2 2026-10-09). Origen VB: Proveedores.CboProveedorNacional_Pronosticos.
+        /// Origen VB: Proveedores.CboProveedorNacional_Pronosticos.
         /// </summary>
         /// <param name="codempresa">Empresa.</param>
         /// <returns>Tabla de proveedores (vacía si la API no responde).</returns>
-        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor, prompt 2 2026-10-12).", true)]
+        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor).", true)]
         public DataTable CboProveedorNacional_Pronosticos(int codempresa)
         {
             return ToDt(ServiceLocator.Proveedor.CboProveedorNacional_Pronosticos(codempresa).GetAwaiter().GetResult());
@@ -1493,7 +1492,7 @@ namespace Entidades.Client
         /// </summary>
         /// <param name="codempresa">Empresa.</param>
         /// <returns>Tabla de proveedores (vacía si la API no responde).</returns>
-        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor, prompt 2 2026-10-12).", true)]
+        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor).", true)]
         public async Task<DataTable> CboProveedorNacionalPronosticosAsync(int codempresa)
         {
             return ToDt(await ServiceLocator.Proveedor.CboProveedorNacional_Pronosticos(codempresa).ConfigureAwait(false));
@@ -1501,11 +1500,11 @@ namespace Entidades.Client
 
         /// <summary>
         /// Proveedores nacionales para caja (columnas codproveedor, nombre).
-        /// Patrón canónico C5 (prompt 2 2026-10-09). Origen VB: Proveedores.CboProveedorNacionalCaja.
+        /// Origen VB: Proveedores.CboProveedorNacionalCaja.
         /// </summary>
         /// <param name="codempresa">Empresa.</param>
         /// <returns>Tabla de proveedores (vacía si la API no responde).</returns>
-        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor, prompt 2 2026-10-12).", true)]
+        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor).", true)]
         public DataTable CboProveedorNacionalCaja(int codempresa)
         {
             return ToDt(ServiceLocator.Proveedor.CboProveedorNacionalCaja(codempresa).GetAwaiter().GetResult());
@@ -1513,15 +1512,15 @@ namespace Entidades.Client
 
         /// <summary>
         /// Proveedores nacionales caja (filtros Cat1..Cat5 = 'A') para el combo del
-        /// recibo de adelanto (prompt 5 2026-07-10): clon de CboProveedorNacionalCaja + EXISTS de
+        /// recibo de adelanto: clon de CboProveedorNacionalCaja + EXISTS de
         /// códigos en Origen_Codigos con Cat1..Cat5 incondicional 'A'; sin filtro de adelanto (el
         /// combo muestra todos los adelantados).
-        /// Patrón canónico C5 (prompt 2 2026-10-09). Origen VB:
+        /// Origen VB:
         /// Proveedores.CboProveedorNacionalCaja_AdelantoOnly.
         /// </summary>
         /// <param name="codempresa">Empresa.</param>
         /// <returns>Tabla de proveedores adelanto-only (vacía si la API no responde).</returns>
-        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor, prompt 2 2026-10-12).", true)]
+        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor).", true)]
         public DataTable CboProveedorNacionalCaja_AdelantoOnly(int codempresa)
         {
             return ToDt(ServiceLocator.Proveedor.CboProveedorNacionalCaja_AdelantoOnly(codempresa).GetAwaiter().GetResult());
@@ -1530,7 +1529,7 @@ namespace Entidades.Client
         /// <summary>
         /// Sobrecarga por categoría de <see cref="CboProveedorNacionalCaja_AdelantoOnly(int)"/>.
         /// </summary>
-        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor, prompt 2 2026-10-12).", true)]
+        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor).", true)]
         public DataTable CboProveedorNacionalCaja_AdelantoOnly(string cat, int codempresa)
         {
             return ToDt(ServiceLocator.Proveedor.CboProveedorNacionalCaja_AdelantoOnlyPorCategoria(cat ?? "", codempresa).GetAwaiter().GetResult());
@@ -1538,11 +1537,11 @@ namespace Entidades.Client
 
         /// <summary>
         /// Proveedores importa 1 (excluye el propio codproveedor).
-        /// Patrón canónico C5 (prompt 2 2026-10-09). Origen VB: Proveedores.CboProveedorImporta.
+        /// Origen VB: Proveedores.CboProveedorImporta.
         /// </summary>
         /// <param name="codempresa">Empresa.</param>
         /// <returns>Tabla de proveedores (vacía si la API no responde).</returns>
-        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor, prompt 2 2026-10-12).", true)]
+        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor).", true)]
         public DataTable CboProveedorImporta(int codempresa)
         {
             return ToDt(ServiceLocator.Proveedor.CboProveedorImporta(codempresa).GetAwaiter().GetResult());
@@ -1550,8 +1549,8 @@ namespace Entidades.Client
 
         /// <summary>
         /// Top 1 de cuentas para un proveedor por nombre o RIF (fila completa con cuenta_Nombre, Cuenta_nombre2 y banderas).
-        /// Incluye cuentaPasivo (atómica 20260619, plan v2 2026-07-10).
-        /// Patrón canónico C5 (prompt 2 2026-10-09). Origen VB: Proveedores.ObtenerCuentasProveedor.
+        /// Incluye cuentaPasivo (atómica 20260619).
+        /// Origen VB: Proveedores.ObtenerCuentasProveedor.
         /// </summary>
         /// <param name="codproveedor">Código/nombre o RIF del proveedor.</param>
         /// <param name="codempresa">Empresa.</param>
@@ -1564,7 +1563,7 @@ namespace Entidades.Client
         /// <summary>
         /// Top 1 simple (Campo1, Campo2, Cuenta_nombre2) sobre el nombre del proveedor.
         /// Retorna una única fila DataRow o null si no hay filas.
-        /// Patrón canónico C5 (prompt 2 2026-10-09). Origen VB: Proveedores.ObtenerCuentasProvSimple.
+        /// Origen VB: Proveedores.ObtenerCuentasProvSimple.
         /// </summary>
         /// <param name="codproveedor">Código/nombre o RIF del proveedor.</param>
         /// <param name="codempresa">Empresa.</param>
@@ -1577,7 +1576,7 @@ namespace Entidades.Client
 
         /// <summary>
         /// Obtiene la cuenta contable de cuentas por pagar (OtrasVariables).
-        /// Patrón canónico C5 (prompt 2 2026-10-09). Origen VB: Proveedores.ObtenerCuentaCxP.
+        /// Origen VB: Proveedores.ObtenerCuentaCxP.
         /// </summary>
         /// <param name="codempresa">Empresa.</param>
         /// <returns>Cuenta contable de cuentas por pagar.</returns>
@@ -1703,7 +1702,7 @@ namespace Entidades.Client
 
         /// <summary>
         /// Agrega el registro en la BD usando el helper ST_GrabarDatosV2 (SaveActions).
-        /// Corrige D-2026-09-30-33: la ruta WCF 'proveedoresAgregar' no grababa (o desatómica
+        /// Corrige que la ruta WCF 'proveedoresAgregar' no grababa (o desatómica
         /// usaba solo codigoactivo); ST_GrabarDatosV2 invoca Guardar_Proveedor con la cuenta
         /// del formulario. Controller en API.
         /// Origen VB: Proveedores.Guardar(codigoactivo) + Proveedores.Agregar.
@@ -1723,8 +1722,8 @@ namespace Entidades.Client
         }
 
         /// <summary>
-        /// Guarda el registro y actualiza la cuenta anterior en la tabla equivalente si se cambia (Proveedor_frm, tipado API
-        /// 20260616 B81: <c>cuentaAnterior</c> viene calculada por el servidor dentro de la transacción).
+        /// Guarda el registro y actualiza la cuenta anterior en la tabla equivalente si se cambia (Proveedor_frm, tipado API:
+        /// <c>cuentaAnterior</c> viene calculada por el servidor dentro de la transacción).
         /// Retorna el codproveedor del registro guardado.
         /// Origen VB: Proveedores.GuardarAtomico.
         /// </summary>
@@ -1736,7 +1735,7 @@ namespace Entidades.Client
                 EsNuevo = esNuevo,
                 Proveedor = ToDto(),
                 // Flujo legacy by-name: cuentas vacías → el servidor no toca la tabla de cuentas
-                // (compat Cheques/Balance). Las UIs nuevas usan GuardarAtomicoCuentasV2Async. [plan v2 2026-07-10]
+                // (compat Cheques/Balance). Las UIs nuevas usan GuardarAtomicoCuentasV2Async.
                 CuentaActivo = "",
                 CuentaCxP = ""
             }).GetAwaiter().GetResult();
@@ -1751,8 +1750,8 @@ namespace Entidades.Client
         }
 
         /// <summary>
-        /// Guarda el proveedor ejecutando la regla Cuentas v2 en la misma operación que el Proveedor
-        /// (plan v2 2026-07-10 FASE 2). En un alta la UI toma el código retornado
+        /// Guarda el proveedor ejecutando la regla Cuentas v2 en la misma operación que el Proveedor.
+        /// En un alta la UI toma el código retornado
         /// (<c>Proveedor.codproveedor = r.Codproveedor</c>).
         /// </summary>
         /// <param name="esNuevo">true = alta (INSERT), false = edición (UPDATE).</param>
@@ -1788,7 +1787,6 @@ namespace Entidades.Client
 
         /// <summary>
         /// Diálogo de cuentas: el año anterior y su cuenta para el catálogo de proveedores
-        /// (plan v2 2026-07-10 FASE 2).
         /// </summary>
         public Task<ProveedorCuentaAnioAnteriorDto?> ObtenerAnioAnteriorCuentaAsync(int codempresa, int anioActual)
         {
@@ -1883,7 +1881,7 @@ namespace Entidades.Client
         /// <param name="nombre">Código o nombre del proveedor.</param>
         /// <param name="codempresa">Empresa.</param>
         /// <returns>Tabla tipada con los datos del proveedor (vacía si la API no responde).</returns>
-        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor, prompt 2 2026-10-12).", true)]
+        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor).", true)]
         public DataTable ObtenerTodosNombre(string nombre, int codempresa)
         {
             return ToDtTipado(ServiceLocator.Proveedor.ObtenerTodosNombre(nombre ?? "", codempresa).GetAwaiter().GetResult());
@@ -1946,7 +1944,7 @@ namespace Entidades.Client
         /// <param name="codempresa">Empresa.</param>
         /// <param name="termino">Texto de búsqueda.</param>
         /// <returns>Tabla tipada con los resultados.</returns>
-        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor, prompt 2 2026-10-12).", true)]
+        [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero.Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor).", true)]
         public DataTable Buscar(int codempresa, string termino)
         {
             List<ProveedorBuscarDto> lista = ServiceLocator.Proveedor.Buscar(new ProveedorBuscarInputDto
