@@ -91,7 +91,7 @@ namespace Entidades.Client
         /// clientes y proveedores.
         /// </summary>
         [System.Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero." +
-            "Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor, prompt 2 2026-10-12).", true)]
+            "Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor).", true)]
         public async Task<DataTable> ObtenerTercerosClienteProveedoresAsync(int codempresa)
         {
             var lista = await ServiceLocator.Beneficiario.ObtenerTercerosClienteProveedores(codempresa).ConfigureAwait(false);

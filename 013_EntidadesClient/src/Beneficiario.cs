@@ -133,7 +133,7 @@ namespace Entidades.Client
         /// Lista de clientes y proveedores. Obsoleto: cargaba TODOS los clientes y proveedores.
         /// </summary>
         [Obsolete("Lista completa de proveedores: usar AplicacionContable.Utilidades.BuscadorTercero." +
-            "Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor, prompt 2 2026-10-12).", true)]
+            "Proveedores/Terceros o BusquedaTercerosApiClient (busqueda en el servidor).", true)]
         public DataTable ObtenerTercerosClienteProveedores(int codempresa)
         {
             var lista = ServiceLocator.Beneficiario.ObtenerTercerosClienteProveedores(codempresa).GetAwaiter().GetResult();
