@@ -3,7 +3,7 @@ namespace Entidades.Contracts.Dtos
     using System;
     using System.Collections.Generic;
 
-    // ── CENTRO_COSTOS — correccion 10 #1: reglas ────────────────────────
+    // ── CENTRO_COSTOS — reglas ───────────────────────────────────────────
     // La DEFINICION de una regla va por EP (regla_cci_guardar / regla_cci_inactivar);
     // estos Dto son su contrato de lectura — la misma forma Entidad/Dto que envia y
     // recibe Core -> Panel.
@@ -87,13 +87,13 @@ namespace Entidades.Contracts.Dtos
     {
         public List<string> dimensiones { get; set; } = new List<string>();
         public List<string> operadores { get; set; } = new List<string>();
-        /// <summary>Orígenes (Operacion.E_BUFFER_ORIGEN) por los que el panel puede inyectar un documento a prueba. CUR020 #3.</summary>
+        /// <summary>Orígenes (Operacion.E_BUFFER_ORIGEN) por los que el panel puede inyectar un documento a prueba.</summary>
         public List<string> origenes { get; set; } = new List<string>();
     }
 
-    // ── CENTRO_COSTOS — CUR020 #1: modo de cada origen de documento ─────
+    // ── CENTRO_COSTOS — modo de cada origen de documento ─────────────
     // Catalogo POR empresa (CCI_MODO_ORIGEN): cada origen de documento es 'gana' o
-    // 'pendiente'. Un origen SIN fila es 'pendiente' -> la regla de oro (#78). La
+    // 'pendiente'. Un origen SIN fila es 'pendiente' -> la regla de oro. La
     // administracion NO es una pantalla aparte: vive aqui, en Centros de Costo.
 
     /// <summary>Modo de UN origen de documento: la fila de CCI_MODO_ORIGEN.</summary>
@@ -135,7 +135,7 @@ namespace Entidades.Contracts.Dtos
         public string IdempotencyKey { get; set; } = "";
     }
 
-    // ── CENTRO_COSTOS — correccion 10 #3: distribucion revisable ────────
+    // ── CENTRO_COSTOS — distribucion revisable ─────────────────────
     public class CciDistribucionCandidatoDto
     {
         public int codempresa { get; set; }
@@ -242,7 +242,7 @@ namespace Entidades.Contracts.Dtos
         public string codcentrocostos { get; set; }
         public decimal total_mayor_cci { get; set; }
         public decimal total_cci_efectivo { get; set; }
-        /// <summary>0 = conciliado al centavo (10#3 criterio 3).</summary>
+        /// <summary>0 = conciliado al centavo.</summary>
         public decimal diferencia { get; set; }
     }
     public class CciLineaSinCentroDto
@@ -268,7 +268,7 @@ namespace Entidades.Contracts.Dtos
     }
     /// <summary>
     /// Reporte del período. Todo lo calcula la Core y todo esto son lecturas: mostrarlo
-    /// no modifica un solo dato contable (10#3 criterio 5).
+    /// no modifica un solo dato contable.
     /// </summary>
     public class CciReportePeriodoDto
     {
@@ -341,7 +341,7 @@ namespace Entidades.Contracts.Dtos
 
     /// <summary>
     /// Renumera el ORIGEN de un grupo de filas del mismo documento en
-    /// <c>CENTRO_COSTO_DISTRIBUIDO</c> (§36.14 FE M5-T3): cambia la
+    /// <c>CENTRO_COSTO_DISTRIBUIDO</c>: cambia la
     /// columna NROORIGEN (el NUMERO del doc origen) y mantiene
     /// ORIGEN/NUMEROCOMPROBANTE intactos.
     /// </summary>
@@ -356,11 +356,11 @@ namespace Entidades.Contracts.Dtos
     }
 
     /// <summary>
-    /// CU-FE-60 (PF3) — mismo contrato de Core→API→Panel que
+    /// Mismo contrato de Core→API→Panel que
     /// <see cref="CentroCostoDistribuidoActualizarNroOrigenDto"/>, pero
     /// acotado al ámbito PROVISIÓN: además filtra por el número de
     /// comprobante RC y el registro de detalle. Se guarda como clase APARTE
-    /// para no tocar la lógica ya probada de CU-FE-59.
+    /// para no tocar la lógica ya probada de esa clase.
     /// </summary>
     public class CentroCostoDistribuidoActualizarNroOrigenProvisionDto
     {
@@ -379,7 +379,7 @@ namespace Entidades.Contracts.Dtos
 
     /// <summary>
     /// Resultado del envelope de
-    /// <c>sp_CENTRO_COSTO_DISTRIBUIDO_GUARDAR_ATOMICO</c> (§36.14 FE M5-T3):
+    /// <c>sp_CENTRO_COSTO_DISTRIBUIDO_GUARDAR_ATOMICO</c>:
     /// un COMMIT explícito + control de éxito real en el SP: el contador de
     /// filas insertadas en el éxito, o el MENSAJE EXACTO devuelto por T-SQL
     /// en un fallo. El paso que falla (borrado/inserción) se informa en
@@ -418,7 +418,7 @@ namespace Entidades.Contracts.Dtos
     }
 
     /// <summary>
-    /// CU-CG-10 (M11-T13 / T1007) — Contrato Core → API → Panel de guardado y
+    /// Contrato Core → API → Panel de guardado y
     /// borrado del diálogo "Redistribuir Centro de Costos" —
     /// sp_CENTRO_COSTO_DISTRIBUIDO_GUARDAR_ATOMICO_CO. API expone
     /// POST /centrocostodistribuidoco/guardar-atomico; el panel lo consume.

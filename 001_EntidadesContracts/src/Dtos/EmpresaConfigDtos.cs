@@ -21,7 +21,7 @@ namespace Entidades.Contracts.Dtos
         public bool Activo { get; set; }
         public bool NotificacionesHabilitado { get; set; }
 
-        // ── Agente Fiscal (T917 / decisión #56) — NINGUNO es un secreto, vuelven en claro ──
+        // ── Agente Fiscal — NINGUNO es un secreto, vuelven en claro ──
 
         /// <summary>Plan de chat de la empresa ('DEMO' | 'COMPLETO').</summary>
         public string ChatPlan { get; set; } = "COMPLETO";
@@ -50,25 +50,25 @@ namespace Entidades.Contracts.Dtos
         /// <summary>Días hasta que vence el cert (negativo = ya vencido); null si no hay cert.</summary>
         public int? CertificadoDiasParaVencer { get; set; }
 
-        /// <summary>true si hay logo .png cargado (CU-EF-14 M8-T7 / AD4).</summary>
+        /// <summary>true si hay logo .png cargado.</summary>
         public bool TieneLogo { get; set; }
 
         /// <summary>
-        /// Carpeta para guardar FacturaXML_*.xml + RIDE_*.pdf (CU-EF-06). null =
+        /// Carpeta para guardar FacturaXML_*.xml + RIDE_*.pdf. null =
         /// fallback seguro, NO bloquea el polling. Ruta LOCAL del servidor API
-        /// (config per-empresa, NO secreto, decisión #29+C).
+        /// (config per-empresa, NO secreto).
         /// </summary>
         public string RutaAutorizados { get; set; }
         public bool PollingFEHabilitado { get; set; }
         public int LookbackDias { get; set; }
 
-        /// <summary>Configuración de la clave/CI adicional del portal SRI. null si no existe la fila (CU-EF-17 M6-T1).</summary>
+        /// <summary>Configuración de la clave/CI adicional del portal SRI. null si no existe la fila.</summary>
         public TenantSriDto Sri { get; set; }
     }
 
     /// <summary>
     /// Configuración de la clave/CI adicional del portal SRI para descargar comprobantes
-    /// recibidos (CU-EF-17 M6-T1, decisión #72). La CLAVE del portal va en su lugar
+    /// recibidos. La CLAVE del portal va en su lugar
     /// SÓLO como indicador — nunca se expone en claro. Sin vista previa: screenshot=0
     /// escribe directo a C:\Compras (menos riesgo).
     /// </summary>
@@ -84,7 +84,7 @@ namespace Entidades.Contracts.Dtos
 
     /// <summary>
     /// Una cuenta de correo del tenant que espera comprobantes electrónicos
-    /// recibidos por IMAP (CU-EF-08, M7-T4 FE-TEN-04). La contraseña nunca se
+    /// recibidos por IMAP. La contraseña nunca se
     /// expone en claro — igual que el resto del secreto SRI del tenant.
     /// </summary>
     public class TenantCorreoDto
@@ -136,7 +136,7 @@ namespace Entidades.Contracts.Dtos
     }
 
     /// <summary>
-    /// Guarda la configuración de la clave/CI adicional del portal SRI (M6-T1).
+    /// Guarda la configuración de la clave/CI adicional del portal SRI.
     /// ClaveSri: nullable como Pass en TenantCorreoUpdateDto — si viene vacía NO se
     /// sobreescribe la guardada (no la expone ni recibe de vuelta).
     /// </summary>
@@ -151,7 +151,7 @@ namespace Entidades.Contracts.Dtos
     }
 
     /// <summary>
-    /// Guarda una cuenta de correo del tenant (M7-T4 FE-TEN-04).
+    /// Guarda una cuenta de correo del tenant.
     /// Pass: nullable como en TenantSriUpdateDto.ClaveSri — si viene vacía NO
     /// se sobreescribe la guardada (no la expone ni recibe de vuelta).
     /// TenantCorreoId = 0 -> nueva, > 0 -> actualiza la cuenta existente.
@@ -194,7 +194,7 @@ namespace Entidades.Contracts.Dtos
     }
 
     /// <summary>
-    /// Confirmación de un Guardar del SRI (M6-T1), con el mismo papel que
+    /// Confirmación de un Guardar del SRI, con el mismo papel que
     /// <see cref="TenantCorreoGuardadoDto"/>.
     /// </summary>
     public class TenantSriGuardadoDto
@@ -211,8 +211,8 @@ namespace Entidades.Contracts.Dtos
     }
 
     /// <summary>
-    /// Resultado de listar el certificado .p12 desde la carpeta lógica fija
-    /// (Alternativa A2 — fija FE-TEN-03). El usuario NUNCA escribe una ruta: el
+    /// Resultado de listar el certificado .p12 desde la carpeta lógica fija.
+    /// El usuario NUNCA escribe una ruta: el
     /// panel llama a listar, Core escanea la carpeta fija y, si hay
     /// EXACTAMENTE 1 .p12, lee sus bytes y extrae RUC + Vence — el usuario no
     /// recibe NADA que digitar salvo la contraseña.
@@ -262,7 +262,7 @@ namespace Entidades.Contracts.Dtos
 
     /// <summary>
     /// Resultado de listar el logo .png desde la carpeta lógica fija (espejo de
-    /// <see cref="CertificadoInfoDto"/>, CU-EF-14 M8-T7 / T889 §A2) — el usuario
+    /// <see cref="CertificadoInfoDto"/>) — el usuario
     /// nunca escribe una ruta. 0 o 2+ logos -> Exito=false con Error claro.
     /// </summary>
     public class LogoInfoDto

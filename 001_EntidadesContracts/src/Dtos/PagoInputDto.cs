@@ -40,7 +40,7 @@ namespace Entidades.Contracts.Dtos
     }
 
     /// <summary>
-    /// DTO de detalle_pago_forma para INSERT atomico UC6 PAGO V2.
+    /// DTO de detalle_pago_forma para INSERT atomico del PAGO V2.
     /// Paralelo al JSON legacy escrito por
     /// TwFacturasGastosGrabarDetallesFormaPagoPagos (PagosEntity.js:1416-1425).
     /// Naming en snake-lower PascalCase lower replicado del legacy
@@ -139,7 +139,7 @@ namespace Entidades.Contracts.Dtos
     }
 
     /// <summary>
-    /// DTO de documcp para INSERT atomico UC6 PAGO V2 — caso "transf otro proveedor".
+    /// DTO de documcp para INSERT atomico del PAGO V2 — caso "transf otro proveedor".
     /// Paralelo a addedit_documcp.js:580-753 (createFactura) en modo procesarDocumento!==true.
     /// Usado por factura-nueva compartida en DESGLOSAR_Y_EFECTIVO y SOLICITUD_PAGO.
     ///
@@ -308,7 +308,7 @@ namespace Entidades.Contracts.Dtos
     }
 
     /// <summary>
-    /// DTO de retencionp para INSERT atomico UC6 PAGO V2 — generar retencion IVA opcional.
+    /// DTO de retencionp para INSERT atomico del PAGO V2 — generar retencion IVA opcional.
     /// Paralelo a createRetencion (addedit_documcp.js:1976+) en branch !retencion.retencionAgente.
     /// PK lowercase NUMERO replicada como property C# numero (ground truth §13.3).
     /// PK COMUESTA en destino: (numero, nroretencion, tipodoc, nrodoc).
@@ -384,7 +384,7 @@ namespace Entidades.Contracts.Dtos
     }
 
     /// <summary>
-    /// DTO de retencionp_detalle para INSERT atomico UC6 PAGO V2 — 1 registro por
+    /// DTO de retencionp_detalle para INSERT atomico del PAGO V2 — 1 registro por
     /// cada tipo de retencion (IVA + ISLR opcional). NUMERO=1 para IVA, NUMERO=2 para ISLR.
     /// PK lowercase NUMERO replicada como property C# numero (ground truth §13.3).
     /// </summary>

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 namespace Entidades.Contracts.Dtos
 {
     /// <summary>
-    /// Input compuesto para UC6 Pago Standalone atomico (ADR-0114).
+    /// Input compuesto para el Pago Standalone atomico.
     /// Replica el INSERT/UPDATE/UPDATE multi-tabla que JS Legacy PagosEntity.guardarFinal
     /// + guardarFinalEditar ejecutan en Firebird non-atomico con rollback ignorado.
     /// </summary>

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 namespace Entidades.Contracts.Dtos
 {
     /// <summary>
-    /// Input compuesto para UC15 PEDIDO atómico (ADR-0114). Contiene el pedido y su lista completa
+    /// Input compuesto para el PEDIDO atómico. Contiene el pedido y su lista completa
     /// de detalles. INSERT del pedido en crearNuevo anterior corría antes de leer codpedidox y
     /// ciclar inserts de detalle, lo que generaba pedidos huérfanos cuando el parse de codpedidox
     /// fallaba o el ciclo abortaba entre elementos.

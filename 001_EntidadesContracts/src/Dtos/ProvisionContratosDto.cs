@@ -288,7 +288,7 @@ namespace Entidades.Contracts.Dtos
         public int Aux { get; set; }
     }
 
-    // ── Paginado de compras (AP-SPN-001) ──
+    // ── Paginado de compras ──
 
     /// <summary>
     /// Parámetros de posición de una provisión dentro del resultado paginado del SP.
@@ -348,13 +348,13 @@ namespace Entidades.Contracts.Dtos
         public string FiltroEstado { get; set; }
         public string FiltroPlazo { get; set; }   // PAGADAS | CRED | VENCIDAS | VENCE_HOY | VENCE_7
         public string FiltroUsuario { get; set; }
-        public string FiltroDescripcion { get; set; }   // LIKE %x% sobre descripciongeneral del cab. Feature AP-008.
+        public string FiltroDescripcion { get; set; }   // LIKE %x% sobre descripciongeneral del cab.
 
         // Rango de fechas
         public DateTime? FiltroFechaDesde { get; set; }
         public DateTime? FiltroFechaHasta { get; set; }
 
-        // Fila extra: "Todos los campos" — OR entre columnas. Feature AP-008.
+        // Fila extra: "Todos los campos" — OR entre columnas.
         public string FiltroGlobal { get; set; }
 
         // Paginado
@@ -591,7 +591,7 @@ namespace Entidades.Contracts.Dtos
         public string Codproveedor { get; set; }
         public string TipoDocumento { get; set; } = "FAC";
         /// <summary>
-        /// Solo se llena cuando el usuario pide crear el proveedor desde esta pantalla (Feature AP-007).
+        /// Solo se llena cuando el usuario pide crear el proveedor desde esta pantalla.
         /// En ese caso Codproveedor viene vacío — es el backend quien asigna el código — y la compra
         /// y el alta del proveedor se resuelven en la MISMA transacción.
         /// </summary>

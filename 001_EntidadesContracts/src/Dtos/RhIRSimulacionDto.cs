@@ -41,21 +41,21 @@ namespace Entidades.Contracts.Dtos
         public int mesesFuturos { get; set; }
         public decimal proyeccionMensual { get; set; }
         public decimal proyeccionFutura { get; set; }
-        /// <summary>A2-SRI #11/#14: ingresos declarados por empleador anterior (rol_ing_patrono.valor_ingresos).</summary>
+        /// <summary>Ingresos declarados por empleador anterior (rol_ing_patrono.valor_ingresos).</summary>
         public decimal ingresosOtrosEmpleadores { get; set; }
         public decimal gravadoAnual { get; set; }
         public decimal exento { get; set; }
         public decimal iessPrevio { get; set; }
         public decimal iessMes { get; set; }
         public decimal iessFuturo { get; set; }
-        /// <summary>A2-SRI #11/#14: aportes IESS personal declarados por empleador anterior.</summary>
+        /// <summary>Aportes IESS personal declarados por empleador anterior.</summary>
         public decimal iessOtrosEmpleadores { get; set; }
         public decimal iessAnual { get; set; }
         public int? edad { get; set; }
         public int porcentajeDiscapacidad { get; set; }
-        /// <summary>A2-SRI TA-2: rebaja por 3ª edad sobre la base proyectada (formulario SRI, rebaja periodo).</summary>
+        /// <summary>Rebaja por 3ª edad sobre la base proyectada (formulario SRI, rebaja periodo).</summary>
         public decimal exoneracionTerceraEdad { get; set; }
-        /// <summary>A2-SRI TA-2: rebaja por discapacidad sobre la base proyectada (formulario SRI, rebaja periodo).</summary>
+        /// <summary>Rebaja por discapacidad sobre la base proyectada (formulario SRI, rebaja periodo).</summary>
         public decimal exoneracionDiscapacidad { get; set; }
         /// <summary>Total de rebajas de exoneración efectivamente aplicadas (suma de componentes).</summary>
         public decimal exoneracion { get; set; }

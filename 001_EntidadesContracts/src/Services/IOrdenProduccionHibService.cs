@@ -73,7 +73,7 @@ namespace Entidades.Contracts.Services
         /// <summary>Materiales requeridos por la orden.</summary>
         Task<List<OphMaterialRequeridoDto>> ObtenerMaterialesRequeridos(int codempresa, int ordenid);
 
-        // ---------------- Vista previa de materiales (Fase 2: 1-paso ingrediente premezclado) ----------------
+        // ---------------- Vista previa de materiales (ingrediente premezclado en un paso) ----------------
 
         /// <summary>Calcula la explosión 1-paso de un producto terminado en periodo (frontera seca).
         /// Devuelve lista de ingredientes reales (preplanchado/pelambre/curtido/secado/micronizado/presecado)
