@@ -314,7 +314,7 @@ namespace Entidades.Client
                 $"{operacion} fue retirada porque no devuelve un recibo atomico recuperable."));
         }
         // ==================================================================
-        // HU-03: Detector de desincronizacion (Sesion R&D 14.1)
+        // Detector de desincronizacion
         // ==================================================================
 
         public async Task<ConciliacionDesincronizacionResultDto> ObtenerDesincronizacionAsync(int codempresa, string codcuenta, int anio, int mes)

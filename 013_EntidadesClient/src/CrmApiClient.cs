@@ -294,7 +294,7 @@ public sealed class CrmApiClient
         public int? currentVersion { get; set; }
     }
 
-    // ---------------- P4: marketing, etiquetas, segmentos, campañas y WhatsApp ----------------
+    // ---------------- marketing, etiquetas, segmentos, campañas y WhatsApp ----------------
 
     public Task<CrmMarketingConfiguracionDto> MarketingConfiguracionAsync(int codEmpresa)
         => GetCrmAsync<CrmMarketingConfiguracionDto>($"api/crm/marketing/configuracion?codempresa={codEmpresa}");
@@ -366,7 +366,7 @@ public sealed class CrmApiClient
     public async Task<List<CrmActividadDetalleDto>> ActividadesDeEntidadAsync(int codEmpresa, string entidadTipo, Guid entidadId, bool incluirRelacionadas = false)
         => await GetCrmAsync<List<CrmActividadDetalleDto>>($"api/crm/actividades?codempresa={codEmpresa}&entidadTipo={Uri.EscapeDataString(entidadTipo ?? "")}&entidadId={entidadId}" + (incluirRelacionadas ? "&incluirRelacionadas=true" : "")).ConfigureAwait(false) ?? new();
 
-    // ---------------- P10 tipado: actividades comerciales, aprobaciones y timeline ----------------
+    // ---------------- actividades comerciales, aprobaciones y timeline ----------------
 
     public Task<CrmActividadRegistroResultadoDto> RegistrarActividadAsync(CrmActividadRegistrarInputDto input, string idempotencyKey)
         => SendCrmAsync<CrmActividadRegistroResultadoDto>(HttpMethod.Post, "api/crm/actividades/registrar", input, idempotencyKey);
@@ -469,7 +469,7 @@ public sealed class CrmApiClient
     public Task<CrmOportunidadDto> CambiarEtapaTipadoAsync(Guid oportunidadId, CrmOportunidadCambiarEtapaInputDto input, string idempotencyKey)
         => SendCrmAsync<CrmOportunidadDto>(HttpMethod.Put, $"api/crm/oportunidades/{oportunidadId}/etapa", input, idempotencyKey);
 
-    // ---------------- P10: "Mis oportunidades" ----------------
+    // ---------------- "Mis oportunidades" ----------------
 
     /// <summary>Oportunidades del usuario del cliente en la empresa.</summary>
     public async Task<List<CrmOportunidadDto>> MisOportunidadesAsync(int codEmpresa)
@@ -478,7 +478,7 @@ public sealed class CrmApiClient
     public async Task<List<CrmOportunidadDto>> OportunidadesTipadoAsync(int codEmpresa)
         => await GetCrmAsync<List<CrmOportunidadDto>>($"api/crm/oportunidades?codempresa={codEmpresa}").ConfigureAwait(false) ?? new();
 
-    // ---------------- P12: documentos legacy ligados a la oportunidad ----------------
+    // ---------------- documentos legacy ligados a la oportunidad ----------------
 
     public Task<CrmOportunidadDocumentosDto> DocumentosOportunidadAsync(int codEmpresa, Guid oportunidadId)
         => GetCrmAsync<CrmOportunidadDocumentosDto>($"api/crm/oportunidades/{oportunidadId}/documentos?codempresa={codEmpresa}");
@@ -510,7 +510,7 @@ public sealed class CrmApiClient
     public async Task<List<CrmPipelineDto>> PipelinesTipadoAsync(int codEmpresa)
         => await GetCrmAsync<List<CrmPipelineDto>>($"api/crm/pipelines?codempresa={codEmpresa}").ConfigureAwait(false) ?? new();
 
-    // ---------------- P13: reportes del módulo ventas ----------------
+    // ---------------- reportes del módulo ventas ----------------
 
     /// <summary>Reporte de ventas de la empresa para los últimos <paramref name="meses"/>.
     /// <paramref name="soloMias"/>: solo oportunidades del usuario.</summary>

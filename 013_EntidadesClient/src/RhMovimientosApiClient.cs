@@ -150,7 +150,7 @@ namespace Entidades.Client
         }
 
         /// <summary>
-        /// G11-07: guarda un movimiento RRHH atómicamente en API (cabecera + líneas +
+        /// Guarda un movimiento RRHH atómicamente en API (cabecera + líneas +
         /// comisiones/incentivos + finanzas/cuotas), con compensación automática y
         /// rollback dentro de la misma conexión si falla cualquier paso.
         /// </summary>

@@ -9,7 +9,7 @@ namespace Entidades.Client
 {
     /// <summary>
     /// Cliente liviano del modulo RRHH → Movimientos para las prevalidaciones
-    /// atomicas (G11-05): contexto de licencia/sueldo y bloqueo de tesoreria.
+    /// atomicas: contexto de licencia/sueldo y bloqueo de tesoreria.
     /// Solo lecturas — los guardados transaccionales siguen en GuardarAtomico.
     /// Todas las operaciones devuelven null si la API no soporta el endpoint
     /// (404/405), permitiendo fallback ADO para compatibilidad.
