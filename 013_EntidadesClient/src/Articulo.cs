@@ -123,7 +123,7 @@ namespace Entidades.Client
             return DtoToDataTable(p != null ? new List<ArticuloDto> { p } : new List<ArticuloDto>());
         }
 
-        // Fase C.2.9: ObtenerTodos / ObtenerTodosCbo no se remapean (su shape stats/porgrupo no es el catalogo plano).
+        // ObtenerTodos / ObtenerTodosCbo no se remapean (su shape stats/porgrupo no es el catalogo plano).
         [Obsolete("Usar CatalogoArticulosCache (una sola descarga por sesion, fase C.2.9)", error: true)]
         public async Task<System.Data.DataTable> ObtenerTodosLegacyAsync(int codempresa)
             => GalvefenToDtTipado(await ServiceLocator.Articulo.ObtenerTodosTabla(codempresa).ConfigureAwait(false));
@@ -170,7 +170,7 @@ namespace Entidades.Client
         public async Task<System.Data.DataTable> ObtenerTodosCboAsync(string codimp, int codempresa)
             => GalvefenToDtTipado(await ServiceLocator.Articulo.ObtenerTodosCboImp(codimp, codempresa).ConfigureAwait(false));
 
-        // Fase C.2.9: ObtenerTodosCboProduccion/ObtenerTodosProduccion no se remapean (shape stats/porgrupo legacy).
+        // ObtenerTodosCboProduccion/ObtenerTodosProduccion no se remapean (shape stats/porgrupo legacy).
         [Obsolete("Usar CatalogoArticulosCache (una sola descarga por sesion, fase C.2.9)", error: true)]
         public async Task<System.Data.DataTable> ObtenerTodosCboProduccionAsync(int codempresa)
             => GalvefenToDtTipado(await ServiceLocator.Articulo.ObtenerTodosCboProduccion(codempresa).ConfigureAwait(false));
@@ -179,7 +179,7 @@ namespace Entidades.Client
         public async Task<System.Data.DataTable> ObtenerTodosProduccionAsync(int codempresa)
             => GalvefenToDtTipado(await ServiceLocator.Articulo.ObtenerTodosProduccionTabla(codempresa).ConfigureAwait(false));
 
-        // Fase C.2.9: ObtenerTodosFactura/ObtenerTodosFacturaTEMPORAL no se remapean (shape stats/porgrupo legacy).
+        // ObtenerTodosFactura/ObtenerTodosFacturaTEMPORAL no se remapean (shape stats/porgrupo legacy).
         [Obsolete("Usar CatalogoArticulosCache (una sola descarga por sesion, fase C.2.9)", error: true)]
         public async Task<System.Data.DataTable> ObtenerTodosFacturaAsync(int codempresa)
             => GalvefenToDtTipado(await ServiceLocator.Articulo.ObtenerTodosFactura(codempresa).ConfigureAwait(false));

@@ -515,7 +515,7 @@ namespace Entidades.Client
 
         /// <summary>
         /// Verifica si existen movimientos en la tabla-reglas 'facturas_Compr' para el
-        /// proveedor, empresa '01' + rif. Prompt 12 (API-First fase D, tabla-reglas): la regla
+        /// proveedor, empresa '01' + rif. La regla
         /// antes era inline en Contabilidad\Compras_frm.FrmNuevoNuevo.valida_no_prov_id, con el
         /// RIF nube de la UI ('cod_nube'); ahora vive en el servidor.
         /// Nombre dual sync/async:
@@ -1690,7 +1690,7 @@ namespace Entidades.Client
 
         /// <summary>
         /// Verifica si existen movimientos en la tabla-reglas 'facturas_Compr' para el
-        /// proveedor, empresa '01' + rif. Prompt 12 (API-First fase D, tabla-reglas): la regla
+        /// proveedor, empresa '01' + rif. La regla
         /// antes era inline en Contabilidad\Compras_frm.FrmNuevoNuevo.valida_no_prov_id, con el
         /// RIF nube de la UI ('cod_nube'); ahora vive en el servidor.
         /// Origen VB: ST_TablasReglas Case Id (suite Valida_Dato).

@@ -112,7 +112,7 @@ namespace Entidades.Contracts.Dtos
 
     /// <summary>
     /// Los modos de la empresa EN EL MISMO ORDEN DE ORIGENES. Un origen sin fila sale con
-    /// modo 'pendiente' (la regla de oro #78). esquema_disponible=false: la tabla no
+    /// modo 'pendiente' (la regla de oro). esquema_disponible=false: la tabla no
     /// llego; la pantalla avisa y no inventa.
     /// </summary>
     public sealed class CciModosEmpresaDto
@@ -431,7 +431,7 @@ namespace Entidades.Contracts.Dtos
         /// <summary>COMPROBANTESD.CODEMPRESA.</summary>
         public int codempresa { get; set; }
         /// <summary>
-        /// §36.22 F2: DELETE-ONLY real (borra el set, NO inserta).
+        /// DELETE-ONLY real (borra el set, NO inserta).
         /// </summary>
         public bool Eliminar { get; set; } = false;
 
