@@ -78,7 +78,7 @@ namespace Entidades.Contracts.Reglas
             string k = Normalizar(texto);
             var r = new Resultado { Clave = k };
 
-            if (k.Length != 49 || !EsNumerica(k))
+            if (k.Length != Sri.ClaveAccesoFechaEmision.LongitudClave || !EsNumerica(k))
             {
                 r.Mensaje = "La clave de acceso debe tener 49 dígitos.";
                 return r;
