@@ -434,10 +434,10 @@ namespace Entidades.Client
         {
             try
             {
-                string alias2 = null; int empresaSesion; bool lp; long t;
-                HttpFactory.ContextoSesionParaCache(out alias2, out empresaSesion, out lp, out t);
-                if (!string.IsNullOrWhiteSpace(alias) && !string.IsNullOrWhiteSpace(alias2) &&
-                    !string.Equals(alias.Trim(), alias2.Trim(), StringComparison.OrdinalIgnoreCase))
+                string aliasSesion = null; int empresaSesion; bool permiteGlobal; long generacion;
+                HttpFactory.ContextoSesionParaCache(out aliasSesion, out empresaSesion, out permiteGlobal, out generacion);
+                if (!string.IsNullOrWhiteSpace(alias) && !string.IsNullOrWhiteSpace(aliasSesion) &&
+                    !string.Equals(alias.Trim(), aliasSesion.Trim(), StringComparison.OrdinalIgnoreCase))
                     return;
 
                 List<int> empresas;
