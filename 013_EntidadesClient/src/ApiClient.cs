@@ -185,7 +185,7 @@ namespace Entidades.Client
             {
                 req.Headers.Authorization = new AuthenticationHeaderValue("Bearer", jwt);
             }
-            req.Headers.TryAddWithoutValidation("X-Correlation-Id", Guid.NewGuid().ToString("N"));
+            req.Headers.TryAddWithoutValidation(ApiLoggingHandler.CorrelationHeader, Guid.NewGuid().ToString("N"));
             if (metodo == HttpMethod.Post || metodo == HttpMethod.Put || metodo.Method == "PATCH" || metodo == HttpMethod.Delete)
             {
                 if (string.IsNullOrWhiteSpace(idempotencyKey))

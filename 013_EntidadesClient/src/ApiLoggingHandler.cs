@@ -29,8 +29,8 @@ namespace Entidades.Client
             string correlationId = ObtenerOAsignarCorrelation(request);
 
             // Cabecera de versión del cliente, si la petición aún no la lleva.
-            if (!request.Headers.Contains("X-Bradaren-Client-Version"))
-                request.Headers.TryAddWithoutValidation("X-Bradaren-Client-Version", VersionClienteInfo.Cabecera());
+            if (!request.Headers.Contains(VersionClienteInfo.CabeceraVersion))
+                request.Headers.TryAddWithoutValidation(VersionClienteInfo.CabeceraVersion, VersionClienteInfo.Cabecera());
 
             Stopwatch sw = Stopwatch.StartNew();
             string url = request.RequestUri != null ? request.RequestUri.ToString() : "";

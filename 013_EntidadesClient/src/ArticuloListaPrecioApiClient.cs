@@ -116,7 +116,7 @@ namespace Entidades.Client
             try
             {
                 if (response?.RequestMessage?.Headers.TryGetValues(
-                        "X-Correlation-Id",
+                        ApiLoggingHandler.CorrelationHeader,
                         out var valores) == true)
                 {
                     foreach (var valor in valores)

@@ -294,7 +294,7 @@ namespace Entidades.Client
                 using var request = new HttpRequestMessage(HttpMethod.Post, "api/auth/logout") { Content = JsonContent.Create(req) };
                 IdempotencyKeyHelper.Apply(request, idempotencyKey);
                 if (ApiLoggingHandler.IsValidCorrelationId(correlationId))
-                    request.Headers.TryAddWithoutValidation("X-Correlation-Id", correlationId);
+                    request.Headers.TryAddWithoutValidation(ApiLoggingHandler.CorrelationHeader, correlationId);
                 using var resp = await _http.SendAsync(request, cancellationToken).ConfigureAwait(false);
                 return (int)resp.StatusCode;
             }

@@ -487,7 +487,7 @@ namespace Entidades.Client
             int reintentos = resp.RequestMessage == null || ReferenceEquals(resp.RequestMessage, req) ? 0 : 1;
             if (reintentos > 0) MovimientoBancoCatalogosTelemetria.RegistrarReintento();
 
-            string correlacion = resp.Headers.TryGetValues("X-Correlation-Id", out var correlaciones)
+            string correlacion = resp.Headers.TryGetValues(ApiLoggingHandler.CorrelationHeader, out var correlaciones)
                 ? correlaciones.FirstOrDefault() : null;
 
             if (!resp.IsSuccessStatusCode)

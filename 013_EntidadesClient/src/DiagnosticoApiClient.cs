@@ -45,7 +45,7 @@ namespace Entidades.Client
                 var outboundCid = ApiLoggingHandler.IsValidCorrelationId(input.CorrelationId)
                     ? input.CorrelationId
                     : idEvento.ToString("D");
-                request.Headers.TryAddWithoutValidation("X-Correlation-Id", outboundCid);
+                request.Headers.TryAddWithoutValidation(ApiLoggingHandler.CorrelationHeader, outboundCid);
 
                 using (HttpResponseMessage response = await _http.SendAsync(request).ConfigureAwait(false))
                 {
@@ -88,7 +88,7 @@ namespace Entidades.Client
             {
                 request.Content = JsonContent.Create(input);
                 IdempotencyKeyHelper.Apply(request, idLote.ToString("D"));
-                request.Headers.TryAddWithoutValidation("X-Correlation-Id", idLote.ToString("D"));
+                request.Headers.TryAddWithoutValidation(ApiLoggingHandler.CorrelationHeader, idLote.ToString("D"));
 
                 using (HttpResponseMessage response = await _http.SendAsync(request).ConfigureAwait(false))
                 {
