@@ -717,8 +717,7 @@ namespace Entidades.Client
 
         public int ObtenerUltnum(int codempresa)
         {
-            var c = ServiceLocator.Cliente.ObtenerUltnum(codempresa).GetAwaiter().GetResult();
-            return c;
+            return ServiceLocator.Cliente.ObtenerUltnum(codempresa).GetAwaiter().GetResult();
         }
 
         public async Task<int> ObtenerUltnumAsync(int codempresa)

@@ -529,8 +529,7 @@ namespace Entidades.Client
         public bool ConfirmarAplicacionDurable(string idempotencyKey)
         {
             var client = new Entidades.Client.CobroApiClient();
-            var resp = client.ConfirmarAplicacionDurable(idempotencyKey);
-            return resp;
+            return client.ConfirmarAplicacionDurable(idempotencyKey);
         }
 
         public bool TransferenciaRegistrada(string tipo, string nrodocumento, int codempresa)

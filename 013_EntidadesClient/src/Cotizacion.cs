@@ -142,8 +142,7 @@ namespace Entidades.Client
         // CantReg -> int
         public async Task<int> CantRegAsync(int codempresa)
         {
-            var response = await ServiceLocator.Cotizacion.CantReg(codempresa).ConfigureAwait(false);
-            return response;
+            return await ServiceLocator.Cotizacion.CantReg(codempresa).ConfigureAwait(false);
         }
 
         // ObtenerTodos -> DataTable compatible
@@ -174,8 +173,7 @@ namespace Entidades.Client
         // ExisteReg -> bool
         public async Task<bool> ExisteRegAsync(int codcotizacion, int codempresa)
         {
-            var response = await ServiceLocator.Cotizacion.ExisteReg(codcotizacion, codempresa).ConfigureAwait(false);
-            return response;
+            return await ServiceLocator.Cotizacion.ExisteReg(codcotizacion, codempresa).ConfigureAwait(false);
         }
 
         // Agregar -> Task
@@ -187,8 +185,7 @@ namespace Entidades.Client
         // ObtenerNumero -> int
         public async Task<int> ObtenerNumeroAsync(int codempresa)
         {
-            var response = await ServiceLocator.Cotizacion.ObtenerNumero(codempresa).ConfigureAwait(false);
-            return response;
+            return await ServiceLocator.Cotizacion.ObtenerNumero(codempresa).ConfigureAwait(false);
         }
 
         // Modificar -> Task
@@ -230,22 +227,19 @@ namespace Entidades.Client
         // ExisteFacturaRelacionado -> bool
         public async Task<bool> ExisteFacturaRelacionadoAsync(int codfactura, int codempresa)
         {
-            var response = await ServiceLocator.Cotizacion.ExisteFacturaRelacionado(codfactura, codempresa).ConfigureAwait(false);
-            return response;
+            return await ServiceLocator.Cotizacion.ExisteFacturaRelacionado(codfactura, codempresa).ConfigureAwait(false);
         }
 
         // ExistePedidoRelacionado -> bool
         public async Task<bool> ExistePedidoRelacionadoAsync(int codpedido, int codempresa)
         {
-            var response = await ServiceLocator.Cotizacion.ExistePedidoRelacionado(codpedido, codempresa).ConfigureAwait(false);
-            return response;
+            return await ServiceLocator.Cotizacion.ExistePedidoRelacionado(codpedido, codempresa).ConfigureAwait(false);
         }
 
         // AgregarCotizacionAtomico -> CotizacionAtomicoResultDto
         public async Task<CotizacionAtomicoResultDto> AgregarCotizacionAtomicoAsync(CotizacionAtomicoInputDto input)
         {
-            var response = await ServiceLocator.Cotizacion.AgregarCotizacionAtomica(input).ConfigureAwait(false);
-            return response;
+            return await ServiceLocator.Cotizacion.AgregarCotizacionAtomica(input).ConfigureAwait(false);
         }
         #endregion
 
