@@ -170,7 +170,7 @@ namespace Entidades.Client
                     ["codArea"]     = codArea     ?? "",
                     ["codTurno"]    = codTurno    ?? "",
                     ["fechaDesde"]  = fechaDesde.ToString("yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture),
-                    ["fechaHasta"]  = fechaHasta.HasValue ? fechaHasta.Value.ToString("yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture) : (object)null,
+                    ["fechaHasta"]  = fechaHasta.HasValue ? fechaHasta.Value.ToString("yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture) : null,
                     ["activo"]      = activo
                 }
             };
