@@ -82,10 +82,10 @@ namespace Entidades.Client
 
         public async Task<DataTable> Agregar2Async()
         {
-            var csid = await ServiceLocator.MovimientoBanco.Agregar2(BuildAgregarInput()).ConfigureAwait(false);
+            var creado = await ServiceLocator.MovimientoBanco.Agregar2(BuildAgregarInput()).ConfigureAwait(false);
             var dt = new DataTable();
             dt.Columns.AddDedup("codmov", typeof(int));
-            dt.Rows.Add(csid?.codmov ?? 0);
+            dt.Rows.Add(creado?.codmov ?? 0);
             return dt;
         }
 
