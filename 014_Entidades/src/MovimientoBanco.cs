@@ -602,7 +602,9 @@ namespace Entidades
         public string ObtenerConsultaBanco(string fecha, int codempresa)
         {
             DBAccess.DBDatos datos = new DBAccess.DBDatos();
-            System.Data.DataRow row = datos.RegistroTabla("select sum(monto) as monto from MovimientoBanco m WHERE m.codcuentabancaria= 03  and m.fecha=" + fecha + " and m.codempresa=" + codempresa.ToString());
+            System.Data.DataTable tabla = datos.DatosTablaParametrizada("select sum(monto) as monto from MovimientoBanco m WHERE m.codcuentabancaria= 03  and m.fecha=@fecha and m.codempresa=" + codempresa.ToString(),
+                new SqlParameter("@fecha", SqlDbType.VarChar) { Value = (object)fecha ?? DBNull.Value });
+            System.Data.DataRow row = tabla.Rows.Count > 0 ? tabla.Rows[0] : null;
             if (row == null)
                 return "0";
             else
