@@ -553,7 +553,7 @@ namespace Entidades
         {
             DBDatos db = new DBDatos();
             String query = " INSERT INTO dbo.ClienteCreditoAutomotriz (codcliente,codproveedor,codvendedor,entidadFinanciera,referidopor,comentario,monto,norden,"+
-            "codempresa,fecemis,score)  VALUES ('"+Escapar(codcliente)+"','"+Escapar(codproveedor)+"','"+Escapar(codvendedor)+"','"+Escapar(entidadFinanciera)+"','"+Escapar(referidopor)+"','"+Escapar(comentario)+"', "+monto.ToString()+",'"+Escapar(norden)+"',"+codempresa.ToString()+",'"+fecemis.ToString("yyyyMMdd")+"','"+Escapar(score)+"') ";
+            "codempresa,fecemis,score)  VALUES ('"+Escapar(codcliente)+"','"+Escapar(codproveedor)+"','"+Escapar(codvendedor)+"','"+Escapar(entidadFinanciera)+"','"+Escapar(referidopor)+"','"+Escapar(comentario)+"', "+monto.ToString().Replace(",", ".")+",'"+Escapar(norden)+"',"+codempresa.ToString()+",'"+fecemis.ToString("yyyyMMdd")+"','"+Escapar(score)+"') ";
             db.ActualizarTabla(query);
         }
 
@@ -561,7 +561,7 @@ namespace Entidades
         {
             DBDatos db = new DBDatos();
             String query = " update ClienteCreditoAutomotriz set codproveedor='"+Escapar(codproveedor)+"',codvendedor='"+Escapar(codvendedor)+"',entidadFinanciera='"+Escapar(entidadFinanciera)+"',"+
-            "referidopor='"+Escapar(referidopor)+"',comentario='"+Escapar(comentario)+"',monto="+monto.ToString()+",fecemis='"+fecemis.ToString("yyyyMMdd")+"',score='"+Escapar(score)+"' where codempresa="+codempresa.ToString()+" and norden='"+Escapar(norden)+"' and codcliente='"+Escapar(codcliente)+"' ";
+            "referidopor='"+Escapar(referidopor)+"',comentario='"+Escapar(comentario)+"',monto="+monto.ToString().Replace(",", ".")+",fecemis='"+fecemis.ToString("yyyyMMdd")+"',score='"+Escapar(score)+"' where codempresa="+codempresa.ToString()+" and norden='"+Escapar(norden)+"' and codcliente='"+Escapar(codcliente)+"' ";
             db.ActualizarTabla(query);
         }
 
@@ -604,7 +604,7 @@ namespace Entidades
         public void AgregarFM()
         {
             DBDatos db = new DBDatos();
-            String query = "insert into Cliente(codcliente,nombre,direccion,tlf,ruc,aux,tipopersona,contribuyente,contribuyenteespecial,porcretencion,correoelectronico,detalles,codciudad,codempresa,codtabuladorislr,codlista,codtabuladorimun,tpIdCliente,tipocliente,credito,codalmacen,monto) values('"+Escapar(pcodcliente)+"','"+pnombre.Replace("'", "''")+"','"+pdireccion.Replace("'", "''")+"','"+ptlf.Replace("'", "''")+"','"+pruc.Replace("'", "''")+"','"+paux.Replace("'", "''")+"','"+Escapar(ptipopersona)+"','"+pcontribuyente.ToString()+"','"+pcontribuyenteespecial.ToString()+"',"+pporcretencion.ToString().Replace(",", ".")+",'"+Escapar(pcorreoelectronico)+"','"+Escapar(pdetalles)+"','"+Escapar(pcodciudad)+"',"+pcodempresa.ToString()+",'"+Escapar(pcodtabuladorislr)+"','"+Escapar(pcodlista)+"','"+Escapar(pcodtabuladorimun)+"','"+ptpidcliente.Replace("'", "''")+"','"+ptipocliente.Replace("'", "''")+"',"+pcredito.ToString()+",'"+pcodalmacen.Replace("'", "''")+"'," + pmonto.ToString()+")";
+            String query = "insert into Cliente(codcliente,nombre,direccion,tlf,ruc,aux,tipopersona,contribuyente,contribuyenteespecial,porcretencion,correoelectronico,detalles,codciudad,codempresa,codtabuladorislr,codlista,codtabuladorimun,tpIdCliente,tipocliente,credito,codalmacen,monto) values('"+Escapar(pcodcliente)+"','"+pnombre.Replace("'", "''")+"','"+pdireccion.Replace("'", "''")+"','"+ptlf.Replace("'", "''")+"','"+pruc.Replace("'", "''")+"','"+paux.Replace("'", "''")+"','"+Escapar(ptipopersona)+"','"+pcontribuyente.ToString()+"','"+pcontribuyenteespecial.ToString()+"',"+pporcretencion.ToString().Replace(",", ".")+",'"+Escapar(pcorreoelectronico)+"','"+Escapar(pdetalles)+"','"+Escapar(pcodciudad)+"',"+pcodempresa.ToString()+",'"+Escapar(pcodtabuladorislr)+"','"+Escapar(pcodlista)+"','"+Escapar(pcodtabuladorimun)+"','"+ptpidcliente.Replace("'", "''")+"','"+ptipocliente.Replace("'", "''")+"',"+pcredito.ToString()+",'"+pcodalmacen.Replace("'", "''")+"'," + pmonto.ToString().Replace(",", ".")+")";
             db.ActualizarTabla(query);
         }
         
@@ -640,7 +640,7 @@ namespace Entidades
                 ",tpIdCliente='" + Escapar(ptpidcliente) + "' " +
                 ",tipocliente='" + Escapar(ptipocliente) + "'" +
                 ",credito=" + pcredito.ToString().Replace("'", "''") + "" +
-                ",monto=" + pmonto.ToString() + "" +
+                ",monto=" + pmonto.ToString().Replace(",", ".") + "" +
                 ",bloqueo=" + pbloqueo.ToString()+","+
                 "DesignacionEspecial=" + pdesignacionespecial.ToString() + " " +
                 " where codcliente='" + Escapar(pcodcliente) + "' and codempresa=" + pcodempresa.ToString();
@@ -650,7 +650,7 @@ namespace Entidades
         public void ModificarFM()
         {
             DBDatos db = new DBDatos();
-            String query = "update cliente set codcliente='"+Escapar(pcodcliente)+"', nombre='"+pnombre.Replace("'", "''")+"',direccion='"+pdireccion.Replace("'", "''")+"',tlf='"+ptlf.Replace("'", "''")+"',ruc='"+pruc.Replace("'", "''")+"',aux='"+paux.Replace("'", "''")+"',tipopersona='"+Escapar(ptipopersona)+"',contribuyente='"+pcontribuyente.ToString()+"',contribuyenteespecial='"+pcontribuyenteespecial.ToString()+"',porcretencion="+pporcretencion.ToString().Replace(",", ".")+",correoelectronico='"+Escapar(pcorreoelectronico)+"',detalles='"+Escapar(pdetalles)+"',codciudad='"+Escapar(pcodciudad)+"',codempresa="+pcodempresa.ToString()+",codtabuladorislr='"+Escapar(pcodtabuladorislr)+"',codlista='"+Escapar(pcodlista)+"' ,codtabuladorimun='"+Escapar(pcodtabuladorimun)+"' ,tpIdCliente='"+Escapar(ptpidcliente)+"' ,tipocliente='"+Escapar(ptipocliente)+"' ,codalmacen='"+Escapar(pcodalmacen)+"',credito="+pcredito.ToString().Replace("'", "''")+",monto="+pmonto.ToString()+" where codcliente='"+Escapar(pcodcliente)+"' and codempresa="+pcodempresa.ToString();
+            String query = "update cliente set codcliente='"+Escapar(pcodcliente)+"', nombre='"+pnombre.Replace("'", "''")+"',direccion='"+pdireccion.Replace("'", "''")+"',tlf='"+ptlf.Replace("'", "''")+"',ruc='"+pruc.Replace("'", "''")+"',aux='"+paux.Replace("'", "''")+"',tipopersona='"+Escapar(ptipopersona)+"',contribuyente='"+pcontribuyente.ToString()+"',contribuyenteespecial='"+pcontribuyenteespecial.ToString()+"',porcretencion="+pporcretencion.ToString().Replace(",", ".")+",correoelectronico='"+Escapar(pcorreoelectronico)+"',detalles='"+Escapar(pdetalles)+"',codciudad='"+Escapar(pcodciudad)+"',codempresa="+pcodempresa.ToString()+",codtabuladorislr='"+Escapar(pcodtabuladorislr)+"',codlista='"+Escapar(pcodlista)+"' ,codtabuladorimun='"+Escapar(pcodtabuladorimun)+"' ,tpIdCliente='"+Escapar(ptpidcliente)+"' ,tipocliente='"+Escapar(ptipocliente)+"' ,codalmacen='"+Escapar(pcodalmacen)+"',credito="+pcredito.ToString().Replace("'", "''")+",monto="+pmonto.ToString().Replace(",", ".")+" where codcliente='"+Escapar(pcodcliente)+"' and codempresa="+pcodempresa.ToString();
             db.ActualizarTabla(query);
         }
 
@@ -784,14 +784,14 @@ namespace Entidades
         public void ModificarCorreo()
         {
             DBDatos db = new DBDatos();
-            String query = "update cliente set tlf='"+ptlf.Replace("'", "''")+"',aux='"+paux.Replace("'", "''")+"',direccion='"+pdireccion.Replace("'", "''")+"',correoelectronico='"+Escapar(pcorreoelectronico)+"',credito="+pcredito.ToString()+",monto="+pmonto.ToString()+" where codcliente='"+Escapar(pcodcliente)+"' and codempresa="+pcodempresa.ToString();
+            String query = "update cliente set tlf='"+ptlf.Replace("'", "''")+"',aux='"+paux.Replace("'", "''")+"',direccion='"+pdireccion.Replace("'", "''")+"',correoelectronico='"+Escapar(pcorreoelectronico)+"',credito="+pcredito.ToString()+",monto="+pmonto.ToString().Replace(",", ".")+" where codcliente='"+Escapar(pcodcliente)+"' and codempresa="+pcodempresa.ToString();
             db.ActualizarTabla(query);
         }
 
         public void ModificarCorreoConTransaccion()
         {
             DBDatos db = new DBDatos();
-            String query = "update cliente set tlf='"+ptlf.Replace("'", "''")+"',aux='"+paux.Replace("'", "''")+"',direccion='"+pdireccion.Replace("'", "''")+"',correoelectronico='"+Escapar(pcorreoelectronico)+"',credito="+pcredito.ToString()+",monto="+pmonto.ToString()+" where codcliente='"+Escapar(pcodcliente)+"' and codempresa="+pcodempresa.ToString();
+            String query = "update cliente set tlf='"+ptlf.Replace("'", "''")+"',aux='"+paux.Replace("'", "''")+"',direccion='"+pdireccion.Replace("'", "''")+"',correoelectronico='"+Escapar(pcorreoelectronico)+"',credito="+pcredito.ToString()+",monto="+pmonto.ToString().Replace(",", ".")+" where codcliente='"+Escapar(pcodcliente)+"' and codempresa="+pcodempresa.ToString();
             db.ActualizarTablaTransaccion(query);
         }
 
