@@ -187,13 +187,13 @@ namespace Entidades
         }
 
         /// <summary>
-        /// Rows are matched by holder code, holder type and company. Every account that holder has
-        /// in the company gets the same number, type and bank.
+        /// The row is matched by account number, holder code, holder type and company, so only
+        /// that account takes the new type and bank; the holder's other accounts stay as they are.
         /// </summary>
         public void Modificar()
         {
             DBAccess.DBDatos objAD = new DBDatos();
-            string mSQL = "UPDATE CuentaBancariaTerceros SET nrocuenta='" + (pnrocuenta ?? "").Replace("'", "''") + "',tipocta='" + (ptipocta ?? "").Replace("'", "''") + "',bco='" + (pbco ?? "").Replace("'", "''") +  "' WHERE codigo='" + (pcodigo ?? "").Replace("'", "''") + "' AND"  +"  tipoTitular='" + (ptipoTitular ?? "").Replace("'", "''") + "' AND  codempresa=" + pcodempresa.ToString();
+            string mSQL = "UPDATE CuentaBancariaTerceros SET nrocuenta='" + (pnrocuenta ?? "").Replace("'", "''") + "',tipocta='" + (ptipocta ?? "").Replace("'", "''") + "',bco='" + (pbco ?? "").Replace("'", "''") +  "' WHERE nrocuenta='" + (pnrocuenta ?? "").Replace("'", "''") + "' AND codigo='" + (pcodigo ?? "").Replace("'", "''") + "' AND"  +"  tipoTitular='" + (ptipoTitular ?? "").Replace("'", "''") + "' AND  codempresa=" + pcodempresa.ToString();
             objAD.ActualizarTabla(mSQL);
         }
 
