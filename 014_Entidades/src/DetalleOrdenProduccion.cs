@@ -383,7 +383,7 @@ namespace Entidades
         }
 
         /// <summary>
-        /// cantidadf is written from cantidad, not from cantidadf. This statement does not touch
+        /// cantidad and cantidadf are each written from their own field. This statement does not touch
         /// weights, dates, estado, usuario, color, lote or sizes. The key in SET equals the key in
         /// WHERE, so a line cannot be moved to another key by this call.
         /// </summary>
@@ -391,7 +391,7 @@ namespace Entidades
         {
             DBAccess.DBDatos baseDatos = new DBAccess.DBDatos();
             string strSql;
-            strSql = "update DetalleOrdenProduccion set codarticulo='" + EscaparSql(pcodarticulo) + "',cantidad=" + pcantidad.ToString().Replace(",", ".") + ",cantidadf=" + pcantidad.ToString().Replace(",", ".") + ",costo=" + pcosto.ToString().Replace(",", ".") + ",total=" + ptotal.ToString().Replace(",", ".") + ",registro=" + pregistro.ToString() + ",codordenproduccion=" + pcodordenproduccion.ToString() + ",codempresa=" + pcodempresa.ToString() + ",codalmacen='" + EscaparSql(pcodalmacen) + "',codmedida='" + EscaparSql(pcodmedida) + "',tipoMovimiento='" + EscaparSql(ptipoMovimiento) + "'  " +
+            strSql = "update DetalleOrdenProduccion set codarticulo='" + EscaparSql(pcodarticulo) + "',cantidad=" + pcantidad.ToString().Replace(",", ".") + ",cantidadf=" + pcantidadf.ToString().Replace(",", ".") + ",costo=" + pcosto.ToString().Replace(",", ".") + ",total=" + ptotal.ToString().Replace(",", ".") + ",registro=" + pregistro.ToString() + ",codordenproduccion=" + pcodordenproduccion.ToString() + ",codempresa=" + pcodempresa.ToString() + ",codalmacen='" + EscaparSql(pcodalmacen) + "',codmedida='" + EscaparSql(pcodmedida) + "',tipoMovimiento='" + EscaparSql(ptipoMovimiento) + "'  " +
                                              "where registro=" + pregistro.ToString() + " and codordenproduccion=" + pcodordenproduccion.ToString() + " and codempresa=" + pcodempresa.ToString();
             baseDatos.ActualizarTabla(strSql);
 
