@@ -426,15 +426,15 @@ namespace Entidades.Client
             return o;
         }
 
-        /// <summary>yyyyMMdd -> formato invariante -> cultura local -> fecha base 1901-01-01.</summary>
+        /// <summary>yyyyMMdd -> cultura local -> formato invariante -> fecha base 1901-01-01.</summary>
         private static DateTime ParseFecha(string s)
         {
             if (string.IsNullOrEmpty(s)) return new DateTime(1901, 1, 1);
             if (DateTime.TryParseExact(s, "yyyyMMdd", CultureInfo.InvariantCulture, DateTimeStyles.None, out var f))
                 return f;
+            if (DateTime.TryParse(s, out var f3)) return f3;
             if (DateTime.TryParse(s, CultureInfo.InvariantCulture, DateTimeStyles.None, out var f2))
                 return f2;
-            if (DateTime.TryParse(s, out var f3)) return f3;
             return new DateTime(1901, 1, 1);
         }
 
