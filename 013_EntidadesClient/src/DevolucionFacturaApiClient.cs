@@ -1029,9 +1029,16 @@ namespace Entidades.Client
                       "&coddevolucionfactura=" + input.coddevolucionfactura +
                       "&usuario=" + Uri.EscapeDataString(input.usuario ?? "");
             using var response = await _http.GetAsync(url).ConfigureAwait(false);
-            var result = await response.Content
-                .ReadFromJsonAsync<NotaCreditoDistribucionPreflightResultDto>()
-                .ConfigureAwait(false);
+            NotaCreditoDistribucionPreflightResultDto result = null;
+            // Un cuerpo vacio o no JSON (un error HTTP con otro formato) no se
+            // propaga: se devuelve el resultado de error con el codigo HTTP.
+            try
+            {
+                result = await response.Content
+                    .ReadFromJsonAsync<NotaCreditoDistribucionPreflightResultDto>()
+                    .ConfigureAwait(false);
+            }
+            catch { result = null; }
             return result ?? new NotaCreditoDistribucionPreflightResultDto
             {
                 Success = false,
@@ -1085,9 +1092,16 @@ namespace Entidades.Client
                       "&coddevolucionfactura=" + input.coddevolucionfactura +
                       "&usuario=" + Uri.EscapeDataString(input.usuario ?? "");
             using var response = await _http.GetAsync(url).ConfigureAwait(false);
-            var result = await response.Content
-                .ReadFromJsonAsync<NotaCreditoAnulacionPreflightResultDto>()
-                .ConfigureAwait(false);
+            NotaCreditoAnulacionPreflightResultDto result = null;
+            // Un cuerpo vacio o no JSON (un error HTTP con otro formato) no se
+            // propaga: se devuelve el resultado de error con el codigo HTTP.
+            try
+            {
+                result = await response.Content
+                    .ReadFromJsonAsync<NotaCreditoAnulacionPreflightResultDto>()
+                    .ConfigureAwait(false);
+            }
+            catch { result = null; }
             return result ?? new NotaCreditoAnulacionPreflightResultDto
             {
                 Success = false,

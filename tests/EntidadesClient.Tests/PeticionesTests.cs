@@ -57,5 +57,18 @@ namespace EntidadesClient.Tests
             var enviado = JsonSerializer.Deserialize<ConsultasFactInputDto>(servidor.Recibido);
             Assert.Equal((new DateTime(2024, 3, 5), new DateTime(2024, 3, 12)), (enviado.fecemis, enviado.fecven));
         }
+
+        // Una prevalidación que el servidor rechaza sin cuerpo devuelve el error con el estado HTTP.
+        [Fact]
+        public async Task Prevalidaciones_de_nota_de_credito_rechazadas_sin_cuerpo()
+        {
+            var api = new DevolucionFacturaApiClient(Cliente(new Servidor(HttpStatusCode.Unauthorized, "")));
+            var distribucion = await api.PrevalidarDistribucionNotaCreditoAsync(new NotaCreditoDistribucionPreflightDto { codempresa = Sesion.Empresa, coddevolucionfactura = 1 });
+            var anulacion = await api.PrevalidarAnulacionNotaCreditoAsync(new NotaCreditoAnulacionPreflightDto { codempresa = Sesion.Empresa, coddevolucionfactura = 1 });
+            Assert.False(distribucion.Success);
+            Assert.StartsWith("HTTP 401", distribucion.Error);
+            Assert.False(anulacion.Success);
+            Assert.StartsWith("HTTP 401", anulacion.Error);
+        }
     }
 }
