@@ -165,7 +165,7 @@ namespace Entidades
         public DetalleProvision(int registro, int codprovision, int  codempresa)
         {
             DBAccess.DBDatos d = new DBAccess.DBDatos();
-            DataRow r = d.RegistroTabla("SELECT codprovision,numerocomprobante,codempresa,codtipocomprobante,registro,mes,año,ejercicio,codcuenta,valor,siIVA,ir,iva,DUI,gasto,centro,bl,aux FROM DetalleProvision where registro=" + registro.ToString() + " and codprovision=" + codprovision.ToString() + " and codempresa=" + codempresa.ToString());
+            DataRow r = d.RegistroTabla("SELECT codprovision,numerocomprobante,codempresa,codtipocomprobante,registro,mes,año,ejercicio,codcuenta,valor,valorIVA,siIVA,ir,iva,DUI,gasto,centro,REC,tar_iva,bl,aux FROM DetalleProvision where registro=" + registro.ToString() + " and codprovision=" + codprovision.ToString() + " and codempresa=" + codempresa.ToString());
             if (r != null)
             {
                 pcodprovision = int.Parse(r["codprovision"].ToString());
@@ -182,8 +182,11 @@ namespace Entidades
                 pgasto = r["gasto"].ToString();
                 pcodcuenta = r["codcuenta"].ToString();
                 pvalor = double.Parse(r["valor"].ToString());
+                pvalorIVA = double.Parse(r["valorIVA"].ToString());
                 pregistro = int.Parse(r["registro"].ToString());
                 pcentro = r["centro"].ToString();
+                pREC = int.Parse(r["REC"].ToString());
+                ptar_iva = r["tar_iva"].ToString();
                 pbl = r["bl"].ToString();
                 paux = r["aux"].ToString();   
                 
