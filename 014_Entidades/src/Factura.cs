@@ -971,7 +971,7 @@ ORDER BY f.codfactura DESC");
         public void AgregarFacturaConDetallesConTransaccion(Factura factura, List<DetalleFactura> detalles)
         {
             DBDatos Datos = new DBDatos();
-            using (SqlConnection conn = new SqlConnection(""))
+            using (SqlConnection conn = new SqlConnection(DBDatos.ObtenerCadenaConexion()))
             {
                 conn.Open();
                 using (SqlCommand command = new SqlCommand("sp_InsertarFacturaConDetalles", conn))
