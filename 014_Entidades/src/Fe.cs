@@ -165,12 +165,12 @@ namespace Entidades
                 "ORDER BY v.Fec, v.TipoOp, v.Numdoc");
         }
 
-        public void UpFirmaClave(string rutafirma,string clave,string logo)
+        public void UpFirmaClave(string rutafirma,string clave,string logo,int codempresa)
         {
             DBDatos objDatos = new DBDatos();
             string sqlstring;
 
-            sqlstring = "UPDATE t_facturacionemisor SET d_RutaFirma='" + Escapar(rutafirma) + "',d_pwdfirma='" + Escapar(clave) + "',d_logo ='"+ Escapar(logo) + "'";
+            sqlstring = "UPDATE t_facturacionemisor SET d_RutaFirma='" + Escapar(rutafirma) + "',d_pwdfirma='" + Escapar(clave) + "',d_logo ='"+ Escapar(logo) + "' where codempresa=" + codempresa;
 
             objDatos.ActualizarTabla(sqlstring);
         }
