@@ -6,11 +6,7 @@ namespace Entidades
 {
     public class Respaldo
     {
-        /// <summary>
-        /// With only a private constructor, ObtenerPosicion cannot be reached from outside this
-        /// class.
-        /// </summary>
-        private Respaldo()
+        public Respaldo()
         {
         }
 
