@@ -321,7 +321,7 @@ namespace Entidades
         public void Eliminar(int codRetencion, int codempresa)
         {
             DBDatos _base = new DBDatos();
-            string sql = "Delete RetencionpDetalleTemp where codempresa=" + codempresa;
+            string sql = "Delete RetencionpDetalleTemp where codRetencion=" + codRetencion + " and codempresa=" + codempresa;
             _base.ActualizarTabla(sql);
         }
 
