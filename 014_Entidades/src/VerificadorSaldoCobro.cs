@@ -117,8 +117,12 @@ namespace Entidades
 
             DBAccess.DBDatos db = new DBAccess.DBDatos();
 
-            // 1. Crear tabla temporal de verificación
-            string sqlCrear = "IF OBJECT_ID('tempdb..##TmpDetalleCobroVerif') IS NOT NULL " +
+            // 1. Crear tabla temporal de verificación. La tabla global es la misma para todas las
+            //    sesiones, así que los pasos 1 a 4 van en un solo lote y una transacción con un
+            //    bloqueo de aplicación: otra verificación espera a que esta termine.
+            string sqlCrear = "BEGIN TRAN; " +
+                              "EXEC sp_getapplock @Resource = 'TmpDetalleCobroVerif', @LockMode = 'Exclusive'; " +
+                              "IF OBJECT_ID('tempdb..##TmpDetalleCobroVerif') IS NOT NULL " +
                               "    DROP TABLE ##TmpDetalleCobroVerif; " +
                               "CREATE TABLE ##TmpDetalleCobroVerif (" +
                               "    tipodoc    VARCHAR(10), " +
@@ -126,7 +130,7 @@ namespace Entidades
                               "    numerodoc  VARCHAR(50), " +
                               "    montoabono DECIMAL(18,2), " +
                               "    codempresa INT);";
-            db.ActualizarTabla(sqlCrear);
+            string lote = sqlCrear;
 
             // 2. Insertar cada documento
             foreach (var doc in documentos)
@@ -138,15 +142,14 @@ namespace Entidades
                 string sqlInsert = "INSERT INTO ##TmpDetalleCobroVerif (tipodoc, numero, numerodoc, montoabono, codempresa) " +
                                    $"VALUES ('{doc.TipoDoc?.Replace("'", "''")}', {doc.Numero}, '{doc.NueroDoc?.Replace("'", "''")}', " +
                                    $"{montoStr}, {codempresa});";
-                db.ActualizarTabla(sqlInsert);
+                lote += sqlInsert;
             }
 
             // 3. Ejecutar SP de verificación y obtener el resultado
-            DataSet ds = db.DatosTablaDS($"EXEC dbo.spVerificarSaldoCobro {codempresa}, {codcobro}");
-
             // 4. Limpiar tabla temporal
-            db.ActualizarTabla("IF OBJECT_ID('tempdb..##TmpDetalleCobroVerif') IS NOT NULL " +
-                               "DROP TABLE ##TmpDetalleCobroVerif;");
+            DataSet ds = db.DatosTablaDS(lote + $"EXEC dbo.spVerificarSaldoCobro {codempresa}, {codcobro}; " +
+                               "IF OBJECT_ID('tempdb..##TmpDetalleCobroVerif') IS NOT NULL " +
+                               "DROP TABLE ##TmpDetalleCobroVerif; COMMIT;");
 
             // 5. Procesar resultados
             if (ds != null && ds.Tables.Count > 0)
