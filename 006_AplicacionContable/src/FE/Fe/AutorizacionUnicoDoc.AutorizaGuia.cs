@@ -318,7 +318,7 @@ namespace AplicacionContable.FE.Fe
                             await RegeneraPDFAsync(rutaautorizado + "\\Guías de Remisión\\", guiaRemision.getClaveAcc(), numero_.ToString(), TipoDoc, fechaTxt,  nada);
 
                             Entidades.Client.Factura ofe = new Entidades.Client.Factura();
-                            ruta_XML = "";
+                            ruta_XML = await ofe.ObtenerCorreoClienteAsync(Convert.ToInt32(doc), VariablesGlobales.CodEmpresa);
                             AplicacionContable.Utilidades.Diseno od = new AplicacionContable.Utilidades.Diseno();
                             bool correoEnviado = false;
                             
@@ -329,7 +329,7 @@ namespace AplicacionContable.FE.Fe
 
                                 ConfigCorreo objConfigCorreo = await ClsFacturacion.ObtenCofigCorreoAsync();
                                 string asunto = objConfigCorreo.getCorreoAsunto();
-                                string mensaje = await GeneraMensaje.crearMensajeCorreoAsync("04", numero_);
+                                string mensaje = await GeneraMensaje.crearMensajeCorreoAsync("06", numero_);
                                 string clave = guiaRemision.getClaveAcc();
                                 string dir = rutaautorizado;
                                 string rutaXml = Path.Combine(dir, "Guías de Remisión", clave + ".xml");
