@@ -216,6 +216,23 @@ namespace FacturacionElectronica.Tests
             await Autorizado("Guías de Remisión", documento, "cliente@demo.ec", antes);
         }
 
+        // AutorizaGuia y AutorizaGuiaAsync, como AutirizarGuia, envían la guía autorizada al destinatario.
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public async Task AutorizaGuia_autoriza_y_envia_al_destinatario(bool asincrona)
+        {
+            await Entorno.EmitidoHoy("remision", "top1", "codremision", 601, "fecemis");
+            int antes = (await Entorno.Correos("cliente@demo.ec")).Count;
+            string documento = Entorno.Documento();
+            AutorizacionUnicoDoc autorizador = entorno.Autorizador();
+            string estado = asincrona
+                ? await autorizador.AutorizaGuiaAsync("601", 6, 1, 601, documento, "")
+                : await autorizador.AutorizaGuia("601", 6, 1, 601, documento, "");
+            Assert.Equal("Factura autorizada y enviada", estado);
+            await Autorizado("Guías de Remisión", documento, "cliente@demo.ec", antes);
+        }
+
         // Un secuencial de 10 cifras da una clave de acceso de 50: el SRI la devuelve (DEVUELTA) y la
         // consulta de pendiente que sigue no la encuentra. No se autoriza y el ERP guarda el estado
         // final.

@@ -326,7 +326,7 @@ namespace AplicacionContable.FE.Fe
 
                             Entidades.Client.Factura facDato = new Entidades.Client.Factura();
 
-                            ruta_XML = "";
+                            ruta_XML = await facDato.ObtenerCorreoClienteAsync(Convert.ToInt32(doc), VariablesGlobales.CodEmpresa);
                             Diseno h = new Diseno();
                             bool estado_envio = false;
                             ruta_XML = (ruta_XML ?? "").Trim();
@@ -337,7 +337,7 @@ namespace AplicacionContable.FE.Fe
 
                                 //asunto y cuerpo del correo
                                 claveAcceso = config.getCorreoAsunto();
-                                string cuerpo = await GeneraMensaje.crearMensajeCorreoAsync("04", numero_);
+                                string cuerpo = await GeneraMensaje.crearMensajeCorreoAsync("06", numero_);
                                 var clave = factura.getClaveAcc();
                                 var rutaXml = Path.Combine(rutaautorizado, "Guías de Remisión", clave + ".xml");
                                 var rutaPdf = Path.Combine(rutaautorizado, "Guías de Remisión", clave + ".pdf");
@@ -370,8 +370,8 @@ namespace AplicacionContable.FE.Fe
                                     }
 
                                     // Only a successful send marks the guide as sent, with value
-                                    // 1, and changes the returned text. A failed send leaves "" as
-                                    // the result.
+                                    // 1, and changes the returned text. A failed send leaves
+                                    // "AUTORIZADO" as the result.
                                     if (estado_envio == true)
                                     {
                                         validaAutorizacion = "Factura autorizada y enviada";
