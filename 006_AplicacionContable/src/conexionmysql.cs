@@ -72,7 +72,7 @@ class ConexionMySQL
     public void insertar(string emisor, string destinatario, string mensaje, int codempresa, DateTime fecha, string equipo, string tipo,string contribuyente)
     {
 
-        string q = "insert into chat(emisor, destinatario, mensaje, edad, peso, talla) values(@emisor,@destinatario,@mensaje,@codempresa,@fecha,@equipo,@tipo,@contribuyente);";
+        string q = "insert into chat(emisor, destinatario, mensaje, codempresa, fecha, equipo, tipo, contribuyente) values(@emisor,@destinatario,@mensaje,@codempresa,@fecha,@equipo,@tipo,@contribuyente);";
         dbcmd.CommandText = q;
         dbcmd.Parameters.Clear();
         agregarParametro("@emisor", emisor);
