@@ -1019,6 +1019,17 @@ namespace Entidades.Client
             public TResult Result { get; set; }
         }
 
+        // Un cuerpo vacio o no JSON (un error HTTP con otro formato) no se
+        // propaga: da null y el llamador devuelve el resultado de error con el codigo HTTP.
+        private static async Task<T> LeerPrevalidacionAsync<T>(HttpResponseMessage response) where T : class
+        {
+            try
+            {
+                return await response.Content.ReadFromJsonAsync<T>().ConfigureAwait(false);
+            }
+            catch { return null; }
+        }
+
         public async Task<NotaCreditoDistribucionPreflightResultDto>
             PrevalidarDistribucionNotaCreditoAsync(
                 NotaCreditoDistribucionPreflightDto input)
@@ -1029,16 +1040,7 @@ namespace Entidades.Client
                       "&coddevolucionfactura=" + input.coddevolucionfactura +
                       "&usuario=" + Uri.EscapeDataString(input.usuario ?? "");
             using var response = await _http.GetAsync(url).ConfigureAwait(false);
-            NotaCreditoDistribucionPreflightResultDto result = null;
-            // Un cuerpo vacio o no JSON (un error HTTP con otro formato) no se
-            // propaga: se devuelve el resultado de error con el codigo HTTP.
-            try
-            {
-                result = await response.Content
-                    .ReadFromJsonAsync<NotaCreditoDistribucionPreflightResultDto>()
-                    .ConfigureAwait(false);
-            }
-            catch { result = null; }
+            var result = await LeerPrevalidacionAsync<NotaCreditoDistribucionPreflightResultDto>(response).ConfigureAwait(false);
             return result ?? new NotaCreditoDistribucionPreflightResultDto
             {
                 Success = false,
@@ -1092,16 +1094,7 @@ namespace Entidades.Client
                       "&coddevolucionfactura=" + input.coddevolucionfactura +
                       "&usuario=" + Uri.EscapeDataString(input.usuario ?? "");
             using var response = await _http.GetAsync(url).ConfigureAwait(false);
-            NotaCreditoAnulacionPreflightResultDto result = null;
-            // Un cuerpo vacio o no JSON (un error HTTP con otro formato) no se
-            // propaga: se devuelve el resultado de error con el codigo HTTP.
-            try
-            {
-                result = await response.Content
-                    .ReadFromJsonAsync<NotaCreditoAnulacionPreflightResultDto>()
-                    .ConfigureAwait(false);
-            }
-            catch { result = null; }
+            var result = await LeerPrevalidacionAsync<NotaCreditoAnulacionPreflightResultDto>(response).ConfigureAwait(false);
             return result ?? new NotaCreditoAnulacionPreflightResultDto
             {
                 Success = false,
