@@ -229,16 +229,16 @@ namespace AplicacionContable.FE.Fe
                             try
                             {
                                 // An "AUTORIZADO" state in the downloaded XML overrides the failed
-                                // live status for the return value. With a date, it also sets
-                                // RespuestaSRI, so the AUTORIZADO branch below runs.
+                                // live status and sets RespuestaSRI, so the AUTORIZADO branch below
+                                // runs. With a date, that date is also stored.
                                 if (elemento.ToString() == "AUTORIZADO")
                                 {
                                     Entidades.Client.Fe GFE = new Entidades.Client.Fe();
                                     if (fechaAutorizacion != "")
                                     {
                                         await GFE.ActualizarFechaAu_EstadoAsync(respuestaactual, "AUTORIZADO", fechaAutorizacion);
-                                        RespuestaSRI = "AUTORIZADO";
                                     }
+                                    RespuestaSRI = "AUTORIZADO";
                                     validaAutorizacion = "AUTORIZADO";
                                 }
                             }

@@ -252,17 +252,17 @@ namespace AplicacionContable.FE.Fe
                             {
                                 try
                                 {
-                                    // An AUTORIZADO in the downloaded XML makes this method return
-                                    // "AUTORIZADO". With a date, it also sets varRespSRI, so the
-                                    // mail and PDF branch below runs.
+                                    // An AUTORIZADO in the downloaded XML sets varRespSRI, so the
+                                    // AUT, mail and PDF branch below runs. With a date, that date
+                                    // is also stored.
                                     if (item.ToString() == "AUTORIZADO")
                                     {
                                         var objFe = new Entidades.Client.Fe();
                                         if (fechaAutorizacion != "")
                                         {
                                             await objFe.ActualizarFechaAu_EstadoAsync(rutaxml, "AUTORIZADO", fechaAutorizacion);
-                                            varRespSRI = "AUTORIZADO";
                                         }
+                                        varRespSRI = "AUTORIZADO";
                                         validaAutorizacion = "AUTORIZADO";
                                     }
                                 }
