@@ -7,8 +7,8 @@ namespace Entidades
 {
     /// <summary>
     /// Data access for the accounting diagnostics. Every method opens its own DBDatos and passes
-    /// company and year. A failure is never thrown to the caller: lists come back as an empty
-    /// DataTable and repairs as -1.
+    /// company and year. A failed stored-procedure list is thrown to the caller, while repairs
+    /// come back as -1.
     /// </summary>
     public class DescuadreContable
     {
@@ -20,28 +20,21 @@ namespace Entidades
         /// </summary>
         public DataTable Listar(int codempresa, int anio, string familias, decimal tolerancia)
         {
-            try
+            // A null familias is sent as an empty string, not as DBNull, so the procedure
+            // never gets NULL for this filter. Longer text is cut to 500 characters by the
+            // VarChar size.
+            SqlParameter[] parameters = new SqlParameter[]
             {
-                // A null familias is sent as an empty string, not as DBNull, so the procedure
-                // never gets NULL for this filter. Longer text is cut to 500 characters by the
-                // VarChar size.
-                SqlParameter[] parameters = new SqlParameter[]
-                {
-                    new SqlParameter("@codempresa", SqlDbType.Int) { Value = codempresa },
-                    new SqlParameter("@anio",       SqlDbType.Int) { Value = anio },
-                    new SqlParameter("@familias",   SqlDbType.VarChar, 500) { Value = familias ?? "" },
-                    new SqlParameter("@tolerancia", SqlDbType.Decimal) { Value = tolerancia },
-                };
+                new SqlParameter("@codempresa", SqlDbType.Int) { Value = codempresa },
+                new SqlParameter("@anio",       SqlDbType.Int) { Value = anio },
+                new SqlParameter("@familias",   SqlDbType.VarChar, 500) { Value = familias ?? "" },
+                new SqlParameter("@tolerancia", SqlDbType.Decimal) { Value = tolerancia },
+            };
 
-                DBAccess.DBDatos obj = new DBAccess.DBDatos();
-                return obj.EjecutarSPTabla("spDescuadre_Master", parameters);
-            }
-            catch
-            {
-                // An empty table with no columns stands for a failure, so a caller can't tell a
-                // failed query from a year with no mismatches.
-                return new DataTable();
-            }
+            // A failed query throws to the caller instead of passing for a year with no
+            // mismatches.
+            DBAccess.DBDatos obj = new DBAccess.DBDatos();
+            return obj.EjecutarSPTablaPropagaError("spDescuadre_Master", parameters);
         }
 
         /// <summary>
@@ -50,18 +43,14 @@ namespace Entidades
         /// </summary>
         public DataTable ListarAsientoVsDocumento(int codempresa, int anio, decimal tolerancia)
         {
-            try
+            SqlParameter[] parameters = new SqlParameter[]
             {
-                SqlParameter[] parameters = new SqlParameter[]
-                {
-                    new SqlParameter("@codempresa", SqlDbType.Int) { Value = codempresa },
-                    new SqlParameter("@anio",       SqlDbType.Int) { Value = anio },
-                    new SqlParameter("@tolerancia", SqlDbType.Decimal) { Value = tolerancia },
-                };
-                DBAccess.DBDatos obj = new DBAccess.DBDatos();
-                return obj.EjecutarSPTabla("spDescuadre_AsientoVsDocumento", parameters);
-            }
-            catch { return new DataTable(); }
+                new SqlParameter("@codempresa", SqlDbType.Int) { Value = codempresa },
+                new SqlParameter("@anio",       SqlDbType.Int) { Value = anio },
+                new SqlParameter("@tolerancia", SqlDbType.Decimal) { Value = tolerancia },
+            };
+            DBAccess.DBDatos obj = new DBAccess.DBDatos();
+            return obj.EjecutarSPTablaPropagaError("spDescuadre_AsientoVsDocumento", parameters);
         }
 
         /// <summary>
@@ -70,137 +59,101 @@ namespace Entidades
         /// </summary>
         public DataTable ListarNCSeguroCaja(int codempresa, int anio)
         {
-            try
+            SqlParameter[] parameters = new SqlParameter[]
             {
-                SqlParameter[] parameters = new SqlParameter[]
-                {
-                    new SqlParameter("@codempresa", SqlDbType.Int) { Value = codempresa },
-                    new SqlParameter("@anio",       SqlDbType.Int) { Value = anio },
-                };
-                DBAccess.DBDatos obj = new DBAccess.DBDatos();
-                return obj.EjecutarSPTabla("spDescuadre_NCSeguroCaja", parameters);
-            }
-            catch { return new DataTable(); }
+                new SqlParameter("@codempresa", SqlDbType.Int) { Value = codempresa },
+                new SqlParameter("@anio",       SqlDbType.Int) { Value = anio },
+            };
+            DBAccess.DBDatos obj = new DBAccess.DBDatos();
+            return obj.EjecutarSPTablaPropagaError("spDescuadre_NCSeguroCaja", parameters);
         }
 
         public DataTable ListarReversos(int codempresa, int anio)
         {
-            try
+            SqlParameter[] parameters = new SqlParameter[]
             {
-                SqlParameter[] parameters = new SqlParameter[]
-                {
-                    new SqlParameter("@codempresa", SqlDbType.Int) { Value = codempresa },
-                    new SqlParameter("@anio",       SqlDbType.Int) { Value = anio },
-                };
-                DBAccess.DBDatos obj = new DBAccess.DBDatos();
-                return obj.EjecutarSPTabla("spDescuadre_Reversos", parameters);
-            }
-            catch { return new DataTable(); }
+                new SqlParameter("@codempresa", SqlDbType.Int) { Value = codempresa },
+                new SqlParameter("@anio",       SqlDbType.Int) { Value = anio },
+            };
+            DBAccess.DBDatos obj = new DBAccess.DBDatos();
+            return obj.EjecutarSPTablaPropagaError("spDescuadre_Reversos", parameters);
         }
 
         public DataTable ListarCajaVsBanco(int codempresa, int anio)
         {
-            try
+            SqlParameter[] parameters = new SqlParameter[]
             {
-                SqlParameter[] parameters = new SqlParameter[]
-                {
-                    new SqlParameter("@codempresa", SqlDbType.Int) { Value = codempresa },
-                    new SqlParameter("@anio",       SqlDbType.Int) { Value = anio },
-                };
-                DBAccess.DBDatos obj = new DBAccess.DBDatos();
-                return obj.EjecutarSPTabla("spDescuadre_CajaVsBanco", parameters);
-            }
-            catch { return new DataTable(); }
+                new SqlParameter("@codempresa", SqlDbType.Int) { Value = codempresa },
+                new SqlParameter("@anio",       SqlDbType.Int) { Value = anio },
+            };
+            DBAccess.DBDatos obj = new DBAccess.DBDatos();
+            return obj.EjecutarSPTablaPropagaError("spDescuadre_CajaVsBanco", parameters);
         }
 
         public DataTable ListarCancelPairDEV(int codempresa, int anio)
         {
-            try
+            SqlParameter[] parameters = new SqlParameter[]
             {
-                SqlParameter[] parameters = new SqlParameter[]
-                {
-                    new SqlParameter("@codempresa", SqlDbType.Int) { Value = codempresa },
-                    new SqlParameter("@anio",       SqlDbType.Int) { Value = anio },
-                };
-                DBAccess.DBDatos obj = new DBAccess.DBDatos();
-                return obj.EjecutarSPTabla("spDescuadre_CancelPairDEV", parameters);
-            }
-            catch { return new DataTable(); }
+                new SqlParameter("@codempresa", SqlDbType.Int) { Value = codempresa },
+                new SqlParameter("@anio",       SqlDbType.Int) { Value = anio },
+            };
+            DBAccess.DBDatos obj = new DBAccess.DBDatos();
+            return obj.EjecutarSPTablaPropagaError("spDescuadre_CancelPairDEV", parameters);
         }
 
         public DataTable ListarCajaSaldo(int codempresa, int anio)
         {
-            try
+            SqlParameter[] parameters = new SqlParameter[]
             {
-                SqlParameter[] parameters = new SqlParameter[]
-                {
-                    new SqlParameter("@codempresa", SqlDbType.Int) { Value = codempresa },
-                    new SqlParameter("@anio",       SqlDbType.Int) { Value = anio },
-                };
-                DBAccess.DBDatos obj = new DBAccess.DBDatos();
-                return obj.EjecutarSPTabla("spDescuadre_CajaSaldo", parameters);
-            }
-            catch { return new DataTable(); }
+                new SqlParameter("@codempresa", SqlDbType.Int) { Value = codempresa },
+                new SqlParameter("@anio",       SqlDbType.Int) { Value = anio },
+            };
+            DBAccess.DBDatos obj = new DBAccess.DBDatos();
+            return obj.EjecutarSPTablaPropagaError("spDescuadre_CajaSaldo", parameters);
         }
 
         public DataTable ListarSaldoCuentaPeriodo(int codempresa, int anio)
         {
-            try
+            SqlParameter[] parameters = new SqlParameter[]
             {
-                SqlParameter[] parameters = new SqlParameter[]
-                {
-                    new SqlParameter("@codempresa", SqlDbType.Int) { Value = codempresa },
-                    new SqlParameter("@anio",       SqlDbType.Int) { Value = anio },
-                };
-                DBAccess.DBDatos obj = new DBAccess.DBDatos();
-                return obj.EjecutarSPTabla("spDescuadre_SaldoCuentaPeriodo", parameters);
-            }
-            catch { return new DataTable(); }
+                new SqlParameter("@codempresa", SqlDbType.Int) { Value = codempresa },
+                new SqlParameter("@anio",       SqlDbType.Int) { Value = anio },
+            };
+            DBAccess.DBDatos obj = new DBAccess.DBDatos();
+            return obj.EjecutarSPTablaPropagaError("spDescuadre_SaldoCuentaPeriodo", parameters);
         }
 
         public DataTable ListarCobroRecaudacion(int codempresa, int anio)
         {
-            try
+            SqlParameter[] parameters = new SqlParameter[]
             {
-                SqlParameter[] parameters = new SqlParameter[]
-                {
-                    new SqlParameter("@codempresa", SqlDbType.Int) { Value = codempresa },
-                    new SqlParameter("@anio",       SqlDbType.Int) { Value = anio },
-                };
-                DBAccess.DBDatos obj = new DBAccess.DBDatos();
-                return obj.EjecutarSPTabla("spDescuadre_CobroRecaudacion", parameters);
-            }
-            catch { return new DataTable(); }
+                new SqlParameter("@codempresa", SqlDbType.Int) { Value = codempresa },
+                new SqlParameter("@anio",       SqlDbType.Int) { Value = anio },
+            };
+            DBAccess.DBDatos obj = new DBAccess.DBDatos();
+            return obj.EjecutarSPTablaPropagaError("spDescuadre_CobroRecaudacion", parameters);
         }
 
         public DataTable ListarCuentaBanco(int codempresa, int anio)
         {
-            try
+            SqlParameter[] parameters = new SqlParameter[]
             {
-                SqlParameter[] parameters = new SqlParameter[]
-                {
-                    new SqlParameter("@codempresa", SqlDbType.Int) { Value = codempresa },
-                    new SqlParameter("@anio",       SqlDbType.Int) { Value = anio },
-                };
-                DBAccess.DBDatos obj = new DBAccess.DBDatos();
-                return obj.EjecutarSPTabla("spDescuadre_CuentaBanco", parameters);
-            }
-            catch { return new DataTable(); }
+                new SqlParameter("@codempresa", SqlDbType.Int) { Value = codempresa },
+                new SqlParameter("@anio",       SqlDbType.Int) { Value = anio },
+            };
+            DBAccess.DBDatos obj = new DBAccess.DBDatos();
+            return obj.EjecutarSPTablaPropagaError("spDescuadre_CuentaBanco", parameters);
         }
 
         public DataTable ListarPlanMonetario(int codempresa, int anio)
         {
-            try
+            SqlParameter[] parameters = new SqlParameter[]
             {
-                SqlParameter[] parameters = new SqlParameter[]
-                {
-                    new SqlParameter("@codempresa", SqlDbType.Int) { Value = codempresa },
-                    new SqlParameter("@anio",       SqlDbType.Int) { Value = anio },
-                };
-                DBAccess.DBDatos obj = new DBAccess.DBDatos();
-                return obj.EjecutarSPTabla("spDescuadre_PlanMonetario", parameters);
-            }
-            catch { return new DataTable(); }
+                new SqlParameter("@codempresa", SqlDbType.Int) { Value = codempresa },
+                new SqlParameter("@anio",       SqlDbType.Int) { Value = anio },
+            };
+            DBAccess.DBDatos obj = new DBAccess.DBDatos();
+            return obj.EjecutarSPTablaPropagaError("spDescuadre_PlanMonetario", parameters);
         }
 
         // Detalle de un asiento por numero de comprobante.
@@ -229,18 +182,14 @@ namespace Entidades
 
         public DataTable ListarAsientoDescuadrado_v2(int codempresa, int anio, decimal tolerancia)
         {
-            try
+            SqlParameter[] parameters = new SqlParameter[]
             {
-                SqlParameter[] parameters = new SqlParameter[]
-                {
-                    new SqlParameter("@ejercicio",  SqlDbType.Int) { Value = anio },
-                    new SqlParameter("@codempresa", SqlDbType.Int) { Value = codempresa },
-                    new SqlParameter("@tolerancia", SqlDbType.Decimal) { Value = tolerancia },
-                };
-                DBAccess.DBDatos obj = new DBAccess.DBDatos();
-                return obj.EjecutarSPTabla("spDetalleComprobante_Descuadrados_v2", parameters);
-            }
-            catch { return new DataTable(); }
+                new SqlParameter("@ejercicio",  SqlDbType.Int) { Value = anio },
+                new SqlParameter("@codempresa", SqlDbType.Int) { Value = codempresa },
+                new SqlParameter("@tolerancia", SqlDbType.Decimal) { Value = tolerancia },
+            };
+            DBAccess.DBDatos obj = new DBAccess.DBDatos();
+            return obj.EjecutarSPTablaPropagaError("spDetalleComprobante_Descuadrados_v2", parameters);
         }
 
         /// <summary>
