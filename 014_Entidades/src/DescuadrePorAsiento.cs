@@ -14,28 +14,23 @@ namespace Entidades
 
         public DataTable Listar(int anio, int mes, int codempresa, string seccion)
         {
-            try
+            // An empty or null seccion is sent as DBNull, so "no section" means NULL to the
+            // procedure, whereas DescuadreContable.Listar sends an empty string for its
+            // filter.
+            SqlParameter[] parameters = new SqlParameter[]
             {
-                // An empty or null seccion is sent as DBNull, so "no section" means NULL to the
-                // procedure, whereas DescuadreContable.Listar sends an empty string for its
-                // filter.
-                SqlParameter[] parameters = new SqlParameter[]
+                new SqlParameter("@anio",       SqlDbType.Int)        { Value = anio },
+                new SqlParameter("@mes",        SqlDbType.Int)        { Value = mes },
+                new SqlParameter("@codempresa", SqlDbType.Int)        { Value = codempresa },
+                new SqlParameter("@seccion",    SqlDbType.VarChar, 40)
                 {
-                    new SqlParameter("@anio",       SqlDbType.Int)        { Value = anio },
-                    new SqlParameter("@mes",        SqlDbType.Int)        { Value = mes },
-                    new SqlParameter("@codempresa", SqlDbType.Int)        { Value = codempresa },
-                    new SqlParameter("@seccion",    SqlDbType.VarChar, 40)
-                    {
-                        Value = string.IsNullOrEmpty(seccion) ? (object)DBNull.Value : seccion
-                    },
-                };
-                DBAccess.DBDatos obj = new DBAccess.DBDatos();
-                return obj.EjecutarSPTabla("spDescuadre_PorAsiento_Listar", parameters);
-            }
-            catch
-            {
-                return new DataTable();
-            }
+                    Value = string.IsNullOrEmpty(seccion) ? (object)DBNull.Value : seccion
+                },
+            };
+            // A failed query throws to the caller instead of passing for a month with no
+            // mismatches.
+            DBAccess.DBDatos obj = new DBAccess.DBDatos();
+            return obj.EjecutarSPTablaPropagaError("spDescuadre_PorAsiento_Listar", parameters);
         }
 
         /// <summary>
