@@ -375,7 +375,7 @@ namespace Entidades
             DBDatos conectar = new DBDatos();
             datos = conectar.DatosTabla("declare @descripcion varchar(90) ='" + Escapar(descripcion) + "',@tipo2_ varchar(90) ='" + Escapar(tipo2) + "'" +
                 "SELECT Codigo,Nombre,(select top 1 aux.nombre from Auxiliar aux where aux.codempresa=auxiliar.codempresa and auxiliar.descripcion=aux.codigo and aux.tipo1='PROV') as Provincia " +
-                "FROM Auxiliar where (@descripcion='' or descripcion=@descripcion) and tipo1='" + Escapar(tipo1) + "' and (@tipo2_='' or tipo2=@tipo2_) and codempresa=1");
+                "FROM Auxiliar where (@descripcion='' or descripcion=@descripcion) and tipo1='" + Escapar(tipo1) + "' and (@tipo2_='' or tipo2=@tipo2_) and codempresa=" + codempresa.ToString());
             return datos;
         }//fin Cbo3
 
