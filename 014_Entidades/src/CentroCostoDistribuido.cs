@@ -33,10 +33,21 @@ namespace Entidades
 
         public CentroCostoDistribuido() { }
 
-        public CentroCostoDistribuido(string codactivo, int codempresa)
+        public CentroCostoDistribuido(string codcentro, int codempresa)
         {
             DBDatos datD = new DBDatos();
-            DataRow dra = datD.RegistroTabla("SELECT codactivo,descripcion,codtipo,serial,fechacompra,fechainicio, costo,residuo,metodo,vidautil,desincorporado,fecharetiro,motivoretiro,codcuenta,codcuentagasto,codcuentaacumulada,clase, codempresa,ubicacion FROM CentroCostoDistribuido where codactivo='" + EscaparTexto(codactivo) + "' and codempresa=" + codempresa.ToString());
+            DataRow dra = datD.RegistroTabla("SELECT codcentro,conteo,valor,origen,nroorigen,registro,codempresa,numerocomprobante FROM CentroCostoDistribuido where codcentro='" + EscaparTexto(codcentro) + "' and codempresa=" + codempresa.ToString());
+            if (dra != null)
+            {
+                pcodcentro = dra["codcentro"].ToString();
+                pconteo = double.Parse(dra["conteo"].ToString());
+                pvalor = double.Parse(dra["valor"].ToString());
+                porigen = dra["origen"].ToString();
+                pnroorigen = int.Parse(dra["nroorigen"].ToString());
+                pregistro = int.Parse(dra["registro"].ToString());
+                pcodempresa = codempresa;
+                pnumerocomprobante = int.Parse(dra["numerocomprobante"].ToString());
+            }
         }
 
 
