@@ -82,7 +82,7 @@ namespace Entidades
         public DataTable ObtenerTodos(int codempresa)
         {
             DBDatos datD = new DBDatos();
-            DataTable datT = datD.DatosTabla("SELECT codcentro,conteo,valor,origen,nroorigen,registro,codempresa,numerocomprobante FROM CentroCostoDistribuido where  codempresa=" + codempresa.ToString() + " order by codactivo");
+            DataTable datT = datD.DatosTabla("SELECT codcentro,conteo,valor,origen,nroorigen,registro,codempresa,numerocomprobante FROM CentroCostoDistribuido where  codempresa=" + codempresa.ToString() + " order by codcentro");
             return datT;
         }
 
@@ -95,7 +95,7 @@ namespace Entidades
         public DataTable ObtenerTodosBusqueda(int codempresa)
         {
             DBDatos datD = new DBDatos();
-            DataTable datT = datD.DatosTabla("SELECT codcentro,conteo,valor,origen,nroorigen,registro,codempresa,numerocomprobante FROM CentroCostoDistribuido where  codempresa=" + codempresa.ToString() + " order by codactivo");
+            DataTable datT = datD.DatosTabla("SELECT codcentro,conteo,valor,origen,nroorigen,registro,codempresa,numerocomprobante FROM CentroCostoDistribuido where  codempresa=" + codempresa.ToString() + " order by codcentro");
             return datT;
         }
 
