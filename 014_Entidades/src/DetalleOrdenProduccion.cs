@@ -335,11 +335,11 @@ namespace Entidades
             string strSql;
             // Numbers are written with ToString, and a decimal comma is then swapped for a point.
             // For example, 12,5 under a comma culture becomes 12.5. fechainc2 is always set to the
-            // server's getdate(), whatever the property holds. fecemis2 is sent in the current
-            // culture's date text.
+            // server's getdate(), whatever the property holds. fecemis2 is sent as yyyyMMdd,
+            // a date-only format SQL Server reads the same way whatever the culture.
             strSql = "insert into DetalleOrdenProduccion(codarticulo,cantidad,cantidadf,costo,total,registro,codordenproduccion,codempresa,codalmacen,codmedida,tipoMovimiento,pesoneto,pesobruto,fecemis2,fechainc2,estado,usuario,codcliente2,color,lotemarcado,talla,tallaM) " +
                                                 "values('" + EscaparSql(pcodarticulo) + "'," + pcantidad.ToString().Replace(",", ".") + "," + pcantidadf.ToString().Replace(",", ".") + "," + pcosto.ToString().Replace(",", ".") + "," + ptotal.ToString().Replace(",", ".") + "," + pregistro.ToString() + "," + pcodordenproduccion.ToString() + "," + pcodempresa.ToString() + ",'"
-                                                + EscaparSql(pcodalmacen) + "','" + EscaparSql(pcodmedida) + "','" + EscaparSql(ptipoMovimiento) + "'," + ppesoneto.ToString().Replace(",", ".") + "," + ppesobruto.ToString().Replace(",", ".") + ",'" + pfecemis2.ToString() + "',getdate(),'" + EscaparSql(pestado) + "','" + EscaparSql(pusuario) + "','" + EscaparSql(pcodcliente2) + "'," + pcolor.ToString() + "," + plotemarcado.ToString() + ",'" + EscaparSql(ptalla) + "','" + EscaparSql(ptallaM) + "')";
+                                                + EscaparSql(pcodalmacen) + "','" + EscaparSql(pcodmedida) + "','" + EscaparSql(ptipoMovimiento) + "'," + ppesoneto.ToString().Replace(",", ".") + "," + ppesobruto.ToString().Replace(",", ".") + ",'" + pfecemis2.ToString("yyyyMMdd") + "',getdate(),'" + EscaparSql(pestado) + "','" + EscaparSql(pusuario) + "','" + EscaparSql(pcodcliente2) + "'," + pcolor.ToString() + "," + plotemarcado.ToString() + ",'" + EscaparSql(ptalla) + "','" + EscaparSql(ptallaM) + "')";
             baseDatos.ActualizarTabla(strSql);
 
         }
