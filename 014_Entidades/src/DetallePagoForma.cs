@@ -146,9 +146,9 @@ namespace Entidades
         public int RegistroDoc(string nrodocumento, int codpago,int codempresa)
         {
             DBAccess.DBDatos clsdatos = new DBAccess.DBDatos();
-            // Throws when no line of the payment has that document number, because the indexer is
-            // applied to the returned row directly.
-            return int.Parse(clsdatos.RegistroTabla("select registro FROM DetallePagoForma where codpago=" + codpago + " and codempresa="+codempresa +" and nrodocumento='" + (nrodocumento ?? "").Replace("'", "''") + "' ")["registro"].ToString());
+            // Returns 0 when no line of the payment has that document number.
+            DataRow dr = clsdatos.RegistroTabla("select registro FROM DetallePagoForma where codpago=" + codpago + " and codempresa="+codempresa +" and nrodocumento='" + (nrodocumento ?? "").Replace("'", "''") + "' ");
+            return dr == null ? 0 : int.Parse(dr["registro"].ToString());
         }
 
         public DataTable ObtenerTodos(int codpago, int codempresa)

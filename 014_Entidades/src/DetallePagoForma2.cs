@@ -143,11 +143,13 @@ namespace Entidades
 		
 		/// <summary>
 		/// Escapes quotes in nrodocumento so a value like O'Brien stays inside the SQL literal.
+		/// Returns 0 when no line of the payment has that document number.
 		/// </summary>
 		public int RegistroDoc(string nrodocumento,int codpago,int codempresa)
 		{
 			DBDatos conexion= new DBDatos();
-			return int.Parse(conexion.RegistroTabla("select registro FROM DetallePagoForma2 where codpago=" + codpago.ToString() + " and codempresa=" + codempresa.ToString() + " and nrodocumento='" + (nrodocumento ?? "").Replace("'","''") + "' ")["registro"].ToString());
+			DataRow reg= conexion.RegistroTabla("select registro FROM DetallePagoForma2 where codpago=" + codpago.ToString() + " and codempresa=" + codempresa.ToString() + " and nrodocumento='" + (nrodocumento ?? "").Replace("'","''") + "' ");
+			return reg == null ? 0 : int.Parse(reg["registro"].ToString());
 		}	
 
 		public DataTable ObtenerTodos(int codpago,int codempresa)
