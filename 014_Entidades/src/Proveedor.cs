@@ -713,7 +713,7 @@ namespace Entidades
             {
                 return 0;
             }
-            return int.Parse(dataRow[0].ToString());
+            return System.Convert.ToInt32(dataRow[0]);
         }
 
         private static string EscaparSql(string valor)
