@@ -107,7 +107,7 @@ namespace Entidades
             // The preview and the column count come from the rows before any skipping. That way
             // the grid shows header and trailer lines too, and the count is the first row's width.
             resultado.previewCrudo = todasLasFilas.Take(20).ToList();
-            resultado.columnasDetectadas = todasLasFilas.Count > 0 ? todasLasFilas[0].Length : 0;
+            resultado.columnasDetectadas = todasLasFilas.Count > 0 ? todasLasFilas[0]?.Length ?? 0 : 0;
 
             // Filas iniciales y finales que no son datos: omitir segun plantilla.omitirinicio/omitirfinal
             int desde = plantilla.omitirinicio + (plantilla.filaencab > 0 ? plantilla.filaencab : 0);
@@ -119,13 +119,13 @@ namespace Entidades
             for (int i = desde; i < hasta; i++)
             {
                 string[] cols = todasLasFilas[i];
-                if (cols == null || cols.All(string.IsNullOrWhiteSpace)) continue;
+                // A null row is a malformed CSV line; it stays as a row with an error.
+                if (cols != null && cols.All(string.IsNullOrWhiteSpace)) continue;
 
                 ExtractoBancarioLote.DetalleItem item = new ExtractoBancarioLote.DetalleItem();
-                // nrofila is 1-based and counts lines that were actually read. In CSV, a malformed
-                // line is dropped before this point, so numbers after it shift back by one.
+                // nrofila is 1-based and counts lines that were read, malformed CSV lines included.
                 item.nrofila = i + 1;
-                item.errorparseo = "";
+                item.errorparseo = cols == null ? "Linea mal formada. " : "";
 
                 // ─── Fecha
                 string txtFecha = SafeGet(cols, plantilla.colfecha);
@@ -201,10 +201,11 @@ namespace Entidades
                 parser.TrimWhiteSpace = true;
                 while (!parser.EndOfData)
                 {
-                    // TextFieldParser throws MalformedLineException on bad quoting. The whole line
-                    // is skipped so the rest of the file can still be read.
+                    // TextFieldParser throws MalformedLineException on bad quoting. The line is
+                    // kept as a null row, which counts as an error, and the rest of the file is
+                    // still read. A quote that never closes takes the rest of the file with it.
                     try { filas.Add(parser.ReadFields() ?? new string[0]); }
-                    catch { /* linea mal formada, se omite */ }
+                    catch { filas.Add(null); }
                 }
             }
             return filas;

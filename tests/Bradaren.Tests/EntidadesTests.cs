@@ -32,5 +32,32 @@ namespace Bradaren.Tests
                 File.Delete(ruta);
             }
         }
+
+        // Una línea con comillas desparejadas queda como fila con error y no corre la numeración.
+        [Fact]
+        public void Extracto_con_linea_mal_formada_la_cuenta_como_error()
+        {
+            string ruta = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".csv");
+            File.WriteAllText(ruta, "fecha,documento,descripcion,monto,tipo\n"
+                + "03/02/2025,1,Transferencia,10.00,CREDITO\n"
+                + "03/02/2025,2,\"Tubo 2\" PVC\",5.00,D\n"
+                + "03/02/2025,3,Comision,1.00,D\n", new UTF8Encoding(false));
+            try
+            {
+                var plantilla = new ExtractoBancoPlantilla
+                {
+                    modomonto = 'T', colfecha = 1, coldocumento = 2, coldescripcion = 3, colmonto = 4, coltipo = 5
+                };
+                var resultado = ExtractoParser.ParsearArchivo(ruta, plantilla, 'O');
+                Assert.Equal(2, resultado.filasok);
+                Assert.Equal(1, resultado.filaserror);
+                Assert.Equal(new[] { 2, 3, 4 }, resultado.filas.Select(f => f.nrofila).ToArray());
+                Assert.NotEqual("", resultado.filas[1].errorparseo);
+            }
+            finally
+            {
+                File.Delete(ruta);
+            }
+        }
     }
 }
