@@ -285,12 +285,10 @@ namespace Entidades
         }
 
 
-        public void DeleteProv4(string Documento)
+        public void DeleteProv4(string Documento, int codempresa)
         {
             DBDatos db = new DBDatos();
-            // Filters only on document number with no company or RUC, so matching documents in
-            // every company are deleted.
-            string sql = "delete ArticuloProv4 where documento='" + Texto(Documento) + "'";
+            string sql = "delete ArticuloProv4 where documento='" + Texto(Documento) + "' and codempresa=" + codempresa.ToString();
             db.ActualizarTabla(sql);
         }
 
