@@ -573,7 +573,7 @@ namespace Entidades
         public void ActualizarEstado()
         {
             DBAccess.DBDatos d = new DBAccess.DBDatos();
-            string SqlStmt = "update Dui set declarado=" + pdeclarado.ToString() + ",inventariado=" + pdeclarado.ToString() + " where codDui='" + TextoSql.Escapar(pcodDui) + "' and codempresa=" + pcodempresa.ToString();
+            string SqlStmt = "update Dui set declarado=" + pdeclarado.ToString() + ",inventariado=" + pinventariado.ToString() + " where codDui='" + TextoSql.Escapar(pcodDui) + "' and codempresa=" + pcodempresa.ToString();
             d.ActualizarTabla(SqlStmt);
         }
 
