@@ -325,6 +325,24 @@ namespace DorraVio.Tests
             AssertArchivosAutorizados(guia.getConfigAplicacion(), "Guías de Remisión", respuesta.getClaveAcceso());
         }
 
+        // Sin documentos sustento (la lista vacía del constructor) el XML se construye sin docsSustento.
+        [Fact]
+        public void Retencion2SinDocumentosSustento_ConstruyeElXml()
+        {
+            ComprobanteRetencion2 r = new ComprobanteRetencion2();
+            entorno.Emisor(r, "07", entorno.Config());
+            r.setTipoIdentificacionSujetoRetenido("04");
+            r.setRazonSocialSujetoRetenido("Proveedor S.A.");
+            r.setIdentificacionSujetoRetenido("1790099887001");
+            r.setPeriodoFiscal(DateTime.Today.ToString("MM/yyyy"));
+
+            XmlDocument xml = r.crearXMLComprobante();
+
+            Assert.Null(xml.SelectSingleNode("/comprobanteRetencion/docsSustento"));
+            Assert.NotNull(xml.SelectSingleNode("/comprobanteRetencion/infoCompRetencion/periodoFiscal"));
+            Assert.NotNull(xml.SelectSingleNode("/comprobanteRetencion/pagos"));
+        }
+
         [Fact]
         public void ClaveDeFirmaErrada_DevuelveError()
         {

@@ -181,9 +181,9 @@ namespace DorraVio.TiposComprobantes
             //AGREGO LOS DOCUMENTOS SUSTENTO
             if (documentoSustentos != null && documentoSustentos.Count > 0)
             {
-                // Every later step that adds to documentoSustentoNode, and the append to the
-                // root below, depend on this node being created. So documentoSustentos must be non-empty
-                // whenever taxes or supporting-document taxes are present.
+                // Every later step that adds to documentoSustentoNode depends on this node being
+                // created. So documentoSustentos must be non-empty whenever taxes or
+                // supporting-document taxes are present.
                 documentoSustentoNode = util.construirXMLDocumentoSustentoRetencion200(documentoSustentos, comprobanteRetencion);
             }
 
@@ -218,7 +218,10 @@ namespace DorraVio.TiposComprobantes
                 documentoSustentoNode.AppendChild(impuestosNode);
             }
 
-            comprobanteNode.AppendChild(documentoSustentoNode);
+            if (documentoSustentoNode != null)
+            {
+                comprobanteNode.AppendChild(documentoSustentoNode);
+            }
             //pagos
             comprobanteNode.AppendChild(util.construirXMLPagos(pagos, comprobanteRetencion));
 
