@@ -1,6 +1,9 @@
 using System;
+using System.ComponentModel;
+using System.ComponentModel.Design;
 using System.Drawing;
 using System.Linq;
+using Microsoft.Samples.Windows.Forms.TaskPane.Design;
 using Tipos;
 using WindowsControlLibrary5;
 using WindowsControlLibrary6;
@@ -34,6 +37,16 @@ namespace Herramientas.Tests
         {
             var ex = Assert.Throws<ArgumentOutOfRangeException>(() => new Rect4().bbbb = (TipoForma)7);
             Assert.Contains("Valor no válido", ex.Message);
+        }
+
+        [Fact]
+        public void Rect3_CreaSuDisenador()
+        {
+            // Como SecurityUtils.SecureCreateInstance de .NET Framework: solo constructores públicos
+            // (el TypeDescriptor.CreateDesigner de Mono admite también los privados).
+            var atributo = (DesignerAttribute)TypeDescriptor.GetAttributes(typeof(Rect3))[typeof(DesignerAttribute)];
+            using var disenador = (IDesigner)Activator.CreateInstance(Type.GetType(atributo.DesignerTypeName, true));
+            Assert.IsType<Rect4Designer>(disenador);
         }
     }
 }

@@ -65,7 +65,7 @@ namespace Microsoft.Samples.Windows.Forms.TaskPane.Design
                 return m_Verbs;
             }
         }
-        private Rect4Designer()
+        public Rect4Designer()
         {
         }
         private void OnFirstItemSelected(object sender, EventArgs args)
