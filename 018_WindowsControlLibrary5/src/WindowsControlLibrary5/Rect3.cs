@@ -10,8 +10,8 @@ namespace WindowsControlLibrary5
     using System.Windows.Forms.Design;
 
     /// <summary>
-    /// Uses Rect4Designer as its designer; that designer's CambiarPropiedades casts the component
-    /// to Rect4, so invoking it on Rect3 throws InvalidCastException.
+    /// Uses Rect4Designer as its designer; that designer's CambiarPropiedades works on the
+    /// component as a Control, so it applies to Rect3 as well as Rect4.
     /// </summary>
     [Designer(typeof(Rect4Designer))]
     public class Rect3 : ContainerControl

@@ -28,8 +28,8 @@ namespace Microsoft.Samples.Windows.Forms.TaskPane.Design
         }
         private void CambiarPropiedades(object sender, EventArgs e)
         {
-            // The cast throws when the designer is attached to a component that is not a Rect4.
-            Rect4 myControl = (Rect4)Component;
+            // Rect3 and Rect4 share this designer, so the component is used as a Control.
+            Control myControl = (Control)Component;
             myControl.BackColor = Color.Black;
             System.Windows.Forms.MessageBox.Show ("eeee" + myControl.Name.ToString());
             // Every invocation attaches another pair of handlers, so repeated use multiplies the
