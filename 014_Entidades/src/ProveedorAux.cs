@@ -5,8 +5,8 @@ using System.Data;
 namespace Entidades
 {
     /// <summary>
-    /// Supplier agreement record. The constructor, Modificar and Eliminar address rows by
-    /// codproveedor and codempresa, while ValidarAcuerdo works per detalle and tipo.
+    /// Supplier agreement record. The constructor and Eliminar address rows by
+    /// codproveedor and codempresa, while Modificar and ValidarAcuerdo work per detalle and tipo.
     /// </summary>
     public class ProveedorAux
     {
@@ -129,7 +129,8 @@ namespace Entidades
                          $" hasta='{this.phasta:yyyyMMdd}', " +
                          $" institucion='{this.pinstitucion?.Replace("'", "''")}',  tipo='{this.ptipo?.Replace("'", "''")}', " +
                          $" valido={this.pvalido} " +
-                         $"WHERE codproveedor='{pcodproveedor?.Replace("'", "''")}' AND codempresa={pcodempresa}";
+                         $"WHERE codproveedor='{pcodproveedor?.Replace("'", "''")}' AND codempresa={pcodempresa} " +
+                         $"AND detalle='{pdetalle.Replace("'", "''")}' AND tipo='{this.ptipo?.Replace("'", "''")}'";
             db.ActualizarTabla(sql);
         }
         // Método para Validar acuerdo
