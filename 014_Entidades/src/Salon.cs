@@ -91,7 +91,7 @@ namespace Entidades
         public bool ExisteReg(string id_Salon)
         {
             DBDatos dbDatos = new DBDatos();
-            string SqlQuery = "select isnull(count(*),0) as cantreg FROM Salon where id_Salon='" + S(id_Salon) + "'";
+            string SqlQuery = "select isnull(count(*),0) as cantreg FROM Salon where id_Salon='" + S(id_Salon) + "' and codempresa=" + pcodempresa;
             if (int.Parse(dbDatos.RegistroTabla(SqlQuery)["cantreg"].ToString()) > 0) return true;
             return false;
         }
