@@ -117,7 +117,7 @@ namespace Entidades
         public void Eliminar(string id_Salon)
         {
             DBDatos dbDatos = new DBDatos();
-            string SqlQuery = "Delete Salon where id_Salon='" + S(id_Salon) + "'";
+            string SqlQuery = "Delete Salon where id_Salon='" + S(id_Salon) + "' and codempresa=" + pcodempresa;
             dbDatos.ActualizarTabla(SqlQuery);
         }
     }
