@@ -215,6 +215,8 @@ namespace Entidades
                 pruc = dr["ruc"].ToString();
                 paux = dr["aux"].ToString();
                 ptipopersona = dr["tipopersona"].ToString();
+                pcontribuyente = Boolean.Parse(dr["contribuyente"].ToString());
+                pcontribuyenteespecial = Boolean.Parse(dr["contribuyenteespecial"].ToString());
                 pporcretencion = Double.Parse(dr["porcretencion"].ToString());
                 pcorreoelectronico = dr["correoelectronico"].ToString();
                 pdetalles = dr["detalles"].ToString();
@@ -282,6 +284,8 @@ namespace Entidades
                 ptlf = dr["tlf"].ToString();
                 paux = dr["aux"].ToString();
                 ptipopersona = dr["tipopersona"].ToString();
+                pcontribuyente = Boolean.Parse(dr["contribuyente"].ToString());
+                pcontribuyenteespecial = Boolean.Parse(dr["contribuyenteespecial"].ToString());
                 pporcretencion = Double.Parse(dr["porcretencion"].ToString());
                 pcorreoelectronico = dr["correoelectronico"].ToString();
                 pdetalles = dr["detalles"].ToString();
@@ -350,6 +354,8 @@ namespace Entidades
                 pruc = dr["ruc"].ToString();
                 paux = dr["aux"].ToString();
                 ptipopersona = dr["tipopersona"].ToString();
+                pcontribuyente = Boolean.Parse(dr["contribuyente"].ToString());
+                pcontribuyenteespecial = Boolean.Parse(dr["contribuyenteespecial"].ToString());
                 pporcretencion = Double.Parse(dr["porcretencion"].ToString());
                 pmonto = Double.Parse(dr["monto"].ToString());
                 pcorreoelectronico = dr["correoelectronico"].ToString();
