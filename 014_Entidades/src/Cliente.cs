@@ -296,6 +296,7 @@ namespace Entidades
                 pcodtabuladorimun = dr["codtabuladorimun"].ToString();
                 ptpidcliente = dr["tpIdCliente"].ToString();
                 ptipocliente = dr["tipocliente"].ToString();
+                pcredito = int.Parse(dr["credito"].ToString());
                 pcodalmacen = dr["codalmacen"].ToString();
                 pbloqueo = int.Parse(dr["bloqueo"].ToString());
                 pmonto = Double.Parse(dr["monto"].ToString());
