@@ -152,7 +152,7 @@ namespace Entidades
         {
             DBAccess.DBDatos objDatos = new DBAccess.DBDatos();
             DataRow dr;
-            dr = objDatos.RegistroTabla("SELECT codentrega,codcliente,codvendedor,fecemis,fecvenc,condpago,nrocontrol,descripcion,porcdescuento,descuento,subtotal,impuesto,otro,total,saldo,impuestostring,codempresa,ordencompra,[status],numeroplanillaexp from entrega where codentrega=" + codentrega.ToString() + " and codempresa=" + codempresa.ToString());
+            dr = objDatos.RegistroTabla("SELECT codentrega,codcliente,codvendedor,fecemis,fecvenc,condpago,nrocontrol,descripcion,porcdescuento,descuento,subtotal,impuesto,otro,total,saldo,impuestostring,codempresa,ordencompra,[status],isnull(exento,0) exento,numeroplanillaexp from entrega where codentrega=" + codentrega.ToString() + " and codempresa=" + codempresa.ToString());
             if (dr != null)  // si existe
             {
                 pcodentrega = int.Parse(dr["codentrega"].ToString());
@@ -174,6 +174,7 @@ namespace Entidades
                 pordencompra = dr["ordencompra"].ToString();
                 pcodempresa = int.Parse(dr["codempresa"].ToString());
                 pstatus = dr["status"].ToString();
+                pexento = double.Parse(dr["exento"].ToString());
                 pnumeroplanillaexp = dr["numeroplanillaexp"].ToString();
             }
             else
