@@ -509,7 +509,7 @@ namespace Entidades
             DataTable dt;
 
             strSQL = "SELECT codarticulo,nombre,modelo,codgrupo,'descripciongrupo'=(select top 1 gr.descripcion from grupo gr where gr.codgrupo= articulo.codgrupo and gr.codempresa=articulo.codempresa),codmedida,tipoarticulo,fechaingreso,stockactual,precio1,precio2,costo1,costo2,observacion,imagen, " +
-                     "'nombrearticulo'=(nombre),codigobarra,stockmin,stockmax,codimp,nropieza,stockreposicion,codsubgrupo,codproveedor1,codproveedor2,codmarca,estado,categoria1,costopro1,costopro2,rentabilidad1,rentabilidad2,packstandard,media,codalmacen FROM Articulo where  codempresa=" + codempresa.ToString() + "  and tipoarticulo in ('" + Escapar(tipoarticulo) + "','" + Escapar(tipoarticulo2) + "') and codalmacen='" + Escapar(codalmacen) + "'  order by codarticulo";
+                     "'nombrearticulo'=(nombre),codigobarra,stockmin,stockmax,codimp,nropieza,stockreposicion,codsubgrupo,codproveedor1,codproveedor2,codmarca,estado,categoria1,costopro1,costopro2,rentabilidad1,rentabilidad2,packstandard,media,codalmacen FROM Articulo where  codempresa=" + codempresa.ToString() + "  and tipoarticulo in ('" + Escapar(tipoarticulo) + "','" + Escapar(tipoarticulo2) + "') and codalmacen='" + Escapar(codalmacen) + "' and codarticulo in (select f.codarticulo from Formula f where f.codempresa=articulo.codempresa)  order by codarticulo";
 
             dt = conn.DatosTabla(strSQL);
 
