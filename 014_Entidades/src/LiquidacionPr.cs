@@ -91,8 +91,8 @@ namespace Entidades
         public DataTable IniciaLiquidacion(int codempresa)
         {
             DBDatos dp = new DBDatos();
-            // Reads the Liquidacion table, not LiquidacionPr.
-            return dp.DatosTabla("select top 1 codLiquidacion from Liquidacion where codempresa=" + codempresa.ToString() + " order by codLiquidacion desc");
+            // Reads the last number of the company in LiquidacionPr.
+            return dp.DatosTabla("select top 1 codLiquidacion from LiquidacionPr where codempresa=" + codempresa.ToString() + " order by codLiquidacion desc");
         }
 
         public void Agregar()
