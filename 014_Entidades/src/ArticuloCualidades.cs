@@ -95,7 +95,7 @@ namespace Entidades
 
         /// <summary>
         /// Loads the item's row for this company. If there is no row, it builds an empty object
-        /// with only codarticulo set.
+        /// with only codarticulo and codempresa set.
         /// </summary>
         public ArticuloCualidades(string codarticulo, int codempresa)
         {
@@ -132,10 +132,9 @@ namespace Entidades
             pcodcualidad8 = 0;
             pcodcualidad9 = 0;
             pcodcualidad10 = 0;
-            // In the empty object, codempresa stays 0 and does not take the codempresa argument.
-            // Set it before calling Agregar or Modificar, or the row will be written or searched
-            // under company 0.
-            pcodempresa = 0;
+            // In the empty object, codempresa takes the codempresa argument, so Agregar writes the
+            // row under the requested company.
+            pcodempresa = codempresa;
         }
 
         public void Agregar()
