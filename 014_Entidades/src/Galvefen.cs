@@ -674,7 +674,7 @@ namespace Entidades
                     + " 'descripcion' = (select descripcionabrev from ConceptoRetencion a where a.codconcepto = det.codconcepto ), "
                     + " 'numero'      = count(det.montoobjeto) , "
                     + " 'baseimponi'  = sum(det.montoobjeto)  , "
-                    + " 'porcentaje'  = sum(det.porcretenido) , "
+                    + " 'porcentaje'  = max(det.porcretenido) , "
                     + " 'retenido'    = sum(det.montoretenido)   "
                     + " from RetencionpDetalle det inner join Retencionp re on re.codRetencion= det.codRetencion  "
                     + " where re.codempresa=" + codempresa + " and det.codempresa=" + codempresa + " and MONTH(re.fecha)= '" + mes + "' and YEAR(re.fecha) = '" + anio + "' and re.status<>'ANU' group by det.codconcepto ");
@@ -687,7 +687,7 @@ namespace Entidades
                    + " 'descripcion' = (select descripcionabrev from ConceptoRetencion a where a.codconcepto = det.codconcepto ), "
                     + " 'numero'      = count(det.montoobjeto) , "
                     + " 'baseimponi'  = sum(det.montoobjeto)  , "
-                    + " 'porcentaje'  = sum(det.porcretenido) , "
+                    + " 'porcentaje'  = max(det.porcretenido) , "
                     + " 'retenido'    = sum(det.montoretenido)   "
                     + " from RetencionpDetalle det inner join Retencionp re on re.codRetencion= det.codRetencion  "
                     + " where re.codempresa=" + codempresa + " and det.codempresa=" + codempresa + " and  MONTH(re.fecha) >= " + mes1 + " and MONTH(re.fecha) <= " + mes2 + " and YEAR(re.fecha) = '" + anio + "' and re.status<>'ANU' group by det.codconcepto ");
@@ -701,7 +701,7 @@ namespace Entidades
                 + " 'descripcion' = (select descripcionabrev from ConceptoRetencion a where a.codconcepto = det.codconcepto ), "
                  + " 'numero'      = count(det.montoobjeto) , "
                  + " 'baseimponi'  = sum(det.montoobjeto)  , "
-                 + " 'porcentaje'  = sum(det.porcretenido) , "
+                 + " 'porcentaje'  = max(det.porcretenido) , "
                  + " 'retenido'    = sum(det.montoretenido)   "
                  + " from RetencionCDetalle det inner join RetencionC re on re.codRetencion= det.codRetencion  "
                  + " where re.codempresa=" + codempresa + " and det.codempresa=" + codempresa + " and  MONTH(re.fecha) >= " + mes1 + " and MONTH(re.fecha) <= " + mes2 + " and YEAR(re.fecha) = '" + anio + "' and re.status<>'ANU' group by det.codconcepto ");
@@ -714,7 +714,7 @@ namespace Entidades
                     + " 'descripcion' = (select descripcionabrev from ConceptoRetencion a where a.codconcepto = det.codconcepto ), "
                     + " 'numero'      = count(det.montoobjeto) , "
                     + " 'baseimponi'  = sum(det.montoobjeto)  , "
-                    + " 'porcentaje'  = sum(det.porcretenido) , "
+                    + " 'porcentaje'  = max(det.porcretenido) , "
                     + " 'retenido'    = sum(det.montoretenido)   "
                     + " from RetencionCDetalle det "
                     + " inner join RetencionC re on re.codRetencion= det.codRetencion  "
