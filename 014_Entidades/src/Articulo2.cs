@@ -545,8 +545,8 @@ namespace Entidades
             DBDatos db = new DBDatos();
             string consulta;
 
-            consulta = "insert into ArticuloAuxiliar(codarticulo,nombre,tipo1,tipo2,valor1,valor2,codempresa)  " +
-                "values('" + codigo + "','" + nombre + "'," + tipo1.ToString() + ",'" + tipo2 + "'," + valor1.ToString() + "," + valor2.ToString() + ")";           
+            consulta = "insert into ArticuloAuxiliar(codigo,nombre,tipo1,tipo2,valor1,valor2,codempresa)  " +
+                "values('" + codigo + "','" + nombre.Replace("'", "''") + "'," + tipo1.ToString() + ",'" + tipo2 + "'," + valor1.ToString().Replace(",", ".") + "," + valor2.ToString().Replace(",", ".") + "," + pcodempresa.ToString() + ")";           
             db.ActualizarTabla(consulta);
         }
 
