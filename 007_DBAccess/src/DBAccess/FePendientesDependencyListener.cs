@@ -39,11 +39,20 @@ namespace DBAccess
             if (_started) return;
             _started = true;
 
-            // Requisito SqlDependency
-            SqlDependency.Stop(_cnStr);
-            SqlDependency.Start(_cnStr);
+            try
+            {
+                // Requisito SqlDependency
+                SqlDependency.Stop(_cnStr);
+                SqlDependency.Start(_cnStr);
 
-            Subscribe();
+                Subscribe();
+            }
+            catch
+            {
+                // Sin suscripción el oyente queda detenido, y un Start posterior lo vuelve a intentar.
+                Stop();
+                throw;
+            }
         }
 
         public void Stop()
@@ -126,9 +135,9 @@ namespace DBAccess
                 if (_started)
                 {
                     // The subscription is renewed before the notification is handled, so changes that
-                    // occur while handling it are not lost. Re-subscription failures are ignored, and
-                    // no further notifications arrive after one.
-                    try { Subscribe(); } catch { }
+                    // occur while handling it are not lost. If re-subscription fails no further
+                    // notifications arrive, so the listener is left stopped and Start subscribes again.
+                    try { Subscribe(); } catch { _started = false; }
                 }
             }
 
