@@ -99,9 +99,8 @@ namespace Entidades
         public DataTable IniciaLiquidacion(int codempresa)
         {
             DBDatos dp = new DBDatos();
-            // This query reads the Liquidacion table, not LiquidacionMP, so its number comes from
-            // that other table.
-            return dp.DatosTabla("select top 1 codLiquidacion from Liquidacion where codempresa=" + codempresa.ToString() + " order by codLiquidacion desc");
+            // Reads the last number of the company in LiquidacionMP.
+            return dp.DatosTabla("select top 1 codLiquidacion from LiquidacionMP where codempresa=" + codempresa.ToString() + " order by codLiquidacion desc");
         }
 
         public void Agregar()
