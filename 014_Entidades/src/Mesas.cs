@@ -98,7 +98,7 @@ namespace Entidades
         public bool ExisteReg(string codmesas)
         {
             DBDatos dbDatos = new DBDatos();
-            string SqlQuery = "select isnull(count(*),0) as cantreg FROM Mesas where codmesas='" + S(codmesas) + "'";
+            string SqlQuery = "select isnull(count(*),0) as cantreg FROM Mesas where codmesas='" + S(codmesas) + "' and codempresa=" + pcodempresa;
             if (int.Parse(dbDatos.RegistroTabla(SqlQuery)["cantreg"].ToString()) > 0) return true;
             return false;
         }
