@@ -307,13 +307,20 @@ namespace FacturacionElectronica.Tests
         }
 
         // La guía solo vuelve a consultar una devuelta con el mensaje 43: la de clave de 50 cifras, que el SRI
-        // devuelve con el 35, queda DEVUELTA en el ERP.
-        [Fact]
-        public async Task AutirizarGuia_devuelta_por_el_SRI_queda_DEVUELTA()
+        // devuelve con el 35, queda DEVUELTA en el ERP. Se envía igual al cliente, pero no se informa como
+        // autorizada y enviada.
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public async Task AutirizarGuia_devuelta_por_el_SRI_queda_DEVUELTA(bool asincrona)
         {
             await Entorno.EmitidoHoy("remision", "top1", "codremision", 601, "fecemis");
             string documento = "001-002-" + new Random().Next(1000000000, int.MaxValue);
-            await entorno.Autorizador().AutirizarGuia("601", 6, 1, 601, documento, "");
+            AutorizacionUnicoDoc autorizador = entorno.Autorizador();
+            string estado = asincrona
+                ? await autorizador.AutirizarGuiaAsync("601", 6, 1, 601, documento, "")
+                : await autorizador.AutirizarGuia("601", 6, 1, 601, documento, "");
+            Assert.Equal("", estado);
             Assert.Equal("DEVUELTA", await Entorno.EstadoFe(documento));
         }
     }

@@ -20,8 +20,7 @@ namespace AplicacionContable.FE.Fe
         /// Authorizes one shipping guide: builds it, submits it, retries pending states, saves the
         /// result, stores files, builds the PDF and emails the customer. Returns "DIFERIDO" in
         /// deferred mode, an expiry message when the issue date is not today, otherwise the status
-        /// text collected along the way, which stays empty unless authorization or sending
-        /// succeeded.
+        /// text collected along the way, which stays empty unless authorization succeeded.
         /// </summary>
         public async Task<string> AutirizarGuiaAsync(string doc, int TipoDoc, int ambiente_, int numero_, string documento_, string fecha_)
         {
@@ -349,9 +348,11 @@ namespace AplicacionContable.FE.Fe
 
                     if (d == true)
                     {
-                        // On successful sending, the return text becomes "Factura autorizada y
-                        // enviada", even though this is a shipping guide.
-                        RespuestaSRI = "Factura autorizada y enviada";
+                        // On successful sending of an authorized guide, the return text becomes
+                        // "Factura autorizada y enviada", even though this is a shipping guide. A
+                        // guide not authorized keeps its empty result although the mail went out.
+                        if (RespuestaSRI == "AUTORIZADO")
+                            RespuestaSRI = "Factura autorizada y enviada";
 
                         await new Entidades.Client.Fe().ActualizarEstadoEnvioAsync(clave, 1);
                         bEnviado = 1;

@@ -353,8 +353,10 @@ namespace AplicacionContable.FE.Fe
                         {
 
                             // A successful send replaces "AUTORIZADO" with this message, so
-                            // callers must accept both as success.
-                            RespuestaSRI = "Factura autorizada y enviada";
+                            // callers must accept both as success. A guide not authorized keeps
+                            // its empty result although the mail went out.
+                            if (RespuestaSRI == "AUTORIZADO")
+                                RespuestaSRI = "Factura autorizada y enviada";
 
 
                             await new Entidades.Client.Fe().ActualizarEstadoEnvioAsync(clave, 1);
