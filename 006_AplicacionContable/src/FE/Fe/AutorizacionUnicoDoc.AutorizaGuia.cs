@@ -280,11 +280,11 @@ namespace AplicacionContable.FE.Fe
                     {
                         if (fechaAutorizacion != "")
                         {
-                            await GuardaResultadoDoctoAsync(doc, TipoDoc, objRespuesta.getClaveAcceso(), objRespuesta.getComprobanteID(), 0, objRespuesta.getEstadoComprobante(), sMsg, objRespuesta.getNumeroAutorizacion(), documento_, fechaAutorizacion);
+                            await GuardaResultadoDoctoAsync(doc, TipoDoc, guiaRemision.getClaveAcc(), objRespuesta.getComprobanteID(), 0, objRespuesta.getEstadoComprobante(), sMsg, objRespuesta.getNumeroAutorizacion(), documento_, fechaAutorizacion);
                         }
                         else
                         {
-                            await GuardaResultadoDoctoAsync(doc, TipoDoc, objRespuesta.getClaveAcceso(), objRespuesta.getComprobanteID(), 0, objRespuesta.getEstadoComprobante(), sMsg, objRespuesta.getNumeroAutorizacion(), documento_, objRespuesta.getFechaAutorizacion());
+                            await GuardaResultadoDoctoAsync(doc, TipoDoc, guiaRemision.getClaveAcc(), objRespuesta.getComprobanteID(), 0, objRespuesta.getEstadoComprobante(), sMsg, objRespuesta.getNumeroAutorizacion(), documento_, objRespuesta.getFechaAutorizacion());
                         }
                         string ruta_XML = "";
                         try {

@@ -284,9 +284,9 @@ namespace AplicacionContable.FE.Fe
 
                         if (fechaAutorizacion != "")
                         {
-                            await GuardaResultadoDoctoAsync(doc, TipoDoc, respuesta.getClaveAcceso(), respuesta.getComprobanteID(), 0, respuesta.getEstadoComprobante(), sMsg, respuesta.getNumeroAutorizacion(), documento_, fechaAutorizacion);
+                            await GuardaResultadoDoctoAsync(doc, TipoDoc, factura.getClaveAcc(), respuesta.getComprobanteID(), 0, respuesta.getEstadoComprobante(), sMsg, respuesta.getNumeroAutorizacion(), documento_, fechaAutorizacion);
                         }
-                        else { await GuardaResultadoDoctoAsync(doc, TipoDoc, respuesta.getClaveAcceso(), respuesta.getComprobanteID(), 0, respuesta.getEstadoComprobante(), sMsg, respuesta.getNumeroAutorizacion(), documento_, respuesta.getFechaAutorizacion()); }
+                        else { await GuardaResultadoDoctoAsync(doc, TipoDoc, factura.getClaveAcc(), respuesta.getComprobanteID(), 0, respuesta.getEstadoComprobante(), sMsg, respuesta.getNumeroAutorizacion(), documento_, respuesta.getFechaAutorizacion()); }
 
                         string ruta_XML = "";
                         try

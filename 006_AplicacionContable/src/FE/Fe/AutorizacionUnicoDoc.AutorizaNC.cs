@@ -286,11 +286,11 @@ namespace AplicacionContable.FE.Fe
                     {
                         if (fechaAutorizacion != "")
                         {
-                            await GuardaResultadoDoctoAsync(doc, TipoDoc, FERespuesta.getClaveAcceso(), FERespuesta.getComprobanteID(), 0, FERespuesta.getEstadoComprobante(), sMsg, FERespuesta.getNumeroAutorizacion(), documento_, fechaAutorizacion);
+                            await GuardaResultadoDoctoAsync(doc, TipoDoc, factura.getClaveAcc(), FERespuesta.getComprobanteID(), 0, FERespuesta.getEstadoComprobante(), sMsg, FERespuesta.getNumeroAutorizacion(), documento_, fechaAutorizacion);
                         }
                         else
                         {
-                            await GuardaResultadoDoctoAsync(doc, TipoDoc, FERespuesta.getClaveAcceso(), FERespuesta.getComprobanteID(), 0, FERespuesta.getEstadoComprobante(), sMsg, FERespuesta.getNumeroAutorizacion(), documento_, FERespuesta.getFechaAutorizacion());
+                            await GuardaResultadoDoctoAsync(doc, TipoDoc, factura.getClaveAcc(), FERespuesta.getComprobanteID(), 0, FERespuesta.getEstadoComprobante(), sMsg, FERespuesta.getNumeroAutorizacion(), documento_, FERespuesta.getFechaAutorizacion());
                         }
 
 

@@ -321,11 +321,11 @@ namespace AplicacionContable.FE.Fe
                             // note authorized; otherwise the else path runs.
                             if (fechaAutorizacion != "")
                             {
-                                await GuardaResultadoDoctoAsync(doc, TipoDoc, respuesta.getClaveAcceso(), respuesta.getComprobanteID(), 0, respuesta.getEstadoComprobante(), sMsg, respuesta.getNumeroAutorizacion(), documento_, fechaAutorizacion);
+                                await GuardaResultadoDoctoAsync(doc, TipoDoc, notaCredito.getClaveAcc(), respuesta.getComprobanteID(), 0, respuesta.getEstadoComprobante(), sMsg, respuesta.getNumeroAutorizacion(), documento_, fechaAutorizacion);
                             }
                             else
                             {
-                                await GuardaResultadoDoctoAsync(doc, TipoDoc, respuesta.getClaveAcceso(), respuesta.getComprobanteID(), 0, respuesta.getEstadoComprobante(), sMsg, respuesta.getNumeroAutorizacion(), documento_, respuesta.getFechaAutorizacion());
+                                await GuardaResultadoDoctoAsync(doc, TipoDoc, notaCredito.getClaveAcc(), respuesta.getComprobanteID(), 0, respuesta.getEstadoComprobante(), sMsg, respuesta.getNumeroAutorizacion(), documento_, respuesta.getFechaAutorizacion());
                             }
 
                             string correoCliente = "";
