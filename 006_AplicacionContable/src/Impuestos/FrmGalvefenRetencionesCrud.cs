@@ -29,6 +29,7 @@ namespace AplicacionContable.Impuestos
         private System.Data.SqlClient.SqlDataAdapter _daCab, _daDet;
         private DataTable _dtCab, _dtDet;
         private DataView _dvDet;
+        private int _idCabNuevo;
         private System.ComponentModel.IContainer components;
 
         public FrmGalvefenRetencionesCrud()
@@ -279,7 +280,7 @@ namespace AplicacionContable.Impuestos
         }
         private void FiltrarDetallePorCabSeleccionada()
         {
-            // A header not yet saved has DBNull IdCab, which reads as 0. It shows no details until
+            // A header not yet saved has a provisional negative IdCab. It shows no details until
             // it is saved.
             int idCab = GetIdCabSeleccionado();
             if (idCab <= 0)
@@ -388,8 +389,10 @@ namespace AplicacionContable.Impuestos
                 ConfigurarColumnasCabecera();
             }
 
-            // The new row carries DBNull IdCab until Guardar stores the id returned by Agregar.
+            // The new row carries a provisional negative IdCab, which the details entered under it
+            // take, until Guardar stores the id returned by Agregar.
             var dr = _dtCab.NewRow();
+            dr["IdCab"] = --_idCabNuevo;
 
             // Valores por defecto
             dr["Anio"] = _anio;        // 2025
@@ -469,19 +472,20 @@ namespace AplicacionContable.Impuestos
                             montoIva = ToDbl(r["montoIva"]),
                             Observacion = r.Table.Columns.Contains("Observacion") ? Nz(r["Observacion"]) : ""
                         };
+                        int idCabNuevo = ToInt(r["IdCab"]);
                         int newIdCab = o.Agregar();
 
                         // ⚠️ CLAVE: actualiza el IdCab en el DataRow para poder “enlazar” los detalles
                         r["IdCab"] = newIdCab;
                         r.AcceptChanges();
 
-                        // Actualizamos los detalles nuevos que todavía no tengan IdCab
+                        // Actualizamos los detalles nuevos que llevan el IdCab provisional de esta cabecera
                         foreach (DataRow d in det.Rows)
                         {
                             if (d.RowState == DataRowState.Added)
                             {
-                                // si IdCab es DBNull o 0, lo fijamos al recién creado
-                                if (d["IdCab"] == DBNull.Value || ToInt(d["IdCab"]) == 0)
+                                // si IdCab es el provisional, lo fijamos al recién creado
+                                if (ToInt(d["IdCab"]) == idCabNuevo)
                                     d["IdCab"] = newIdCab;
                             }
                         }
@@ -536,7 +540,7 @@ namespace AplicacionContable.Impuestos
                 foreach (DataRow r in det.Rows)
                 {
                     // This is the fallback for details still unlinked. They go to the focused
-                    // header, or to 0 when that header is unsaved.
+                    // header, or to its provisional id when that header is unsaved.
                     if (r.RowState == DataRowState.Added)
                     {
                         // si quedó DBNull o 0, lo enlazamos con la cabecera seleccionada        
@@ -640,7 +644,8 @@ namespace AplicacionContable.Impuestos
         private void EliminarSeleccionado()
         {
             int idCab = GetIdCabSeleccionado();
-            // An unsaved header has id 0, so nothing happens. It is not removed from the grid.
+            // An unsaved header has a provisional negative id, so nothing happens. It is not
+            // removed from the grid.
             if (idCab <= 0) return;
 
             if (XtraMessageBox.Show(this,
@@ -764,7 +769,7 @@ namespace AplicacionContable.Impuestos
 
             // Enlazar a la cabecera seleccionada si el detalle quedó “suelto” (IdCab nulo/0)
             int idCab = GetIdCabSeleccionado();
-            if (idCab > 0)
+            if (idCab != 0)
             {
                 // Convert.ToInt32 is used here and not ToInt, so this expects a numeric IdCab.
                 if (dr["IdCab"] == DBNull.Value || Convert.ToInt32(dr["IdCab"]) == 0)
