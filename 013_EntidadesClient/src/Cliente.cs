@@ -1172,14 +1172,14 @@ namespace Entidades.Client
             return await ServiceLocator.Cliente.ObtenerNombre(codcliente, codempresa).ConfigureAwait(false);
         }
 
-        public string Obtenerruc(string codcliente)
+        public string Obtenerruc(string codcliente, int codempresa)
         {
-            return ServiceLocator.Cliente.Obtenerruc(codcliente).GetAwaiter().GetResult();
+            return ServiceLocator.Cliente.Obtenerruc(codcliente, codempresa).GetAwaiter().GetResult();
         }
 
-        public async Task<string> ObtenerrucAsync(string codcliente)
+        public async Task<string> ObtenerrucAsync(string codcliente, int codempresa)
         {
-            return await ServiceLocator.Cliente.Obtenerruc(codcliente).ConfigureAwait(false);
+            return await ServiceLocator.Cliente.Obtenerruc(codcliente, codempresa).ConfigureAwait(false);
         }
 
         [Obsolete(

@@ -235,8 +235,8 @@ namespace Entidades.Client
         public Task<string> ObtenerNombre(string codcliente, int codempresa)
             => GetScalar<string>($"api/cliente/obtener-nombre?codcliente={Uri.EscapeDataString(codcliente ?? "")}&codempresa={codempresa}");
 
-        public Task<string> Obtenerruc(string codcliente)
-            => GetScalar<string>($"api/cliente/obtener-ruc?codcliente={Uri.EscapeDataString(codcliente ?? "")}");
+        public Task<string> Obtenerruc(string codcliente, int codempresa)
+            => GetScalar<string>($"api/cliente/obtener-ruc?codcliente={Uri.EscapeDataString(codcliente ?? "")}&codempresa={codempresa}");
 
         public Task<List<ClienteBuscarDto>> ObtenerTodosBusqueda(string sqlQuery, int codempresa)
             => GetList<ClienteBuscarDto>($"api/cliente/obtener-todos-busqueda?sqlQuery={Uri.EscapeDataString(sqlQuery ?? "")}&codempresa={codempresa}");

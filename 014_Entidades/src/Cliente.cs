@@ -552,7 +552,7 @@ namespace Entidades
         public void Agregar()
         {
             DBDatos db = new DBDatos();
-            String query = "insert into Cliente(codcliente,nombre,direccion,direccion2,cat1,cat2,tlf,ruc,aux,tipopersona,contribuyente,contribuyenteespecial,porcretencion,correoelectronico,detalles,codciudad,codempresa,codtabuladorislr,codlista,codtabuladorimun,tpIdCliente,tipocliente,credito,monto,bloqueo,DesignacionEspecial) values ('"+Escapar(pcodcliente)+"','"+pnombre.Replace("'", "''")+"','"+pdireccion.Replace("'", "''")+"','"+pdireccion2.Replace("'", "''")+"','"+pcat1.Replace("'", "''")+"','"+pcat2.Replace("'", "''")+"','"+ptlf.Replace("'", "''")+"','"+pruc.Replace("'", "''")+"','"+paux.Replace("'", "''")+"','"+Escapar(ptipopersona)+"','"+pcontribuyente.ToString()+"','"+pcontribuyenteespecial.ToString()+"',"+pporcretencion.ToString().Replace(",",".")+",'"+Escapar(pcorreoelectronico)+"','"+Escapar(pdetalles)+"','"+Escapar(pcodciudad)+"',"+pcodempresa.ToString()+",'"+Escapar(pcodtabuladorislr)+"','"+Escapar(pcodlista)+"','"+Escapar(pcodtabuladorimun)+"','"+ptpidcliente.Replace("'", "''")+"','"+ptipocliente.Replace("'", "''")+"',"+pcredito.ToString()+","+pmonto.ToString().Replace(",",".")+","+pbloqueo.ToString()+","+pdesignacionespecial.ToString()+")";
+            String query = "insert into Cliente(codcliente,nombre,razon,direccion,direccion2,cat1,cat2,tlf,ruc,aux,tipopersona,contribuyente,contribuyenteespecial,porcretencion,correoelectronico,detalles,codciudad,codempresa,codtabuladorislr,codlista,codtabuladorimun,tpIdCliente,tipocliente,credito,monto,bloqueo,DesignacionEspecial) values ('"+Escapar(pcodcliente)+"','"+pnombre.Replace("'", "''")+"','"+Escapar(prazon)+"','"+pdireccion.Replace("'", "''")+"','"+pdireccion2.Replace("'", "''")+"','"+pcat1.Replace("'", "''")+"','"+pcat2.Replace("'", "''")+"','"+ptlf.Replace("'", "''")+"','"+pruc.Replace("'", "''")+"','"+paux.Replace("'", "''")+"','"+Escapar(ptipopersona)+"','"+pcontribuyente.ToString()+"','"+pcontribuyenteespecial.ToString()+"',"+pporcretencion.ToString().Replace(",",".")+",'"+Escapar(pcorreoelectronico)+"','"+Escapar(pdetalles)+"','"+Escapar(pcodciudad)+"',"+pcodempresa.ToString()+",'"+Escapar(pcodtabuladorislr)+"','"+Escapar(pcodlista)+"','"+Escapar(pcodtabuladorimun)+"','"+ptpidcliente.Replace("'", "''")+"','"+ptipocliente.Replace("'", "''")+"',"+pcredito.ToString()+","+pmonto.ToString().Replace(",",".")+","+pbloqueo.ToString()+","+pdesignacionespecial.ToString()+")";
             db.ActualizarTabla(query);
         }
 
@@ -628,6 +628,8 @@ namespace Entidades
             String query = "update cliente set codcliente='" + Escapar(pcodcliente) + "', " +
                 "nombre='" + pnombre.Replace("'", "''") + "'," +
                 "direccion='" + pdireccion.Replace("'", "''") + "'," +
+                "direccion2='" + Escapar(pdireccion2) + "'," +
+                "razon='" + Escapar(prazon) + "'," +
                 "tlf='" + ptlf.Replace("'", "''") + "'," +
                 "cat1='" + pcat1.Replace("'", "''") + "'," +
                 "cat2='" + pcat2.Replace("'", "''") + "'," +
@@ -675,10 +677,10 @@ namespace Entidades
             db.ActualizarTabla(query);
         }
 
-        public String Obtenerruc(String codcliente)
+        public String Obtenerruc(String codcliente, int codempresa)
         {
             DBDatos db = new DBDatos();
-            DataRow dr = db.RegistroTabla("select ruc from cliente c where c.codcliente= '" + Escapar(codcliente) + "'");
+            DataRow dr = db.RegistroTabla("select ruc from cliente c where c.codcliente= '" + Escapar(codcliente) + "' and codempresa=" + codempresa.ToString());
             if (dr == null)
             {
                 return "0";
@@ -689,10 +691,10 @@ namespace Entidades
             }
         }
 
-        public String ObtenerCorreo(String codcliente)
+        public String ObtenerCorreo(String codcliente, int codempresa)
         {
             DBDatos db = new DBDatos();
-            DataRow dr = db.RegistroTabla("select correoelectronico from cliente c where c.codcliente= '" + Escapar(codcliente) + "'");
+            DataRow dr = db.RegistroTabla("select correoelectronico from cliente c where c.codcliente= '" + Escapar(codcliente) + "' and codempresa=" + codempresa.ToString());
             if (dr == null)
             {
                 return "0";

@@ -46,7 +46,7 @@ public interface IClienteService
     Task<string> ObtenerCliente(int codempresa);
     Task<List<ClienteFacturaDto>> ObtenerClienteParaFactura(string sqlQuery, int codempresa);
     Task<string> ObtenerNombre(string codcliente, int codempresa);
-    Task<string> Obtenerruc(string codcliente);
+    Task<string> Obtenerruc(string codcliente, int codempresa);
     Task<List<ClienteBuscarDto>> ObtenerTodosBusqueda(string sqlQuery, int codempresa);
     Task<List<ClienteCboDto>> ObtenerTodosCboSinConsumidorFinal(int codempresa);
     Task<List<ClienteCboDto>> ObtenerTodosCbo_SinConsumidorFinal(int codempresa);
